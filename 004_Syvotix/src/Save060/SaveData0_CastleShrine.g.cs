@@ -1,0 +1,19 @@
+namespace Syvotix.Save060;
+using System.Runtime.CompilerServices;
+using System.Diagnostics.CodeAnalysis;
+using Syvotix.Contracts060;
+
+// doc0#/$defs/CastleShrine
+// Keyword model only. Do not place runtime or domain logic in this file.
+public sealed class SaveData0_CastleShrine
+    : FrozenSaveDto060
+{
+    public SaveData0_CastleShrine(Syvotix.Contracts060.JsonValue060 value, SaveDtoLease060 lifetime = null)
+        : base("doc0#/$defs/CastleShrine", value, lifetime, false)
+    {
+    }
+
+    public long segment => Field("segment").AsInt64Decimal(long.MinValue, long.MaxValue);
+
+    public bool used => Field("used").AsBoolean();
+}

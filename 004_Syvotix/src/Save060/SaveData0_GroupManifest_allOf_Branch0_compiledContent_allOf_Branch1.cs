@@ -1,0 +1,12 @@
+using Syvotix.Contracts060;
+
+// Generated from GroupManifest.schema.json property allOf/0/compiledContent/allOf/1. Do not edit.
+namespace Syvotix.Save060
+{
+    public sealed class SaveData0_GroupManifest_allOf_Branch0_compiledContent_allOf_Branch1 : FrozenSaveDto060
+    {
+        public SaveData0_GroupManifest_allOf_Branch0_compiledContent_allOf_Branch1(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/GroupManifest/allOf/0/properties/compiledContent/allOf/1", value, lifetime, false) { }
+        /// <summary>string</summary>
+        public string sectionKind { get { JsonValue060 value = OptionalField("sectionKind"); return value is null ? null : value.AsString(); } }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Syvotix.Save060;
+using System.Runtime.CompilerServices;
+using System.Diagnostics.CodeAnalysis;
+using Syvotix.Contracts060;
+
+// doc3#/$defs/TargetMvpRiftEnemy/allOf/0/else/if
+// Keyword model only. Do not place runtime or domain logic in this file.
+public sealed class SaveData3_TargetMvpRiftEnemy_allOf_Branch0_else_if
+    : FrozenSaveDto060
+{
+    public SaveData3_TargetMvpRiftEnemy_allOf_Branch0_else_if(Syvotix.Contracts060.JsonValue060 value, SaveDtoLease060 lifetime = null)
+        : base("doc3#/$defs/TargetMvpRiftEnemy/allOf/0/else/if", value, lifetime, false)
+    {
+    }
+
+    public bool HasActionState => Field("HasActionState").AsBoolean();
+}
