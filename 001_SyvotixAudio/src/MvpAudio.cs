@@ -829,7 +829,7 @@ namespace Syvotix.Audio
         public void ConfigureSubtitleDisplay(bool enabled, int actualViewportCount)
         { subtitleDisplayEnabled = enabled; subtitleViewports = Mathf.Clamp(actualViewportCount, 1, 4); }
         public string CurrentSubtitle { get { return Time.unscaledTime < subtitleUntil ? subtitle : null; } }
-        public void PublishSubtitle(string text, float duration, int priority)
+        public void PublishSubtitle(string text, float duration, int priority = 0)
         {
             if (string.IsNullOrWhiteSpace(text) || duration <= 0f) return;
             // A lower-priority subtitle cannot replace one that is still visible. Equal or higher

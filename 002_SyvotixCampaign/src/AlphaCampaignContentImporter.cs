@@ -76,7 +76,7 @@ public static class AlphaCampaignMapImporter {
                     foreach (Vector2 r in layout.RescuePoints) if (Mathf.Abs(r.x - cand.x) < 4f) blocked = true;
                     // A valid floor has air at the foot cell and the cell above, and a non-air
                     // cell below.
-                    if (blocked || layout.At(c.x, c.y) != BlockMaterial.Air || layout.At(c.x, c.y + 1) != BlockMaterial.Air || layout.At(c.x, c.y - 1) == BlockMaterial.Air) continue;
+                    if (blocked || layout.At(c.x, c.y) != BlockMaterial.Empty || layout.At(c.x, c.y + 1) != BlockMaterial.Empty || layout.At(c.x, c.y - 1) == BlockMaterial.Empty) continue;
                     supported = cand; best = Mathf.Abs(c.x - sx);
                 }
                 // Throws instead of leaving the object at the origin when no column passes.
@@ -141,7 +141,7 @@ public static class AlphaCampaignMapImporter {
     public static IReadOnlyList<string> GetPlacementWarnings(string key) => !HasAuthored(key) ? Array.Empty<string>() : (Read(key).PlacementExceptions ?? Array.Empty<string>());
     // Unknown symbols are corruption: never coerce them to air.
     public static BlockMaterial DecodeMaterial(char symbol) {
-        switch (symbol) { case '.': return BlockMaterial.Air; case '#': return BlockMaterial.Dirt; case 'S': return BlockMaterial.Snow; case 'W': return BlockMaterial.Wood; case 'M': return BlockMaterial.Metal; case 'G': return BlockMaterial.Glass; case 'B': return BlockMaterial.Barricade; }
+        switch (symbol) { case '.': return BlockMaterial.Empty; case '#': return BlockMaterial.Dirt; case 'S': return BlockMaterial.Snow; case 'W': return BlockMaterial.Wood; case 'M': return BlockMaterial.Metal; case 'G': return BlockMaterial.Glass; case 'B': return BlockMaterial.Bedrock; }
         throw new InvalidOperationException("Unknown alpha cell material " + symbol);
     }
     // Maps may declare their own symbol palette; without one the fixed alphabet applies.
@@ -160,8 +160,8 @@ public static class AlphaCampaignMapImporter {
         AlphaMapDocument doc = Read(key, revision); LevelDefinition def = CampaignCatalog.GetLevel(key);
         // A level counts as a portal finale exactly when the catalog gives it a boss.
         LevelLayout result = new LevelLayout { LevelId=key, Width=doc.Width, Height=doc.Height, BossId=def.BossId, Objective=def.Objective, IsPortalFinale=!string.IsNullOrEmpty(def.BossId), Blocks=new BlockMaterial[doc.Width*doc.Height], RequiresSupport=new bool[doc.Width*doc.Height] };
-        // Row 0 is y = 0. Bottom-row cells, air and barricades never require support.
-        for (int y=0;y<doc.Height;y++) for (int x=0;x<doc.Width;x++) { int i=y*doc.Width+x; BlockMaterial m=DecodeMaterial(doc.Rows[y][x], doc.MaterialSymbols); result.Blocks[i]=m; result.RequiresSupport[i]=m!=BlockMaterial.Air && m!=BlockMaterial.Barricade && y>0; }
+        // Row 0 is y = 0. Bottom-row cells, air and bedrock never require support.
+        for (int y=0;y<doc.Height;y++) for (int x=0;x<doc.Width;x++) { int i=y*doc.Width+x; BlockMaterial m=DecodeMaterial(doc.Rows[y][x], doc.MaterialSymbols); result.Blocks[i]=m; result.RequiresSupport[i]=m!=BlockMaterial.Empty && m!=BlockMaterial.Bedrock && y>0; }
         // A missing geometry version falls back to the requested legacy revision.
         result.GeometryVersion = doc.GeometryVersion ?? (revision == "legacy034" ? revision : null);
         result.GeometryFingerprint = doc.GeometryFingerprint;
@@ -210,7 +210,7 @@ public static class AlphaCampaignMapImporter {
     /// Only non-air cells are written after Configure. Geography hooks run on either side of
     /// Rebuild, so edits that must be present during the rebuild go before it.
     /// </summary>
-    public static LevelLayout Build(BlockWorld world, string key) { if (world==null) throw new ArgumentNullException("world"); LevelLayout l=Generate(key); world.Configure(l.Width,l.Height); for (int y=0;y<l.Height;y++) for(int x=0;x<l.Width;x++){ int i=y*l.Width+x; if(l.Blocks[i]!=BlockMaterial.Air) world.SetCell(x,y,l.Blocks[i],l.RequiresSupport[i]); } CampaignGeography.ApplyBeforeRebuild(world,l); world.Rebuild(); CampaignGeography.ApplyAfterRebuild(world,l); return l; }
+    public static LevelLayout Build(BlockWorld world, string key) { if (world==null) throw new ArgumentNullException("world"); LevelLayout l=Generate(key); world.Configure(l.Width,l.Height); for (int y=0;y<l.Height;y++) for(int x=0;x<l.Width;x++){ int i=y*l.Width+x; if(l.Blocks[i]!=BlockMaterial.Empty) world.SetCell(x,y,l.Blocks[i],l.RequiresSupport[i]); } CampaignGeography.ApplyBeforeRebuild(world,l); world.Rebuild(); CampaignGeography.ApplyAfterRebuild(world,l); return l; }
     /// <summary>
     /// Legacy and living feet differ by a fixed 0.9 vertical offset, and these two helpers are
     /// exact inverses. Living (4, 3.9) maps back to legacy (4, 3).

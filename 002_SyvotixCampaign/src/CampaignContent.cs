@@ -96,7 +96,7 @@ public static class CampaignCatalog {
     public BlockMaterial[] Blocks;
     public bool[] RequiresSupport;
     // Cells outside the map read as air.
-    public BlockMaterial At(int x, int y) { return x < 0 || y < 0 || x >= Width || y >= Height ? BlockMaterial.Air : Blocks[y*Width+x]; }
+    public BlockMaterial At(int x, int y) { return x < 0 || y < 0 || x >= Width || y >= Height ? BlockMaterial.Empty : Blocks[y*Width+x]; }
     public CampaignModulePlacement[] ModulePlacements = Array.Empty<CampaignModulePlacement>();
     public CampaignSection[] Sections = Array.Empty<CampaignSection>();
     public CampaignRouteConnection[] RouteConnections = Array.Empty<CampaignRouteConnection>();

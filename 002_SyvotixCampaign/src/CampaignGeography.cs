@@ -24,8 +24,8 @@ namespace Syvotix.Campaign
                     for (var x = 0; x < layout.Width; x++)
                     {
                         var material = layout.At(x, y);
-                        // Air and breakable cells never receive a palette tint.
-                        if (material == BlockMaterial.Air || material == BlockMaterial.Breakable) continue;
+                        // Empty and bedrock cells never receive a palette tint.
+                        if (material == BlockMaterial.Empty || material == BlockMaterial.Bedrock) continue;
                         // Only cells that are currently solid in the world are tinted. Authored
                         // material that the world no longer holds as solid is skipped.
                         if (world.IsSolid(x, y)) world.SetAuthoredCellProperties(x, y, 0f, WorldRegionalPalette.Tint(material, layout.RegionalPaletteId));

@@ -47,9 +47,9 @@ public static class CampaignLevelBuilder {
     static Vector2 Standing(int x,int[] floor)=>new Vector2(x+.5f,floor[x]+1.9f);
     /// <summary>
     /// Out-of-bounds writes are ignored. The support flag is never kept on Empty or
-    /// BedrockInvulnerable cells.
+    /// Bedrock cells.
     /// </summary>
-    static void Put(LevelLayout l,int x,int y,BlockMaterial material,bool support=false){if(x<0||y<0||x>=l.Width||y>=l.Height)return;int i=y*l.Width+x;l.Blocks[i]=material;l.RequiresSupport[i]=support&&material!=BlockMaterial.Empty&&material!=BlockMaterial.BedrockInvulnerable;}
+    static void Put(LevelLayout l,int x,int y,BlockMaterial material,bool support=false){if(x<0||y<0||x>=l.Width||y>=l.Height)return;int i=y*l.Width+x;l.Blocks[i]=material;l.RequiresSupport[i]=support&&material!=BlockMaterial.Empty&&material!=BlockMaterial.Bedrock;}
     /// <summary>
     /// True near the level ends (x&lt;12 or x&gt;Width-10), within 8 columns of the first
     /// checkpoint, or within 8 of the second. Callers skip enemies, barrels and cover there.
@@ -63,7 +63,7 @@ public static class CampaignLevelBuilder {
     static int AwayFrom(int x,int[] checkpoints,int width){for(int i=0;i<2;i++)if(Mathf.Abs(x-checkpoints[i])<6)x=checkpoints[i]+7;return Mathf.Min(x,width-12);}
     static void AddStructure(LevelLayout l,LevelDefinition d,int x0,int length,int y,int section){int mid=x0+length/2;Put(l,mid,l.Height-1,d.MainMaterial);for(int yy=y+1;yy<l.Height-1;yy++)Put(l,mid,yy,BlockMaterial.Wood,true);for(int x=x0;x<=x0+length;x++)Put(l,x,y,d.AccentMaterial,true);
         switch(d.Geometry){case GeometryKind.Hills:for(int x=x0+1;x<x0+length;x++)for(int h=1;h<=1+(x-x0)%3;h++)Put(l,x,y+h,d.MainMaterial,true);break;case GeometryKind.Descent:for(int x=x0;x<=x0+length;x++)Put(l,x,y+3,d.MainMaterial,true);for(int h=1;h<3;h++){Put(l,x0,y+h,d.MainMaterial,true);Put(l,x0+length,y+h,d.MainMaterial,true);}break;case GeometryKind.Ascent:for(int x=x0;x<=x0+length;x++)Put(l,x,y+1+(x-x0)/3,d.MainMaterial,true);break;case GeometryKind.Terraces:for(int x=x0+2;x<x0+length-1;x++)Put(l,x,y+3,d.MainMaterial,true);for(int h=1;h<3;h++)Put(l,mid,y+h,BlockMaterial.Wood,true);break;
-        case GeometryKind.Interior:for(int h=1;h<=4;h++){Put(l,x0,y+h,d.MainMaterial,true);Put(l,x0+length,y+h,d.MainMaterial,true);}for(int x=x0+1;x<x0+length;x++)Put(l,x,y+4,section%2==0?BlockMaterial.Reinforced:d.MainMaterial,true);break;case GeometryKind.Arena:for(int h=1;h<=3;h++){Put(l,x0,y+h,d.MainMaterial,true);Put(l,x0+length,y+h,d.MainMaterial,true);}for(int x=x0+1;x<x0+length;x++)Put(l,x,y+3,BlockMaterial.Reinforced,true);break;}}
+        case GeometryKind.Interior:for(int h=1;h<=4;h++){Put(l,x0,y+h,d.MainMaterial,true);Put(l,x0+length,y+h,d.MainMaterial,true);}for(int x=x0+1;x<x0+length;x++)Put(l,x,y+4,section%2==0?BlockMaterial.ReinforcedConcrete:d.MainMaterial,true);break;case GeometryKind.Arena:for(int h=1;h<=3;h++){Put(l,x0,y+h,d.MainMaterial,true);Put(l,x0+length,y+h,d.MainMaterial,true);}for(int x=x0+1;x<x0+length;x++)Put(l,x,y+3,BlockMaterial.ReinforcedConcrete,true);break;}}
     static LevelLayout GenerateMvp(LevelDefinition d) {
         var l=new LevelLayout{LevelId=d.Id,Width=d.Width,Height=d.Height,BossId=d.BossId,Objective=d.Objective,IsPortalFinale=!string.IsNullOrEmpty(d.BossId),Blocks=new BlockMaterial[d.Width*d.Height],RequiresSupport=new bool[d.Width*d.Height]};
         // The level number is parsed from the id starting at character 4 and selects every
@@ -77,14 +77,14 @@ public static class CampaignLevelBuilder {
         foreach(var x in profileAnchors)Flatten(floor,x,3);
         Flatten(floor,d.Width-5,3);
         for(int i=0;i<d.Width;i++){
-            Put(l,i,0,BlockMaterial.BedrockInvulnerable);
-            for(int y=1;y<=floor[i];y++)Put(l,i,y,y<3?BlockMaterial.Concrete:BlockMaterial.Earth);
+            Put(l,i,0,BlockMaterial.Bedrock);
+            for(int y=1;y<=floor[i];y++)Put(l,i,y,y<3?BlockMaterial.Concrete:BlockMaterial.Dirt);
             l.SafeRoute.Add(new Vector2Int(i,floor[i]+1));
         }
         // A short overhead tunnel gives deliberately distinct surface versus breach routes.
         if(num==1){Tunnel(l,floor,52,78,18,"sewer-vs-roof");Bridge(l,floor,23,34,6,"water-main-bridge");Tower(l,floor,96,102,"dispatch-watchtower");BreachableGallery(l,floor,104,117,10,"tower-undercut");}
         else if(num==2){Tunnel(l,floor,25,46,17,"left-service-pipe");Tunnel(l,floor,92,111,20,"right-service-pipe");Bridge(l,floor,66,80,3,"pump-catwalk");Tower(l,floor,134,143,"power-stack");BreachableGallery(l,floor,130,150,8,"power-stack-flank");}
-        else {Bridge(l,floor,28,40,4,"furnace-approach");Tunnel(l,floor,55,68,21,"boiler-bypass");Tower(l,floor,83,94,"boiler-tower");int[] ladder=new[]{127,135};foreach(var x in ladder){for(int h=11;h<=12;h++)Put(l,x,h,BlockMaterial.Wood,true);for(int a=x-2;a<=x+2;a++){Put(l,a,13,BlockMaterial.MetalBeam,true);floor[a]=13;}GradeApproaches(l,floor,x-2,x+2);} }
+        else {Bridge(l,floor,28,40,4,"furnace-approach");Tunnel(l,floor,55,68,21,"boiler-bypass");Tower(l,floor,83,94,"boiler-tower");int[] ladder=new[]{127,135};foreach(var x in ladder){for(int h=11;h<=12;h++)Put(l,x,h,BlockMaterial.Wood,true);for(int a=x-2;a<=x+2;a++){Put(l,a,13,BlockMaterial.SteelBeam,true);floor[a]=13;}GradeApproaches(l,floor,x-2,x+2);} }
         // Each anchor column and its ±3 neighbours are raised to the highest floor among them,
         // then graded, so the anchor sits on a flat seven-cell pad. The x±3 reads require 3 <= x
         // <= Width-4.
@@ -162,7 +162,7 @@ public static class CampaignLevelBuilder {
     /// Lays a seven-wide bedrock pad and clears three rows above it, so the anchor cannot be dug
     /// out or buried.
     /// </summary>
-    static void AddRecoveryAnchor(LevelLayout l,int x,int floor){for(int a=-3;a<=3;a++){Put(l,x+a,floor,BlockMaterial.BedrockInvulnerable);for(int y=1;y<=3;y++)Put(l,x+a,floor+y,BlockMaterial.Empty);}l.RecoveryAnchors.Add(new Vector2(x+.5f,floor+1.9f));}
+    static void AddRecoveryAnchor(LevelLayout l,int x,int floor){for(int a=-3;a<=3;a++){Put(l,x+a,floor,BlockMaterial.Bedrock);for(int y=1;y<=3;y++)Put(l,x+a,floor+y,BlockMaterial.Empty);}l.RecoveryAnchors.Add(new Vector2(x+.5f,floor+1.9f));}
     static void Tunnel(LevelLayout l,int[] floor,int start,int end,int ceiling,string id){
         var surface=new AuthoredRoute{Id=id+"-surface"};
         var breach=new AuthoredRoute{Id=id+"-breach",RequiresBreach=true};
@@ -176,7 +176,7 @@ public static class CampaignLevelBuilder {
             // leaving a four-row passage. Example: oldFloor 9 gives a passage of rows 10–13 and
             // earth from row 14, or 15 on those columns.
             int lower=oldFloor+5+((x-start)%5==2?1:0);
-            for(int y=lower;y<=ceilingTop;y++)Put(l,x,y,BlockMaterial.Earth,true);
+            for(int y=lower;y<=ceilingTop;y++)Put(l,x,y,BlockMaterial.Dirt,true);
             if(x==start||x==end)for(int y=oldFloor+1;y<oldFloor+5;y++)Put(l,x,y,BlockMaterial.Wood,true);
             // Raising floor here makes every later step treat the tunnel roof as the surface.
             floor[x]=ceilingTop;
@@ -194,7 +194,7 @@ public static class CampaignLevelBuilder {
     /// <summary>
     /// Only raises; a target at or below the current floor changes nothing.
     /// </summary>
-    static void RaiseSurface(LevelLayout l,int[] floor,int x,int target){if(x<0||x>=l.Width)return;for(int y=floor[x]+1;y<=target;y++)Put(l,x,y,BlockMaterial.Earth);floor[x]=Mathf.Max(floor[x],target);}
+    static void RaiseSurface(LevelLayout l,int[] floor,int x,int target){if(x<0||x>=l.Width)return;for(int y=floor[x]+1;y<=target;y++)Put(l,x,y,BlockMaterial.Dirt);floor[x]=Mathf.Max(floor[x],target);}
     // One-block grading makes elevation changes readable without fabricating a cliff.
     static void GradeApproaches(LevelLayout l,int[] floor,int start,int end){for(int x=start-1;x>=0&&floor[x]<floor[x+1]-1;x--)RaiseSurface(l,floor,x,floor[x+1]-1);for(int x=end+1;x<l.Width&&floor[x]<floor[x-1]-1;x++)RaiseSurface(l,floor,x,floor[x-1]-1);}
     static void Bridge(LevelLayout l,int[] floor,int start,int end,int lowerFloor,string id){
@@ -213,7 +213,7 @@ public static class CampaignLevelBuilder {
         for(int x=start;x<=end;x++){
             // The interior is cleared down to cityTop+1, leaving the ground rows 1–2 intact.
             for(int y=cityTop+1;y<floor[x];y++)Put(l,x,y,BlockMaterial.Empty);
-            Put(l,x,floor[x],BlockMaterial.Wood,true);Put(l,x,floor[x]-1,BlockMaterial.MetalBeam,true);
+            Put(l,x,floor[x],BlockMaterial.Wood,true);Put(l,x,floor[x]-1,BlockMaterial.SteelBeam,true);
             if(x==start||x==end){for(int y=cityTop+1;y<floor[x];y++)Put(l,x,y,BlockMaterial.Wood,true);}
             if(x>start&&x<end&&floor[x]>12)
             {
@@ -251,7 +251,7 @@ public static class CampaignLevelBuilder {
         int[] checkpoints=episode==1?new[]{50,119}:episode==2?new[]{70,153}:new[]{58,137};
         int[] rescues=episode==1?new[]{20,102}:episode==2?new[]{25,132}:new[]{23,101};
         var floor=Profile(d.Width,anchors);
-        for(int x=0;x<d.Width;x++){Put(l,x,0,BlockMaterial.BedrockInvulnerable);for(int y=1;y<=floor[x];y++)Put(l,x,y,y<4 || (episode==2 && y%7==0)?BlockMaterial.Concrete:BlockMaterial.Earth);}
+        for(int x=0;x<d.Width;x++){Put(l,x,0,BlockMaterial.Bedrock);for(int y=1;y<=floor[x];y++)Put(l,x,y,y<4 || (episode==2 && y%7==0)?BlockMaterial.Concrete:BlockMaterial.Dirt);}
         if(episode==1){Bridge(l,floor,31,43,5,"freight-viaduct");Tunnel(l,floor,64,81,20,"orchard-service-cellar");Tower(l,floor,106,115,"sorting-office");BreachableGallery(l,floor,126,143,6,"dock-drain");}
         else if(episode==2){Tunnel(l,floor,37,60,19,"chemical-inlet");Bridge(l,floor,84,102,4,"sorting-conveyor");Tunnel(l,floor,122,144,18,"waste-return");Tower(l,floor,169,178,"dispatch-stack");}
         else {Bridge(l,floor,35,50,6,"dry-dock-crane");Tunnel(l,floor,73,88,23,"cargo-vault");Tower(l,floor,112,123,"portal-control");BreachableGallery(l,floor,151,170,6,"arena-undercut");}

@@ -62,7 +62,7 @@ namespace Syvotix.Campaign
         }
 
         static bool Standing(LevelLayout l, Vector2Int p) =>
-            l.At(p.x, p.y - 1) != World.BlockMaterial.Air && CampaignRouteProbe.ClearBody(l, p.x + .5, p.y);
+            l.At(p.x, p.y - 1) != World.BlockMaterial.Empty && CampaignRouteProbe.ClearBody(l, p.x + .5, p.y);
 
         public static bool CanWalk(LevelLayout l, Vector2Int a, Vector2Int b)
         {
@@ -73,7 +73,7 @@ namespace Syvotix.Campaign
             for (int i = 0; i <= steps; i++)
             {
                 double x = a.x + .5 + (double)(b.x - a.x) * i / steps;
-                if (!CampaignRouteProbe.ClearBody(l, x, a.y) || l.At((int)Math.Floor(x), a.y - 1) == World.BlockMaterial.Air) return false;
+                if (!CampaignRouteProbe.ClearBody(l, x, a.y) || l.At((int)Math.Floor(x), a.y - 1) == World.BlockMaterial.Empty) return false;
             }
             return true;
         }
@@ -105,15 +105,15 @@ namespace Syvotix.Campaign
         /// supports can be destroyed.
         /// </summary>
         static bool FiniteCell(LevelLayout l, Vector2Int p) =>
-            l.At(p.x, p.y) is var m && m != World.BlockMaterial.Air &&
-            m != World.BlockMaterial.Unbreakable && World.BlockMaterials.Health(m) > 0;
+            l.At(p.x, p.y) is var m && m != World.BlockMaterial.Empty &&
+            m != World.BlockMaterial.Bedrock && World.BlockMaterials.Health(m) > 0;
 
         static bool EmptyBox(LevelLayout l, double x0, double x1, double y0, double y1)
         {
             if (x0 < 0 || x1 > l.Width || y0 < 0 || y1 > l.Height) return false;
             for (int x = (int)Math.Floor(x0 + 1e-5); x <= (int)Math.Floor(x1 - 1e-5); x++)
                 for (int y = (int)Math.Floor(y0 + 1e-5); y <= (int)Math.Floor(y1 - 1e-5); y++)
-                    if (l.At(x, y) != World.BlockMaterial.Air) return false;
+                    if (l.At(x, y) != World.BlockMaterial.Empty) return false;
             return true;
         }
 
@@ -128,7 +128,7 @@ namespace Syvotix.Campaign
                 if (!CampaignRouteProbe.ClearBody(l, x, feet)) return false;
                 // Over air, the body must already be within the car's horizontal span; otherwise
                 // it would be stepping into a gap.
-                if (l.At((int)Math.Floor(x), (int)Math.Floor(feet) - 1) == World.BlockMaterial.Air &&
+                if (l.At((int)Math.Floor(x), (int)Math.Floor(feet) - 1) == World.BlockMaterial.Empty &&
                     (x < center - width * .5 || x > center + width * .5)) return false;
             }
             return true;
@@ -181,7 +181,7 @@ namespace Syvotix.Campaign
                 center => CampaignRouteProbe.ClearBody(l, center.x, center.y - size.y * .5f),
                 floor => Enumerable.Range(
                     (int)Math.Floor(floor - size.x * .5 + .04),
-                    Math.Max(1, (int)Math.Floor(floor + size.x * .5 - .04) - (int)Math.Floor(floor - size.x * .5 + .04) + 1)).Any(cell => l.At(cell, (int)leave.Feet.y - 1) != World.BlockMaterial.Air),
+                    Math.Max(1, (int)Math.Floor(floor + size.x * .5 - .04) - (int)Math.Floor(floor - size.x * .5 + .04) + 1)).Any(cell => l.At(cell, (int)leave.Feet.y - 1) != World.BlockMaterial.Empty),
                 out _);
         }
 

@@ -103,9 +103,9 @@ namespace Syvotix.Campaign
                     cellY <= (int)Math.Floor(feet + BodyHeight - 1e-5); cellY++)
                 {
                     var material = l.At(cellX, cellY);
-                    // With allowBreach set, any block except Unbreakable counts as passable.
-                    if (material != World.BlockMaterial.Air &&
-                        (!allowBreach || material == World.BlockMaterial.Unbreakable))
+                    // With allowBreach set, any block except Bedrock counts as passable.
+                    if (material != World.BlockMaterial.Empty &&
+                        (!allowBreach || material == World.BlockMaterial.Bedrock))
                         return false;
                 }
             return true;
@@ -119,8 +119,8 @@ namespace Syvotix.Campaign
             // Both ends must have a clear body and a non-air cell under the feet.
             if (!ClearBody(l, a.x + .5, a.y, allowBreach) ||
                 !ClearBody(l, b.x + .5, b.y, allowBreach) ||
-                l.At(a.x, a.y - 1) == World.BlockMaterial.Air ||
-                l.At(b.x, b.y - 1) == World.BlockMaterial.Air)
+                l.At(a.x, a.y - 1) == World.BlockMaterial.Empty ||
+                l.At(b.x, b.y - 1) == World.BlockMaterial.Empty)
                 return false;
             // A drop of one to three cells to an adjacent column: walk across at the start height,
             // then fall straight down into column b.

@@ -17,7 +17,7 @@ throw new ArgumentException("Invalid regional exit zone.");
 // neighbouring episode, e.g. R05.02 forward gives R05.03.
 string expected=end?"":"R"+r.ToString("00")+"."+(e+(reverse?-1:1)).ToString("00");
 if((zone.TargetMapKey??"")!=expected||end!=(zone.Kind=="Helicopter"))throw new ArgumentException("A regional exit must keep its canonical neighboring MapKey.");
-return new CampaignDeparture{Kind=end?CampaignDepartureKind.Helicopter:CampaignDepartureKind.RegionalBoundary,TargetMapKey=expected,Zone=zone};
+return new CampaignDeparture{Kind=end?CampaignDepartureKind.Helicopter:CampaignDepartureKind.Neighbor,TargetMapKey=expected,Zone=zone};
 }public static bool TryKey(string key,out int region,out int episode){region=episode=0;
 // The explicit digit checks reject the signs and spaces that int.TryParse would otherwise accept.
 return key!=null&&key.Length==6&&key[0]=='R'&&key[3]=='.'&&key[1]>='0'&&key[1]<='9'&&key[2]>='0'&&key[2]<='9'&&key[4]>='0'&&key[4]<='9'&&key[5]>='0'&&key[5]<='9'&&int.TryParse(key.Substring(1,2),out region)&&region>=1&&region<=23&&int.TryParse(key.Substring(4,2),out episode)&&episode>=1&&episode<=3;}

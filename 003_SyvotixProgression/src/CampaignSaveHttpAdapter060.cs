@@ -100,7 +100,7 @@ namespace Syvotix.Progression
             if (Failure(r)) return;
             if (r.Status == 200 || r.Status == 201) { AcceptReceipt(r.Body); return; }
             if (r.Status != 409) throw new InvalidDataException("Save POST rejected.");
-            // A 409 means the server holds another revision; it is re-read and reported as Newer,
+            // A 409 means the server holds another revision; it is re-read and reported as Conflict,
             // reusing the same serial so the follow-up reply is not discarded.
             if (!Start(new CampaignSaveHttpRequest060("GET", Path(active.Key), null, Limit(active.Key)), serial, (reply, _) => ReadReply(reply, serial, true))) Finish(new CampaignAccountExchangeReply(CampaignAccountExchangeOutcome.Offline, null, null));
         }
@@ -120,7 +120,7 @@ namespace Syvotix.Progression
             // At most 96 distinct proofs are kept per session; re-adding a known proof is allowed
             // even when the cache is full.
             var proof = Proof(version, active.SessionEpoch); if (!remoteProofs.Contains(proof) && remoteProofs.Count >= 96) throw new InvalidDataException("Verified remote session cache is full."); remoteProofs.Add(proof);
-            Finish(new CampaignAccountExchangeReply(conflict ? CampaignAccountExchangeOutcome.Newer : CampaignAccountExchangeOutcome.Validated, version, null));
+            Finish(new CampaignAccountExchangeReply(conflict ? CampaignAccountExchangeOutcome.Conflict : CampaignAccountExchangeOutcome.Remote, version, null));
         }
         private void ValidateMetadata(CampaignSaveMetadata060 m, CampaignSaveKey key, bool requireUpdatedAt = false)
         {

@@ -223,7 +223,7 @@ namespace Syvotix.Progression
             }
             if (!string.IsNullOrEmpty(players[slot])) return players[slot];
             foreach (string id in alive)
-                if (mode == MvpLifeMode.Standard || !players.Contains(id))
+                if (mode == MvpLifeMode.Campaign || !players.Contains(id))
                 {
                     players[slot] = id;
                     return id;
@@ -384,7 +384,7 @@ namespace Syvotix.Progression
             }
             if (rifts != null && (rifts.Count > MapCount * 32 || rifts.Any(r => r == null || r.Level < 0 || r.Level >= MapCount || r.Point < 0 || r.Point >= 32 || !float.IsFinite(r.Health) || r.Health < 0 || r.Health > 3 * 24f || !float.IsFinite(r.Delay) || r.Delay < 0 || r.Delay > 20 || r.WaveIndex < 0 || r.SpawnedTotal < 0 || r.Enemies == null || r.Enemies.Count > 3 * 2 || r.Enemies.Any(e => e == null || !e.IsValid())) || rifts.Select(r => r.Level + ":" + r.Point).Distinct().Count() != rifts.Count)) return false;
             // Standard runs never lose heroes and never fail.
-            if (mode == MvpLifeMode.Standard)
+            if (mode == MvpLifeMode.Campaign)
                 return !failed && lost.Count == 0 && alive.Contains("H09");
             if (players.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count() != players.Count(id => !string.IsNullOrEmpty(id))) return false;
             // Every Iron starting hero for the current player count must be either alive or lost.

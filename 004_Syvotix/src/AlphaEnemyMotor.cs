@@ -130,7 +130,7 @@ internal sealed class AlphaEnemyTactics {
     private void Begin(Mode next,Vector2 point,float duration,PrototypeEnemy ally=null,RuntimeBush bush=null){
         // A retreat blocks new decisions for 7 seconds, other modes for 5; cover also waits 0.5
         // seconds once inside the bush.
-        mode=next;goal=point;remaining=duration;decision=next==Mode.Retreat?7:5;hold=next==Mode.Cover?0.5f:0.1f;allyId=ally==null?null:ally.EquipmentUserId;cover=bush;coverFeet=bush==null?Vector2.zero:(Vector2)bush.transform.position;RuntimeBotQuip.Request(actor,BotFaction.Enemy,next==Mode.Cover?BotQuipContext.Tactic:next==Mode.Retreat?BotQuipContext.Retreat:BotQuipContext.Reinforce,session.Russian);
+        mode=next;goal=point;remaining=duration;decision=next==Mode.Retreat?7:5;hold=next==Mode.Cover?0.5f:0.1f;allyId=ally==null?null:ally.EquipmentUserId;cover=bush;coverFeet=bush==null?Vector2.zero:(Vector2)bush.transform.position;RuntimeBotQuip.Request(actor,BotFaction.Hostile,next==Mode.Cover?BotQuipContext.Ambush:next==Mode.Retreat?BotQuipContext.Retreat:BotQuipContext.Rally,session.Russian);
     }
     private void Cancel(){mode=Mode.None;remaining=0;hold=0;cover=null;allyId=null;coverFeet=Vector2.zero;}
     public bool TryGoal(float dt,PrototypeHeroController target,bool visible,out Vector2 destination,out bool wait){

@@ -181,7 +181,7 @@ public sealed class AlphaHeroAbilities : MonoBehaviour
     public void Fire()
     {
         CombatTeams.RegisterAttack(hero);
-        HeroDefinition definition = HeroCatalog.Get(hero.Hero);
+        HeroInfo definition = HeroCatalog.Get(hero.Hero);
         Vector2 aim = Aim;
         switch (hero.Hero)
         {

@@ -504,7 +504,7 @@ namespace Syvotix
                     {BeginWork(enemy,null,default);return true;}
             if(profile.ServiceRole==AlphaNpcRole.DisableCamera&&profile.Variant=="trap")
                 foreach(RuntimeMapHazard hazard in FindObjectsByType<RuntimeMapHazard>(FindObjectsSortMode.None))
-                    if(hazard.SourceOperational&&!hazard.StorySuppressed&&(hazard.Kind==MapHazardKind.Comet||
+                    if(hazard.SourceOperational&&!hazard.StorySuppressed&&(hazard.Kind==MapHazardKind.Steam||
                        hazard.Kind==MapHazardKind.Fan||hazard.Kind==MapHazardKind.ChemicalDrip)&&
                        Vector2.Distance(hazard.transform.position,point)<4f&&
                        Visible((Vector2)hazard.transform.position+Vector2.up*.5f))

@@ -43,7 +43,7 @@ namespace Syvotix
                 {
                     // Only a lift with no health left may own fallen floor planks, and they must
                     // be a straight wooden row as wide as the lift, rounded up.
-                    var state = Resolve(s.FallenDebrisId); if (s.Health > 0f || state.offsets.Length < 1 || state.offsets.Length > 12 || state.materials.Any(m => m != BlockMaterial.WoodenPlank) || !StraightPlanks(state, Mathf.CeilToInt(def.Width))) throw new ArgumentException("Invalid shared lift floor.");
+                    var state = Resolve(s.FallenDebrisId); if (s.Health > 0f || state.offsets.Length < 1 || state.offsets.Length > 12 || state.materials.Any(m => m != BlockMaterial.Wood) || !StraightPlanks(state, Mathf.CeilToInt(def.Width))) throw new ArgumentException("Invalid shared lift floor.");
                 }
             }
             foreach (var def in transportDefs)

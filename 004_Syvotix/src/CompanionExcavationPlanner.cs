@@ -114,7 +114,7 @@ public sealed class CompanionExcavationPlanner {
             + health / damage * hero.NavigationRunSpeed + (dy > 0 ? .8f : 0f);
         step = new HeroPlatformNavigator.Step {
             Action = obstructing.Count > 0
-                ? HeroPlatformNavigator.ActionKind.Destroy
+                ? HeroPlatformNavigator.ActionKind.Breach
                 : dy > 0 ? HeroPlatformNavigator.ActionKind.Jump
                 : HeroPlatformNavigator.ActionKind.Walk,
             Start = start, Target = end, Move = move,

@@ -4,7 +4,7 @@ namespace Syvotix {
   public const string SkeletonId="E19-2",GhostId="CASTLE_GHOST";
   public static bool TrySpawn(PrototypeGameSession session,Transform parent,EndlessCastleWorldSpawn spawn,out PrototypeEnemy actor){
    // Skeletons go through the shared registry; only the ghost is built here.
-   if(spawn.Kind==EndlessCastleWorldSpawnKind.Skeleton)return AlphaActorRegistry.TrySpawnEnemy(session,parent,SkeletonId,spawn.Position,out actor);
+   if(spawn.Kind==EndlessCastleEnemyKind.Skeleton)return AlphaActorRegistry.TrySpawnEnemy(session,parent,SkeletonId,spawn.Position,out actor);
    actor=null;if(!session)return false;
    // The ghost reuses the EmberImp archetype and Fireball pattern for behaviour, with its look
    // supplied by EndlessCastleWorldGhostVisual.

@@ -248,9 +248,9 @@ namespace Syvotix
                 long segment = firstSegment + replica; int localBase = replica * SegmentHeight; int variant = Variant(seed, segment);
                 for (int y = localBase; y < localBase + SegmentHeight; y++)
                 {
-                    Set(0, y, BlockMaterial.StoneBrick); Set(Width - 1, y, BlockMaterial.StoneBrick);
-                    Set(1, y, BlockMaterial.CastleFloor); Set(Width - 2, y, BlockMaterial.CastleFloor);
-                    if (y % 4 != 2) { Set(2, y, variant == 1 ? BlockMaterial.BrokenPlatform : BlockMaterial.CastleFloor); Set(Width - 3, y, variant == 2 ? BlockMaterial.BrokenPlatform : BlockMaterial.CastleFloor); }
+                    Set(0, y, BlockMaterial.StoneMasonry); Set(Width - 1, y, BlockMaterial.StoneMasonry);
+                    Set(1, y, BlockMaterial.Stone); Set(Width - 2, y, BlockMaterial.Stone);
+                    if (y % 4 != 2) { Set(2, y, variant == 1 ? BlockMaterial.Wood : BlockMaterial.Stone); Set(Width - 3, y, variant == 2 ? BlockMaterial.Wood : BlockMaterial.Stone); }
                 }
                 // This visits the steps whose row 3 * step + 1 falls inside this floor. Floor 0
                 // uses steps 0..4 (rows 1..13), and floor 1 starts at step 5 (row 16).
@@ -259,10 +259,10 @@ namespace Syvotix
                     // Supports in the top six rows still get stone but are kept out of spawn,
                     // anchors and route length.
                     var support = SupportForStep(step, firstSegment); if (support.y < Height - ReservedTopRows) supports.Add(support); else reserved.Add(support);
-                    for (int x = support.x; x < support.x + 3; x++) Set(x, support.y, BlockMaterial.StoneBrick);
+                    for (int x = support.x; x < support.x + 3; x++) Set(x, support.y, BlockMaterial.StoneMasonry);
                     // Every fourth step adds side ledges marked as needing support, so they can
                     // collapse.
-                    if (step % 4 == 1) { for (int x = 3; x < 6; x++) Set(x, support.y, BlockMaterial.BrokenPlatform, true); for (int x = 25; x < 29; x++) Set(x, support.y, variant == 3 ? BlockMaterial.Crates : BlockMaterial.BrokenPlatform, true); }
+                    if (step % 4 == 1) { for (int x = 3; x < 6; x++) Set(x, support.y, BlockMaterial.Wood, true); for (int x = 25; x < 29; x++) Set(x, support.y, variant == 3 ? BlockMaterial.Wood : BlockMaterial.Wood, true); }
                 }
                 // Skeletons stand on the steps nearest 7 and 12 rows into the floor.
                 var skeleton = SupportForStep((segment * SegmentHeight + 7) / 3, firstSegment); var skeleton2 = SupportForStep((segment * SegmentHeight + 12) / 3, firstSegment);
@@ -274,7 +274,7 @@ namespace Syvotix
             }
             // Only the very first window gets a ground row; later windows inherit floors from the
             // snapshot.
-            for (int x = 0; firstSegment == 0 && x < Width; x++) Set(x, 0, BlockMaterial.StoneBrick);
+            for (int x = 0; firstSegment == 0 && x < Width; x++) Set(x, 0, BlockMaterial.StoneMasonry);
             layout.LightingZones.Add(new LevelLightingZone { Position = Vector2.zero, Size = new Vector2(Width, Height), Ambient = .27f });
             // supports[0] is the lowest stair in the window, so the spawn point is on solid stone.
             var first = supports[0]; layout.Spawn = new Vector2(first.x + 1.5f, first.y + 1.625f); layout.Exit = new Vector2(16, Height - 4);
@@ -291,7 +291,7 @@ namespace Syvotix
         public static WorldSnapshot InitialSnapshot(EndlessCastleWorldPlan plan)
         {
             var cells = new CellState[Width * Height]; var foundations = new List<int>();
-            for (int i = 0; i < cells.Length; i++) { var material = plan.Layout.Blocks[i]; cells[i] = new CellState { material = material, health = BlockMaterials.Health(material), requiresSupport = plan.Layout.RequiresSupport[i] }; if (material == BlockMaterial.StoneBrick) foundations.Add(i); }
+            for (int i = 0; i < cells.Length; i++) { var material = plan.Layout.Blocks[i]; cells[i] = new CellState { material = material, health = BlockMaterials.Health(material), requiresSupport = plan.Layout.RequiresSupport[i] }; if (material == BlockMaterial.StoneMasonry) foundations.Add(i); }
             return new WorldSnapshot { width = Width, height = Height, cells = cells, foundations = foundations.ToArray(), nextEntityId = 1, pendingCollapses = Array.Empty<PendingCollapseState>(), debris = Array.Empty<DebrisState>(), barrels = Array.Empty<BarrelState>() };
         }
         public static WorldSnapshot ShiftSnapshot(WorldSnapshot source, EndlessCastleWorldPlan replacement, int distance)
@@ -301,7 +301,7 @@ namespace Syvotix
             Array.Copy(source.cells, distance * Width, target.cells, 0, keep * Width);
             // The set merges shifted old foundations with every stone cell in the new plan,
             // keeping each index once.
-            var foundations = new HashSet<int>(); foreach (var f in source.foundations ?? Array.Empty<int>()) if (f >= distance * Width && f < Width * Height) foundations.Add(f - distance * Width); for (int i = 0; i < target.cells.Length; i++) if (target.cells[i].material == BlockMaterial.StoneBrick) foundations.Add(i);
+            var foundations = new HashSet<int>(); foreach (var f in source.foundations ?? Array.Empty<int>()) if (f >= distance * Width && f < Width * Height) foundations.Add(f - distance * Width); for (int i = 0; i < target.cells.Length; i++) if (target.cells[i].material == BlockMaterial.StoneMasonry) foundations.Add(i);
             target.foundations = new int[foundations.Count]; foundations.CopyTo(target.foundations); target.nextEntityId = source.nextEntityId;
             // A collapse keeps only seeds that survive the shift; it is dropped when none remain.
             var pending = new List<PendingCollapseState>(); foreach (var item in source.pendingCollapses ?? Array.Empty<PendingCollapseState>()) { var seeds = new List<int>(); foreach (var s in item.seeds ?? Array.Empty<int>()) if (s >= distance * Width && s < Width * Height) seeds.Add(s - distance * Width); if (seeds.Count > 0) pending.Add(new PendingCollapseState { seeds = seeds.ToArray(), remaining = item.remaining, impulse = item.impulse, center = item.center + Vector2.down * distance }); } target.pendingCollapses = pending.ToArray();

@@ -97,7 +97,7 @@ public sealed class EndlessCastleWorldReward : MonoBehaviour
     {
         RunId = runId; SpawnId = spawn.SpawnId; Segment = spawn.Segment;
         // Chests give one coin, and every other spawn kind gives two.
-        Coins = spawn.Kind == EndlessCastleWorldKind.Chest ? 1 : 2;
+        Coins = spawn.Kind == EndlessCastleEnemyKind.Chest ? 1 : 2;
         Claimed = false;
     }
     public bool TryClaim()

@@ -40,7 +40,7 @@ namespace Syvotix
                     // accepted.
                     if(!CatalogEquipmentProfiles.TryGet(e.Definition.CatalogId,out var profile)||profile.Kind!=e.Definition.Kind)return false;
                     expected=profile.Seats;
-                }else if(e.Definition.Kind!=SharedEquipmentKind.Mech&&e.Definition.Kind!=SharedEquipmentKind.Exosuit)return false;else expected=1;
+                }else if(e.Definition.Kind!=SharedEquipmentKind.Car&&e.Definition.Kind!=SharedEquipmentKind.Exosuit)return false;else expected=1;
                 if(e.State.Occupants.Length!=expected)return false;
                 // An actor may occupy only one seat across all equipment. Empty seats are null or
                 // empty strings.

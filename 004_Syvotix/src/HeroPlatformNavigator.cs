@@ -209,9 +209,9 @@ public sealed class HeroPlatformNavigator : System.IDisposable {
         Vector2 target = Center(to), obstacle = default; float nearest = float.PositiveInfinity;
         for (int y = to.y; y <= Mathf.FloorToInt(target.y + Size.y * .5f - .04f); y++) {
             BlockMaterial material = world.GetMaterial(to.x, y);
-            if (material == BlockMaterial.Air) continue;
-            // Liquid or blocks with no health cannot be breached, so the whole move is rejected.
-            if (material == BlockMaterial.Liquid || BlockMaterials.Health(material) <= 0f) return false;
+            if (material == BlockMaterial.Empty) continue;
+            // Blocks with no health cannot be breached, so the whole move is rejected.
+            if (BlockMaterials.Health(material) <= 0f) return false;
             Vector2 candidate = new Vector2(to.x + .5f, y + .5f);
             float distance = (candidate - Center(from)).sqrMagnitude;
             if (distance < nearest) { obstacle = candidate; nearest = distance; }

@@ -21,9 +21,9 @@ namespace Syvotix
     /// </summary>
     public string RatingTable=>Mode==LocalMatchMode.FreeForAll?(Training?"training-ffa":"human-ffa"):(Training?"training-team":"human-team");
     public bool Valid()=>Guid.TryParseExact(MatchId,"N",out _)&&CampaignCatalog.PlayableLevelIds.Contains(MapKey)&&
-        Mode is LocalMatchMode.SoloVsLevel or LocalMatchMode.FreeForAll&&
+        Mode is LocalMatchMode.HeroesVersusAi or LocalMatchMode.FreeForAll&&
         Enum.IsDefined(typeof(MvpDifficulty),Difficulty)&&MapRevision>=0&&MapHash != null&&MapHash.Length==64&&
-        MapHash.All(c=>c is >= '0' and <= '9' or >= 'a' and <= 'f')&&(SupplyDrops&~(LocalSupplyDrops.Fish|LocalSupplyDrops.Can|LocalSupplyDrops.Ether|LocalSupplyDrops.Medikit))==0&&
+        MapHash.All(c=>c is >= '0' and <= '9' or >= 'a' and <= 'f')&&(SupplyDrops&~(LocalSupplyDrops.Weapons|LocalSupplyDrops.Equipment|LocalSupplyDrops.Transport))==0&&
         (!Standard||(!FriendlyFire&&string.IsNullOrEmpty(CustomMapId)&&SupplyDrops==0))&&
         Seconds>=0&&float.IsFinite(Seconds)&&Seats!=null&&Seats.Length is >=2 and <=4&&Seats.All(s=>s!=null&&
         !string.IsNullOrEmpty(s.ProfileId)&&Guid.TryParseExact(s.ProfileId,"N",out _)&&!string.IsNullOrEmpty(s.Name)&&s.Name==LocalPartySeat.SanitizeName(s.Name)&&

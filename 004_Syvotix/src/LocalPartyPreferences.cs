@@ -19,15 +19,15 @@ namespace Syvotix
     /// 600, any other duration 180.
     /// </summary>
     public float DurationSeconds=>Mode==LocalMatchMode.EndlessCastle||Duration==LocalRoundDuration.Infinite?0:Duration==LocalRoundDuration.TenMinutes?600:180;
-    public bool Competitive=>Mode is LocalMatchMode.SoloVsLevel or LocalMatchMode.FreeForAll;
+    public bool Competitive=>Mode is LocalMatchMode.HeroesVersusAi or LocalMatchMode.FreeForAll;
     public LocalMatchSettings Clone ()=>new(){Mode=Mode,Duration=Duration,Difficulty=Difficulty,FriendlyFire=FriendlyFire,SupplyDrops=SupplyDrops,
         MapKey=MapKey,CustomMapId=CustomMapId};
     /// <summary>
     /// Loaded JSON can carry enum values outside their definitions, so each enum is checked, and
-    /// supply drops may only hold the four known flags.
+    /// supply drops may only hold the three known flags.
     /// </summary>
     public bool Valid ()=>Enum.IsDefined(typeof(LocalMatchMode),Mode)&&Enum.IsDefined(typeof(LocalRoundDuration),Duration)&&
-        Enum.IsDefined(typeof(MvpDifficulty),Difficulty)&&(SupplyDrops&~(LocalSupplyDrops.Fish|LocalSupplyDrops.Can|LocalSupplyDrops.Ether|LocalSupplyDrops.Medikit))==0&&
+        Enum.IsDefined(typeof(MvpDifficulty),Difficulty)&&(SupplyDrops&~(LocalSupplyDrops.Weapons|LocalSupplyDrops.Equipment|LocalSupplyDrops.Transport))==0&&
         !string.IsNullOrWhiteSpace(MapKey)&&MapKey.Length<=40&&(CustomMapId==null||CustomMapId.Length<=80);
 }
 [Serializable] public sealed class LocalPartySeat

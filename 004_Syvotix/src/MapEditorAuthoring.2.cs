@@ -73,7 +73,7 @@ namespace Syvotix{public static class MapEditorAuthoring{public const float Maxi
  /// (2,0) with size (1,2) test x 1..2 and y 0..1.
  /// </summary>
  public static bool ClearActor(LevelLayout l,Vector2 feet,Vector2 size){if(!float.IsFinite(feet.x)||!float.IsFinite(feet.y)||feet.x-size.x*.5f<0||feet.x+size.x*.5f>l.Width||feet.y<0||feet.y+size.y>l.Height)return false;
-  for(int y=Mathf.FloorToInt(feet.y+.025f);y<=Mathf.FloorToInt(feet.y+size.y-.025f);y++)for(int x=Mathf.FloorToInt(feet.x-size.x*.5f+.025f);x<=Mathf.FloorToInt(feet.x+size.x*.5f-.025f);x++)if(l.At(x,y)!=BlockMaterial.None)return false;return true;}
+  for(int y=Mathf.FloorToInt(feet.y+.025f);y<=Mathf.FloorToInt(feet.y+size.y-.025f);y++)for(int x=Mathf.FloorToInt(feet.x-size.x*.5f+.025f);x<=Mathf.FloorToInt(feet.x+size.x*.5f-.025f);x++)if(l.At(x,y)!=BlockMaterial.Empty)return false;return true;}
  public static void Validate(MapEditorDocument doc,List<MapEditorIssue> issues)
   {void I(string code,string ru,Vector2? p=null)=>issues.Add(new MapEditorIssue{Error=true,Code=code,MessageRu=ru,MessageEn=ru,Position=p??Vector2.zero,HasPosition=p.HasValue});
    var cells=new HashSet<Vector2Int>();
@@ -139,14 +139,14 @@ namespace Syvotix{public static class MapEditorAuthoring{public const float Maxi
    var objects=Objects(doc).Where(e=>selected.Objects.Contains(e.Key)).ToArray();
    // A destination inside the selection counts as free because that cell is vacated in the clear
    // pass below.
-   foreach(var c in cells){var n=c.Point+delta;if(n.x<0||n.y<0||n.x>=l.Width||n.y>=l.Height||!selected.Cells.Contains(n)&&l.At(n.x,n.y)!=BlockMaterial.None)
+   foreach(var c in cells){var n=c.Point+delta;if(n.x<0||n.y<0||n.x>=l.Width||n.y>=l.Height||!selected.Cells.Contains(n)&&l.At(n.x,n.y)!=BlockMaterial.Empty)
 {error="Группа пересекает занятые клетки или границу карты.";return false;}}
    foreach(var e in objects){var b=e.Bounds;b.center+=(Vector3)(Vector2)delta;if(b.min.x<0||b.min.y<0||b.max.x>l.Width||b.max.y>l.Height)
 {error="Объект группы выходит за карту: "+e.Name;return false;}}
    // All source cells are emptied before any destination is written. When the group overlaps its
    // own shifted footprint, a per-cell move would erase cells not yet copied. For example, cells
    // x=3 and x=4 moved by +1 would see x=4 overwritten before it was read.
-   foreach(var c in cells){int s=c.Point.y*l.Width+c.Point.x;l.Blocks[s]=BlockMaterial.None;l.RequiresSupport[s]=false;metadata.Remove(c.Point);}
+   foreach(var c in cells){int s=c.Point.y*l.Width+c.Point.x;l.Blocks[s]=BlockMaterial.Empty;l.RequiresSupport[s]=false;metadata.Remove(c.Point);}
    foreach(var c in cells){var n=c.Point+delta;int i=n.y*l.Width+n.x;l.Blocks[i]=c.Material;l.RequiresSupport[i]=c.Support;if(c.Property!=null)metadata[n]=new MapEditorCellProperties{X=n.x,Y=n.y,Palette=c.Property.Palette,Health=c.Property.Health};}
    doc.CellProperties=metadata.Values.ToArray();
    // Anchors on moved cells travel with them. Distinct collapses anchors that land on the same
@@ -172,7 +172,7 @@ namespace Syvotix{public static class MapEditorAuthoring{public const float Maxi
      metadata.TryGetValue(c,out var old);
      var material=type??doc.Layout.Blocks[i];
      // Clearing a cell also drops its support flag and properties.
-     if(material==BlockMaterial.None){doc.Layout.Blocks[i]=material;doc.Layout.RequiresSupport[i]=false;metadata.Remove(c);continue;}
+     if(material==BlockMaterial.Empty){doc.Layout.Blocks[i]=material;doc.Layout.RequiresSupport[i]=false;metadata.Remove(c);continue;}
      var pal=palette??old?.Palette??0;
      var hp=health??old?.Health??0;
      if(!MapEditorPalettes.Allowed(material,pal)){error="Палитра не разрешена для материала.";return false;}
@@ -204,7 +204,7 @@ namespace Syvotix{public static class MapEditorAuthoring{public const float Maxi
    var mandatory=removed.FirstOrDefault(e=>e.Mandatory);if(mandatory!=null){p.Error="Сначала переместите обязательную цель: "+mandatory.Name;return p;}
    p.RemovedObjects=removed.Select(e=>e.Key).ToArray();
    // Counts only non-empty blocks beyond the new edges, for the confirmation message.
-   for(int y=0;y<doc.Layout.Height;y++)for(int x=0;x<doc.Layout.Width;x++)if((x>=width||y>=height)&&doc.Layout.At(x,y)!=BlockMaterial.None)p.RemovedCells++;
+   for(int y=0;y<doc.Layout.Height;y++)for(int x=0;x<doc.Layout.Width;x++)if((x>=width||y>=height)&&doc.Layout.At(x,y)!=BlockMaterial.Empty)p.RemovedCells++;
    return p;}
  public static bool Resize(MapEditorDocument doc,int width,int height,bool confirmed,out string error)
   {var preview=PreviewResize(doc,width,height);error=preview.Error;if(!preview.Allowed)return false;

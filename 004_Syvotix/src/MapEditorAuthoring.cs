@@ -83,7 +83,7 @@ public static class MapEditorPalettes
     /// Palette 0 is the base variant, 1 and any other index pick the two alternatives; gel
     /// materials get their own names.
     /// </summary>
-    public static string Name(BlockMaterial material,int palette)=>material==BlockMaterial.PlantSyntheticGel
+    public static string Name(BlockMaterial material,int palette)=>material==BlockMaterial.Leaves
         ?palette==1?"Тёмно-зелёная":palette==0?"Зелёная":"Оливковая"
         :palette==1?"Тёплая":palette==0?"Исходная":"Холодная";
     public static bool Allowed(BlockMaterial material,int palette)=>BlockMaterials.AllowedPalette(material,palette);

@@ -373,7 +373,7 @@ public sealed class MapEditorController : MonoBehaviour
                 if (GUI.Button(new Rect(x, y, w, 30), Text("Применить цвет / прочность", "Apply palette / health"), button)) ApplySelection(null, true); y += 36;
                 if (GUI.Button(new Rect(x, y, w, 30), Text("Сменить материал блоков", "Change selected cell material"), button)) ApplySelection(material, false); y += 36;
                 if (GUI.Button(new Rect(x, y, w, 30), Text("Заполнить область", "Fill rectangle"), button)) FillSelection(); y += 36;
-                if (GUI.Button(new Rect(x, y, w, 30), Text("Очистить выбранные блоки", "Erase selected cells"), button)) ApplySelection(BlockMaterial.Air, false); y += 36;
+                if (GUI.Button(new Rect(x, y, w, 30), Text("Очистить выбранные блоки", "Erase selected cells"), button)) ApplySelection(BlockMaterial.Empty, false); y += 36;
                 if (GUI.Button(new Rect(x, y, w, 30), Text("Удалить выбранные объекты", "Delete selected objects"), button))
                     ApplyAuthoring(d => { MapEditorAuthoring.DeleteObjects(d, selection.Objects); return selection.Objects.Count > 0; }); y += 36;
                 foreach (var entry in MapEditorAuthoring.Objects(document).Where(e => selection.Objects.Contains(e.Key)).Take(3))
@@ -522,7 +522,7 @@ public sealed class MapEditorController : MonoBehaviour
                 var object_ = MapEditorAuthoring.Objects(document).Where(o => o.Bounds.Contains(world) || Vector2.Distance(o.Position, world) * zoom < 18).OrderBy(o => Vector2.Distance(o.Bounds.center, world)).FirstOrDefault();
                 // Ctrl toggles membership instead of starting a drag. Air cells can't be added
                 // this way.
-                if (e.control) { if (object_ != null) selection.ToggleObject(object_.Key); else if (document.Layout.At(cell.x, cell.y) != BlockMaterial.Air) selection.ToggleCell(cell); e.Use(); return true; }
+                if (e.control) { if (object_ != null) selection.ToggleObject(object_.Key); else if (document.Layout.At(cell.x, cell.y) != BlockMaterial.Empty) selection.ToggleCell(cell); e.Use(); return true; }
                 if (selection.Cells.Contains(cell) || (object_ != null && selection.Objects.Contains(object_.Key))) { moving = true; moveStart = cell; moveDelta = Vector2Int.zero; }
                 else { selecting = true; selectionStart = selectionEnd = cell; selectionAdd = e.shift; }
             }
@@ -888,10 +888,10 @@ public sealed class MapEditorController : MonoBehaviour
             for (int y = bottom; y <= oldTop; y++) for (int x = left; x <= right; x++)
                 {
                     var material = layout.At(x, y);
-                    if (material == BlockMaterial.Air) continue;
-                    bool exposed = layout.At(x, y + 1) == BlockMaterial.Air;
-                    int mask = (exposed ? 1 : 0) | (layout.At(x + 1, y) == BlockMaterial.Air ? 2 : 0)
-                        | (layout.At(x, y - 1) == BlockMaterial.Air ? 4 : 0) | (layout.At(x - 1, y) == BlockMaterial.Air ? 8 : 0);
+                    if (material == BlockMaterial.Empty) continue;
+                    bool exposed = layout.At(x, y + 1) == BlockMaterial.Empty;
+                    int mask = (exposed ? 1 : 0) | (layout.At(x + 1, y) == BlockMaterial.Empty ? 2 : 0)
+                        | (layout.At(x, y - 1) == BlockMaterial.Empty ? 4 : 0) | (layout.At(x - 1, y) == BlockMaterial.Empty ? 8 : 0);
                     // (x + y) & 3 picks one of four tile variants from position, so the same cell
                     // always shows the same variant.
                     var tile = WorldVisuals.Tile(material, 0, exposed, (x + y) & 3, mask); var r = tile.textureRect; var t = tile.texture;
@@ -979,7 +979,7 @@ public sealed class MapEditorController : MonoBehaviour
             {
                 // Erase writes Air with no support, palette 0 and health 0. Cells the history
                 // refuses are skipped without touching the preview.
-                if (!history.PaintProperties(x, y, erase ? BlockMaterial.Air : material, !erase && support, erase ? 0 : palette, erase ? 0 : Mathf.Max(0, SelectedHealth))) continue;
+                if (!history.PaintProperties(x, y, erase ? BlockMaterial.Empty : material, !erase && support, erase ? 0 : palette, erase ? 0 : Mathf.Max(0, SelectedHealth))) continue;
                 overview.SetPixel(x, y, MapEditorPalettes.CellColor(document, x, y)); textureDirty = true;
             }
         issues.Clear();
@@ -1074,7 +1074,7 @@ public sealed class MapEditorController : MonoBehaviour
     /// Lists every known enum value except Air, in enum order.
     /// </summary>
     public static BlockMaterial[] AvailableMaterials => Enum.GetValues(typeof(BlockMaterial)).Cast<BlockMaterial>()
-        .Where(m => m != BlockMaterial.Air && BlockMaterials.IsKnown(m)).ToArray();
+        .Where(m => m != BlockMaterial.Empty && BlockMaterials.IsKnown(m)).ToArray();
     void DrawWorkspaceToolbar()
     {
         float x = 14, w = GuiWidth - 28;

@@ -192,7 +192,7 @@ namespace Syvotix {
                     // A row qualifies when the tile below is not empty and a body fits at the
                     // column centre; with equal distance the lower row wins, because the test is
                     // strictly less.
-                    if (layout.At(x, y - 1) != LevelTile.Empty && MapEditorValidation.ClearBody(layout, x + 0.5f, y, false) && Math.Abs(y - oldY) < distance) {
+                    if (layout.At(x, y - 1) != Syvotix.World.BlockMaterial.Empty && MapEditorValidation.ClearBody(layout, x + 0.5f, y, false) && Math.Abs(y - oldY) < distance) {
                         nearest = y; distance = Math.Abs(y - oldY);
                     }
                 }
@@ -208,7 +208,7 @@ namespace Syvotix {
         }
     }
 
-    public static class MapEditorGeographySafety {
+    public static partial class MapEditorGeographySafety {
         /// <summary>
         /// Throws ArgumentException with a user-facing message for the first broken or
         /// out-of-bounds definition; the cell checks below depend on stops, cells and travel being

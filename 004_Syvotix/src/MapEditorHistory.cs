@@ -125,7 +125,7 @@ namespace Syvotix
             if (!BlockMaterials.IsKnown(material)) throw new ArgumentOutOfRangeException(nameof(material));
             // Support is forced off for Empty and Interactable cells, whatever the caller asked
             // for.
-            support = support && material != BlockMaterial.Empty && material != BlockMaterial.Interactable;
+            support = support && material != BlockMaterial.Empty && material != BlockMaterial.Bedrock;
             int index = y * layout.Width + x;
             // Painting a cell with the value it already has returns false without opening a
             // stroke.
@@ -165,7 +165,7 @@ namespace Syvotix
                 Palette = material == BlockMaterial.Empty ? 0 : palette,
                 Health = BlockMaterials.Health(material) > 0 ? health : 0f
             };
-            support = support && material != BlockMaterial.Empty && material != BlockMaterial.Interactable;
+            support = support && material != BlockMaterial.Empty && material != BlockMaterial.Bedrock;
             // When the new properties are all zero, the cell counts as unchanged only if it had no
             // property record before.
             if (layout.Blocks[index] == material && layout.RequiresSupport[index] == support &&

@@ -51,7 +51,7 @@ namespace Syvotix
                 {
                     // Row 0 is the indestructible base. The row at Height - 2 is a wooden ceiling,
                     // and the top row is a wooden roof.
-                    for (int x = 0; x < m.Width; x++) { Put(x, 0, BlockMaterial.Indestructible); Put(x, m.Height - 2, BlockMaterial.Wood); }
+                    for (int x = 0; x < m.Width; x++) { Put(x, 0, BlockMaterial.ReinforcedConcrete); Put(x, m.Height - 2, BlockMaterial.Wood); }
                     // The left wall starts at y 3, leaving rows 1 and 2 open as a doorway on that
                     // side.
                     for (int y = 1; y < m.Height - 2; y++) { if (y > 2) Put(0, y, wall); Put(m.Width - 1, y, wall); }
@@ -65,26 +65,26 @@ namespace Syvotix
             House(Make("house.wood", "Дом с окнами", "house", 8, 7), BlockMaterial.Wood);
             Author(Make("shed", "Сарай с проходом", "shed", 7, 5), Put =>
             {
-                for (int x = 0; x < 7; x++) { Put(x, 0, BlockMaterial.Indestructible); Put(x, 4, BlockMaterial.Wood); }
+                for (int x = 0; x < 7; x++) { Put(x, 0, BlockMaterial.ReinforcedConcrete); Put(x, 4, BlockMaterial.Wood); }
                 for (int y = 1; y < 4; y++) { if (y > 2) Put(0, y, BlockMaterial.Wood); Put(6, y, BlockMaterial.Wood); }
             });
             Author(Make("bridge", "Мост с двумя опорами", "bridge", 12, 5), Put =>
             {
                 for (int x = 0; x < 12; x++) Put(x, 4, BlockMaterial.Wood);
-                for (int y = 0; y < 4; y++) { Put(0, y, BlockMaterial.Indestructible); Put(1, y, BlockMaterial.Indestructible); Put(10, y, BlockMaterial.Indestructible); Put(11, y, BlockMaterial.Indestructible); }
+                for (int y = 0; y < 4; y++) { Put(0, y, BlockMaterial.ReinforcedConcrete); Put(1, y, BlockMaterial.ReinforcedConcrete); Put(10, y, BlockMaterial.ReinforcedConcrete); Put(11, y, BlockMaterial.ReinforcedConcrete); }
             });
             Author(Make("floor", "Этаж с дверным проходом", "floor", 10, 6), Put =>
             {
-                for (int x = 0; x < 10; x++) { Put(x, 0, BlockMaterial.Indestructible); Put(x, 5, BlockMaterial.Wood); }
-                for (int y = 1; y < 5; y++) { if (y > 2) Put(0, y, BlockMaterial.Indestructible); Put(9, y, y == 3 ? BlockMaterial.Glass : BlockMaterial.Indestructible); }
+                for (int x = 0; x < 10; x++) { Put(x, 0, BlockMaterial.ReinforcedConcrete); Put(x, 5, BlockMaterial.Wood); }
+                for (int y = 1; y < 5; y++) { if (y > 2) Put(0, y, BlockMaterial.ReinforcedConcrete); Put(9, y, y == 3 ? BlockMaterial.Glass : BlockMaterial.ReinforcedConcrete); }
                 Put(5, 1, BlockMaterial.Wood);
             });
             Author(Make("stairs", "Поддерживаемая лестница", "stairs", 8, 8), Put =>
             { for (int x = 0; x < 8; x++) for (int y = 0; y <= x; y++) Put(x, y, BlockMaterial.Wood); });
             Author(Make("tower", "Каменная башня с лестницами", "tower", 9, 15), Put =>
             {
-                for (int x = 0; x < 9; x++) Put(x, 0, BlockMaterial.Indestructible);
-                for (int y = 1; y < 15; y++) { Put(0, y, BlockMaterial.Indestructible); Put(8, y, BlockMaterial.Indestructible); }
+                for (int x = 0; x < 9; x++) Put(x, 0, BlockMaterial.ReinforcedConcrete);
+                for (int y = 1; y < 15; y++) { Put(0, y, BlockMaterial.ReinforcedConcrete); Put(8, y, BlockMaterial.ReinforcedConcrete); }
                 // Wooden floors sit at y 4, 8 and 12. Each leaves one gap, at x 6 for y 4 and 12
                 // and at x 2 for y 8, for the stairs to pass through.
                 for (int y = 4; y < 15; y += 4)
@@ -99,8 +99,8 @@ namespace Syvotix
                             Put(floor % 8 == 0 ? step + 1 : 7 - step, floor + rise, BlockMaterial.Wood);
             });
             Author(Make("tunnel", "Тоннель с укреплёнными стенками", "tunnel", 12, 7), Put =>
-            { for (int x = 0; x < 12; x++) { Put(x, 0, BlockMaterial.Indestructible); Put(x, 6, BlockMaterial.Indestructible); }
-              for (int y = 1; y < 6; y++) { Put(0, y, BlockMaterial.Indestructible); Put(11, y, BlockMaterial.Indestructible); } });
+            { for (int x = 0; x < 12; x++) { Put(x, 0, BlockMaterial.ReinforcedConcrete); Put(x, 6, BlockMaterial.ReinforcedConcrete); }
+              for (int y = 1; y < 6; y++) { Put(0, y, BlockMaterial.ReinforcedConcrete); Put(11, y, BlockMaterial.ReinforcedConcrete); } });
             Author(Make("gantry", "Металлическая площадка", "industrial", 10, 7), Put =>
             { for (int x = 0; x < 10; x++) Put(x, 6, BlockMaterial.Metal); for (int y = 0; y < 6; y++) { Put(0, y, BlockMaterial.Metal); Put(9, y, BlockMaterial.Metal); } });
             return result;

@@ -29,7 +29,7 @@ namespace Syvotix
 }
 [Serializable] public sealed class MapEditorModulePlacement { public string Id, ModuleId, SnapshotHash; public int ModuleVersion, X, Y, GroundY, FoundationDepth; public string[] ObjectIds = Array.Empty<string>(), ObjectKeys = Array.Empty<string>(); }
 
-public static class MapEditorModules
+public static partial class MapEditorModules
 {
     public static MapEditorModuleSnapshot Clone(MapEditorModuleSnapshot source) => source == null ? null : JsonUtility.FromJson<MapEditorModuleSnapshot>(JsonUtility.ToJson(source));
     /// <summary>
@@ -62,7 +62,7 @@ public static class MapEditorModules
             // JsonUtility can materialize null. Structural number checks are
             // necessary but not sufficient; a module with neither cells nor
             // objects is an empty style brush, not an authored portable file.
-            if (c == null || c.X < 0 || c.Y < 0 || c.X >= module.Width || c.Y >= module.Height || !cells.Add(new Vector2Int(c.X, c.Y)) || !Material(c.MaterialId, out var m) || c.Palette < 0 || c.Palette >= 3 || !MapEditorPalettes.Allowed(m, c.Palette) || !MapEditorAuthoring.ValidHealth(c.Health) || (m == BlockMaterial.Ground ? c.Health != 0f || c.RequiresSupport : BlockMaterials.Health(m) <= 0f)) return Fail(out error, "Неизвестный материал, повтор клетки или неверные HP/опоры.");
+            if (c == null || c.X < 0 || c.Y < 0 || c.X >= module.Width || c.Y >= module.Height || !cells.Add(new Vector2Int(c.X, c.Y)) || !Material(c.MaterialId, out var m) || c.Palette < 0 || c.Palette >= 3 || !MapEditorPalettes.Allowed(m, c.Palette) || !MapEditorAuthoring.ValidHealth(c.Health) || (m == BlockMaterial.Bedrock ? c.Health != 0f || c.RequiresSupport : BlockMaterials.Health(m) <= 0f)) return Fail(out error, "Неизвестный материал, повтор клетки или неверные HP/опоры.");
         }
         var ids = new HashSet<string>(StringComparer.Ordinal);
         foreach (var o in module.Objects)
@@ -107,14 +107,14 @@ public static class MapEditorModuleInsertion
         // The object budget counts existing objects plus every module object, lights included.
         if ((document.ModulePlacements?.Length ?? 0) >= 1024 || MapEditorAuthoring.Objects(document).Count() + module.Objects.Length > 4096) return Fail(out error, "Превышен бюджет объектов / экземпляров карты.");
         // Empty cells are not overwritten, so only blocks/markers need overlap checks.
-        var added = new HashSet<int>(); bool Solid(int x, int y) => x >= 0 && y >= 0 && x < l.Width && y < l.Height && (added.Contains(y*l.Width+x) || l.At(x,y) != BlockMaterial.None);
+        var added = new HashSet<int>(); bool Solid(int x, int y) => x >= 0 && y >= 0 && x < l.Width && y < l.Height && (added.Contains(y*l.Width+x) || l.At(x,y) != BlockMaterial.Empty);
         var existing = MapEditorAuthoring.Objects(document).ToArray();
         foreach (var c in module.Cells)
         {
             int x = c.X + origin.x, y = c.Y + origin.y, index = y*l.Width+x;
             // Any non-empty existing cell rejects the insert; nothing is replaced or merged, so
             // the transaction is all-or-nothing over the footprint.
-            if (l.At(x, y) != BlockMaterial.None) return Fail(out error, "Блоки пересекают существующую материю. Вставка ничего не заменяет.");
+            if (l.At(x, y) != BlockMaterial.Empty) return Fail(out error, "Блоки пересекают существующую материю. Вставка ничего не заменяет.");
             // A 0.98 box centred on the cell keeps objects that only touch a cell edge from
             // counting as overlaps.
             var b=new Bounds(new Vector2(x+.5f,y+.5f),new Vector2(.98f,.98f));
@@ -134,7 +134,7 @@ public static class MapEditorModuleInsertion
                 // A neighbour already in the layout roots the component if it is Ground or does
                 // not itself need support; row 0 always roots. Added cells never root each other,
                 // so a module must touch bearing geometry.
-                if(y0==0 || (!added.Contains(n) && (l.At(x0,y0)==BlockMaterial.Ground || !l.RequiresSupport[n]))) rooted=true;
+                if(y0==0 || (!added.Contains(n) && (l.At(x0,y0)==BlockMaterial.Bedrock || !l.RequiresSupport[n]))) rooted=true;
                 foreach(var o in new[]{Vector2Int.left,Vector2Int.right,Vector2Int.up,Vector2Int.down}){int nx=x0+o.x,ny=y0+o.y,id=ny*l.Width+nx;if(Solid(nx,ny)&&ground.Add(id))q.Enqueue(id);}}
             if(!rooted) return Fail(out error, "Нет связи с опорой. Поставьте основание на землю или свяжите пролёт с опорами.");
         }

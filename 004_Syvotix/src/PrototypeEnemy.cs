@@ -58,7 +58,7 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
     public bool Shooter{get;private set;}
     public int Facing=>direction;
     public bool UsesHumanoidItems=>AlphaDefinition==null
-        ?Archetype==EnemyArchetype.Chaser||Archetype==EnemyArchetype.GuardShooter||Archetype==EnemyArchetype.CardboardCommando||Archetype==EnemyArchetype.AshNinja
+        ?Archetype==EnemyArchetype.GuardBrawler||Archetype==EnemyArchetype.GuardShooter||Archetype==EnemyArchetype.CardboardCommando||Archetype==EnemyArchetype.AshNinja
         :AlphaDefinition.CanUseItems;
     public EnemyArchetype Archetype{get;private set;}
     public float ArmorRemaining{get;private set;}
@@ -93,13 +93,13 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
         if(definition!=null&&definition.Pattern==EnemyAttackPattern.Fuse){preparing=false;nextAttack=Time.time+.5f;}
         base.TakeDamage(damage);
     }
-    public void Initialize(PrototypeGameSession game,bool shooter=false){Initialize(game,shooter?EnemyArchetype.GuardShooter:EnemyArchetype.Chaser);}
+    public void Initialize(PrototypeGameSession game,bool shooter=false){Initialize(game,shooter?EnemyArchetype.GuardShooter:EnemyArchetype.GuardBrawler);}
     public void Initialize(PrototypeGameSession game,AlphaActorDefinition profile){AlphaDefinition=profile;Initialize(game,profile.BaseArchetype);}
     public void Initialize(PrototypeGameSession game,EnemyArchetype archetype){
         Archetype=archetype;definition=AlphaDefinition?.EnemyProfile()??RuntimeEnemyArchetypes.Get(archetype);session=game;Shooter=definition.Shooter;Health=definition.Health;
         ArmorRemaining=AlphaDefinition==null?(archetype==EnemyArchetype.ArmoredTurtle?40:archetype==EnemyArchetype.Bruiser?120:0):AlphaDefinition.Armor;
         difficultyProfile=game.EffectiveDifficultyProfile;attackInterval=difficultyProfile.AttackInterval;
-        telegraphDuration=archetype==EnemyArchetype.Chaser||archetype==EnemyArchetype.GuardShooter?difficultyProfile.GuardTelegraph:definition.Windup*difficultyProfile.WindupMultiplier;
+        telegraphDuration=archetype==EnemyArchetype.GuardBrawler||archetype==EnemyArchetype.GuardShooter?difficultyProfile.GuardTelegraph:definition.Windup*difficultyProfile.WindupMultiplier;
         // The helper motion component and every renderer except the torso are removed, so only the
         // sprites built below remain.
         CreateBody(BaseColor,definition.Size.x,definition.Size.y);var helperMotion=GetComponent<PrototypeActorMotion>();if(helperMotion){helperMotion.enabled=false;Destroy(helperMotion);}
@@ -239,7 +239,7 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
         float dt=actionClock.Step(Time.time,Time.fixedDeltaTime,Time.time<freezeUntil);CompensateActionDeadlines(actionClock.LostTime);
         // Any swap of the difficulty profile object re-derives the attack interval and telegraph,
         // so a difficulty change takes effect mid-fight.
-        var profile=session.EffectiveDifficultyProfile;if(!ReferenceEquals(profile,difficultyProfile)){difficultyProfile=profile;attackInterval=profile.AttackInterval;telegraphDuration=Archetype==EnemyArchetype.Chaser||Archetype==EnemyArchetype.GuardShooter?profile.GuardTelegraph:definition.Windup*profile.WindupMultiplier;}
+        var profile=session.EffectiveDifficultyProfile;if(!ReferenceEquals(profile,difficultyProfile)){difficultyProfile=profile;attackInterval=profile.AttackInterval;telegraphDuration=Archetype==EnemyArchetype.GuardBrawler||Archetype==EnemyArchetype.GuardShooter?profile.GuardTelegraph:definition.Windup*profile.WindupMultiplier;}
         // Falling below y = -6 counts as death.
         if(transform.position.y<-6f){Die();return;}
         // A player-controlled invader drives itself through its Participant, so none of the AI
@@ -489,7 +489,7 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
         // call throws instead of building a second body.
         if(portalCycle060!=null||Body)throw new System.InvalidOperationException("Portal body already initialized");
         portalCycle060=new PortalMonsterCycle060(kind);
-        AlphaDefinition=new AlphaActorDefinition{Id=PortalMonsterCatalog060.Id(kind),Name=kind.ToString(),SourceWorld="story-portal",Kind=AlphaActorKind.Enemy,BaseArchetype=EnemyArchetype.GuardBrawler,Width=kind==PortalMonsterKind060.ArcadeSentry?.7f:1.25f,Height=kind==PortalMonsterKind060.ArcadeSentry?1.65f:1.25f,Health=kind==PortalMonsterKind060.ArcadeSentry?36:55,Speed=0,Range=portalCycle060.Reach,Windup=portalCycle060.Windup,AttackPattern=EnemyAttackPattern.Melee};
+        AlphaDefinition=new AlphaActorDefinition{Id=PortalMonsterCatalog060.Id(kind),Name=kind.ToString(),SourceWorld="story-portal",Kind=AlphaActorKind.Enemy,BaseArchetype=EnemyArchetype.GuardBrawler,Width=kind==PortalMonsterKind060.Orchestrant?.7f:1.25f,Height=kind==PortalMonsterKind060.Orchestrant?1.65f:1.25f,Health=kind==PortalMonsterKind060.Orchestrant?36:55,Speed=0,Range=portalCycle060.Reach,Windup=portalCycle060.Windup,AttackPattern=EnemyAttackPattern.Melee};
         var profile=AlphaDefinition;
         // Clearing AlphaDefinition makes Initialize take the plain-archetype path, so it attaches
         // no AlphaActorVisual, AlphaEnemyMotor or brain. The profile is put back straight
@@ -516,7 +516,7 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
         if(portalCycle060.Phase==PortalMonsterPhase060.Search&&inReach&&offset.sqrMagnitude>.000001f)portalAim060=offset.normalized;
         bool activateShot=portalCycle060.Tick(dt,seen,inReach,locked);
         if(locked){Body.linearVelocity=new Vector2(0,Body.linearVelocity.y);return true;}
-        if(activateShot&&portalCycle060.Kind==PortalMonsterKind060.ArcadeSentry){
+        if(activateShot&&portalCycle060.Kind==PortalMonsterKind060.Orchestrant){
             PrototypeProjectile.Launch(session.World,this,FreeAim.Muzzle(Body.position,portalAim060,.85f),portalAim060*10,new Color(1,.45f,.12f),1,1.2f,false,false,0);session.PlaySfx("enemy_shoot");
         }
         if(portalCycle060.Kind==PortalMonsterKind060.IntercomHound){

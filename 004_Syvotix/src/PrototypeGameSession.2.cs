@@ -68,7 +68,7 @@ namespace Syvotix
             if (seat < 0 || seat >= 4) return Array.Empty<string>();
             IEnumerable<string> ids = HeroCatalog.Prototype.Where(h => profile.Contains(h.Id)).Select(h => h.Id);
             var run = campaignLobbyRun;
-            if (selectedMode == MvpLifeMode.Shared)
+            if (selectedMode == MvpLifeMode.Iron)
             {
                 // In shared-life mode a temporary run stands in when no saved run is open, so
                 // availability and duplicate checks still apply before a run exists.
@@ -190,7 +190,7 @@ namespace Syvotix
                 if (choice == "*" || (choice == null && seat >= LobbyPlayerCount && !ContinuingCampaignLobby))
                 {
                     var options = SelectableCampaignHeroIds(seat).Where(target.IsAvailable)
-                        .Where(hero => target.Mode != MvpLifeMode.Shared || !target.PlayerHeroIds.Where((_, index) => index != slot).Contains(hero)).ToArray();
+                        .Where(hero => target.Mode != MvpLifeMode.Iron || !target.PlayerHeroIds.Where((_, index) => index != slot).Contains(hero)).ToArray();
                     // Returning false leaves the target partly assigned. The caller works on a
                     // copy.
                     if (options.Length == 0) return false;
@@ -320,7 +320,7 @@ namespace Syvotix
             castleHero = hero; castleHumans = Mathf.Clamp(humanCount, 0, 4); castleRandomHeroes = randomTestHeroes; castleCompanions = Mathf.Clamp(companions, 0, 4 - castleHumans);
             // A seed of 0 means a time-based seed.
             castleSeed = seed == 0 ? Environment.TickCount : seed; castleRunId = runId; castleCoinsThisRun = 0;
-            Run = CreateFreshSquadRun(selectedDifficulty, MvpLifeMode.Individual, castleHumans + castleCompanions, randomTestHeroes);
+            Run = CreateFreshSquadRun(selectedDifficulty, MvpLifeMode.Campaign, castleHumans + castleCompanions, randomTestHeroes);
             if (!preserveJoinedDevices)
             {
                 if (castleHumans == 0) MvpInput.BeginExplicitPlayerDevices(); else MvpInput.ResetPlayerDevices();

@@ -399,7 +399,7 @@ namespace Syvotix
             }
 
             // Extended-life respawns
-            if (Run.Mode == MvpLifeMode.Extended && heroes.Length > 0)
+            if (Run.Mode == MvpLifeMode.Campaign && heroes.Length > 0)
             {
                 for (int i = 0; i < PlayerCount; i++)
                 {
@@ -550,7 +550,7 @@ namespace Syvotix
                 // Enum.Parse throws if the selector returns a name that is not an EnemyArchetype
                 // member.
                 SpawnEnemy(point, (EnemyArchetype)Enum.Parse(typeof(EnemyArchetype), archetype),
-                    originPoint: portal.Point);
+                    portalPoint: portal.Point);
                 spawned++;
             }
             return spawned;

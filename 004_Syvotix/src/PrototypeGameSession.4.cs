@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Syvotix.Advisor;
 using Syvotix.Audio;
-using Syvotix.Build;
 using Syvotix.Campaign;
-using Syvotix.Presentation;
 using Syvotix.Progression;
 using Syvotix.World;
 using UnityEngine;
@@ -136,9 +133,9 @@ public sealed partial class PrototypeGameSession : MonoBehaviour {
                     // The loop variable is copied so each closure captures its own bus.
                     MvpAudioBus selected=bus;
                     rows.Add(new PersonalPauseRow($"{AudioBusName(selected)}: {Mathf.RoundToInt(audio.GetBusVolume(selected)*100f)}%{(audio.IsBusMuted(selected)?Text(" · выкл.", " · muted"):"")}",
-                        ()=>audio.ToggleMute(selected),value=>audio.SetBusVolume(selected,audio.GetBusVolume(selected)+value*.1f)));
+                        ()=>audio.SetBusMuted(selected,!audio.IsBusMuted(selected)),value=>audio.SetBusVolume(selected,audio.GetBusVolume(selected)+value*.1f)));
                 }
-                rows.Add(new PersonalPauseRow(Text("Сбросить звук","Reset audio"),()=>audio.ResetMix()));
+                rows.Add(new PersonalPauseRow(Text("Сбросить звук","Reset audio"),()=>audio.ResetAudioMix()));
                 rows.Add(new PersonalPauseRow(Text("Назад","Back"),()=>SetPersonalPauseScreen(slot,PersonalPauseScreen.Settings)));
                 break;
             case PersonalPauseScreen.Language:
@@ -165,9 +162,9 @@ public sealed partial class PrototypeGameSession : MonoBehaviour {
                     rows.Add(new PersonalPauseRow($"{ControlActionName(selected)}: {(personalBindingAction[slot]==(int)selected?Text("Нажмите…","Press…"):binding)}",
                         (gamepadPauseControls||(keyboardForControls&&!fixedDuetForControls))?()=>BeginPersonalBinding(slot,selected):null));
                 }
-                if(gamepadPauseControls) rows.Add(new PersonalPauseRow(Text("Сбросить профиль этого геймпада","Reset this gamepad profile"),()=>{MvpGamepadBindings.EditingProfile=MvpDeviceProfiles.KeyFor(MvpInput.GamepadForSlot(slot));MvpGamepadBindings.ResetActiveProfile();}));
-                else if(keyboardForControls&&!fixedDuetForControls) rows.Add(new PersonalPauseRow(MvpKeyboardBindings.IsClassic?Text("Схема: стрелки / ZXC","Layout: arrows / ZXC"):"WASD + Mouse",()=>MvpKeyboardBindings.SetPreset(MvpKeyboardBindings.IsClassic?MvpControlPreset.Recommended:MvpControlPreset.Classic)));
-                else if(fixedDuetForControls&&slot==MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Primary)) rows.Add(new PersonalPauseRow(Text("Мышь левого игрока: ","Left player's mouse: ")+(MvpKeyboardBindings.IsClassic?Text("выкл.","off"):Text("вкл.","on")),()=>MvpKeyboardBindings.SetPreset(MvpKeyboardBindings.IsClassic?MvpControlPreset.Recommended:MvpControlPreset.Classic)));
+                if(gamepadPauseControls) rows.Add(new PersonalPauseRow(Text("Сбросить профиль этого геймпада","Reset this gamepad profile"),()=>{MvpGamepadBindings.EditingProfile=MvpDeviceProfiles.KeyFor(MvpInput.GamepadForSlot(slot));MvpGamepadBindings.Reset();}));
+                else if(keyboardForControls&&!fixedDuetForControls) rows.Add(new PersonalPauseRow(MvpKeyboardBindings.IsClassic?Text("Схема: стрелки / ZXC","Layout: arrows / ZXC"):"WASD + Mouse",()=>MvpKeyboardBindings.SetPreset(MvpKeyboardBindings.IsClassic?MvpControlPreset.WasdMouse:MvpControlPreset.Classic)));
+                else if(fixedDuetForControls&&slot==MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Primary)) rows.Add(new PersonalPauseRow(Text("Мышь левого игрока: ","Left player's mouse: ")+(MvpKeyboardBindings.IsClassic?Text("выкл.","off"):Text("вкл.","on")),()=>MvpKeyboardBindings.SetPreset(MvpKeyboardBindings.IsClassic?MvpControlPreset.WasdMouse:MvpControlPreset.Classic)));
                 rows.Add(new PersonalPauseRow(Text("Назад","Back"),()=>SetPersonalPauseScreen(slot,PersonalPauseScreen.Settings)));
                 break;
         }

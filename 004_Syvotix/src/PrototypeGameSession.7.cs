@@ -25,10 +25,10 @@ namespace Syvotix {
             // clears the flag.
             for (int dx = -1; dx <= 1; dx++) {
                 BlockMaterial material = Layout.At(center + dx, floor);
-                if (material != BlockMaterial.Dirt && material != BlockMaterial.WoodPlank && material != BlockMaterial.Brick
-                    || Layout.At(center + dx, floor - 1) == BlockMaterial.Air
-                    || Layout.At(center + dx, floor + 1) != BlockMaterial.Air
-                    || Layout.At(center + dx, floor + 2) != BlockMaterial.Air)
+                if (material != BlockMaterial.Dirt && material != BlockMaterial.Wood && material != BlockMaterial.Brick
+                    || Layout.At(center + dx, floor - 1) == BlockMaterial.Empty
+                    || Layout.At(center + dx, floor + 1) != BlockMaterial.Empty
+                    || Layout.At(center + dx, floor + 2) != BlockMaterial.Empty)
                     platform = false;
             }
             // Clear means at least 6 units sideways from every recovery anchor and rescue point
@@ -39,7 +39,7 @@ namespace Syvotix {
             // Headroom is checked on the layout materials, rows floor+1 to floor+4.
             for (int dx = -1; dx <= 1; dx++)
                 for (int dy = 1; dy <= 4; dy++)
-                    if (Layout.At(center + dx, floor + dy) != BlockMaterial.Air) clear = false;
+                    if (Layout.At(center + dx, floor + dy) != BlockMaterial.Empty) clear = false;
             // A barrier spot must already be a platform and keep a wider 8 unit margin from
             // anchors and rescue points; the exit is not considered here.
             bool barrier = platform && Enumerable.Concat(Layout.RecoveryAnchors, Layout.RescuePoints)
@@ -417,7 +417,7 @@ namespace Syvotix {
         /// MaterialIndex in ConstructionPanel indexes this array.
         /// </summary>
         private static readonly BlockMaterial[] constructionMaterials = {
-            BlockMaterial.Stone, BlockMaterial.WoodPlank, BlockMaterial.Coal
+            BlockMaterial.Stone, BlockMaterial.Wood, BlockMaterial.Metal
         };
         private readonly MvpAdaptiveAssistance assistance = new();
         private readonly MvpGamepadFeedback gamepadFeedback = new();

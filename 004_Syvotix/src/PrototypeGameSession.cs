@@ -274,16 +274,16 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// Protection and Unbreakable blocks fall as Steel, so debris can still be broken.
+        /// Unbreakable bedrock falls as steel beams, so debris can still be broken.
         /// </summary>
         private static BlockMaterial CampaignFallMaterial(BlockMaterial material)
-            => material == BlockMaterial.Protection || material == BlockMaterial.Unbreakable ? BlockMaterial.Steel : material;
+            => material == BlockMaterial.Bedrock ? BlockMaterial.SteelBeam : material;
 
         /// <summary>
         /// Debris is limited to 96 moving bodies. Crates defer to the supply limit of their kind.
         /// </summary>
         private bool CampaignFallCapacity(int kind)
-            => kind == 0 ? World.ActiveMatterBodies < 96 : SupplyCapacity(kind == 1 ? LocalSupplyDrops.Weapon : kind == 2 ? LocalSupplyDrops.Equipment : LocalSupplyDrops.Castle);
+            => kind == 0 ? World.ActiveMatterBodies < 96 : SupplyCapacity(kind == 1 ? LocalSupplyDrops.Weapons : kind == 2 ? LocalSupplyDrops.Equipment : LocalSupplyDrops.Equipment);
 
         private bool CampaignFallOriginClear(MvpCampaignPendingFall pending)
         {
@@ -321,9 +321,9 @@ namespace Syvotix
                 if (pending.Kind == 1) drop = RuntimeWeaponPickup.Create(World, transform, (PickupWeaponKind)(((Run.EncounterSeed ^ pending.Sequence) & int.MaxValue) % 6), pending.Position, id).gameObject;
                 else
                 {
-                    // Castle drops give PowerArmor on every fourth sequence and Exosuit otherwise.
+                    // Castle drops give a tank on every fourth sequence and an exosuit otherwise.
                     // Equipment drops cycle Exosuit, Jetpack, Glider by sequence.
-                    SharedEquipmentKind kind = pending.Kind == 3 ? pending.Sequence % 4 == 0 ? SharedEquipmentKind.PowerArmor : SharedEquipmentKind.Exosuit :
+                    SharedEquipmentKind kind = pending.Kind == 3 ? pending.Sequence % 4 == 0 ? SharedEquipmentKind.Tank : SharedEquipmentKind.Exosuit :
                         new[] { SharedEquipmentKind.Exosuit, SharedEquipmentKind.Jetpack, SharedEquipmentKind.Glider }[pending.Sequence % 3];
                     drop = RuntimeSharedEquipment.Create(World, transform, new SharedEquipmentDefinition
                     { Id = id, Kind = kind, Position = pending.Position, Style = (int)(ResourceLootLedger.Hash(campaignFall.MapKey) % 6u) }).gameObject;

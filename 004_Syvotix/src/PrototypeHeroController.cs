@@ -83,9 +83,9 @@ public sealed class PrototypeHeroController : PrototypeActor, IWorldDamageSource
                 result[index] = melee && !info.NativeMelee ? WeaponCadence.ForMelee() : new WeaponCadence(
                     info.Capacity,
                     info.Recovery,
-                    info.ResourceKind == HeroResourceKind.Fatigue ? WeaponCadencePhase.Overheating
-                        : info.ResourceKind == HeroResourceKind.DurationMagazine ? WeaponCadencePhase.Reloading
-                        : WeaponCadencePhase.Discharging);
+                    info.ResourceKind == HeroResourceKind.Fatigue ? WeaponCadencePhase.Recovering
+                        : info.ResourceKind == HeroResourceKind.Heat ? WeaponCadencePhase.Venting
+                        : WeaponCadencePhase.Reloading);
             }
             return result;
         }
@@ -1042,7 +1042,7 @@ public sealed class PrototypeHeroController : PrototypeActor, IWorldDamageSource
                     poweredUntil = Time.time + 5f;
                     starHits.Clear();
                     invulnerableUntil = poweredUntil;
-                    HeroAbilityCue.Show(transform, "star", new Vector2(0f, .8f), 5f, 1f, loop: true);
+                    HeroAbilityCue.Show(transform, "star", new Vector2(0f, .8f), 5f, 1f, orbit: true);
                     session.Notify(session.Text("ЗВЕЗДА — 5 секунд неуязвимости и контактного удара", "STAR — 5 seconds of invulnerability and contact strikes"));
                     break;
                 case PrototypeHero.Snake:
@@ -1055,7 +1055,7 @@ public sealed class PrototypeHeroController : PrototypeActor, IWorldDamageSource
                     decoy.SetDamageSource(this);
                     box.GetComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.1f);
                     decoy.ApplyWorldDamage(10000, Vector2.zero);
-                    HeroFuseDisplay.Attach(decoy, 1.4f, warning: true);
+                    HeroFuseDisplay.Attach(decoy, 1.4f, largeCharge: true);
                     session.Notify(session.Text("C4 — 1,4 секунды, отойдите от коробки!", "C4 — 1.4 seconds, move away from the box!"));
                     break;
                 case PrototypeHero.SubZero:
@@ -1114,7 +1114,7 @@ public sealed class PrototypeHeroController : PrototypeActor, IWorldDamageSource
                     session.Notify(session.Text("TNT — 2 секунды до взрыва", "TNT — 2 seconds to detonation"));
                     break;
                 case PrototypeHero.Gordon:
-                    HeroAbilityCue.Show(gravityHeld.transform, "gravity", Vector2.zero, .6f, 1.2f, loop: false);
+                    HeroAbilityCue.Show(gravityHeld.transform, "gravity", Vector2.zero, .6f, 1.2f, orbit: false);
                     break;
             }
             PrototypeCombatVisuals.PixelBurst(transform.position, HeroCatalog.Prototype[(int)Hero].Color, 22, 7);

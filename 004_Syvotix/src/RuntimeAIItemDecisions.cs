@@ -39,8 +39,8 @@ namespace Syvotix
             // stay in this order with at most six members or the lookup throws.
             int i=(int)state.Kind;
             // Range is 9 for the grenade launcher, 8 for the shotgun and 15 otherwise; pellets are
-            // 5 for the shotgun, 3 for the hand cannon and 1 otherwise.
-            return new BotAttackResources { Range=i==(int)PickupWeaponKind.GrenadeLauncher?9:i==(int)PickupWeaponKind.Shotgun?8:15, Damage=new[] { 32f,22f,18f,75f,45f,30f }[i], Pellets=i==(int)PickupWeaponKind.HandCannon?3:i==(int)PickupWeaponKind.Shotgun?5:1, Interval=state.Interval, ReloadSeconds=state.ReloadSeconds, Magazine=state.Magazine, Reserve=state.Reserve, Capacity=state.Capacity };
+            // 5 for the shotgun, 3 for the air burst and 1 otherwise.
+            return new BotAttackResources { Range=i==(int)PickupWeaponKind.GrenadeLauncher?9:i==(int)PickupWeaponKind.Shotgun?8:15, Damage=new[] { 32f,22f,18f,75f,45f,30f }[i], Pellets=i==(int)PickupWeaponKind.AirBurst?3:i==(int)PickupWeaponKind.Shotgun?5:1, Interval=state.Interval, ReloadSeconds=state.ReloadSeconds, Magazine=state.Magazine, Reserve=state.Reserve, Capacity=state.Capacity };
         }
         /// <summary>
         /// True when physics already ignores this collider for the actor's box, by pair or by
@@ -86,7 +86,7 @@ namespace Syvotix
             // Only heroes, item-using civilians and enemies with humanoid items can carry weapons;
             // driving defaults to the same rule unless the actor is a civilian.
             bool weapon=(actor.IsHero||(civilian&&civilian.CanUseItems)||(enemy&&enemy.UsesHumanoidItems));
-            var caps=new RuntimeBotCapabilities { ActorId=actor.EquipmentUserId, Faction=actor.IsHero?BotFaction.Hero:enemy?BotFaction.Enemy:(civilian&&civilian.HostileToHeroes?BotFaction.Enemy:BotFaction.Neutral), CanCarryWeapon=weapon, CanDrive=civilian?civilian.CanDriveEquipment:weapon, CanPilotExosuit=civilian?civilian.CanDriveEquipment:weapon, CanJump=actor.IsHero||(enemy&&!RuntimeEnemyArchetypes.Get(enemy.Archetype).Stationary), Equipment=new BotMountedResources { Mounted=actor.MountedEquipment } };
+            var caps=new RuntimeBotCapabilities { ActorId=actor.EquipmentUserId, Faction=actor.IsHero?BotFaction.Allied:enemy?BotFaction.Hostile:(civilian&&civilian.HostileToHeroes?BotFaction.Hostile:BotFaction.Neutral), CanCarryWeapon=weapon, CanDrive=civilian?civilian.CanDriveEquipment:weapon, CanPilotExosuit=civilian?civilian.CanDriveEquipment:weapon, CanJump=actor.IsHero||(enemy&&!RuntimeEnemyArchetypes.Get(enemy.Archetype).Stationary), Equipment=new BotMountedResources { Mounted=actor.MountedEquipment } };
             if(enemy)
             {
                 // An alpha definition's profile takes precedence over the archetype table for
@@ -104,7 +104,7 @@ namespace Syvotix
             {
                 var info=HeroCatalog.Get(hero.Hero); var cadence=hero.WeaponStatus;
                 caps.NativeAttack=new BotAttackResources{Range=info.NativeRange,Damage=info.NativeDamage,Interval=info.NativeCadence,Pellets=1,Magazine=cadence.Remaining,Capacity=cadence.Capacity,ReloadSeconds=info.Recovery,Unlimited=true};
-                caps.NativePattern=IsMeleeAttack(info.AttackCategory)?BotNativeAttack.Melee:BotNativeAttack.Projectile; caps.HeroSuper=HeroSuper(info.SuperCategory); caps.SuperCharges=hero.SuperCharges; caps.MoveSpeed=hero.NavigationRunSpeed; caps.CanClimb=true;
+                caps.NativePattern=IsMeleeAttack(info.AttackCategory)?BotNativeAttack.Melee:BotNativeAttack.Shot; caps.HeroSuper=HeroSuper(info.SuperCategory); caps.SuperCharges=hero.SuperCharges; caps.MoveSpeed=hero.NavigationRunSpeed; caps.CanClimb=true;
             }
             if(actor.MountedEquipment)
             {
@@ -123,7 +123,7 @@ namespace Syvotix
         public static RuntimeWeaponPickup ChooseUpgrade(PrototypeActor actor, PrototypeActor perceivedThreat, BlockWorld world, int difficulty, MvpDifficultyProfile balance=null, System.Func<RuntimeWeaponPickup,bool> candidateFilter=null)
         {
             var caps = BuildCapabilities(actor);
-            var profile = new RuntimeBotProfile(difficulty, actor.IsHero?BotGoal.Engage:actor is PrototypeEnemy?BotGoal.Patrol:BotGoal.Wander, 0, balance);
+            var profile = new RuntimeBotProfile(difficulty, actor.IsHero?BotGoal.Engage:actor is PrototypeEnemy?BotGoal.Guard:BotGoal.Travel, 0, balance);
             // With no perceived threat, weapons are rated as if the target were 6 units away.
             float threat = perceivedThreat ? Vector2.Distance(actor.Body.position, perceivedThreat.Body.position) : 6;
             var candidates = new List<BotItemCandidate>();

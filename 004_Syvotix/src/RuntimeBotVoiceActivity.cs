@@ -57,7 +57,7 @@ namespace Syvotix
             nextObserve = Time.time + 0.25f;
             var faction = session.IsLocalMatchActive
                 ? session.LocalBotFaction(actor)
-                : actor.IsHero ? BotFaction.PlayerCoalition : BotFaction.SirenCult;
+                : actor.IsHero ? BotFaction.Allied : BotFaction.Hostile;
             var aware = companion
                 ? companion.VisibleTarget != null
                 : session.IsLocalMatchActive
@@ -84,7 +84,7 @@ namespace Syvotix
             else if (aware && !hadContact) context = BotQuipContext.Attack;
             else if (!introduced && actor.IsHero) context = BotQuipContext.Rally;
             else if (Time.time >= nextPeriodic && (aware || actor.IsHero))
-            { context = aware ? BotQuipContext.Pursue : companion.Intent == "rescue" ? BotQuipContext.Rescue : BotQuipContext.Patrol; }
+            { context = aware ? BotQuipContext.Attack : companion.Intent == "rescue" ? BotQuipContext.Rescue : BotQuipContext.Rally; }
             else { context = BotQuipContext.WeaponSpotted; periodic = false; }
             // Contact is tracked every check so Attack fires only on the transition from unaware
             // to aware.

@@ -52,7 +52,7 @@ namespace Syvotix
         public float FloorTop { get { return cabin.position.y + definition.Thickness * 0.5f; } }
         public bool HasRider(PrototypeActor actor) { return actor && IsRider(actor.Body); }
         public bool CallPanelAvailable(CampaignElevatorCall call)
-        { return call != null && world.GetMaterial(call.PanelCell.x, call.PanelCell.y) == BlockMaterial.LiftCallPanel; }
+        { return call != null && world.GetMaterial(call.PanelCell.x, call.PanelCell.y) == BlockMaterial.TechPanel; }
         public bool Moving
         { get { return health > 0f && !motorFailed && Mathf.Abs(cabin.position.y - (definition.Stops[targetStop] - definition.Thickness * 0.5f)) > .01f; } }
 
@@ -80,10 +80,10 @@ namespace Syvotix
             // Stops name the floor top; the body sits half a thickness lower so its centre lines
             // up with the collider.
             cabin.position = new Vector2(value.X, value.Stops[currentStop] - value.Thickness * 0.5f);
-            cabin.mass = BlockMaterials.Mass(BlockMaterial.MetalPanel) * value.Width;
+            cabin.mass = BlockMaterials.Mass(BlockMaterial.SheetMetal) * value.Width;
             floor = gameObject.AddComponent<BoxCollider2D>();
             floor.size = new Vector2(value.Width, value.Thickness);
-            floor.sharedMaterial = BlockMaterials.ContactMaterial(BlockMaterial.MetalPanel);
+            floor.sharedMaterial = BlockMaterials.ContactMaterial(BlockMaterial.SheetMetal);
             // One sprite per whole unit of width, stretched evenly; width 2.5 gives 3 panels of
             // about 0.83 each.
             int segments = Mathf.CeilToInt(value.Width);
@@ -95,7 +95,7 @@ namespace Syvotix
                     (index + .5f) * value.Width / segments, 0f);
                 panel.transform.localScale = new Vector3(value.Width / segments, value.Thickness, 1f);
                 var renderer = panel.AddComponent<SpriteRenderer>();
-                renderer.sprite = WorldVisuals.Tile(BlockMaterial.MetalPanel, 0, false, 0, 0);
+                renderer.sprite = WorldVisuals.Tile(BlockMaterial.SheetMetal, 0, false, 0, 0);
                 renderer.sortingOrder = 3;
                 panels.Add(renderer);
             }
@@ -141,7 +141,7 @@ namespace Syvotix
             var body = (Vector2)actor.transform.position;
             foreach (var call in definition.Calls)
             {
-                if (world.GetMaterial(call.PanelCell.x, call.PanelCell.y) == BlockMaterial.LiftCallPanel &&
+                if (world.GetMaterial(call.PanelCell.x, call.PanelCell.y) == BlockMaterial.TechPanel &&
                     Vector2.Distance(body, call.Feet + Vector2.up * .6f) <= definition.CallRadius)
                     return Call(call.Stop);
             }
@@ -225,7 +225,7 @@ namespace Syvotix
             health = Mathf.Max(0f, health - damage);
             // The receipt fires on every accepted hit, with its last flag set on the hit that
             // destroys the lift.
-            receipt(Id, BlockMaterial.MetalPanel, cabin.position, health, health <= 0f);
+            receipt(Id, BlockMaterial.SheetMetal, cabin.position, health, health <= 0f);
             foreach (var panel in panels)
                 panel.color = health < definition.Health * .5f
                     ? new Color(.76f, .68f, .59f) : Color.white;
@@ -236,7 +236,7 @@ namespace Syvotix
             int count = Mathf.CeilToInt(definition.Width);
             var offsets = new Vector2[count]; var kinds = new BlockMaterial[count];
             for (int index = 0; index < count; index++)
-            { offsets[index] = new Vector2(index - (count - 1) * .5f, 0f); kinds[index] = BlockMaterial.MetalPanel; }
+            { offsets[index] = new Vector2(index - (count - 1) * .5f, 0f); kinds[index] = BlockMaterial.SheetMetal; }
             CreateFallen(new DebrisState { position = cabin.position, velocity = cabin.linearVelocity + impulse,
                 health = 40f, offsets = offsets, materials = kinds });
         }
@@ -311,7 +311,7 @@ namespace Syvotix
                 for (int part = 0; part < fallenState.offsets.Length; part++)
                     if (!float.IsFinite(fallenState.offsets[part].x) || !float.IsFinite(fallenState.offsets[part].y) ||
                         Mathf.Abs(fallenState.offsets[part].x) > 12f || Mathf.Abs(fallenState.offsets[part].y) > 2f ||
-                        fallenState.materials[part] != BlockMaterial.MetalPanel)
+                        fallenState.materials[part] != BlockMaterial.SheetMetal)
                         throw new ArgumentException("Invalid fallen lift cell.");
             }
             fallen = restoredFallen;

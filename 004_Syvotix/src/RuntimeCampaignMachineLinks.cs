@@ -36,8 +36,8 @@ public sealed class RuntimeCampaignMachineLinks
             // Service gate cells must hold detachable matter: not Air, not Boundary, and with
             // positive health.
             foreach(var cell in d.ServiceGateCells)
-                if(world.GetMaterial(cell.x,cell.y)==BlockMaterial.Air||
-                    world.GetMaterial(cell.x,cell.y)==BlockMaterial.Boundary||
+                if(world.GetMaterial(cell.x,cell.y)==BlockMaterial.Empty||
+                    world.GetMaterial(cell.x,cell.y)==BlockMaterial.Bedrock||
                     world.GetHealth(cell.x,cell.y)<=0f)
                     throw new ArgumentException("Lift service gate lacks finite physical matter.");
         }

@@ -52,7 +52,7 @@ namespace Syvotix
             // support check in FixedUpdate can actually fail and release the platform.
             definition.Validate();if(sourceReceipt==null)throw new ArgumentNullException(nameof(sourceReceipt));
             foreach(var support in definition.SupportCells)if(!world.IsSolid(support.x,support.y)||
-                world.GetMaterial(support.x,support.y)==BlockMaterial.Boundary||
+                world.GetMaterial(support.x,support.y)==BlockMaterial.Bedrock||
                 world.GetHealth(support.x,support.y)<=0f)
                     throw new ArgumentException("Finite platform support is missing or immortal: "+definition.Id);
             var gameObject=new GameObject("Finite platform "+definition.Id);gameObject.transform.SetParent(parent,false);

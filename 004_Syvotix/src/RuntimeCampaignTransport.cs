@@ -71,7 +71,7 @@ namespace Syvotix
                     Vector2Int rail = new Vector2Int(Mathf.FloorToInt(below.x), Mathf.FloorToInt(below.y));
                     // The block under the cell must be a listed guide cell that is still solid,
                     // not Leaf, and has health left. Otherwise the motor fails.
-                    if (!railGuides.Contains(rail) || !world.IsSolid(rail.x, rail.y) || world.GetMaterial(rail.x, rail.y) == BlockMaterial.Leaf || world.GetHealth(rail.x, rail.y) <= 0f) { FailMotor(); return; }
+                    if (!railGuides.Contains(rail) || !world.IsSolid(rail.x, rail.y) || world.GetMaterial(rail.x, rail.y) == BlockMaterial.Leaves || world.GetHealth(rail.x, rail.y) <= 0f) { FailMotor(); return; }
                 }
             // The drive returns an offset from Origin. MovePosition lets the kinematic body push
             // what it touches along the way.

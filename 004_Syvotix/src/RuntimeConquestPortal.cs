@@ -39,7 +39,7 @@ namespace Syvotix
             if (!session || session.ConquestState == null) return;
             // At health 160 or more the colour is fully the stage colour, and at zero it is fully
             // red. Lerp clamps the fraction.
-            foreach (var part in visuals) if (part) part.color = Color.Lerp(Color.red, session.ConquestState.Portal.Stage == ConquestPortalStage.Intruding ? Color.white : new Color(.6f, .65f, .7f), Health / 160);
+            foreach (var part in visuals) if (part) part.color = Color.Lerp(Color.red, session.ConquestState.Portal.Stage == ConquestPortalStage.Defending ? Color.white : new Color(.6f, .65f, .7f), Health / 160);
         }
     }
 }

@@ -232,7 +232,7 @@ namespace Syvotix
             return GroundAt(candidate.Body.position.x + side * (candidate.Size.x * 0.5f + 0.7f), candidate.Body.position.y - candidate.Size.y * 0.5f - 0.1f);
         }
         private bool GroundAt(float x, float y) => session.World.IsSolid(Mathf.FloorToInt(x), Mathf.FloorToInt(y));
-        private void Speak(BotQuipContext context) => RuntimeBotQuip.Request(hero, session.IsLocalMatchActive ? session.LocalBotFaction(hero) : BotFaction.Gray, context, session.Russian);
+        private void Speak(BotQuipContext context) => RuntimeBotQuip.Request(hero, session.IsLocalMatchActive ? session.LocalBotFaction(hero) : BotFaction.Allied, context, session.Russian);
         private void ObserveOwnershipTransitions()
         {
             var heldPickup = RuntimeWeaponPickup.HeldBy(hero);
@@ -336,7 +336,7 @@ namespace Syvotix
         {
             var world = session.World;
             if (!world.IsSolid(x, y + 1) || !world.IsSolid(x, y + 2)) return false;
-            for (var cell = y + 1; cell < world.Height && world.IsSolid(x, cell); cell++) if (world.GetMaterial(x, cell) == BlockMaterial.Obsidian) return false;
+            for (var cell = y + 1; cell < world.Height && world.IsSolid(x, cell); cell++) if (world.GetMaterial(x, cell) == BlockMaterial.Bedrock) return false;
             return true;
         }
         private static float TerrainAttackRate(float damage, float interval, int capacity, float recovery)
@@ -357,7 +357,7 @@ namespace Syvotix
             // The retained strike ends on world swap, on timeout, when the cell is gone or is
             // obsidian, or on landing. The 0.18 s grace after takeoff stops the still-grounded
             // takeoff frame from cancelling the strike.
-            if (!hero || !hero.Alive || !session || !jumpStrikeWorld || session.World != jumpStrikeWorld || Time.time >= jumpStrikeUntil || !jumpStrikeWorld.IsSolid(x, y) || jumpStrikeWorld.GetMaterial(x, y) == BlockMaterial.Obsidian ||
+            if (!hero || !hero.Alive || !session || !jumpStrikeWorld || session.World != jumpStrikeWorld || Time.time >= jumpStrikeUntil || !jumpStrikeWorld.IsSolid(x, y) || jumpStrikeWorld.GetMaterial(x, y) == BlockMaterial.Bedrock ||
                 (hero.Grounded && Time.time - jumpStrikeStartedAt > 0.18f)) { ClearJumpStrike(); return false; }
             Intent = "jump-strike-retained"; Breach(jumpStrikeObstacle, ref input); return true;
         }
@@ -488,12 +488,12 @@ namespace Syvotix
         {
             var side = goal.x >= hero.Body.position.x ? 1 : -1; var origin = (Vector2)hero.Body.position; var body = hero.NavigationBodySize;
             var frontX = Mathf.FloorToInt(origin.x + side * (body.x * 0.5f + 0.2f)); var bottomY = Mathf.FloorToInt(origin.y - body.y * 0.5f + 0.06f);
-            // The two cells ahead at foot and knee height are checked. Obsidian cannot be
+            // The two cells ahead at foot and knee height are checked. Bedrock cannot be
             // breached, so the route is rebuilt instead.
             for (var y = bottomY; y <= bottomY + 1; y++) switch (session.World.GetMaterial(frontX, y))
                 {
-                    case BlockMaterial.Air: continue;
-                    case BlockMaterial.Obsidian: Intent = "replan-route"; navigator.Invalidate(); return;
+                    case BlockMaterial.Empty: continue;
+                    case BlockMaterial.Bedrock: Intent = "replan-route"; navigator.Invalidate(); return;
                     default: Intent = "breach"; Breach(new Vector2(frontX + 0.5f, y + 0.5f), ref input); return;
                 }
             if (TryClearDebris(side, ref input)) return;
@@ -766,7 +766,7 @@ namespace Syvotix
                     sampled.MeleePressed = storyDistance < 1.45f && hero.MeleeStatus.Phase == WeaponCadencePhase.Ready;
                     // Non-projectile heroes in range stop to strike instead of pushing into the
                     // target.
-                    if (capabilities.NativePattern != NativeAttackPattern.Projectile && capabilities.NativeAttack.Damage > 0f) approachGoal = hero.Body.position;
+                    if (capabilities.NativePattern != BotNativeAttack.Shot && capabilities.NativeAttack.Damage > 0f) approachGoal = hero.Body.position;
                 }
                 else if (storyDistance < 1.45f && ClearLine(storyObject.Center))
                     sampled.MeleePressed = hero.MeleeStatus.Phase == WeaponCadencePhase.Ready;

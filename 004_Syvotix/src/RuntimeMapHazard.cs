@@ -51,7 +51,7 @@ namespace Syvotix
             emissionAngle = 0f;
             RefreshEmitterPose();
         }
-        public bool DamageableSource => definition != null && (Kind == MapHazardKind.Jet || Kind == MapHazardKind.Fan || Kind == MapHazardKind.ChemicalDrip || Kind == MapHazardKind.WaterDrip);
+        public bool DamageableSource => definition != null && (Kind == MapHazardKind.Steam || Kind == MapHazardKind.Fan || Kind == MapHazardKind.ChemicalDrip || Kind == MapHazardKind.WaterDrip);
         public bool SourceOperational => !DamageableSource || sourceHealth > 0f;
         public bool SourceDestroyed => DamageableSource && sourceHealth <= 0f;
         public float SourceHealth => sourceHealth;
@@ -83,7 +83,7 @@ namespace Syvotix
             // A destroyed or story-suppressed source threatens nothing, even if drops or a puddle
             // are still being drawn.
             if (!SourceOperational || storySuppressed) return false;
-            if (Kind == MapHazardKind.Jet)
+            if (Kind == MapHazardKind.Steam)
             {
                 if (!ActiveJet) return false;
                 Vector2 difference = (Vector2)body.center - EmissionAreaCenter;
@@ -139,7 +139,7 @@ namespace Syvotix
             sourceSound.dopplerLevel = 0f;
             sourceSound.volume = .55f;
             if (session) sourceMixer = session.GetComponentInChildren<MvpAudio>(true);
-            if (sourceMixer) sourceMixer.RegisterExternalSource(sourceSound, MvpAudioBus.Ambience, .55f, true, StopSourceSound);
+            if (sourceMixer) sourceMixer.RegisterExternalSource(sourceSound, MvpAudioBus.Sfx, .55f, true, StopSourceSound);
             FindSourceSupport();
             SubscribeSupport();
             RefreshEmitterPose();
@@ -238,7 +238,7 @@ namespace Syvotix
             {
                 // This returns early on purpose, so a hidden cue is not repositioned.
                 if (!SourceOperational || storySuppressed) { cue.enabled = false; return; }
-                if (Kind == MapHazardKind.Jet || Kind == MapHazardKind.Fan)
+                if (Kind == MapHazardKind.Steam || Kind == MapHazardKind.Fan)
                 {
                     cue.transform.localRotation = Quaternion.Euler(0f, 0f, emissionAngle);
                     cue.transform.localPosition = EmissionDirection * (Kind == MapHazardKind.Fan ? .9f : ActiveJet ? definition.Size.y * .5f : .4f);
@@ -281,7 +281,7 @@ namespace Syvotix
             sourceSound.clip = clip;
             // The source is registered again on every play, so the mixer sees the current clip.
             // This assumes repeated registration of the same source is accepted.
-            if (sourceMixer) sourceMixer.RegisterExternalSource(sourceSound, MvpAudioBus.Ambience, .55f, true, StopSourceSound);
+            if (sourceMixer) sourceMixer.RegisterExternalSource(sourceSound, MvpAudioBus.Sfx, .55f, true, StopSourceSound);
             sourceSound.Play();
             SourceSoundPlayRequests++;
         }
@@ -294,7 +294,7 @@ namespace Syvotix
         /// A jet is live for 25% of each cycle, from 0.28 to 0.53. It is preceded by a warning
         /// window from 0.12 to 0.28.
         /// </summary>
-        public bool ActiveJet => SourceOperational && !storySuppressed && Kind == MapHazardKind.Jet && Cycle >= .28f && Cycle < .53f;
+        public bool ActiveJet => SourceOperational && !storySuppressed && Kind == MapHazardKind.Steam && Cycle >= .28f && Cycle < .53f;
         public bool StorySuppressed => storySuppressed;
         public void SetStorySuppressed(bool value)
         {
@@ -340,7 +340,7 @@ namespace Syvotix
                 int plankCount = Mathf.Max(1, Mathf.CeilToInt(definition.Size.x));
                 for (int index = 0; index < plankCount; index++)
                 {
-                    SpriteRenderer plank = Visual("Platform plank", WorldVisuals.Tile(Kind == MapHazardKind.MovingPlatform ? BlockMaterial.Cobble : BlockMaterial.ScrapClay, 0, false), new Vector2(-definition.Size.x * .5f + (index + .5f) * definition.Size.x / plankCount, 0f), 3);
+                    SpriteRenderer plank = Visual("Platform plank", WorldVisuals.Tile(Kind == MapHazardKind.MovingPlatform ? BlockMaterial.StoneMasonry : BlockMaterial.Clay, 0, false), new Vector2(-definition.Size.x * .5f + (index + .5f) * definition.Size.x / plankCount, 0f), 3);
                     plank.transform.localScale = new Vector3(definition.Size.x / plankCount, definition.Size.y, 1f);
                     panels.Add(plank);
                 }
@@ -387,7 +387,7 @@ namespace Syvotix
             float dt = Time.fixedDeltaTime; clock += dt;
             if (Kind == MapHazardKind.MovingPlatform) { MovePlatform(dt); return; }
             if (Kind == MapHazardKind.CrumblePlatform) { UpdateCrumble(dt); return; }
-            if (Kind == MapHazardKind.Jet)
+            if (Kind == MapHazardKind.Steam)
             {
                 bool warningCue = Cycle >= .12f && Cycle < .28f;
                 cue.enabled = warningCue || ActiveJet; cue.color = warningCue ? new Color(1f, .65f, .2f) : new Color(.75f, .85f, .86f, .85f);
@@ -483,7 +483,7 @@ namespace Syvotix
             for (int index = 0; index < count; index++)
             {
                 offsets[index] = new Vector2(index - (count - 1) * .5f, 0f);
-                materials[index] = BlockMaterial.ScrapClay;
+                materials[index] = BlockMaterial.Clay;
             }
             CreateFallen(new DebrisState { position = transform.position, health = 80f, offsets = offsets, materials = materials, velocity = Vector2.down, aggregate = true });
             Sound("wood_break", 1f);

@@ -376,9 +376,10 @@ namespace Syvotix
                 }
             }
             // When walking into a damageable obstruction, stop and aim at it instead.
+            Vector2 blocker = default;
             bool unheldBlocked = !heldGoal && !navigationFlight &&
                 actor.ParticipantGrounded && Mathf.Abs(input.Move) > 0.05f &&
-                TryWalkingObstruction(input.Move, out Vector2 blocker);
+                TryWalkingObstruction(input.Move, out blocker);
             if (unheldBlocked) {
                 heldFrom = blocker;
                 aim = FreeAim.Normalize(heldFrom - actor.Body.position, actor.Facing);

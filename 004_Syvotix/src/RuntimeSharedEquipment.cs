@@ -126,8 +126,8 @@ public sealed class RuntimeSharedEquipment : MonoBehaviour, IWorldCombatReceiver
         if (Profile.Kind != definition.Kind) throw new ArgumentException("Equipment kind does not match catalog ID.");
         Syvotix.Equipment.EquipmentDefinition stateDefinition = legacy
             ? new Syvotix.Equipment.EquipmentDefinition(definition.Id,
-                definition.Kind == SharedEquipmentKind.Vehicle ? Syvotix.Equipment.EquipmentKind.Vehicle : Syvotix.Equipment.EquipmentKind.Exosuit,
-                Profile.Health, true, 0.8, 1.5, 60, definition.Kind == SharedEquipmentKind.Vehicle ? 1 : 1.5,
+                definition.Kind == SharedEquipmentKind.Car ? Syvotix.Equipment.EquipmentKind.Car : Syvotix.Equipment.EquipmentKind.Exosuit,
+                Profile.Health, true, 0.8, 1.5, 60, definition.Kind == SharedEquipmentKind.Car ? 1 : 1.5,
                 Profile.Ammo, 1, true)
             : Profile.Model(definition.Id);
         // Preserve existing saved legacy style values; catalog equipment uses named IDs.
@@ -240,7 +240,7 @@ public sealed class RuntimeSharedEquipment : MonoBehaviour, IWorldCombatReceiver
     /// </summary>
     public bool CanApproach(PrototypeActor user) { return user && user.Body && Body && !Destroyed && Vector2.Distance(user.Body.position, hull.ClosestPoint(user.Body.position)) <= 1.35f && ClearSweep(user, user.Body.position, SeatPosition(0), false); }
     private Vector2 SeatPosition(int seat) {
-        float lift = Profile.Wearable ? 0f : Profile.ClosedCabin ? (Definition.Kind == SharedEquipmentKind.Vehicle ? 0.2f : 0f) : Size.y * 0.5f + 0.4f;
+        float lift = Profile.Wearable ? 0f : Profile.ClosedCabin ? (Definition.Kind == SharedEquipmentKind.Car ? 0.2f : 0f) : Size.y * 0.5f + 0.4f;
         // Seat 0 sits at the centre; odd seats go left and even ones right, up to 0.7 units out,
         // with seat 3 pushed 1.4 times farther.
         float spread = seat == 0 ? 0 : ((seat % 2 == 1 ? -1 : 1) * Mathf.Min(Size.x * 0.3f, 0.7f) * (seat == 3 ? 1.4f : 1f));

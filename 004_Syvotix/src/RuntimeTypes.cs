@@ -181,12 +181,6 @@ namespace Syvotix
         RuntimeSharedEquipment MountedEquipment { get; }
     }
 
-    public interface IHeroEquipmentCodec
-    {
-        string Encode(HeroEquipmentFile file);
-        HeroEquipmentFile Decode(string json);
-    }
-
     public interface IMapEditorBackendKeyCatalog
     {
         string[] EnumerateKeys();

@@ -238,7 +238,7 @@ namespace Syvotix
 				kind == PickupWeaponKind.GrenadeLauncher ? 1.1f :
 				kind == PickupWeaponKind.Shotgun ? .8f : .4f);
 			pickup.session?.EmitOnlineAudio(
-				OnlineAudioKind.Weapon, actor,
+				OnlineAudioKind.Shot, actor,
 				(ushort)(kind == PickupWeaponKind.AirBurst ? 10 :
 					kind == PickupWeaponKind.DuckShooter ? 9 :
 					kind == PickupWeaponKind.Shotgun ? 8 : 7));

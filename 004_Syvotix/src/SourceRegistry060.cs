@@ -95,7 +95,7 @@ namespace Syvotix
             // Values are range-checked, and the state is checked again so a registry changed
             // during the read yields nothing.
             if (r == null || !Finite(r.X) || !Finite(r.Y) || !Finite(r.Health) || r.Health < 0 || r.Health > 100000 || !Finite(r.Maximum) || r.Maximum < 0 || r.Maximum > 10000 ||
-                (int)r.Origin < 0 || (int)r.Origin > 4 || (r.Origin != SourceMaximumOrigin060.None && r.Maximum <= 0) || !ready || e != epoch || g != geometry) return false;
+                (int)r.Origin < 0 || (int)r.Origin > 4 || (r.Origin != SourceMaximumOrigin060.Unknown && r.Maximum <= 0) || !ready || e != epoch || g != geometry) return false;
             view = new SourceLocalView060(e, g, run, map, b, r); return true;
         }
         static bool Finite(float n) => !float.IsNaN(n) && !float.IsInfinity(n);

@@ -34,8 +34,8 @@ namespace Syvotix
                 {
                     if (!session.World.Contains(x + dx, y)) break;
                     var m = session.World.GetMaterial(x + dx, y);
-                    if (m == BlockMaterial.Air) continue;
-                    if (m == BlockMaterial.RoomFloor) break;
+                    if (m == BlockMaterial.Empty) continue;
+                    if (m == BlockMaterial.ReinforcedConcrete) break;
                     minY = Mathf.Min(minY, y); maxY = Mathf.Max(maxY, y + 1);
                     break;
                 }
@@ -121,8 +121,8 @@ namespace Syvotix
                 for (int ceiling = y + 1; ceiling <= surfaceY - 1; ceiling++)
                 {
                     var m = session.World.GetMaterial(x + dx, ceiling);
-                    if (m == BlockMaterial.Air) continue;
-                    if (m == BlockMaterial.RoomFloor) break;
+                    if (m == BlockMaterial.Empty) continue;
+                    if (m == BlockMaterial.ReinforcedConcrete) break;
                     session.World.DetachCellAsDebris(x + dx, ceiling); released = true; break;
                 }
             if (released) session.PlayStoryAction("scree_mass_released");

@@ -193,7 +193,7 @@ namespace Syvotix
                 GameObject ember = new GameObject("Pixel blast ember");
                 ember.transform.position = point;
                 SpriteRenderer sprite = ember.AddComponent<SpriteRenderer>();
-                var archetype = Syvotix.World.BlockMaterial.Fireball;
+                var archetype = Syvotix.World.BlockMaterial.Rock;
                 sprite.sprite = Syvotix.World.WorldVisuals.Chip(archetype, i);
                 sprite.sortingOrder = 15;
                 sprite.color = new Color(1f, 0.6f, 0.3f);
@@ -217,7 +217,7 @@ namespace Syvotix
                 GameObject chip = new GameObject("Native hit chip");
                 chip.transform.position = point;
                 SpriteRenderer renderer = chip.AddComponent<SpriteRenderer>();
-                var archetype = Syvotix.World.BlockMaterial.Fireball;
+                var archetype = Syvotix.World.BlockMaterial.Rock;
                 renderer.sprite = Syvotix.World.WorldVisuals.Chip(archetype, i);
                 renderer.color = color;
                 renderer.sortingOrder = 15;
@@ -459,7 +459,7 @@ namespace Syvotix
             return sprite;
         }
 
-        public static Sprite Enemy(int kind, int pose, int frame)
+        public static Sprite Enemy(int kind, int pose, int frame = 0)
         {
             // Frame wraps into 0-7 to match the eight-step walk cycle below and keep the cache key
             // bounded.

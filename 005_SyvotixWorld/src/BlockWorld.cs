@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Syvotix.World
 {
-    public sealed class BlockWorld : MonoBehaviour
+    public sealed partial class BlockWorld : MonoBehaviour
     {
         bool foundationsSealed;
         Vector2 collapseCenter;

@@ -84,6 +84,11 @@ namespace Syvotix.World
         void ApplyWorldDamage(float damage, Vector2 impulse);
     }
 
+    /// <summary>Damageables that also take hits through their trigger colliders.</summary>
+    public interface IWorldTriggerDamageable : IWorldDamageable
+    {
+    }
+
     /// <summary>Opt-in explosive displacement.</summary>
     public interface IWorldImpulseReceiver
     {

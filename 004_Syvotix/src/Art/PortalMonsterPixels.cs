@@ -20,7 +20,7 @@ namespace Syvotix.Art
             Action<int,int,int,int,int> Box=(x,y,w,h,c)=>{for(int xx=x;xx<x+w;xx++)for(int yy=y;yy<y+h;yy++)Dot(xx,yy,c);};
             // Only poses 0 and 1 bob, moving up by 1 on odd frames.
             int bob=pose==0||pose==1?frame%2:0;
-            if(kind==PortalMonsterKind060.Charger)
+            if(kind==PortalMonsterKind060.Orchestrant)
             {
                 int step=pose==3?frame%2:pose==2?1:0;
                 Box(12+step,22+bob,9,7,0);Box(13+step,23+bob,7,5,1);Box(14+step,25+bob,2,2,0);Box(18+step,25+bob,2,2,0);Box(16+step,23+bob,2,1,0);

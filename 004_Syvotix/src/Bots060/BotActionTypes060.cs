@@ -39,7 +39,7 @@ public readonly struct BotPoint060 {
 public readonly struct BotClockFrame060 {
  public readonly float Game,Control;public readonly uint Tick;public readonly bool Paused;
  public BotClockFrame060(float game,float control,uint tick,bool paused){BotPoint060.RequireFinite(game);BotPoint060.RequireFinite(control);if(game<0||control<0)throw new ArgumentOutOfRangeException();Game=game;Control=control;Tick=tick;Paused=paused;}
- public float Now(BotClock060 domain)=> domain==BotClock060.GameSimulation?Game:Control;
+ public float Now(BotClock060 domain)=> domain==BotClock060.Game?Game:Control;
 }
 public readonly struct BotTarget060 {
  public readonly BotTargetKind060 Kind;public readonly string KnownId;public readonly BotPoint060 Position;

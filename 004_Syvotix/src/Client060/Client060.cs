@@ -104,7 +104,7 @@ public sealed class ClientHttpAdapter060{
    var wrapped=value.AsObject().TryGetValue("error",out var e);var errorNode=wrapped?e:value;var error=ReadCommonError(errorNode);var unknown=errorNode.AsObject()["outcomeKnowledge"].AsString()=="Unknown";
    // Only "Committed" and "NoMutation" settle the entry. Any other knowledge value, or an error
    // naming a different non-null operationId, leaves it Unknown.
-   if(original!=null){var knowledge=errorNode.AsObject()["outcomeKnowledge"].AsString();var state=knowledge=="Committed"?OriginalState060.Committed:knowledge=="NoMutation"?OriginalState060.NoMutation:OriginalState060.Unknown;var id=errorNode.AsObject()["operationId"];if(id.Kind!=JsonKind060.Null&&id.AsString()!=original.Id){state=OriginalState060.Unknown;unknown=true;}original=await journal.TransitionAsync(original,state,response.BodyBytes,CancellationToken.None).ConfigureAwait(false);}
+   if(original!=null){var knowledge=errorNode.AsObject()["outcomeKnowledge"].AsString();var state=knowledge=="Committed"?OriginalState060.Committed:knowledge=="NoMutation"?OriginalState060.RejectedNoMutation:OriginalState060.Unknown;var id=errorNode.AsObject()["operationId"];if(id.Kind!=JsonKind060.Null&&id.AsString()!=original.Id){state=OriginalState060.Unknown;unknown=true;}original=await journal.TransitionAsync(original,state,response.BodyBytes,CancellationToken.None).ConfigureAwait(false);}
    return new AdapterReply060<T>(response.Status,null,error,unknown,original);
   }
   // A success only counts as Committed if the body echoes this operation's id. For example, a

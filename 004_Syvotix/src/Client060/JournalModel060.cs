@@ -166,7 +166,7 @@ namespace Syvotix.Client060
                     if (operation == null) { throw new InvalidDataException("original_body_unavailable"); }
                     // Only these three states count as unresolved; Committed and
                     // RejectedNoMutation are left out.
-                    if (operation.State == OriginalState060.RecordedPendingDecision || operation.State == OriginalState060.InFlight || operation.State == OriginalState060.Unknown) { pending.Add(operation); }
+                    if (operation.State == OriginalState060.Prepared || operation.State == OriginalState060.InFlight || operation.State == OriginalState060.Unknown) { pending.Add(operation); }
                 }
                 return pending.AsReadOnly();
             }

@@ -6,7 +6,7 @@ namespace Syvotix.Client060
  {
   public readonly string Family,Method,Pattern,RequestSchema,Kind;public readonly int RequestBytes,ResponseBytes,QueryBytes,Depth;
   public readonly bool Csrf,OperationHeader,FamilyHeader,KindHeader;internal readonly IReadOnlyDictionary<int,string> Responses;
-  internal HttpRoute060(string family,string method,string path,string requestSchema,string kind,int requestBytes,int responseBytes,int queryBytes,int depth,bool csrf,bool operation,bool familyHeader,bool kindHeader,IDictionary<int,string> responses){Family=family;Method=method;Pattern=path;RequestSchema=requestSchema;Kind=kind;RequestBytes=requestBytes;ResponseBytes=responseBytes;QueryBytes=queryBytes;Depth=depth;Csrf=csrf;OperationHeader=operation;FamilyHeader=familyHeader;KindHeader=kindHeader;Responses=new Dictionary<int,string>(responses);}
+  internal HttpRoute060(string family,string method,string path,string requestSchema,string kind,int requestBytes,int responseBytes,int queryBytes,int depth,bool csrf,bool operation,bool familyHeader,bool kindHeader,Dictionary<int,string> responses){Family=family;Method=method;Pattern=path;RequestSchema=requestSchema;Kind=kind;RequestBytes=requestBytes;ResponseBytes=responseBytes;QueryBytes=queryBytes;Depth=depth;Csrf=csrf;OperationHeader=operation;FamilyHeader=familyHeader;KindHeader=kindHeader;Responses=new Dictionary<int,string>(responses);}
   /// <summary>
   /// Replaces only the first {...} with a checked UUID. A pattern with no hole refuses any id.
   /// </summary>

@@ -113,7 +113,7 @@ public static class ProtocolEnums060 {
  /// Each frame kind is legal in one direction only. A kind listed in neither set is rejected in
  /// both directions.
  /// </summary>
- public static void RequireDirection(FrameKind060 kind,TransportDirection060 direction){bool clientFrame=kind==FrameKind060.Personal||kind==FrameKind060.Construction||kind==FrameKind060.AppliedAck||kind==FrameKind060.Recovery;bool serverFrame=kind==FrameKind060.Welcome||kind==FrameKind060.Full||kind==FrameKind060.Fast||kind==FrameKind060.ProtocolError||kind==FrameKind060.ServerPublicationOffer;if(direction==TransportDirection060.ClientToServer?!clientFrame:!serverFrame)throw JsonValue060.Bad("invalid_request");}
+ public static void RequireDirection(FrameKind060 kind,TransportDirection060 direction){bool clientFrame=kind==FrameKind060.Personal||kind==FrameKind060.Construction||kind==FrameKind060.AppliedAck||kind==FrameKind060.Recovery;bool serverFrame=kind==FrameKind060.Welcome||kind==FrameKind060.Full||kind==FrameKind060.Fast||kind==FrameKind060.ProtocolError||kind==FrameKind060.ServerPublicationOffer;if(direction==TransportDirection060.ClientToDedicated?!clientFrame:!serverFrame)throw JsonValue060.Bad("invalid_request");}
 }
 public sealed class ReceiverContext060 {
  public readonly string ContractSha256,ConfigurationSha256,ContentVersion,MapKey;

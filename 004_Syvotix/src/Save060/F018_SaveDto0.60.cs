@@ -21,7 +21,7 @@ namespace Syvotix.Save060
                 JsonValue060 raw = Field("leader");
                 // A missing field and an explicit JSON null both read as null here, so a caller
                 // cannot tell "absent" from "cleared"; any other kind goes to AsString.
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string target
@@ -29,7 +29,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("target");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string pickup
@@ -37,7 +37,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("pickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string equipment
@@ -45,7 +45,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("equipment");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousHeld
@@ -53,7 +53,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousHeld");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousMount
@@ -61,7 +61,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousMount");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string rejectedPickup
@@ -69,7 +69,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("rejectedPickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string trackedPickup
@@ -77,7 +77,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("trackedPickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         /// <summary>
@@ -177,7 +177,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("spottedItemId");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousIntent
@@ -185,7 +185,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousIntent");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string warnedRockfall
@@ -193,7 +193,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("warnedRockfall");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string measuredObjective
@@ -201,7 +201,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("measuredObjective");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         /// <summary>
@@ -245,7 +245,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("leader");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string target
@@ -253,7 +253,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("target");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string pickup
@@ -261,7 +261,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("pickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string equipment
@@ -269,7 +269,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("equipment");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousHeld
@@ -277,7 +277,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousHeld");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousMount
@@ -285,7 +285,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousMount");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string rejectedPickup
@@ -293,7 +293,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("rejectedPickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string trackedPickup
@@ -301,7 +301,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("trackedPickup");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         /// <summary>
@@ -373,7 +373,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("spottedItemId");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string previousIntent
@@ -381,7 +381,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("previousIntent");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string warnedRockfall
@@ -389,7 +389,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("warnedRockfall");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         public string measuredObjective
@@ -397,7 +397,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 raw = Field("measuredObjective");
-                return raw == null || raw.Kind==JsonValueKind060.Null ? null : raw.AsString();
+                return raw == null || raw.Kind==JsonKind060.Null ? null : raw.AsString();
             }
         }
         /// <summary>

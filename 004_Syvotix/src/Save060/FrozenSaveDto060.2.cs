@@ -344,7 +344,7 @@ namespace Syvotix.Save060
                 // while any other kind goes through AsString, so a non-string value fails there
                 // rather than being treated as absent.
                 var v = Field("npcCatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -362,7 +362,7 @@ namespace Syvotix.Save060
                 // resources is a nullable union: a JSON null gives a null view, and anything else
                 // is wrapped as the object branch without a shape check at this point.
                 var v = Field("resources");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData0_NpcLedger_resources_anyOf_Branch1(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData0_NpcLedger_resources_anyOf_Branch1(v, Lifetime) : null;
             }
         }
 
@@ -378,7 +378,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("lastReconciledReceiptSha256");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
     }
@@ -533,7 +533,7 @@ namespace Syvotix.Save060
                 var v = Field("protectedOriginalReceiptRef");
                 // A null protectedOriginalReceiptRef means the JSON value is null; a missing key
                 // goes through Field, which does not use the optional path.
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1(v, Lifetime) : null;
             }
         }
     }
@@ -557,7 +557,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("npcCatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -576,7 +576,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("nativeState");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData0_NpcPart_nativeState_anyOf_Branch1(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData0_NpcPart_nativeState_anyOf_Branch1(v, Lifetime) : null;
             }
         }
 
@@ -602,7 +602,7 @@ namespace Syvotix.Save060
                 var v = Field("escortGroupId");
                 // The Guid is wrapped in a nullable only after the null check, so a JSON null
                 // gives a null Guid? rather than Guid.Empty.
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new System.Guid?(Syvotix.Contracts060.ContractDomains060.Uuid(v.AsString())) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new System.Guid?(Syvotix.Contracts060.ContractDomains060.Uuid(v.AsString())) : null;
             }
         }
 
@@ -611,7 +611,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("escortLeaderEquipmentOwnerId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -620,7 +620,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("deliveryRecipientEquipmentOwnerId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -632,7 +632,7 @@ namespace Syvotix.Save060
                 // currentService and queuedServices are tied by the allOf/1 if/then shape to
                 // whether npcCatalogId is set; this getter does not enforce that and just reads
                 // what is stored.
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData0_NpcPart_currentService_anyOf_Branch1(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData0_NpcPart_currentService_anyOf_Branch1(v, Lifetime) : null;
             }
         }
 
@@ -691,7 +691,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("CatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -730,7 +730,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("Actions");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(v, Lifetime) : null;
             }
         }
 
@@ -844,7 +844,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("CatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
             }
         }
 
@@ -883,7 +883,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("Actions");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonValue060Kind.Null ? new Syvotix.Save060.SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(v, Lifetime) : null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new Syvotix.Save060.SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(v, Lifetime) : null;
             }
         }
 

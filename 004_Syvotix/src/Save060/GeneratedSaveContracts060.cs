@@ -18,7 +18,7 @@ namespace Syvotix.Save060
         /// goes to AsInt32, which receives the full int range and so adds no narrower bound of its
         /// own.
         /// </summary>
-        public int? localSlot { get { var value = Field("localSlot"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
+        public int? localSlot { get { var value = Field("localSlot"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
         public int globalSeat => Field("globalSeat").AsInt32(int.MinValue, int.MaxValue);
         public int team => Field("team").AsInt32(int.MinValue, int.MaxValue);
         /// <summary>
@@ -26,34 +26,34 @@ namespace Syvotix.Save060
         /// missing or null ownerId gives an empty Guid? rather than Guid.Empty, so callers can tell
         /// "no owner" apart from an all-zero identifier.
         /// </summary>
-        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
         /// <summary>
         /// This returns null, not an empty string, when the key is missing or JSON null. A present
         /// empty string is passed through unchanged.
         /// </summary>
-        public string publicActorId { get { var value = Field("publicActorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
-        public string equipmentUserId { get { var value = Field("equipmentUserId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public string publicActorId { get { var value = Field("publicActorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
+        public string equipmentUserId { get { var value = Field("equipmentUserId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         /// <summary>
         /// life is read as a uint over the full unsigned range. A negative JSON number therefore
         /// cannot be represented and depends on how AsUInt32 handles it.
         /// </summary>
         public uint life => Field("life").AsUInt32(uint.MinValue, uint.MaxValue);
-        public string characterKey { get { var value = Field("characterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
-        public string resolvedRandomCharacterKey { get { var value = Field("resolvedRandomCharacterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public string characterKey { get { var value = Field("characterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
+        public string resolvedRandomCharacterKey { get { var value = Field("resolvedRandomCharacterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         /// <summary>
         /// Each access builds a new wrapper over the same JSON value, so two reads return different
         /// instances. Compare their contents, not their references. The wrapper shares this entry's
         /// Lifetime.
         /// </summary>
-        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var value = Field("nativeBodyBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(value, Lifetime); return null; } }
-        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var value = Field("botContinuationBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(value, Lifetime); return null; } }
-        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var value = Field("humanPreferences"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_humanPreferences_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var value = Field("nativeBodyBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var value = Field("botContinuationBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var value = Field("humanPreferences"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_humanPreferences_anyOf_Branch0(value, Lifetime); return null; } }
         /// <summary>
         /// permanentlyLost is required. Unlike the nullable fields above, it has no absent-or-null
         /// branch, so a missing key goes straight to Field(...).AsBoolean().
         /// </summary>
         public bool permanentlyLost => Field("permanentlyLost").AsBoolean();
-        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var value = Field("botRuntimeState"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_botRuntimeState_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var value = Field("botRuntimeState"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_botRuntimeState_anyOf_Branch0(value, Lifetime); return null; } }
     }
     public sealed class SaveData6_GroupManifest_parts_items : FrozenSaveDto060
     {
@@ -73,8 +73,8 @@ namespace Syvotix.Save060
         /// below is not rejected by this getter.
         /// </summary>
         public int byteLength => Field("byteLength").AsInt32(int.MinValue, int.MaxValue);
-        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
-        public string actorId { get { var value = Field("actorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public string actorId { get { var value = Field("actorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         public bool required => Field("required").AsBoolean();
         /// <summary>
         /// revision uses AsInt64Decimal, unlike the int fields, which use AsInt32. The value goes
@@ -108,7 +108,7 @@ namespace Syvotix.Save060
         /// An empty lastReceiptId means either that no receipt is recorded or that the key is JSON
         /// null. The two cases cannot be told apart here.
         /// </summary>
-        public System.Guid? lastReceiptId { get { var value = Field("lastReceiptId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public System.Guid? lastReceiptId { get { var value = Field("lastReceiptId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
         /// <summary>
         /// consumedWatermark is a long read through the decimal reader, the same way as revision.
         /// </summary>
@@ -128,7 +128,7 @@ namespace Syvotix.Save060
         public int mischief => Field("mischief").AsInt32(int.MinValue, int.MaxValue);
         public int nativeSequence => Field("nativeSequence").AsInt32(int.MinValue, int.MaxValue);
         public System.Collections.Generic.IReadOnlyList<string> tradedItemIds => new SaveMappedList060<string>(Field("tradedItemIds").Items, x => x.AsString());
-        public System.Guid? lastReceiptId { get { var value = Field("lastReceiptId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public System.Guid? lastReceiptId { get { var value = Field("lastReceiptId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
         public long consumedWatermark => Field("consumedWatermark").AsInt64Decimal(long.MinValue, long.MaxValue);
     }
     public sealed class SaveData6_NpcStockHead_identity : FrozenSaveDto060
@@ -146,7 +146,7 @@ namespace Syvotix.Save060
         /// catalogId is the only optional member of the identity. All the other fields are read
         /// without a null check.
         /// </summary>
-        public string catalogId { get { var value = Field("catalogId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public string catalogId { get { var value = Field("catalogId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         public string sourceSha256 => Field("sourceSha256").AsString();
         public System.Guid nativeBindingId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("nativeBindingId").AsString());
         /// <summary>
@@ -166,7 +166,7 @@ namespace Syvotix.Save060
         public System.Guid runId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("runId").AsString());
         public System.Guid worldInstanceId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("worldInstanceId").AsString());
         public string equipmentUserId => Field("equipmentUserId").AsString();
-        public string catalogId { get { var value = Field("catalogId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public string catalogId { get { var value = Field("catalogId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         public string sourceSha256 => Field("sourceSha256").AsString();
         public System.Guid nativeBindingId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("nativeBindingId").AsString());
         public long boundaryId => Field("boundaryId").AsInt64Decimal(long.MinValue, long.MaxValue);
@@ -223,9 +223,9 @@ namespace Syvotix.Save060
         /// </summary>
         public SaveData6_GroupSavePrepareRequest_boundary(Syvotix.Contracts060.JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc6#/$defs/GroupSavePrepareRequest/properties/boundary", value, lifetime, false) { }
         public System.Guid captureId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("captureId").AsString());
-        public System.Guid? runId { get { var value = Field("runId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
-        public System.Guid? roomId { get { var value = Field("roomId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
-        public int? roomGeneration { get { var value = Field("roomGeneration"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
+        public System.Guid? runId { get { var value = Field("runId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public System.Guid? roomId { get { var value = Field("roomId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public int? roomGeneration { get { var value = Field("roomGeneration"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
         public System.Guid worldInstanceId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("worldInstanceId").AsString());
         /// <summary>
         /// levelEpoch and simulationTick are uint, read over the full unsigned range.
@@ -264,8 +264,8 @@ namespace Syvotix.Save060
         public string schemaSha256 => Field("schemaSha256").AsString();
         public string blobSha256 => Field("blobSha256").AsString();
         public int byteLength => Field("byteLength").AsInt32(int.MinValue, int.MaxValue);
-        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
-        public string actorId { get { var value = Field("actorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public string actorId { get { var value = Field("actorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         public bool required => Field("required").AsBoolean();
         public long revision => Field("revision").AsInt64Decimal(long.MinValue, long.MaxValue);
     }
@@ -279,20 +279,20 @@ namespace Syvotix.Save060
         public System.Guid participantId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("participantId").AsString());
         public string memberKind => Field("memberKind").AsString();
         public string presence => Field("presence").AsString();
-        public int? localSlot { get { var value = Field("localSlot"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
+        public int? localSlot { get { var value = Field("localSlot"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsInt32(int.MinValue, int.MaxValue); return default(int?); } }
         public int globalSeat => Field("globalSeat").AsInt32(int.MinValue, int.MaxValue);
         public int team => Field("team").AsInt32(int.MinValue, int.MaxValue);
-        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
-        public string publicActorId { get { var value = Field("publicActorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
-        public string equipmentUserId { get { var value = Field("equipmentUserId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
+        public System.Guid? ownerId { get { var value = Field("ownerId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); return default(System.Guid?); } }
+        public string publicActorId { get { var value = Field("publicActorId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
+        public string equipmentUserId { get { var value = Field("equipmentUserId"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
         public uint life => Field("life").AsUInt32(uint.MinValue, uint.MaxValue);
-        public string characterKey { get { var value = Field("characterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
-        public string resolvedRandomCharacterKey { get { var value = Field("resolvedRandomCharacterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return value.AsString(); return null; } }
-        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var value = Field("nativeBodyBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(value, Lifetime); return null; } }
-        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var value = Field("botContinuationBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(value, Lifetime); return null; } }
-        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var value = Field("humanPreferences"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_humanPreferences_anyOf_Branch0(value, Lifetime); return null; } }
+        public string characterKey { get { var value = Field("characterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
+        public string resolvedRandomCharacterKey { get { var value = Field("resolvedRandomCharacterKey"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return value.AsString(); return null; } }
+        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var value = Field("nativeBodyBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var value = Field("botContinuationBlob"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var value = Field("humanPreferences"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_humanPreferences_anyOf_Branch0(value, Lifetime); return null; } }
         public bool permanentlyLost => Field("permanentlyLost").AsBoolean();
-        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var value = Field("botRuntimeState"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.JsonNull) return new SaveData6_Participant_botRuntimeState_anyOf_Branch0(value, Lifetime); return null; } }
+        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var value = Field("botRuntimeState"); if (value != null && value.Kind != Syvotix.Contracts060.JsonKind060.Null) return new SaveData6_Participant_botRuntimeState_anyOf_Branch0(value, Lifetime); return null; } }
     }
     public sealed class SaveData0_AccountGroupSaveCommitRequest : FrozenSaveDto060
     {

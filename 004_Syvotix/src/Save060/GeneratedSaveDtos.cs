@@ -16,30 +16,30 @@ namespace Syvotix.Save060
         /// The "?." makes an absent field and a JSON null both come back as null, not as an empty
         /// string. The field is looked up twice per read.
         /// </summary>
-        public string MapKey => Field("MapKey")?.Kind == JsonValueKind060.Null ? null : Field("MapKey")?.AsString();
-        public string EarthBiome => Field("EarthBiome")?.Kind == JsonValueKind060.Null ? null : Field("EarthBiome")?.AsString();
-        public string Opening => Field("Opening")?.Kind == JsonValueKind060.Null ? null : Field("Opening")?.AsString();
-        public string Resolution => Field("Resolution")?.Kind == JsonValueKind060.Null ? null : Field("Resolution")?.AsString();
-        public string MusicCalmKey => Field("MusicCalmKey")?.Kind == JsonValueKind060.Null ? null : Field("MusicCalmKey")?.AsString();
-        public string MusicCombatKey => Field("MusicCombatKey")?.Kind == JsonValueKind060.Null ? null : Field("MusicCombatKey")?.AsString();
-        public string OpeningRu => Field("OpeningRu")?.Kind == JsonValueKind060.Null ? null : Field("OpeningRu")?.AsString();
-        public string OpeningEn => Field("OpeningEn")?.Kind == JsonValueKind060.Null ? null : Field("OpeningEn")?.AsString();
-        public string ResolutionRu => Field("ResolutionRu")?.Kind == JsonValueKind060.Null ? null : Field("ResolutionRu")?.AsString();
-        public string ResolutionEn => Field("ResolutionEn")?.Kind == JsonValueKind060.Null ? null : Field("ResolutionEn")?.AsString();
+        public string MapKey => Field("MapKey")?.Kind == JsonKind060.Null ? null : Field("MapKey")?.AsString();
+        public string EarthBiome => Field("EarthBiome")?.Kind == JsonKind060.Null ? null : Field("EarthBiome")?.AsString();
+        public string Opening => Field("Opening")?.Kind == JsonKind060.Null ? null : Field("Opening")?.AsString();
+        public string Resolution => Field("Resolution")?.Kind == JsonKind060.Null ? null : Field("Resolution")?.AsString();
+        public string MusicCalmKey => Field("MusicCalmKey")?.Kind == JsonKind060.Null ? null : Field("MusicCalmKey")?.AsString();
+        public string MusicCombatKey => Field("MusicCombatKey")?.Kind == JsonKind060.Null ? null : Field("MusicCombatKey")?.AsString();
+        public string OpeningRu => Field("OpeningRu")?.Kind == JsonKind060.Null ? null : Field("OpeningRu")?.AsString();
+        public string OpeningEn => Field("OpeningEn")?.Kind == JsonKind060.Null ? null : Field("OpeningEn")?.AsString();
+        public string ResolutionRu => Field("ResolutionRu")?.Kind == JsonKind060.Null ? null : Field("ResolutionRu")?.AsString();
+        public string ResolutionEn => Field("ResolutionEn")?.Kind == JsonKind060.Null ? null : Field("ResolutionEn")?.AsString();
         /// <summary>
         /// A missing "Actions" field and a JSON null both give a null list, not an empty one. Each
         /// read builds a new list wrapper over the same items.
         /// </summary>
-        public IReadOnlyList<string> Actions { get { var f = Field("Actions"); return f == null || f.Kind == JsonValueKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
+        public IReadOnlyList<string> Actions { get { var f = Field("Actions"); return f == null || f.Kind == JsonKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
         /// <summary>
         /// Like Actions, this is null when "Beats" is absent or JSON null. Each element wrapper is
         /// built with this object's Lifetime, so the elements share its lease.
         /// </summary>
-        public IReadOnlyList<SaveData0_EditorStory_Beats_anyOf_Branch1_items> Beats { get { var f = Field("Beats"); return f == null || f.Kind == JsonValueKind060.Null ? null : new SaveMappedList060<SaveData0_EditorStory_Beats_anyOf_Branch1_items>(f.Items, x => new SaveData0_EditorStory_Beats_anyOf_Branch1_items(x, Lifetime)); } }
+        public IReadOnlyList<SaveData0_EditorStory_Beats_anyOf_Branch1_items> Beats { get { var f = Field("Beats"); return f == null || f.Kind == JsonKind060.Null ? null : new SaveMappedList060<SaveData0_EditorStory_Beats_anyOf_Branch1_items>(f.Items, x => new SaveData0_EditorStory_Beats_anyOf_Branch1_items(x, Lifetime)); } }
         /// <summary>
         /// Null when "Objects" is absent or JSON null. Each element gets this object's Lifetime.
         /// </summary>
-        public IReadOnlyList<SaveData0_EditorStory_Objects_anyOf_Branch1_items> Objects { get { var f = Field("Objects"); return f == null || f.Kind == JsonValueKind060.Null ? null : new SaveMappedList060<SaveData0_EditorStory_Objects_anyOf_Branch1_items>(f.Items, x => new SaveData0_EditorStory_Objects_anyOf_Branch1_items(x, Lifetime)); } }
+        public IReadOnlyList<SaveData0_EditorStory_Objects_anyOf_Branch1_items> Objects { get { var f = Field("Objects"); return f == null || f.Kind == JsonKind060.Null ? null : new SaveMappedList060<SaveData0_EditorStory_Objects_anyOf_Branch1_items>(f.Items, x => new SaveData0_EditorStory_Objects_anyOf_Branch1_items(x, Lifetime)); } }
     }
     /// <summary>
     /// A Beats list element. It reads the same fields as SaveData0_EditorStoryBeat, so a field
@@ -48,13 +48,13 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorStory_Beats_anyOf_Branch1_items : FrozenSaveDto060
     {
         public SaveData0_EditorStory_Beats_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorStory/properties/Beats/anyOf/1/items", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
-        public string Text => Field("Text")?.Kind == JsonValueKind060.Null ? null : Field("Text")?.AsString();
-        public string TextRu => Field("TextRu")?.Kind == JsonValueKind060.Null ? null : Field("TextRu")?.AsString();
-        public string TextEn => Field("TextEn")?.Kind == JsonValueKind060.Null ? null : Field("TextEn")?.AsString();
-        public string Trigger => Field("Trigger")?.Kind == JsonValueKind060.Null ? null : Field("Trigger")?.AsString();
-        public string TargetId => Field("TargetId")?.Kind == JsonValueKind060.Null ? null : Field("TargetId")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
+        public string Text => Field("Text")?.Kind == JsonKind060.Null ? null : Field("Text")?.AsString();
+        public string TextRu => Field("TextRu")?.Kind == JsonKind060.Null ? null : Field("TextRu")?.AsString();
+        public string TextEn => Field("TextEn")?.Kind == JsonKind060.Null ? null : Field("TextEn")?.AsString();
+        public string Trigger => Field("Trigger")?.Kind == JsonKind060.Null ? null : Field("Trigger")?.AsString();
+        public string TargetId => Field("TargetId")?.Kind == JsonKind060.Null ? null : Field("TargetId")?.AsString();
         /// <summary>
         /// Unlike the text fields, numeric fields are read with no null check on Field, so they
         /// expect the field to be present. The bounds are the full float range, so no value is
@@ -78,13 +78,13 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorStoryBeat : FrozenSaveDto060
     {
         public SaveData0_EditorStoryBeat(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorStoryBeat", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
-        public string Text => Field("Text")?.Kind == JsonValueKind060.Null ? null : Field("Text")?.AsString();
-        public string TextRu => Field("TextRu")?.Kind == JsonValueKind060.Null ? null : Field("TextRu")?.AsString();
-        public string TextEn => Field("TextEn")?.Kind == JsonValueKind060.Null ? null : Field("TextEn")?.AsString();
-        public string Trigger => Field("Trigger")?.Kind == JsonValueKind060.Null ? null : Field("Trigger")?.AsString();
-        public string TargetId => Field("TargetId")?.Kind == JsonValueKind060.Null ? null : Field("TargetId")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
+        public string Text => Field("Text")?.Kind == JsonKind060.Null ? null : Field("Text")?.AsString();
+        public string TextRu => Field("TextRu")?.Kind == JsonKind060.Null ? null : Field("TextRu")?.AsString();
+        public string TextEn => Field("TextEn")?.Kind == JsonKind060.Null ? null : Field("TextEn")?.AsString();
+        public string Trigger => Field("Trigger")?.Kind == JsonKind060.Null ? null : Field("Trigger")?.AsString();
+        public string TargetId => Field("TargetId")?.Kind == JsonKind060.Null ? null : Field("TargetId")?.AsString();
         public float Radius => Field("Radius").AsSingle(float.MinValue, float.MaxValue);
         public float RouteFraction => Field("RouteFraction").AsSingle(float.MinValue, float.MaxValue);
         public bool Optional => Field("Optional").AsBoolean();
@@ -108,10 +108,10 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorStory_Objects_anyOf_Branch1_items : FrozenSaveDto060
     {
         public SaveData0_EditorStory_Objects_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorStory/properties/Objects/anyOf/1/items", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
-        public string Appearance => Field("Appearance")?.Kind == JsonValueKind060.Null ? null : Field("Appearance")?.AsString();
-        public string LinkedBossSwitchId => Field("LinkedBossSwitchId")?.Kind == JsonValueKind060.Null ? null : Field("LinkedBossSwitchId")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
+        public string Appearance => Field("Appearance")?.Kind == JsonKind060.Null ? null : Field("Appearance")?.AsString();
+        public string LinkedBossSwitchId => Field("LinkedBossSwitchId")?.Kind == JsonKind060.Null ? null : Field("LinkedBossSwitchId")?.AsString();
         /// <summary>
         /// Health is read as a 32-bit int across the full int range, so negative values are not
         /// rejected here.
@@ -128,7 +128,7 @@ namespace Syvotix.Save060
         /// <summary>
         /// Null when "LinkedHazardIds" is absent or JSON null, not an empty list.
         /// </summary>
-        public IReadOnlyList<string> LinkedHazardIds { get { var f = Field("LinkedHazardIds"); return f == null || f.Kind == JsonValueKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
+        public IReadOnlyList<string> LinkedHazardIds { get { var f = Field("LinkedHazardIds"); return f == null || f.Kind == JsonKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
     }
     /// <summary>
     /// The $defs form of a story object, with the same fields as an Objects list element.
@@ -136,17 +136,17 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorStoryObject : FrozenSaveDto060
     {
         public SaveData0_EditorStoryObject(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorStoryObject", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
-        public string Appearance => Field("Appearance")?.Kind == JsonValueKind060.Null ? null : Field("Appearance")?.AsString();
-        public string LinkedBossSwitchId => Field("LinkedBossSwitchId")?.Kind == JsonValueKind060.Null ? null : Field("LinkedBossSwitchId")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
+        public string Appearance => Field("Appearance")?.Kind == JsonKind060.Null ? null : Field("Appearance")?.AsString();
+        public string LinkedBossSwitchId => Field("LinkedBossSwitchId")?.Kind == JsonKind060.Null ? null : Field("LinkedBossSwitchId")?.AsString();
         public int Health => Field("Health").AsInt32(int.MinValue, int.MaxValue);
         public float RouteFraction => Field("RouteFraction").AsSingle(float.MinValue, float.MaxValue);
         public bool Solid => Field("Solid").AsBoolean();
         public bool RuntimeValidated => Field("RuntimeValidated").AsBoolean();
         public SaveData0_EditorStoryObject_Feet Feet => new SaveData0_EditorStoryObject_Feet(Field("Feet"), Lifetime);
         public SaveData0_EditorStoryObject_Size Size => new SaveData0_EditorStoryObject_Size(Field("Size"), Lifetime);
-        public IReadOnlyList<string> LinkedHazardIds { get { var f = Field("LinkedHazardIds"); return f == null || f.Kind == JsonValueKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
+        public IReadOnlyList<string> LinkedHazardIds { get { var f = Field("LinkedHazardIds"); return f == null || f.Kind == JsonKind060.Null ? null : new SaveMappedList060<string>(f.Items, x => x.AsString()); } }
     }
     public sealed class SaveData0_EditorStoryObject_Feet : FrozenSaveDto060
     {
@@ -171,9 +171,9 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorCompiledContent_Placements_anyOf_Branch1_items : FrozenSaveDto060
     {
         public SaveData0_EditorCompiledContent_Placements_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorCompiledContent/properties/Placements/anyOf/1/items", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string CatalogId => Field("CatalogId")?.Kind == JsonValueKind060.Null ? null : Field("CatalogId")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string CatalogId => Field("CatalogId")?.Kind == JsonKind060.Null ? null : Field("CatalogId")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
         /// <summary>
         /// Read without a null check, so "RuntimeValidated" must be present.
         /// </summary>
@@ -184,9 +184,9 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorPlacement : FrozenSaveDto060
     {
         public SaveData0_EditorPlacement(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorPlacement", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
-        public string CatalogId => Field("CatalogId")?.Kind == JsonValueKind060.Null ? null : Field("CatalogId")?.AsString();
-        public string Kind => Field("Kind")?.Kind == JsonValueKind060.Null ? null : Field("Kind")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
+        public string CatalogId => Field("CatalogId")?.Kind == JsonKind060.Null ? null : Field("CatalogId")?.AsString();
+        public string Kind => Field("Kind")?.Kind == JsonKind060.Null ? null : Field("Kind")?.AsString();
         public bool RuntimeValidated => Field("RuntimeValidated").AsBoolean();
         public SaveData0_EditorPlacement_Feet Feet => new SaveData0_EditorPlacement_Feet(Field("Feet"), Lifetime);
         public SaveData0_EditorPlacement_BodySize BodySize => new SaveData0_EditorPlacement_BodySize(Field("BodySize"), Lifetime);
@@ -233,7 +233,7 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorCompiledContent_ObjectProperties_anyOf_Branch1_items : FrozenSaveDto060
     {
         public SaveData0_EditorCompiledContent_ObjectProperties_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorCompiledContent/properties/ObjectProperties/anyOf/1/items", value, lifetime, false) { }
-        public string Key => Field("Key")?.Kind == JsonValueKind060.Null ? null : Field("Key")?.AsString();
+        public string Key => Field("Key")?.Kind == JsonKind060.Null ? null : Field("Key")?.AsString();
         public int Palette => Field("Palette").AsInt32(int.MinValue, int.MaxValue);
         public float Health => Field("Health").AsSingle(float.MinValue, float.MaxValue);
     }
@@ -243,7 +243,7 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorObjectProperties : FrozenSaveDto060
     {
         public SaveData0_EditorObjectProperties(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorObjectProperties", value, lifetime, false) { }
-        public string Key => Field("Key")?.Kind == JsonValueKind060.Null ? null : Field("Key")?.AsString();
+        public string Key => Field("Key")?.Kind == JsonKind060.Null ? null : Field("Key")?.AsString();
         public int Palette => Field("Palette").AsInt32(int.MinValue, int.MaxValue);
         public float Health => Field("Health").AsSingle(float.MinValue, float.MaxValue);
     }
@@ -253,7 +253,7 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorCompiledContent_EnemyPortals_anyOf_Branch1_items : FrozenSaveDto060
     {
         public SaveData0_EditorCompiledContent_EnemyPortals_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorCompiledContent/properties/EnemyPortals/anyOf/1/items", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
         /// <summary>
         /// WaveSize and EnemyLimit accept any int, including zero and negatives. No link between
         /// them is checked here.
@@ -278,7 +278,7 @@ namespace Syvotix.Save060
     public sealed class SaveData0_EditorPortalDefinition : FrozenSaveDto060
     {
         public SaveData0_EditorPortalDefinition(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorPortalDefinition", value, lifetime, false) { }
-        public string Id => Field("Id")?.Kind == JsonValueKind060.Null ? null : Field("Id")?.AsString();
+        public string Id => Field("Id")?.Kind == JsonKind060.Null ? null : Field("Id")?.AsString();
         public int WaveSize => Field("WaveSize").AsInt32(int.MinValue, int.MaxValue);
         public int EnemyLimit => Field("EnemyLimit").AsInt32(int.MinValue, int.MaxValue);
         public float Health => Field("Health").AsSingle(float.MinValue, float.MaxValue);
@@ -328,11 +328,11 @@ namespace Syvotix.Save060
         /// ownerId is the one optional id. An absent field or a JSON null gives a null Guid?, and
         /// any other value goes through ContractDomains060.Uuid.
         /// </summary>
-        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonValueKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
+        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
         /// <summary>
         /// actorId stays a plain string and is null when absent or JSON null.
         /// </summary>
-        public string actorId => Field("actorId")?.Kind == JsonValueKind060.Null ? null : Field("actorId")?.AsString();
+        public string actorId => Field("actorId")?.Kind == JsonKind060.Null ? null : Field("actorId")?.AsString();
         public bool required => Field("required").AsBoolean();
         /// <summary>
         /// revision is read with AsInt64Decimal over the full long range, so it holds values beyond
@@ -356,8 +356,8 @@ namespace Syvotix.Save060
         /// <summary>
         /// Same optional handling as the doc0 ownerId. Absent or null gives a null Guid?.
         /// </summary>
-        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonValueKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
-        public string actorId => Field("actorId")?.Kind == JsonValueKind060.Null ? null : Field("actorId")?.AsString();
+        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
+        public string actorId => Field("actorId")?.Kind == JsonKind060.Null ? null : Field("actorId")?.AsString();
         public bool required => Field("required").AsBoolean();
         /// <summary>
         /// Same 64-bit read as the doc0 revision.

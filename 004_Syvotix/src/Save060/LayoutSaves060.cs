@@ -21,9 +21,9 @@ namespace Syvotix.Save060
         /// </summary>
         public SaveData0_EditorTransport(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorTransport", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Kind => Field("Kind") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Kind => OptionalField("Kind") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: integer, range -2147483648..2147483647. Cardinality: required</summary>
         public int InitialStop => Field("InitialStop").AsInt32();
         /// <summary>Type: number. Cardinality: required</summary>
@@ -39,17 +39,17 @@ namespace Syvotix.Save060
         /// <summary>Type: boolean. Cardinality: required</summary>
         public bool InitiallyReleased => Field("InitiallyReleased").AsBoolean();
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string BrakeDeviceId => Field("BrakeDeviceId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string BrakeDeviceId => OptionalField("BrakeDeviceId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: object. Cardinality: required</summary>
         public SaveData0_EditorTransport_Origin Origin => new SaveData0_EditorTransport_Origin(Field("Origin"), Lifetime);
         /// <summary>Union kind: Array | Null. Cardinality: optional</summary>
-        public IReadOnlyList<SaveData0_EditorTransport_Stops_anyOf_Branch1_items> Stops => Field("Stops") is { Kind: not JsonKind060.Missing } v ? new SaveMappedList060<SaveData0_EditorTransport_Stops_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorTransport_Stops_anyOf_Branch1_items(x, Lifetime)) : null;
+        public IReadOnlyList<SaveData0_EditorTransport_Stops_anyOf_Branch1_items> Stops => OptionalField("Stops") is { Kind: not JsonKind060.Null } v ? new SaveMappedList060<SaveData0_EditorTransport_Stops_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorTransport_Stops_anyOf_Branch1_items(x, Lifetime)) : null;
         /// <summary>Union kind: Array | Null. Cardinality: optional</summary>
-        public IReadOnlyList<SaveData0_EditorTransport_Cells_anyOf_Branch1_items> Cells => Field("Cells") is { Kind: not JsonKind060.Missing } v ? new SaveMappedList060<SaveData0_EditorTransport_Cells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorTransport_Cells_anyOf_Branch1_items(x, Lifetime)) : null;
+        public IReadOnlyList<SaveData0_EditorTransport_Cells_anyOf_Branch1_items> Cells => OptionalField("Cells") is { Kind: not JsonKind060.Null } v ? new SaveMappedList060<SaveData0_EditorTransport_Cells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorTransport_Cells_anyOf_Branch1_items(x, Lifetime)) : null;
         /// <summary>Unbounded array item: object. Cardinality: required</summary>
         public IReadOnlyList<SaveData0_EditorTransport_GuideCells_items> GuideCells => new SaveMappedList060<SaveData0_EditorTransport_GuideCells_items>(Field("GuideCells").Items, x => new SaveData0_EditorTransport_GuideCells_items(x, Lifetime));
         /// <summary>Union kind: Array | Null. Cardinality: optional</summary>
-        public IReadOnlyList<string> ReleaseDeviceIds => Field("ReleaseDeviceIds") is { Kind: not JsonKind060.Missing } v ? new SaveMappedList060<string>(v.Items, x => x.AsString()) : null;
+        public IReadOnlyList<string> ReleaseDeviceIds => OptionalField("ReleaseDeviceIds") is { Kind: not JsonKind060.Null } v ? new SaveMappedList060<string>(v.Items, x => x.AsString()) : null;
     }
     /// <summary>
     /// Origin stores float coordinates, unlike GuideCells and cell positions, which are read as
@@ -86,9 +86,9 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorTransport_Cells_anyOf_Branch1_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorTransport/properties/Cells/anyOf/1/items", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string MaterialId => Field("MaterialId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string MaterialId => OptionalField("MaterialId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: number. Cardinality: required</summary>
         public float Health => Field("Health").AsSingle();
         /// <summary>Type: boolean. Cardinality: required</summary>
@@ -104,9 +104,9 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorTransportCell(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorTransportCell", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string MaterialId => Field("MaterialId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string MaterialId => OptionalField("MaterialId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: number. Cardinality: required</summary>
         public float Health => Field("Health").AsSingle();
         /// <summary>Type: boolean. Cardinality: required</summary>
@@ -147,11 +147,11 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorLayout_LiftBreakers_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorLayout/properties/LiftBreakers/items", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string DeviceId => Field("DeviceId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string DeviceId => OptionalField("DeviceId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string LiftId => Field("LiftId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string LiftId => OptionalField("LiftId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Unbounded array item: object. Cardinality: required</summary>
         public IReadOnlyList<SaveData0_EditorBreaker_ServiceGateCells_items> ServiceGateCells => new SaveMappedList060<SaveData0_EditorBreaker_ServiceGateCells_items>(Field("ServiceGateCells").Items, x => new SaveData0_EditorBreaker_ServiceGateCells_items(x, Lifetime));
     }
@@ -163,11 +163,11 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorBreaker(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorBreaker", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string DeviceId => Field("DeviceId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string DeviceId => OptionalField("DeviceId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string LiftId => Field("LiftId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string LiftId => OptionalField("LiftId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Unbounded array item: object. Cardinality: required</summary>
         public IReadOnlyList<SaveData0_EditorBreaker_ServiceGateCells_items> ServiceGateCells => new SaveMappedList060<SaveData0_EditorBreaker_ServiceGateCells_items>(Field("ServiceGateCells").Items, x => new SaveData0_EditorBreaker_ServiceGateCells_items(x, Lifetime));
     }
@@ -192,13 +192,13 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorLayout_Platforms_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorLayout/properties/Platforms/items", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Kind => Field("Kind") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Kind => OptionalField("Kind") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string MaterialId => Field("MaterialId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string MaterialId => OptionalField("MaterialId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string RegionalPaletteId => Field("RegionalPaletteId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string RegionalPaletteId => OptionalField("RegionalPaletteId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: number. Cardinality: required</summary>
         public float Period => Field("Period").AsSingle();
         /// <summary>Type: number. Cardinality: required</summary>
@@ -212,7 +212,7 @@ namespace Syvotix.Save060
         /// <summary>Type: object. Cardinality: required</summary>
         public SaveData0_EditorPlatform_Travel Travel => new SaveData0_EditorPlatform_Travel(Field("Travel"), Lifetime);
         /// <summary>Union kind: Array | Null. Cardinality: optional</summary>
-        public IReadOnlyList<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items> SupportCells => Field("SupportCells") is { Kind: not JsonKind060.Missing } v ? new SaveMappedList060<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items(x, Lifetime)) : null;
+        public IReadOnlyList<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items> SupportCells => OptionalField("SupportCells") is { Kind: not JsonKind060.Null } v ? new SaveMappedList060<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items(x, Lifetime)) : null;
     }
     /// <summary>
     /// Standalone platform definition. Period, Phase and Health are required floats. SupportCells
@@ -222,13 +222,13 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorPlatform(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorPlatform", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Kind => Field("Kind") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Kind => OptionalField("Kind") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string MaterialId => Field("MaterialId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string MaterialId => OptionalField("MaterialId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string RegionalPaletteId => Field("RegionalPaletteId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string RegionalPaletteId => OptionalField("RegionalPaletteId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: number. Cardinality: required</summary>
         public float Period => Field("Period").AsSingle();
         /// <summary>Type: number. Cardinality: required</summary>
@@ -242,7 +242,7 @@ namespace Syvotix.Save060
         /// <summary>Type: object. Cardinality: required</summary>
         public SaveData0_EditorPlatform_Travel Travel => new SaveData0_EditorPlatform_Travel(Field("Travel"), Lifetime);
         /// <summary>Union kind: Array | Null. Cardinality: optional</summary>
-        public IReadOnlyList<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items> SupportCells => Field("SupportCells") is { Kind: not JsonKind060.Missing } v ? new SaveMappedList060<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items(x, Lifetime)) : null;
+        public IReadOnlyList<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items> SupportCells => OptionalField("SupportCells") is { Kind: not JsonKind060.Null } v ? new SaveMappedList060<SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items>(v.Items, x => new SaveData0_EditorPlatform_SupportCells_anyOf_Branch1_items(x, Lifetime)) : null;
     }
     /// <summary>
     /// Platform position as floats, as opposed to the integer SupportCells.
@@ -311,7 +311,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorLayout_LiquidReservoirs_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorLayout/properties/LiquidReservoirs/items", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: integer, range -2147483648..2147483647. Cardinality: required</summary>
         public int X => Field("X").AsInt32();
         /// <summary>Type: integer, range -2147483648..2147483647. Cardinality: required</summary>
@@ -333,7 +333,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorReservoir(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorReservoir", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string Id => Field("Id") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string Id => OptionalField("Id") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: integer, range -2147483648..2147483647. Cardinality: required</summary>
         public int X => Field("X").AsInt32();
         /// <summary>Type: integer, range -2147483648..2147483647. Cardinality: required</summary>
@@ -435,7 +435,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorLayout_EnemySpawns_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorLayout/properties/EnemySpawns/items", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string EnemyId => Field("EnemyId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string EnemyId => OptionalField("EnemyId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: object. Cardinality: required</summary>
         public SaveData0_EditorEnemySpawn_Position Position => new SaveData0_EditorEnemySpawn_Position(Field("Position"), Lifetime);
     }
@@ -446,7 +446,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_EditorEnemySpawn(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/EditorEnemySpawn", value, lifetime) { }
         /// <summary>Type: string. Cardinality: optional</summary>
-        public string EnemyId => Field("EnemyId") is { Kind: not JsonKind060.Missing } v ? v.AsString() : null;
+        public string EnemyId => OptionalField("EnemyId") is { Kind: not JsonKind060.Null } v ? v.AsString() : null;
         /// <summary>Type: object. Cardinality: required</summary>
         public SaveData0_EditorEnemySpawn_Position Position => new SaveData0_EditorEnemySpawn_Position(Field("Position"), Lifetime);
     }

@@ -116,7 +116,7 @@ namespace Syvotix.Save060
         /// A JSON null "Tactical" yields null rather than a wrapper, so callers must test for null
         /// before reading it; any other kind is wrapped as the anyOf branch 0 shape.
         /// </summary>
-        public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { JsonValue060 item = Field("Tactical"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(item, Lifetime) : null; } }
+        public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { JsonValue060 item = Field("Tactical"); return item != null && item.Kind != JsonKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(item, Lifetime) : null; } }
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ namespace Syvotix.Save060
         /// A JSON null and an absent "service" both read as null here, so callers cannot tell the
         /// two apart; every other object accessor wraps the field without a null check.
         /// </summary>
-        public SaveData0_NpcWorkContinuation_service_anyOf_Branch1 service { get { JsonValue060 item = Field("service"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_NpcWorkContinuation_service_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_NpcWorkContinuation_service_anyOf_Branch1 service { get { JsonValue060 item = Field("service"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_NpcWorkContinuation_service_anyOf_Branch1(item, Lifetime) : null; } }
         public IReadOnlyList<SaveData0_NpcWorkContinuation_queuedServices_items> queuedServices { get { return new SaveMappedList060<SaveData0_NpcWorkContinuation_queuedServices_items>(Field("queuedServices").Items, (JsonValue060 x) => new SaveData0_NpcWorkContinuation_queuedServices_items(x, Lifetime)); } }
         public string restorePolicy { get { return Field("restorePolicy").AsString(); } }
         public SaveData0_NpcWorkContinuation_stage stage { get { return new SaveData0_NpcWorkContinuation_stage(Field("stage"), Lifetime); } }
@@ -195,7 +195,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_NpcWorkContinuation(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/NpcWorkContinuation", value, lifetime, false) { }
         public SaveData0_NpcWorkContinuation_native native { get { return new SaveData0_NpcWorkContinuation_native(Field("native"), Lifetime); } }
-        public SaveData0_NpcWorkContinuation_service_anyOf_Branch1 service { get { JsonValue060 item = Field("service"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_NpcWorkContinuation_service_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_NpcWorkContinuation_service_anyOf_Branch1 service { get { JsonValue060 item = Field("service"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_NpcWorkContinuation_service_anyOf_Branch1(item, Lifetime) : null; } }
         /// <summary>
         /// Queue order follows the stored array order, since the mapped list keeps element
         /// positions.
@@ -218,7 +218,7 @@ namespace Syvotix.Save060
         /// A JSON null aggressor comes back as a C# null string, while any other value goes through
         /// AsString; callers should treat null as "no aggressor".
         /// </summary>
-        public string AggressorId { get { JsonValue060 item = Field("AggressorId"); return item != null && item.Kind != JsonValueKind060.Null ? item.AsString() : null; } }
+        public string AggressorId { get { JsonValue060 item = Field("AggressorId"); return item != null && item.Kind != JsonKind060.Null ? item.AsString() : null; } }
         public IReadOnlyList<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items> Memories { get { return new SaveMappedList060<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items>(Field("Memories").Items, (JsonValue060 x) => new SaveData3_TargetAlphaNpcActionSnapshot_Memories_items(x, Lifetime)); } }
         public int Reaction { get { return Field("Reaction").AsInt32(int.MinValue, int.MaxValue); } }
         public float ReactionRemaining { get { return Field("ReactionRemaining").AsSingle(float.MinValue, float.MaxValue); } }
@@ -245,12 +245,12 @@ namespace Syvotix.Save060
         /// The receipt is wrapped only when present and not JSON null, so an uncommitted service
         /// reads as null rather than as an empty receipt.
         /// </summary>
-        public SaveData0_SavedService_receipt_anyOf_Branch1 receipt { get { JsonValue060 item = Field("receipt"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_SavedService_receipt_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_SavedService_receipt_anyOf_Branch1 receipt { get { JsonValue060 item = Field("receipt"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_SavedService_receipt_anyOf_Branch1(item, Lifetime) : null; } }
         public string restorePolicy { get { return Field("restorePolicy").AsString(); } }
         /// <summary>
         /// A JSON null stage reference reads as null; it is wrapped only when a value is stored.
         /// </summary>
-        public SaveData0_SavedService_nativeStageRef_anyOf_Branch1 nativeStageRef { get { JsonValue060 item = Field("nativeStageRef"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_SavedService_nativeStageRef_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_SavedService_nativeStageRef_anyOf_Branch1 nativeStageRef { get { JsonValue060 item = Field("nativeStageRef"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_SavedService_nativeStageRef_anyOf_Branch1(item, Lifetime) : null; } }
         public SaveData0_SavedService_deadlineRemaining deadlineRemaining { get { return new SaveData0_SavedService_deadlineRemaining(Field("deadlineRemaining"), Lifetime); } }
     }
 
@@ -265,9 +265,9 @@ namespace Syvotix.Save060
         public SaveData0_SavedService_originalBody originalBody { get { return new SaveData0_SavedService_originalBody(Field("originalBody"), Lifetime); } }
         public string phase { get { return Field("phase").AsString(); } }
         public float prepareRemainingSeconds { get { return Field("prepareRemainingSeconds").AsSingle(float.MinValue, float.MaxValue); } }
-        public SaveData0_SavedService_receipt_anyOf_Branch1 receipt { get { JsonValue060 item = Field("receipt"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_SavedService_receipt_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_SavedService_receipt_anyOf_Branch1 receipt { get { JsonValue060 item = Field("receipt"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_SavedService_receipt_anyOf_Branch1(item, Lifetime) : null; } }
         public string restorePolicy { get { return Field("restorePolicy").AsString(); } }
-        public SaveData0_SavedService_nativeStageRef_anyOf_Branch1 nativeStageRef { get { JsonValue060 item = Field("nativeStageRef"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_SavedService_nativeStageRef_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_SavedService_nativeStageRef_anyOf_Branch1 nativeStageRef { get { JsonValue060 item = Field("nativeStageRef"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_SavedService_nativeStageRef_anyOf_Branch1(item, Lifetime) : null; } }
         public SaveData0_SavedService_deadlineRemaining deadlineRemaining { get { return new SaveData0_SavedService_deadlineRemaining(Field("deadlineRemaining"), Lifetime); } }
     }
 
@@ -329,6 +329,6 @@ namespace Syvotix.Save060
         /// A JSON null reference reads as null, so a receipt without a protected original gives
         /// null rather than an empty wrapper.
         /// </summary>
-        public SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1 protectedOriginalReceiptRef { get { JsonValue060 item = Field("protectedOriginalReceiptRef"); return item != null && item.Kind != JsonValueKind060.Null ? new SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1(item, Lifetime) : null; } }
+        public SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1 protectedOriginalReceiptRef { get { JsonValue060 item = Field("protectedOriginalReceiptRef"); return item != null && item.Kind != JsonKind060.Null ? new SaveData0_ServiceReceipt_protectedOriginalReceiptRef_anyOf_Branch1(item, Lifetime) : null; } }
     }
 }

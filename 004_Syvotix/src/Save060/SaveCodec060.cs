@@ -43,7 +43,7 @@ public bool InFlight { get { return Field("InFlight").AsBoolean(); } }
 /// yield the type's default, which for this class is null, so callers must check before reading
 /// Mode or the timers.
 /// </summary>
-public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { var c=Field("Tactical"); return c!=null && c.Kind!=JsonValueKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0); } }
+public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { var c=Field("Tactical"); return c!=null && c.Kind!=JsonKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0); } }
 }
 /// <summary>
 /// Two-component vector views share one shape: x and y read as singles with no range limit. Each is
@@ -82,7 +82,7 @@ public SaveData3_TargetMvpEnemyTacticalState_CoverFeet CoverFeet { get { return 
 /// AllyId is nullable: absent or JSON null gives null rather than an empty string, so callers
 /// should test for null, not for length.
 /// </summary>
-public string AllyId { get { var c=Field("AllyId"); return c!=null && c.Kind!=JsonValueKind060.Null ? c.AsString() : default(string); } }
+public string AllyId { get { var c=Field("AllyId"); return c!=null && c.Kind!=JsonKind060.Null ? c.AsString() : default(string); } }
 }
 /// <summary>
 /// Standalone tactical state view, bound to its own schema definition rather than to the anyOf
@@ -99,7 +99,7 @@ public bool HasObservation { get { return Field("HasObservation").AsBoolean(); }
 public SaveData3_TargetMvpEnemyTacticalState_Goal Goal { get { return new SaveData3_TargetMvpEnemyTacticalState_Goal(Field("Goal"),Lifetime); } }
 public SaveData3_TargetMvpEnemyTacticalState_Observed Observed { get { return new SaveData3_TargetMvpEnemyTacticalState_Observed(Field("Observed"),Lifetime); } }
 public SaveData3_TargetMvpEnemyTacticalState_CoverFeet CoverFeet { get { return new SaveData3_TargetMvpEnemyTacticalState_CoverFeet(Field("CoverFeet"),Lifetime); } }
-public string AllyId { get { var c=Field("AllyId"); return c!=null && c.Kind!=JsonValueKind060.Null ? c.AsString() : default(string); } }
+public string AllyId { get { var c=Field("AllyId"); return c!=null && c.Kind!=JsonKind060.Null ? c.AsString() : default(string); } }
 }
 public sealed class SaveData3_TargetMvpEnemyTacticalState_Goal : FrozenSaveDto060 { public SaveData3_TargetMvpEnemyTacticalState_Goal(JsonValue060 value, SaveDtoLease060 lifetime=null):base("doc3#/\u0024defs/TargetMvpEnemyTacticalState/properties/Goal",value,lifetime,false){}
 public float x { get { return Field("x").AsSingle(float.MinValue,float.MaxValue); } }
@@ -145,7 +145,7 @@ public SaveData3_TargetMvpEnemyActionState_LastSeen LastSeen { get { return new 
 public SaveData3_TargetMvpEnemyActionState_Spawn Spawn { get { return new SaveData3_TargetMvpEnemyActionState_Spawn(Field("Spawn"),Lifetime); } }
 public SaveData3_TargetMvpEnemyActionState_LockedAim LockedAim { get { return new SaveData3_TargetMvpEnemyActionState_LockedAim(Field("LockedAim"),Lifetime); } }
 public bool InFlight { get { return Field("InFlight").AsBoolean(); } }
-public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { var c=Field("Tactical"); return c!=null && c.Kind!=JsonValueKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0); } }
+public SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0 Tactical { get { var c=Field("Tactical"); return c!=null && c.Kind!=JsonKind060.Null ? new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0); } }
 }
 /// <summary>
 /// Portal action branch. Its Anchor and LockedAim come from the portal monster action state's
@@ -170,7 +170,7 @@ public string Id { get { return Field("Id").AsString(); } }
 /// <summary>
 /// CatalogId may be absent or null; either case returns null.
 /// </summary>
-public string CatalogId { get { var c=Field("CatalogId"); return c!=null && c.Kind!=JsonValueKind060.Null ? c.AsString() : default(string); } }
+public string CatalogId { get { var c=Field("CatalogId"); return c!=null && c.Kind!=JsonKind060.Null ? c.AsString() : default(string); } }
 public SaveData3_TargetCivilianPilotSnapshot_Position Position { get { return new SaveData3_TargetCivilianPilotSnapshot_Position(Field("Position"),Lifetime); } }
 public SaveData3_TargetCivilianPilotSnapshot_Velocity Velocity { get { return new SaveData3_TargetCivilianPilotSnapshot_Velocity(Field("Velocity"),Lifetime); } }
 public float Health { get { return Field("Health").AsSingle(float.MinValue,float.MaxValue); } }
@@ -181,7 +181,7 @@ public bool Opportunistic { get { return Field("Opportunistic").AsBoolean(); } }
 /// Actions is optional and returns null when missing or JSON null. Decoys below has no such check,
 /// so that array is expected to be present on every entry.
 /// </summary>
-public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var c=Field("Actions"); return c!=null && c.Kind!=JsonValueKind060.Null ? new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0); } }
+public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var c=Field("Actions"); return c!=null && c.Kind!=JsonKind060.Null ? new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0); } }
 /// <summary>
 /// The list maps elements lazily through SaveMappedList060, so each indexed read builds a fresh
 /// item view sharing this object's Lifetime.
@@ -194,14 +194,14 @@ public System.Collections.Generic.IReadOnlyList<SaveData3_TargetCivilianPilotSna
 /// </summary>
 public sealed class SaveData3_TargetCivilianPilotSnapshot : FrozenSaveDto060 { public SaveData3_TargetCivilianPilotSnapshot(JsonValue060 value, SaveDtoLease060 lifetime=null):base("doc3#/\u0024defs/TargetCivilianPilotSnapshot",value,lifetime,false){}
 public string Id { get { return Field("Id").AsString(); } }
-public string CatalogId { get { var c=Field("CatalogId"); return c!=null && c.Kind!=JsonValueKind060.Null ? c.AsString() : default(string); } }
+public string CatalogId { get { var c=Field("CatalogId"); return c!=null && c.Kind!=JsonKind060.Null ? c.AsString() : default(string); } }
 public SaveData3_TargetCivilianPilotSnapshot_Position Position { get { return new SaveData3_TargetCivilianPilotSnapshot_Position(Field("Position"),Lifetime); } }
 public SaveData3_TargetCivilianPilotSnapshot_Velocity Velocity { get { return new SaveData3_TargetCivilianPilotSnapshot_Velocity(Field("Velocity"),Lifetime); } }
 public float Health { get { return Field("Health").AsSingle(float.MinValue,float.MaxValue); } }
 public int Style { get { return Field("Style").AsInt32(int.MinValue,int.MaxValue); } }
 public int AlphaSupplies { get { return Field("AlphaSupplies").AsInt32(int.MinValue,int.MaxValue); } }
 public bool Opportunistic { get { return Field("Opportunistic").AsBoolean(); } }
-public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var c=Field("Actions"); return c!=null && c.Kind!=JsonValueKind060.Null ? new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0); } }
+public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var c=Field("Actions"); return c!=null && c.Kind!=JsonKind060.Null ? new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(c,Lifetime) : default(SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0); } }
 public System.Collections.Generic.IReadOnlyList<SaveData3_TargetCivilianPilotSnapshot_Decoys_items> Decoys { get { return new SaveMappedList060<SaveData3_TargetCivilianPilotSnapshot_Decoys_items>(Field("Decoys").Items,x=>new SaveData3_TargetCivilianPilotSnapshot_Decoys_items(x,Lifetime)); } }
 }
 /// <summary>
@@ -252,7 +252,7 @@ public System.Collections.Generic.IReadOnlyList<string> TradedIds { get { return
 /// <summary>
 /// AggressorId is the only nullable scalar in this view; missing or JSON null gives null.
 /// </summary>
-public string AggressorId { get { var c=Field("AggressorId"); return c!=null && c.Kind!=JsonValueKind060.Null ? c.AsString() : default(string); } }
+public string AggressorId { get { var c=Field("AggressorId"); return c!=null && c.Kind!=JsonKind060.Null ? c.AsString() : default(string); } }
 public System.Collections.Generic.IReadOnlyList<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items> Memories { get { return new SaveMappedList060<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items>(Field("Memories").Items,x=>new SaveData3_TargetAlphaNpcActionSnapshot_Memories_items(x,Lifetime)); } }
 public int Reaction { get { return Field("Reaction").AsInt32(int.MinValue,int.MaxValue); } }
 public float ReactionRemaining { get { return Field("ReactionRemaining").AsSingle(float.MinValue,float.MaxValue); } }

@@ -351,12 +351,12 @@ namespace Syvotix.Save060
         /// Null both when the field is absent and when it holds JSON null, so callers cannot tell
         /// the two apart; any other kind goes to AsString.
         /// </summary>
-        public string strategyId { get { var value = Field("strategyId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
+        public string strategyId { get { var value = Field("strategyId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
         /// <summary>
         /// Only the non-null anyOf branch is wrapped. A missing field or JSON null gives null,
         /// never an empty wrapper, so callers must null-check before reading fields.
         /// </summary>
-        public SaveData0_BotPart_currentAction_anyOf_Branch1 currentAction { get { var value = Field("currentAction"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_BotPart_currentAction_anyOf_Branch1(value, Lifetime); } }
+        public SaveData0_BotPart_currentAction_anyOf_Branch1 currentAction { get { var value = Field("currentAction"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_BotPart_currentAction_anyOf_Branch1(value, Lifetime); } }
         public SaveData0_BotPart_nativeContinuationRef nativeContinuationRef { get { return new SaveData0_BotPart_nativeContinuationRef(Field("nativeContinuationRef"), Lifetime); } }
         public string restorePolicy { get { return Field("restorePolicy").AsString(); } }
         public System.Collections.Generic.IReadOnlyList<SaveData0_BotPart_contacts_items> contacts { get { return new SaveMappedList060<SaveData0_BotPart_contacts_items>(Field("contacts").Items, x => new SaveData0_BotPart_contacts_items(x, Lifetime)); } }
@@ -376,7 +376,7 @@ namespace Syvotix.Save060
         /// Optional, unlike profileRef above, which is read directly with AsString and has no null
         /// handling.
         /// </summary>
-        public string publicActorId { get { var value = Field("publicActorId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
+        public string publicActorId { get { var value = Field("publicActorId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
         public SaveData0_BotPart_profileDefinition profileDefinition { get { return new SaveData0_BotPart_profileDefinition(Field("profileDefinition"), Lifetime); } }
     }
     //</schema ref="doc0#/$defs/PartPayload/oneOf/4/properties/value">
@@ -407,14 +407,14 @@ namespace Syvotix.Save060
         /// null.
         /// </summary>
         public string npcEquipmentUserId { get { return Field("npcEquipmentUserId").AsString(); } }
-        public string npcCatalogId { get { var value = Field("npcCatalogId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
+        public string npcCatalogId { get { var value = Field("npcCatalogId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
         public string availability { get { return Field("availability").AsString(); } }
         public SaveData0_NpcPart_captureClock captureClock { get { return new SaveData0_NpcPart_captureClock(Field("captureClock"), Lifetime); } }
         /// <summary>
         /// Absent or JSON null gives null; otherwise the non-null anyOf branch is wrapped over the
         /// same lease as this view.
         /// </summary>
-        public SaveData0_NpcPart_nativeState_anyOf_Branch1 nativeState { get { var value = Field("nativeState"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_NpcPart_nativeState_anyOf_Branch1(value, Lifetime); } }
+        public SaveData0_NpcPart_nativeState_anyOf_Branch1 nativeState { get { var value = Field("nativeState"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_NpcPart_nativeState_anyOf_Branch1(value, Lifetime); } }
         public SaveData0_NpcPart_durableResourceLedger durableResourceLedger { get { return new SaveData0_NpcPart_durableResourceLedger(Field("durableResourceLedger"), Lifetime); } }
         public System.Collections.Generic.IReadOnlyList<SaveData0_NpcPart_personalMemory_items> personalMemory { get { return new SaveMappedList060<SaveData0_NpcPart_personalMemory_items>(Field("personalMemory").Items, x => new SaveData0_NpcPart_personalMemory_items(x, Lifetime)); } }
         public System.Collections.Generic.IReadOnlyList<SaveData0_NpcPart_timers_items> timers { get { return new SaveMappedList060<SaveData0_NpcPart_timers_items>(Field("timers").Items, x => new SaveData0_NpcPart_timers_items(x, Lifetime)); } }
@@ -422,13 +422,13 @@ namespace Syvotix.Save060
         /// Nullable Guid, unlike the other ids here: absent or JSON null gives null, and only a
         /// present non-null value is parsed by ContractDomains060.Uuid.
         /// </summary>
-        public System.Guid? escortGroupId { get { var value = Field("escortGroupId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public System.Guid? escortGroupId { get { var value = Field("escortGroupId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
         /// <summary>
         /// Both equipment owner ids below are optional strings: absent or JSON null returns null.
         /// </summary>
-        public string escortLeaderEquipmentOwnerId { get { var value = Field("escortLeaderEquipmentOwnerId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
-        public string deliveryRecipientEquipmentOwnerId { get { var value = Field("deliveryRecipientEquipmentOwnerId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
-        public SaveData0_NpcPart_currentService_anyOf_Branch1 currentService { get { var value = Field("currentService"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_NpcPart_currentService_anyOf_Branch1(value, Lifetime); } }
+        public string escortLeaderEquipmentOwnerId { get { var value = Field("escortLeaderEquipmentOwnerId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
+        public string deliveryRecipientEquipmentOwnerId { get { var value = Field("deliveryRecipientEquipmentOwnerId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
+        public SaveData0_NpcPart_currentService_anyOf_Branch1 currentService { get { var value = Field("currentService"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_NpcPart_currentService_anyOf_Branch1(value, Lifetime); } }
         public System.Collections.Generic.IReadOnlyList<SaveData0_NpcPart_queuedServices_items> queuedServices { get { return new SaveMappedList060<SaveData0_NpcPart_queuedServices_items>(Field("queuedServices").Items, x => new SaveData0_NpcPart_queuedServices_items(x, Lifetime)); } }
     }
     //</schema ref="doc0#/$defs/PartPayload/oneOf/5/properties/value">
@@ -459,26 +459,26 @@ namespace Syvotix.Save060
         /// Same null rule as escortGroupId: absent or JSON null yields null, and only a present
         /// value is parsed as a UUID.
         /// </summary>
-        public System.Guid? actualActorInstanceId { get { var value = Field("actualActorInstanceId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public System.Guid? actualActorInstanceId { get { var value = Field("actualActorInstanceId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
         /// <summary>
         /// The four anyOf fields from here on follow one rule: absent or JSON null returns null,
         /// and anything else is wrapped as the non-null branch.
         /// </summary>
-        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = Field("nativeState"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, Lifetime); } }
-        public string inventoryOwnerId { get { var value = Field("inventoryOwnerId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
+        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = Field("nativeState"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, Lifetime); } }
+        public string inventoryOwnerId { get { var value = Field("inventoryOwnerId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
         /// <summary>
         /// Not optional, unlike most neighbours. It is wrapped directly with no null check, even
         /// when inventoryOwnerId is null.
         /// </summary>
         public SaveData0_ParticipantPart_inventorySceneRef inventorySceneRef { get { return new SaveData0_ParticipantPart_inventorySceneRef(Field("inventorySceneRef"), Lifetime); } }
-        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = Field("nativeContinuation"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, Lifetime); } }
-        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = Field("botState"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, Lifetime); } }
-        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = Field("preferenceRef"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, Lifetime); } }
+        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = Field("nativeContinuation"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, Lifetime); } }
+        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = Field("botState"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, Lifetime); } }
+        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = Field("preferenceRef"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, Lifetime); } }
         /// <summary>
         /// Required string; publicActorId below is the optional counterpart and may be null.
         /// </summary>
         public string controlSource { get { return Field("controlSource").AsString(); } }
-        public string publicActorId { get { var value = Field("publicActorId"); return value == null || value.Kind == Contracts060.JsonValueKind060.Null ? null : value.AsString(); } }
+        public string publicActorId { get { var value = Field("publicActorId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : value.AsString(); } }
     }
     //</schema ref="doc0#/$defs/PartPayload/oneOf/6/properties/value">
 }

@@ -20,7 +20,7 @@ namespace Syvotix.Save060
         /// Absent and explicit JSON null both map to null; any other kind goes through AsString,
         /// which fails if the stored value is not a string.
         /// </summary>
-        public string CatalogId { get { var value = this.Field("CatalogId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string CatalogId { get { var value = this.Field("CatalogId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public SaveData3_TargetCivilianPilotSnapshot_Position Position { get { return new SaveData3_TargetCivilianPilotSnapshot_Position(this.Field("Position"), this.Lifetime); } }
         public SaveData3_TargetCivilianPilotSnapshot_Velocity Velocity { get { return new SaveData3_TargetCivilianPilotSnapshot_Velocity(this.Field("Velocity"), this.Lifetime); } }
         /// <summary>
@@ -38,7 +38,7 @@ namespace Syvotix.Save060
         /// Only the first anyOf branch gets a typed view; a null or missing Actions value returns
         /// null instead of a view over a null node.
         /// </summary>
-        public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var value = this.Field("Actions"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(value, this.Lifetime); return null; } }
+        public SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0 Actions { get { var value = this.Field("Actions"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData3_TargetCivilianPilotSnapshot_Actions_anyOf_Branch0(value, this.Lifetime); return null; } }
         /// <summary>
         /// Each access builds a fresh mapped list, and each element view is created from the
         /// underlying item with this object's lifetime, so views stay tied to the same lease as
@@ -54,7 +54,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_NoncampaignScene_Weapons_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/NoncampaignScene/properties/Weapons/items", value, lifetime, false) {}
         public string Id { get { return this.Field("Id").AsString(); } }
-        public string OwnerId { get { var value = this.Field("OwnerId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string OwnerId { get { var value = this.Field("OwnerId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public int Kind { get { return this.Field("Kind").AsInt32(int.MinValue, int.MaxValue); } }
         public int Magazine { get { return this.Field("Magazine").AsInt32(int.MinValue, int.MaxValue); } }
         public int Reserve { get { return this.Field("Reserve").AsInt32(int.MinValue, int.MaxValue); } }
@@ -84,7 +84,7 @@ namespace Syvotix.Save060
         public float Puddle { get { return this.Field("Puddle").AsSingle(float.MinValue, float.MaxValue); } }
         public bool Collapsed { get { return this.Field("Collapsed").AsBoolean(); } }
         public bool StorySuppressed { get { return this.Field("StorySuppressed").AsBoolean(); } }
-        public SaveData3_TargetMapHazardState_Debris_anyOf_Branch0 Debris { get { var value = this.Field("Debris"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData3_TargetMapHazardState_Debris_anyOf_Branch0(value, this.Lifetime); return null; } }
+        public SaveData3_TargetMapHazardState_Debris_anyOf_Branch0 Debris { get { var value = this.Field("Debris"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData3_TargetMapHazardState_Debris_anyOf_Branch0(value, this.Lifetime); return null; } }
         public bool HasDamageState { get { return this.Field("HasDamageState").AsBoolean(); } }
         public bool HasSourceSupport { get { return this.Field("HasSourceSupport").AsBoolean(); } }
         public float SourceHealth { get { return this.Field("SourceHealth").AsSingle(float.MinValue, float.MaxValue); } }
@@ -111,7 +111,7 @@ namespace Syvotix.Save060
     {
         public SaveData0_NoncampaignScene_Cables_items(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/NoncampaignScene/properties/Cables/items", value, lifetime, false) {}
         public string Id { get { return this.Field("Id").AsString(); } }
-        public string OwnerEquipmentUserId { get { var value = this.Field("OwnerEquipmentUserId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string OwnerEquipmentUserId { get { var value = this.Field("OwnerEquipmentUserId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public SaveData3_TargetAlphaCableTrapSnapshot_Position Position { get { return new SaveData3_TargetAlphaCableTrapSnapshot_Position(this.Field("Position"), this.Lifetime); } }
         public float ArmRemaining { get { return this.Field("ArmRemaining").AsSingle(float.MinValue, float.MaxValue); } }
         public float ExpiryRemaining { get { return this.Field("ExpiryRemaining").AsSingle(float.MinValue, float.MaxValue); } }
@@ -169,7 +169,7 @@ namespace Syvotix.Save060
         public string schemaSha256 { get { return this.Field("schemaSha256").AsString(); } }
         public int byteCount { get { return this.Field("byteCount").AsInt32(int.MinValue, int.MaxValue); } }
         public string sourceMapId { get { return this.Field("sourceMapId").AsString(); } }
-        public string customMapId { get { var value = this.Field("customMapId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string customMapId { get { var value = this.Field("customMapId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public string sourceFingerprint { get { return this.Field("sourceFingerprint").AsString(); } }
         public string geometryVersion { get { return this.Field("geometryVersion").AsString(); } }
         public string geometryFingerprint { get { return this.Field("geometryFingerprint").AsString(); } }
@@ -186,7 +186,7 @@ namespace Syvotix.Save060
         public string schemaSha256 { get { return this.Field("schemaSha256").AsString(); } }
         public int byteCount { get { return this.Field("byteCount").AsInt32(int.MinValue, int.MaxValue); } }
         public string sourceMapId { get { return this.Field("sourceMapId").AsString(); } }
-        public string customMapId { get { var value = this.Field("customMapId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string customMapId { get { var value = this.Field("customMapId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public string sourceFingerprint { get { return this.Field("sourceFingerprint").AsString(); } }
         public string geometryVersion { get { return this.Field("geometryVersion").AsString(); } }
         public string geometryFingerprint { get { return this.Field("geometryFingerprint").AsString(); } }
@@ -203,15 +203,15 @@ namespace Syvotix.Save060
         /// <summary>
         /// Nullable Guid: absent or JSON null gives null, otherwise the string is parsed as a UUID.
         /// </summary>
-        public Guid? actualActorInstanceId { get { var value = this.Field("actualActorInstanceId"); if (value != null && value.Kind != JsonValueKind060.Null) return ContractDomains060.Uuid(value.AsString()); return null; } }
-        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = this.Field("nativeState"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public string inventoryOwnerId { get { var value = this.Field("inventoryOwnerId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public Guid? actualActorInstanceId { get { var value = this.Field("actualActorInstanceId"); if (value != null && value.Kind != JsonKind060.Null) return ContractDomains060.Uuid(value.AsString()); return null; } }
+        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = this.Field("nativeState"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public string inventoryOwnerId { get { var value = this.Field("inventoryOwnerId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public SaveData0_ParticipantPart_inventorySceneRef inventorySceneRef { get { return new SaveData0_ParticipantPart_inventorySceneRef(this.Field("inventorySceneRef"), this.Lifetime); } }
-        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = this.Field("nativeContinuation"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = this.Field("botState"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = this.Field("preferenceRef"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = this.Field("nativeContinuation"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = this.Field("botState"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = this.Field("preferenceRef"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, this.Lifetime); return null; } }
         public string controlSource { get { return this.Field("controlSource").AsString(); } }
-        public string publicActorId { get { var value = this.Field("publicActorId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string publicActorId { get { var value = this.Field("publicActorId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
     }
     /// <summary>
     /// Participant record; which optional parts are present depends on controlSource and
@@ -222,15 +222,15 @@ namespace Syvotix.Save060
         public SaveData0_ParticipantPart(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/ParticipantPart", value, lifetime, false) {}
         public Guid participantId { get { return ContractDomains060.Uuid(this.Field("participantId").AsString()); } }
         public string availability { get { return this.Field("availability").AsString(); } }
-        public Guid? actualActorInstanceId { get { var value = this.Field("actualActorInstanceId"); if (value != null && value.Kind != JsonValueKind060.Null) return ContractDomains060.Uuid(value.AsString()); return null; } }
-        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = this.Field("nativeState"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public string inventoryOwnerId { get { var value = this.Field("inventoryOwnerId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public Guid? actualActorInstanceId { get { var value = this.Field("actualActorInstanceId"); if (value != null && value.Kind != JsonKind060.Null) return ContractDomains060.Uuid(value.AsString()); return null; } }
+        public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get { var value = this.Field("nativeState"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public string inventoryOwnerId { get { var value = this.Field("inventoryOwnerId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
         public SaveData0_ParticipantPart_inventorySceneRef inventorySceneRef { get { return new SaveData0_ParticipantPart_inventorySceneRef(this.Field("inventorySceneRef"), this.Lifetime); } }
-        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = this.Field("nativeContinuation"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = this.Field("botState"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, this.Lifetime); return null; } }
-        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = this.Field("preferenceRef"); if (value != null && value.Kind != JsonValueKind060.Null) return new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get { var value = this.Field("nativeContinuation"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get { var value = this.Field("botState"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_botState_anyOf_Branch1(value, this.Lifetime); return null; } }
+        public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get { var value = this.Field("preferenceRef"); if (value != null && value.Kind != JsonKind060.Null) return new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(value, this.Lifetime); return null; } }
         public string controlSource { get { return this.Field("controlSource").AsString(); } }
-        public string publicActorId { get { var value = this.Field("publicActorId"); if (value != null && value.Kind != JsonValueKind060.Null) return value.AsString(); return null; } }
+        public string publicActorId { get { var value = this.Field("publicActorId"); if (value != null && value.Kind != JsonKind060.Null) return value.AsString(); return null; } }
     }
     /// <summary>
     /// The if-part of the first conditional reads only controlSource; then and else decide whether

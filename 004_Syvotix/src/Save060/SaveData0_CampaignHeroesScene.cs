@@ -55,7 +55,7 @@ public sealed class SaveData0_CampaignHeroesScene : FrozenSaveDto060 {
   /// Boss returns null for an absent key or JSON null. HasBoss and BossHealth are read on their
   /// own, with no cross-check against Boss.
   /// </summary>
-  public SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0 Boss { get { var p = Field("Boss"); if (p == null || p.Kind == JsonValueKind060.Null) return null; return new SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0(p, Lifetime); } }
+  public SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0 Boss { get { var p = Field("Boss"); if (p == null || p.Kind == JsonKind060.Null) return null; return new SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0(p, Lifetime); } }
   public bool HasBoss { get { return Field("HasBoss").AsBoolean(); } }
   public float BossHealth { get { return Field("BossHealth").AsSingle(float.MinValue, float.MaxValue); } }
 }

@@ -22,7 +22,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("lifeMode");
                 // lifeMode may be JSON null, which maps to null; the allOf branch views below read
                 // this field depending on gameKind.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

@@ -95,7 +95,7 @@ public sealed class SaveData0_NativeScenePart_oneOf_Branch0_state : FrozenSaveDt
   /// Boss is optional and comes back null when absent or JSON null. HasBoss and BossHealth are
   /// separate required fields, and no check keeps them in step with Boss.
   /// </summary>
-  public SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0 Boss { get { var p = Field("Boss"); if (p == null || p.Kind == JsonValueKind060.Null) return null; return new SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0(p, Lifetime); } }
+  public SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0 Boss { get { var p = Field("Boss"); if (p == null || p.Kind == JsonKind060.Null) return null; return new SaveData3_TargetCurrentHeroMissionRuntimeSnapshot_Boss_anyOf_Branch0(p, Lifetime); } }
   public bool HasBoss { get { return Field("HasBoss").AsBoolean(); } }
   /// <summary>
   /// Read even when HasBoss is false, so its meaning without a boss depends on what was written.

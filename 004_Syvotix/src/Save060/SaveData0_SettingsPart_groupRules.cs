@@ -20,7 +20,7 @@ namespace Syvotix.Save060
             {
                 JsonValue060 field = Field("lifeMode");
                 // A null lifeMode maps to null here, just as it does in SaveData0_GroupRules.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

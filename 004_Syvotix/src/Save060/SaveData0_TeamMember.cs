@@ -22,7 +22,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("localSlot");
                 // JSON null gives a null localSlot instead of a number; globalSeat, by contrast,
                 // is always required.
-                return field == null || field.Kind == JsonValueKind060.Null ? (Int32?)null : field.AsInt32(Int32.MinValue, Int32.MaxValue);
+                return field == null || field.Kind == JsonKind060.Null ? (Int32?)null : field.AsInt32(Int32.MinValue, Int32.MaxValue);
             }
         }
 
@@ -35,7 +35,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("participantId");
                 // A null participantId yields null; any other value is converted with
                 // ContractDomains060.Uuid.
-                return field == null || field.Kind == JsonValueKind060.Null ? (Guid?)null : ContractDomains060.Uuid(field.AsString());
+                return field == null || field.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(field.AsString());
             }
         }
 
@@ -46,7 +46,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("displayName");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -55,7 +55,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("selectedCharacterId");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -66,7 +66,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("teamKey");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -75,7 +75,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("gameplayRole");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -84,7 +84,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("botProfileRef");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -99,7 +99,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("preferenceRef");
                 // The wrapper shares this member's Lifetime, so it is valid for exactly as long as
                 // this view is.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : new SaveData0_TeamMember_preferenceRef_anyOf_Branch1(field, Lifetime);
+                return field == null || field.Kind == JsonKind060.Null ? null : new SaveData0_TeamMember_preferenceRef_anyOf_Branch1(field, Lifetime);
             }
         }
 
@@ -113,7 +113,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("preferredDeviceKey");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

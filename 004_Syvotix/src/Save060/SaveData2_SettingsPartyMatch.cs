@@ -36,7 +36,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("CustomMapId");
                 // A JSON null and an absent result both map to a null string, so callers cannot
                 // tell them apart.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
     }

@@ -26,7 +26,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("DeviceIdentity");
                 // Null or absent DeviceIdentity comes back as null; all other fields are read as
                 // required values.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

@@ -26,7 +26,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("DeviceIdentity");
                 // DeviceIdentity is the only nullable field here; a JSON null yields null instead
                 // of a string read.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

@@ -20,7 +20,7 @@ namespace Syvotix.Save060
             {
                 JsonValue060 field = Field("DeviceIdentity");
                 // DeviceIdentity and CharacterId both map JSON null to a null string.
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 
@@ -29,7 +29,7 @@ namespace Syvotix.Save060
             get
             {
                 JsonValue060 field = Field("CharacterId");
-                return field == null || field.Kind == JsonValueKind060.Null ? null : field.AsString();
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsString();
             }
         }
 

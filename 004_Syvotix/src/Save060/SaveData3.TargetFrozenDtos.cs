@@ -31,7 +31,7 @@ public IReadOnlyList<string> TradedIds{get{return new SaveMappedList060<string>(
 /// AggressorId is the only nullable member here: a missing field or a JSON null both read as null,
 /// while any other kind goes through AsString.
 /// </summary>
-public string AggressorId{get{var v=Field("AggressorId");if(v==null||v.Kind==Syvotix.Contracts060.JsonValueKind060.Null)return null;return v.AsString();}}
+public string AggressorId{get{var v=Field("AggressorId");if(v==null||v.Kind==Syvotix.Contracts060.JsonKind060.Null)return null;return v.AsString();}}
 /// <summary>
 /// Each memory element gets a new view sharing this object's Lifetime, so elements stay tied to the
 /// same lease as their parent.
@@ -130,7 +130,7 @@ public int Tools{get{return Field("Tools").AsInt32(int.MinValue,int.MaxValue);}}
 public int MischiefRemaining{get{return Field("MischiefRemaining").AsInt32(int.MinValue,int.MaxValue);}}
 public int ActionSequence{get{return Field("ActionSequence").AsInt32(int.MinValue,int.MaxValue);}}
 public IReadOnlyList<string> TradedIds{get{return new SaveMappedList060<string>(Field("TradedIds").Items,x=>x.AsString());}}
-public string AggressorId{get{var v=Field("AggressorId");if(v==null||v.Kind==Syvotix.Contracts060.JsonValueKind060.Null)return null;return v.AsString();}}
+public string AggressorId{get{var v=Field("AggressorId");if(v==null||v.Kind==Syvotix.Contracts060.JsonKind060.Null)return null;return v.AsString();}}
 public IReadOnlyList<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items> Memories{get{return new SaveMappedList060<SaveData3_TargetAlphaNpcActionSnapshot_Memories_items>(Field("Memories").Items,x=>new SaveData3_TargetAlphaNpcActionSnapshot_Memories_items(x,Lifetime));}}
 public int Reaction{get{return Field("Reaction").AsInt32(int.MinValue,int.MaxValue);}}
 public float ReactionRemaining{get{return Field("ReactionRemaining").AsSingle(float.MinValue,float.MaxValue);}}
@@ -200,7 +200,7 @@ public string Id{get{return Field("Id").AsString();}}
 /// OwnerId may be absent or JSON null, and both come back as null, so a pickup can be read with no
 /// owner; callers must handle null rather than an empty string.
 /// </summary>
-public string OwnerId{get{var v=Field("OwnerId");if(v==null||v.Kind==Syvotix.Contracts060.JsonValueKind060.Null)return null;return v.AsString();}}
+public string OwnerId{get{var v=Field("OwnerId");if(v==null||v.Kind==Syvotix.Contracts060.JsonKind060.Null)return null;return v.AsString();}}
 /// <summary>
 /// Kind is a raw int taken as stored; no enum mapping or range check is applied.
 /// </summary>
@@ -221,7 +221,7 @@ public string Id{get{return Field("Id").AsString();}}
 /// Same nullable rule as the runtime weapon item: an absent or JSON null OwnerId yields null
 /// instead of failing in AsString.
 /// </summary>
-public string OwnerId{get{var v=Field("OwnerId");if(v==null||v.Kind==Syvotix.Contracts060.JsonValueKind060.Null)return null;return v.AsString();}}
+public string OwnerId{get{var v=Field("OwnerId");if(v==null||v.Kind==Syvotix.Contracts060.JsonKind060.Null)return null;return v.AsString();}}
 public int Kind{get{return Field("Kind").AsInt32(int.MinValue,int.MaxValue);}}
 public int Magazine{get{return Field("Magazine").AsInt32(int.MinValue,int.MaxValue);}}
 public int Reserve{get{return Field("Reserve").AsInt32(int.MinValue,int.MaxValue);}}
@@ -332,7 +332,7 @@ public long Revision{get{return Field("Revision").AsInt64Decimal(long.MinValue,l
 /// Each occupant slot may be JSON null and maps to a null entry, so the list keeps its length and
 /// slot positions; callers must not assume every entry is a string.
 /// </summary>
-public IReadOnlyList<string> Occupants{get{return new SaveMappedList060<string>(Field("Occupants").Items,x=>x==null||x.Kind==Syvotix.Contracts060.JsonValueKind060.Null?null:x.AsString());}}
+public IReadOnlyList<string> Occupants{get{return new SaveMappedList060<string>(Field("Occupants").Items,x=>x==null||x.Kind==Syvotix.Contracts060.JsonKind060.Null?null:x.AsString());}}
 public SaveData3_TargetConquestEquipmentState_Position Position{get{return new SaveData3_TargetConquestEquipmentState_Position(Field("Position"),Lifetime);}}
 public SaveData3_TargetConquestEquipmentState_Velocity Velocity{get{return new SaveData3_TargetConquestEquipmentState_Velocity(Field("Velocity"),Lifetime);}}
 public float ShotRemaining{get{return Field("ShotRemaining").AsSingle(float.MinValue,float.MaxValue);}}
@@ -358,7 +358,7 @@ public long Revision{get{return Field("Revision").AsInt64Decimal(long.MinValue,l
 /// Null occupant entries stay in place as null, so index positions in the list match the stored
 /// slots.
 /// </summary>
-public IReadOnlyList<string> Occupants{get{return new SaveMappedList060<string>(Field("Occupants").Items,x=>x==null||x.Kind==Syvotix.Contracts060.JsonValueKind060.Null?null:x.AsString());}}
+public IReadOnlyList<string> Occupants{get{return new SaveMappedList060<string>(Field("Occupants").Items,x=>x==null||x.Kind==Syvotix.Contracts060.JsonKind060.Null?null:x.AsString());}}
 public SaveData3_TargetConquestEquipmentState_Position Position{get{return new SaveData3_TargetConquestEquipmentState_Position(Field("Position"),Lifetime);}}
 public SaveData3_TargetConquestEquipmentState_Velocity Velocity{get{return new SaveData3_TargetConquestEquipmentState_Velocity(Field("Velocity"),Lifetime);}}
 public float ShotRemaining{get{return Field("ShotRemaining").AsSingle(float.MinValue,float.MaxValue);}}

@@ -280,12 +280,12 @@ namespace Syvotix.Save060 {
         /// Brain is read with Field, so the key must be present. An explicit JSON null is still
         /// accepted and yields a null Brain instead of a wrapper.
         /// </summary>
-        public SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0 Brain { get { var v = Field("Brain"); return v is not null && v.Kind != Syvotix.Contracts060.JsonValueKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0(v, Lifetime) : null; } }
+        public SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0 Brain { get { var v = Field("Brain"); return v is not null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0(v, Lifetime) : null; } }
         /// <summary>
         /// PortalAction is read with OptionalField, so a missing key and an explicit JSON null both
         /// yield null. Callers cannot tell those two cases apart from this property.
         /// </summary>
-        public SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0 PortalAction { get { var v = OptionalField("PortalAction"); if (v is null) return null; return v is not null && v.Kind != Syvotix.Contracts060.JsonValueKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0(v, Lifetime) : null; } }
+        public SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0 PortalAction { get { var v = OptionalField("PortalAction"); if (v is null) return null; return v is not null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0(v, Lifetime) : null; } }
     }
 
     public sealed class SaveData3_TargetCurrentHeroMissionEnemyState : FrozenSaveDto060 {
@@ -302,12 +302,12 @@ namespace Syvotix.Save060 {
         /// Brain is read with Field, so the key must be present. A JSON null in it maps to a null
         /// Brain rather than a wrapper around a null value.
         /// </summary>
-        public SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0 Brain { get { var v = Field("Brain"); return v is not null && v.Kind != Syvotix.Contracts060.JsonValueKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0(v, Lifetime) : null; } }
+        public SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0 Brain { get { var v = Field("Brain"); return v is not null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_Brain_anyOf_Branch0(v, Lifetime) : null; } }
         /// <summary>
         /// The key may be missing altogether: absent and JSON null both return null. If this lookup
         /// changes to Field, saves that omit PortalAction would stop reading.
         /// </summary>
-        public SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0 PortalAction { get { var v = OptionalField("PortalAction"); if (v is null) return null; return v is not null && v.Kind != Syvotix.Contracts060.JsonValueKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0(v, Lifetime) : null; } }
+        public SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0 PortalAction { get { var v = OptionalField("PortalAction"); if (v is null) return null; return v is not null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData3_TargetCurrentHeroMissionEnemyState_PortalAction_anyOf_Branch0(v, Lifetime) : null; } }
     }
 
     /// <summary>

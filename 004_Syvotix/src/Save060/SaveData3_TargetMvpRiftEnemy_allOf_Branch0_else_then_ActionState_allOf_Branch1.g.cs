@@ -54,7 +54,7 @@ public sealed class SaveData3_TargetMvpRiftEnemy_allOf_Branch0_else_then_ActionS
         get
         {
             var item = Field("Tactical");
-            if (item is not null && item.Kind != JsonValueKind060.Null)
+            if (item is not null && item.Kind != JsonKind060.Null)
                 return new SaveData3_TargetMvpEnemyActionState_Tactical_anyOf_Branch0(item, Lifetime);
             return null;
         }

@@ -20,13 +20,13 @@ namespace Syvotix.Save060
         /// Both an absent field and an explicit JSON null give null here, so callers cannot tell
         /// the two apart.
         /// </summary>
-        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
         /// <summary>
         /// The bounds are the full int range, so the only thing this check can reject is a number
         /// that does not fit in 32 bits.
         /// </summary>
-        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
         public System.Guid worldInstanceId => ContractDomains060.Uuid(Field(@"worldInstanceId").AsString());
         public uint levelEpoch => Field(@"levelEpoch").AsUInt32(0, 4294967295U);
         /// <summary>
@@ -65,9 +65,9 @@ namespace Syvotix.Save060
         public SaveData6_CaptureBoundary(JsonValue060 value, SaveDtoLease060 lifetime = null) : base(@"doc6#/$defs/CaptureBoundary", value, lifetime, false) { }
 
         public System.Guid captureId => ContractDomains060.Uuid(Field(@"captureId").AsString());
-        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
         public System.Guid worldInstanceId => ContractDomains060.Uuid(Field(@"worldInstanceId").AsString());
         public uint levelEpoch => Field(@"levelEpoch").AsUInt32(0, 4294967295U);
         public ulong nativeTickEpoch => Field(@"nativeTickEpoch").AsUInt64Decimal(0UL, 18446744073709551615UL);
@@ -154,12 +154,12 @@ namespace Syvotix.Save060
         /// reader.
         /// </summary>
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
         /// <summary>
         /// Absent and JSON null both read as null, so null does not show which of the two was
         /// stored.
         /// </summary>
-        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public bool required => Field(@"required").AsBoolean();
         public long revision => Field(@"revision").AsInt64Decimal(-9223372036854775807L - 1L, 9223372036854775807L);
     }
@@ -179,27 +179,27 @@ namespace Syvotix.Save060
         /// <summary>
         /// localSlot is the only seat number that may be absent; globalSeat and team are required.
         /// </summary>
-        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
         public int globalSeat => Field(@"globalSeat").AsInt32(-2147483648, 2147483647);
         public int team => Field(@"team").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
-        public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
+        public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         /// <summary>
         /// life reads as uint here, so a negative stored value is rejected rather than wrapped.
         /// </summary>
         public uint life => Field(@"life").AsUInt32(0, 4294967295U);
-        public string characterKey { get { var _jsonV = Field(@"characterKey"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
-        public string resolvedRandomCharacterKey { get { var _jsonV = Field(@"resolvedRandomCharacterKey"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public string characterKey { get { var _jsonV = Field(@"characterKey"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
+        public string resolvedRandomCharacterKey { get { var _jsonV = Field(@"resolvedRandomCharacterKey"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         /// <summary>
         /// A present non-null value is wrapped as branch 0 of the anyOf. Absent or null gives null,
         /// so a bot without a body blob reads the same as one whose body blob is stored as null.
         /// </summary>
-        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var _jsonV = Field(@"nativeBodyBlob"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
-        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var _jsonV = Field(@"botContinuationBlob"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
-        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var _jsonV = Field(@"humanPreferences"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_humanPreferences_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var _jsonV = Field(@"nativeBodyBlob"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var _jsonV = Field(@"botContinuationBlob"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var _jsonV = Field(@"humanPreferences"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_humanPreferences_anyOf_Branch0(_jsonV, Lifetime) : null; } }
         public bool permanentlyLost => Field(@"permanentlyLost").AsBoolean();
-        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var _jsonV = Field(@"botRuntimeState"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_botRuntimeState_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var _jsonV = Field(@"botRuntimeState"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_botRuntimeState_anyOf_Branch0(_jsonV, Lifetime) : null; } }
     }
 
     /// <summary>Immutable view over doc6#/$defs/Participant.</summary>
@@ -214,20 +214,20 @@ namespace Syvotix.Save060
         public System.Guid participantId => ContractDomains060.Uuid(Field(@"participantId").AsString());
         public string memberKind => Field(@"memberKind").AsString();
         public string presence => Field(@"presence").AsString();
-        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
         public int globalSeat => Field(@"globalSeat").AsInt32(-2147483648, 2147483647);
         public int team => Field(@"team").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
-        public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
+        public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public uint life => Field(@"life").AsUInt32(0, 4294967295U);
-        public string characterKey { get { var _jsonV = Field(@"characterKey"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
-        public string resolvedRandomCharacterKey { get { var _jsonV = Field(@"resolvedRandomCharacterKey"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
-        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var _jsonV = Field(@"nativeBodyBlob"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
-        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var _jsonV = Field(@"botContinuationBlob"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
-        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var _jsonV = Field(@"humanPreferences"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_humanPreferences_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public string characterKey { get { var _jsonV = Field(@"characterKey"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
+        public string resolvedRandomCharacterKey { get { var _jsonV = Field(@"resolvedRandomCharacterKey"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
+        public SaveData6_Participant_nativeBodyBlob_anyOf_Branch0 nativeBodyBlob { get { var _jsonV = Field(@"nativeBodyBlob"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_nativeBodyBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_botContinuationBlob_anyOf_Branch0 botContinuationBlob { get { var _jsonV = Field(@"botContinuationBlob"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_botContinuationBlob_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_humanPreferences_anyOf_Branch0 humanPreferences { get { var _jsonV = Field(@"humanPreferences"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_humanPreferences_anyOf_Branch0(_jsonV, Lifetime) : null; } }
         public bool permanentlyLost => Field(@"permanentlyLost").AsBoolean();
-        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var _jsonV = Field(@"botRuntimeState"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? new SaveData6_Participant_botRuntimeState_anyOf_Branch0(_jsonV, Lifetime) : null; } }
+        public SaveData6_Participant_botRuntimeState_anyOf_Branch0 botRuntimeState { get { var _jsonV = Field(@"botRuntimeState"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? new SaveData6_Participant_botRuntimeState_anyOf_Branch0(_jsonV, Lifetime) : null; } }
     }
 
     /// <summary>Immutable view over doc6#/$defs/Participant/allOf/0/if.</summary>
@@ -308,8 +308,8 @@ namespace Syvotix.Save060
         public string schemaSha256 => Field(@"schemaSha256").AsString();
         public string blobSha256 => Field(@"blobSha256").AsString();
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public bool required => Field(@"required").AsBoolean();
         public long revision => Field(@"revision").AsInt64Decimal(-9223372036854775807L - 1L, 9223372036854775807L);
     }
@@ -355,8 +355,8 @@ namespace Syvotix.Save060
         public string schemaSha256 => Field(@"schemaSha256").AsString();
         public string blobSha256 => Field(@"blobSha256").AsString();
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonValueKind060.Null ? _jsonV.AsString() : null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public bool required => Field(@"required").AsBoolean();
         public long revision => Field(@"revision").AsInt64Decimal(-9223372036854775807L - 1L, 9223372036854775807L);
     }

@@ -18,7 +18,7 @@ namespace Syvotix.Save060
         /// A missing or JSON-null catalogId reads as null; any other non-string value is left to
         /// AsString to reject.
         /// </summary>
-        public string? catalogId { get => Field("catalogId") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public string? catalogId { get => Field("catalogId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public string relation { get => Field("relation").AsString(); }
         /// <summary>
         /// position is required: the view is built even if the field is missing, and the failure
@@ -29,7 +29,7 @@ namespace Syvotix.Save060
         /// observedVelocity is nullable, unlike position; the anyOf branch view is only created
         /// when the field holds a non-null value.
         /// </summary>
-        public SaveData5_SavedContact_observedVelocity_anyOf_Branch0? observedVelocity { get => Field("observedVelocity") is JsonValue060 f && f.Kind != JKind060.Null ? new SaveData5_SavedContact_observedVelocity_anyOf_Branch0(f, Lifetime) : null; }
+        public SaveData5_SavedContact_observedVelocity_anyOf_Branch0? observedVelocity { get => Field("observedVelocity") is JsonValue060 f && f.Kind != JsonKind060.Null ? new SaveData5_SavedContact_observedVelocity_anyOf_Branch0(f, Lifetime) : null; }
         public bool visibleNow { get => Field("visibleNow").AsBoolean(); }
         public string source { get => Field("source").AsString(); }
         /// <summary>
@@ -47,10 +47,10 @@ namespace Syvotix.Save060
     {
         public SaveData5_SavedContact(JsonValue060 value, SaveDtoLease060? lifetime = null) : base("doc5#/$defs/SavedContact", value, lifetime, false) {}
         public string contactId { get => Field("contactId").AsString(); }
-        public string? catalogId { get => Field("catalogId") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public string? catalogId { get => Field("catalogId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public string relation { get => Field("relation").AsString(); }
         public SaveData5_SavedContact_position position { get => new SaveData5_SavedContact_position(Field("position"), Lifetime); }
-        public SaveData5_SavedContact_observedVelocity_anyOf_Branch0? observedVelocity { get => Field("observedVelocity") is JsonValue060 f && f.Kind != JKind060.Null ? new SaveData5_SavedContact_observedVelocity_anyOf_Branch0(f, Lifetime) : null; }
+        public SaveData5_SavedContact_observedVelocity_anyOf_Branch0? observedVelocity { get => Field("observedVelocity") is JsonValue060 f && f.Kind != JsonKind060.Null ? new SaveData5_SavedContact_observedVelocity_anyOf_Branch0(f, Lifetime) : null; }
         public bool visibleNow { get => Field("visibleNow").AsBoolean(); }
         public string source { get => Field("source").AsString(); }
         public float confidence { get => Field("confidence").AsSingle(float.MinValue, float.MaxValue); }
@@ -144,8 +144,8 @@ namespace Syvotix.Save060
         /// Null only when ownerId is present as JSON null or absent as Field reports it; a present
         /// string must parse as a UUID through ContractDomains060.Uuid or the read fails.
         /// </summary>
-        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
-        public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public bool @required { get => Field("required").AsBoolean(); }
         /// <summary>
         /// revision is read with AsInt64Decimal rather than AsInt32, so values beyond the int range
@@ -164,8 +164,8 @@ namespace Syvotix.Save060
         public string schemaSha256 { get => Field("schemaSha256").AsString(); }
         public string blobSha256 { get => Field("blobSha256").AsString(); }
         public int byteLength { get => Field("byteLength").AsInt32(int.MinValue, int.MaxValue); }
-        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
-        public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public bool @required { get => Field("required").AsBoolean(); }
         public long revision { get => Field("revision").AsInt64Decimal(long.MinValue, long.MaxValue); }
     }
@@ -206,9 +206,9 @@ namespace Syvotix.Save060
         /// strategyId, currentAction and nativeContinuationRef are the optional parts; the lists
         /// and the other scalars are required.
         /// </summary>
-        public string? strategyId { get => Field("strategyId") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
-        public SaveData5_BotRuntimeState_currentAction_anyOf_Branch0? currentAction { get => Field("currentAction") is JsonValue060 f && f.Kind != JKind060.Null ? new SaveData5_BotRuntimeState_currentAction_anyOf_Branch0(f, Lifetime) : null; }
-        public SaveData5_BotRuntimeState_nativeContinuationRef_anyOf_Branch0? nativeContinuationRef { get => Field("nativeContinuationRef") is JsonValue060 f && f.Kind != JKind060.Null ? new SaveData5_BotRuntimeState_nativeContinuationRef_anyOf_Branch0(f, Lifetime) : null; }
+        public string? strategyId { get => Field("strategyId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
+        public SaveData5_BotRuntimeState_currentAction_anyOf_Branch0? currentAction { get => Field("currentAction") is JsonValue060 f && f.Kind != JsonKind060.Null ? new SaveData5_BotRuntimeState_currentAction_anyOf_Branch0(f, Lifetime) : null; }
+        public SaveData5_BotRuntimeState_nativeContinuationRef_anyOf_Branch0? nativeContinuationRef { get => Field("nativeContinuationRef") is JsonValue060 f && f.Kind != JsonKind060.Null ? new SaveData5_BotRuntimeState_nativeContinuationRef_anyOf_Branch0(f, Lifetime) : null; }
         public string restorePolicy { get => Field("restorePolicy").AsString(); }
         /// <summary>
         /// Each access builds a new mapped list over the same items; elements are wrapped lazily
@@ -248,7 +248,7 @@ namespace Syvotix.Save060
         /// lifeMode may be null; the allOf/0 if-then-else views below carry the rule tying it to
         /// gameKind.
         /// </summary>
-        public string? lifeMode { get => Field("lifeMode") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public string? lifeMode { get => Field("lifeMode") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public int slot { get => Field("slot").AsInt32(int.MinValue, int.MaxValue); }
         public SaveData6_GroupManifest_boundary boundary { get => new SaveData6_GroupManifest_boundary(Field("boundary"), Lifetime); }
         public System.Collections.Generic.IReadOnlyList<SaveData6_GroupManifest_participants_items> participants { get => new SaveMappedList060<SaveData6_GroupManifest_participants_items>(Field("participants").Items, x => new SaveData6_GroupManifest_participants_items(x, Lifetime)); }
@@ -279,7 +279,7 @@ namespace Syvotix.Save060
         public long expectedGroupRevision { get => Field("expectedGroupRevision").AsInt64Decimal(long.MinValue, long.MaxValue); }
         public long resultGroupRevision { get => Field("resultGroupRevision").AsInt64Decimal(long.MinValue, long.MaxValue); }
         public string gameKind { get => Field("gameKind").AsString(); }
-        public string? lifeMode { get => Field("lifeMode") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsString() : null; }
+        public string? lifeMode { get => Field("lifeMode") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public int slot { get => Field("slot").AsInt32(int.MinValue, int.MaxValue); }
         public SaveData6_GroupManifest_boundary boundary { get => new SaveData6_GroupManifest_boundary(Field("boundary"), Lifetime); }
         public System.Collections.Generic.IReadOnlyList<SaveData6_GroupManifest_participants_items> participants { get => new SaveMappedList060<SaveData6_GroupManifest_participants_items>(Field("participants").Items, x => new SaveData6_GroupManifest_participants_items(x, Lifetime)); }
@@ -324,12 +324,12 @@ namespace Syvotix.Save060
     {
         public SaveData6_GroupManifest_boundary(JsonValue060 value, SaveDtoLease060? lifetime = null) : base("doc6#/$defs/GroupManifest/properties/boundary", value, lifetime, false) {}
         public Guid captureId { get => ContractDomains060.Uuid(Field("captureId").AsString()); }
-        public Guid? runId { get => Field("runId") is JsonValue060 f && f.Kind != JKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
-        public Guid? roomId { get => Field("roomId") is JsonValue060 f && f.Kind != JKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public Guid? runId { get => Field("runId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public Guid? roomId { get => Field("roomId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
         /// <summary>
         /// roomGeneration is null when the field is JSON null; otherwise it must fit in an Int32.
         /// </summary>
-        public int? roomGeneration { get => Field("roomGeneration") is JsonValue060 f && f.Kind != JKind060.Null ? f.AsInt32(int.MinValue, int.MaxValue) : (int?)null; }
+        public int? roomGeneration { get => Field("roomGeneration") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsInt32(int.MinValue, int.MaxValue) : (int?)null; }
         public Guid worldInstanceId { get => ContractDomains060.Uuid(Field("worldInstanceId").AsString()); }
         public uint levelEpoch { get => Field("levelEpoch").AsUInt32(0u, uint.MaxValue); }
         /// <summary>

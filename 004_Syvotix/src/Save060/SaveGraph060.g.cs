@@ -35,7 +35,7 @@ namespace Syvotix.Save060
         public int Scheduled { get { return Field("Scheduled").AsInt32(int.MinValue, int.MaxValue); } }
         public int DestroyedSinceLast { get { return Field("DestroyedSinceLast").AsInt32(int.MinValue, int.MaxValue); } }
         public float Cooldown { get { return Field("Cooldown").AsSingle(float.MinValue, float.MaxValue); } }
-        public SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1? Pending { get { JsonValue060 v = Field("Pending"); return v == null || v.Kind == JsonValueKind060.Null ? (SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1)null : new SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1(v, Lifetime); } }
+        public SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1? Pending { get { JsonValue060 v = Field("Pending"); return v == null || v.Kind == JsonKind060.Null ? (SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1)null : new SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1(v, Lifetime); } }
         public int PendingEncoding { get { return Field("PendingEncoding").AsInt32(int.MinValue, int.MaxValue); } }
         public bool HasPending { get { return Field("HasPending").AsBoolean(); } }
     }
@@ -47,7 +47,7 @@ namespace Syvotix.Save060
         public int Scheduled { get { return Field("Scheduled").AsInt32(int.MinValue, int.MaxValue); } }
         public int DestroyedSinceLast { get { return Field("DestroyedSinceLast").AsInt32(int.MinValue, int.MaxValue); } }
         public float Cooldown { get { return Field("Cooldown").AsSingle(float.MinValue, float.MaxValue); } }
-        public SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1? Pending { get { JsonValue060 v = Field("Pending"); return v == null || v.Kind == JsonValueKind060.Null ? (SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1)null : new SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1(v, Lifetime); } }
+        public SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1? Pending { get { JsonValue060 v = Field("Pending"); return v == null || v.Kind == JsonKind060.Null ? (SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1)null : new SaveData3_TargetMvpCampaignFallState_Pending_anyOf_Branch1(v, Lifetime); } }
         public int PendingEncoding { get { return Field("PendingEncoding").AsInt32(int.MinValue, int.MaxValue); } }
         public bool HasPending { get { return Field("HasPending").AsBoolean(); } }
     }
@@ -177,14 +177,14 @@ namespace Syvotix.Save060
         public SaveData3_TargetMvpRiftState_Enemies_items(JsonValue060 value, SaveDtoLease060? lifetime = null) : base("doc3#/$defs/TargetMvpRiftState/properties/Enemies/items", value, lifetime, false) { }
         public string Archetype { get { return Field("Archetype").AsString(); } }
         public string UserId { get { return Field("UserId").AsString(); } }
-        public string? CatalogId { get { JsonValue060 v = Field("CatalogId"); return v == null || v.Kind == JsonValueKind060.Null ? null : v.AsString(); } }
+        public string? CatalogId { get { JsonValue060 v = Field("CatalogId"); return v == null || v.Kind == JsonKind060.Null ? null : v.AsString(); } }
         public SaveData3_TargetMvpRiftEnemy_Position Position { get { return new SaveData3_TargetMvpRiftEnemy_Position(Field("Position"), Lifetime); } }
         public SaveData3_TargetMvpRiftEnemy_Velocity Velocity { get { return new SaveData3_TargetMvpRiftEnemy_Velocity(Field("Velocity"), Lifetime); } }
         public float Health { get { return Field("Health").AsSingle(float.MinValue, float.MaxValue); } }
         public float Armor { get { return Field("Armor").AsSingle(float.MinValue, float.MaxValue); } }
-        public SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0? ActionState { get { JsonValue060 v = Field("ActionState"); return v == null || v.Kind == JsonValueKind060.Null ? (SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0)null : new SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0(v, Lifetime); } }
+        public SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0? ActionState { get { JsonValue060 v = Field("ActionState"); return v == null || v.Kind == JsonKind060.Null ? (SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0)null : new SaveData3_TargetMvpRiftEnemy_ActionState_anyOf_Branch0(v, Lifetime); } }
         public bool HasActionState { get { return Field("HasActionState").AsBoolean(); } }
-        public SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0? PortalAction { get { JsonValue060 v = Field("PortalAction"); return v == null || v.Kind == JsonValueKind060.Null ? (SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0)null : new SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0(v, Lifetime); } }
+        public SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0? PortalAction { get { JsonValue060 v = Field("PortalAction"); return v == null || v.Kind == JsonKind060.Null ? (SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0)null : new SaveData3_TargetMvpRiftEnemy_PortalAction_anyOf_Branch0(v, Lifetime); } }
     }
 
     public sealed class SaveData3_TargetMvpRunState_stories_items : FrozenSaveDto060

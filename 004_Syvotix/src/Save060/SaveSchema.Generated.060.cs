@@ -60,7 +60,7 @@ namespace Syvotix.Save060
         /// Boss reads as null when the field is absent or holds JSON null, so callers must check
         /// for null before use. Every other object property here wraps the field unchecked.
         /// </summary>
-        public SaveData0_NoncampaignScene_Boss_anyOf_Branch0 Boss { get { JsonValue060 value = Field("Boss"); return value is null || value.Kind == JsonValueKind060.Null ? default : new SaveData0_NoncampaignScene_Boss_anyOf_Branch0(value, Lifetime); } }
+        public SaveData0_NoncampaignScene_Boss_anyOf_Branch0 Boss { get { JsonValue060 value = Field("Boss"); return value is null || value.Kind == JsonKind060.Null ? default : new SaveData0_NoncampaignScene_Boss_anyOf_Branch0(value, Lifetime); } }
         /// <summary>
         /// HasBoss is a separate stored flag and is not derived from Boss. Because the two are read
         /// independently, a save can hold HasBoss true with a null Boss, or the reverse.
@@ -127,7 +127,7 @@ namespace Syvotix.Save060
         /// <summary>
         /// Returns null for an absent or JSON-null Boss, as in the Branch3 state view.
         /// </summary>
-        public SaveData0_NoncampaignScene_Boss_anyOf_Branch0 Boss { get { JsonValue060 value = Field("Boss"); return value is null || value.Kind == JsonValueKind060.Null ? default : new SaveData0_NoncampaignScene_Boss_anyOf_Branch0(value, Lifetime); } }
+        public SaveData0_NoncampaignScene_Boss_anyOf_Branch0 Boss { get { JsonValue060 value = Field("Boss"); return value is null || value.Kind == JsonKind060.Null ? default : new SaveData0_NoncampaignScene_Boss_anyOf_Branch0(value, Lifetime); } }
         public bool HasBoss => Field("HasBoss").AsBoolean();
         public float BossHealth => Field("BossHealth").AsSingle(float.MinValue, float.MaxValue);
         public SaveData0_NoncampaignScene_content content => new SaveData0_NoncampaignScene_content(Field("content"), Lifetime);

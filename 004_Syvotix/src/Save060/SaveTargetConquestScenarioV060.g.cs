@@ -71,7 +71,7 @@ public global::System.Collections.Generic.IReadOnlyList<int>foundations=>new Sav
 public global::System.Collections.Generic.IReadOnlyList<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_pendingCollapses_items>pendingCollapses=>new SaveMappedList060<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_pendingCollapses_items>(Field("pendingCollapses").Items,item=>new global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_pendingCollapses_items(item,Lifetime));
 public global::System.Collections.Generic.IReadOnlyList<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_debris_items>debris=>new SaveMappedList060<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_debris_items>(Field("debris").Items,item=>new global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_debris_items(item,Lifetime));
 public global::System.Collections.Generic.IReadOnlyList<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_barrels_items>barrels=>new SaveMappedList060<global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_barrels_items>(Field("barrels").Items,item=>new global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_barrels_items(item,Lifetime));
-public global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid{get{var item=Field("liquid");return item!=null&&item.Kind!=JsonValue060Kind.Null?new global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(item,Lifetime):null;}}
+public global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid{get{var item=Field("liquid");return item!=null&&item.Kind!=JsonKind060.Null?new global::Syvotix.Save060.SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(item,Lifetime):null;}}
 }
 
 public sealed class SaveData3_TargetConquestRuntimeMain_Actors_items:FrozenSaveDto060{
@@ -86,7 +86,7 @@ public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Position Posit
 public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Velocity Velocity=>new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Velocity(Field("Velocity"),Lifetime);
 public float Health=>Field("Health").AsSingle(float.MinValue,float.MaxValue);
 public float Armor=>Field("Armor").AsSingle(float.MinValue,float.MaxValue);
-public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0? Native{get{var item=Field("Native");return item!=null&&item.Kind!=JsonValue060Kind.Null?new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0(item,Lifetime):null;}}
+public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0? Native{get{var item=Field("Native");return item!=null&&item.Kind!=JsonKind060.Null?new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0(item,Lifetime):null;}}
 public global::System.Collections.Generic.IReadOnlyList<int>HeroCharges=>new SaveMappedList060<int>(Field("HeroCharges").Items,item=>item.AsInt32(int.MinValue,int.MaxValue));
 public global::System.Collections.Generic.IReadOnlyList<int>HeroArmor=>new SaveMappedList060<int>(Field("HeroArmor").Items,item=>item.AsInt32(int.MinValue,int.MaxValue));
 }
@@ -103,7 +103,7 @@ public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Position Posit
 public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Velocity Velocity=>new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Velocity(Field("Velocity"),Lifetime);
 public float Health=>Field("Health").AsSingle(float.MinValue,float.MaxValue);
 public float Armor=>Field("Armor").AsSingle(float.MinValue,float.MaxValue);
-public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0? Native{get{var item=Field("Native");return item!=null&&item.Kind!=JsonValue060Kind.Null?new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0(item,Lifetime):null;}}
+public global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0? Native{get{var item=Field("Native");return item!=null&&item.Kind!=JsonKind060.Null?new global::Syvotix.Save060.SaveData3_TargetConquestActorState_Native_anyOf_Branch0(item,Lifetime):null;}}
 public global::System.Collections.Generic.IReadOnlyList<int>HeroCharges=>new SaveMappedList060<int>(Field("HeroCharges").Items,item=>item.AsInt32(int.MinValue,int.MaxValue));
 public global::System.Collections.Generic.IReadOnlyList<int>HeroArmor=>new SaveMappedList060<int>(Field("HeroArmor").Items,item=>item.AsInt32(int.MinValue,int.MaxValue));
 }
@@ -181,7 +181,7 @@ public float JumpRemaining=>Field("JumpRemaining").AsSingle(float.MinValue,float
 public sealed class SaveData3_TargetConquestRuntimeMain_Weapons_items:FrozenSaveDto060{
 public SaveData3_TargetConquestRuntimeMain_Weapons_items(JsonValue060 value,SaveDtoLease060?lifetime=null):base("doc3#/$defs/TargetConquestRuntimeMain/properties/Weapons/items",value,lifetime,false){}
 public string Id=>Field("Id").AsString();
-public string? OwnerId{get{var item=Field("OwnerId");return item!=null&&item.Kind!=JsonValue060Kind.Null?item.AsString():null;}}
+public string? OwnerId{get{var item=Field("OwnerId");return item!=null&&item.Kind!=JsonKind060.Null?item.AsString():null;}}
 public int Kind=>Field("Kind").AsInt32(int.MinValue,int.MaxValue);
 public int Magazine=>Field("Magazine").AsInt32(int.MinValue,int.MaxValue);
 public int Reserve=>Field("Reserve").AsInt32(int.MinValue,int.MaxValue);

@@ -59,8 +59,8 @@ public SaveData6_NpcServiceRequest_target target { get { return new SaveData6_Np
 /// A JSON null and an absent field both read as null here, so callers cannot tell the two apart; a
 /// string that is present but not a string still goes to AsString.
 /// </summary>
-public string incomingItemId { get { JsonValue060 value = Field("incomingItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
-public string incomingItemStateSha256 { get { JsonValue060 value = Field("incomingItemStateSha256"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string incomingItemId { get { JsonValue060 value = Field("incomingItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
+public string incomingItemStateSha256 { get { JsonValue060 value = Field("incomingItemStateSha256"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 public string serviceSourceSha256 { get { return Field("serviceSourceSha256").AsString(); } }
 /// <summary>
 /// Both times go through Utc7, so requestedAt and deadlineAt are read the same way; this view does
@@ -77,7 +77,7 @@ public sealed class SaveData6_NpcServiceCommitRequest_preparedMutation : FrozenS
 public SaveData6_NpcServiceCommitRequest_preparedMutation(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc6#/$defs/NpcServiceCommitRequest/properties/preparedMutation", value, lifetime, false) {}
 public SaveData6_NpcStockMutation_base @base { get { return new SaveData6_NpcStockMutation_base(Field("base"), Lifetime); } }
 public SaveData6_NpcStockMutation_result result { get { return new SaveData6_NpcStockMutation_result(Field("result"), Lifetime); } }
-public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 /// <summary>
 /// The list maps items lazily through SaveMappedList060, and each element wrapper shares this
 /// view's Lifetime. A missing effectRecords field is not turned into an empty list here.
@@ -87,7 +87,7 @@ public IReadOnlyList<SaveData6_NpcStockMutation_effectRecords_items> effectRecor
 /// Only the first anyOf branch is modelled. A non-null value is always wrapped as that branch, and
 /// null or absent reads as null.
 /// </summary>
-public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
+public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
 }
 /// <summary>
 /// A stock change: base is the state before, result the state after. Both use the same field set,
@@ -97,9 +97,9 @@ public sealed class SaveData6_NpcStockMutation : FrozenSaveDto060 {
 public SaveData6_NpcStockMutation(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc6#/$defs/NpcStockMutation", value, lifetime, false) {}
 public SaveData6_NpcStockMutation_base @base { get { return new SaveData6_NpcStockMutation_base(Field("base"), Lifetime); } }
 public SaveData6_NpcStockMutation_result result { get { return new SaveData6_NpcStockMutation_result(Field("result"), Lifetime); } }
-public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 public IReadOnlyList<SaveData6_NpcStockMutation_effectRecords_items> effectRecords { get { return new SaveMappedList060<SaveData6_NpcStockMutation_effectRecords_items>(Field("effectRecords").Items, x => new SaveData6_NpcStockMutation_effectRecords_items(x, Lifetime)); } }
-public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
+public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
 }
 /// <summary>
 /// Stock state before a mutation. revision and consumedWatermark are 64-bit values; the counters
@@ -122,7 +122,7 @@ public IReadOnlyList<string> tradedItemIds { get { return new SaveMappedList060<
 /// Guid? is null both for a JSON null and for an absent field; otherwise the text must parse
 /// through ContractDomains060.Uuid.
 /// </summary>
-public System.Guid? lastReceiptId { get { JsonValue060 value = Field("lastReceiptId"); return value != null && value.Kind != ValueKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
+public System.Guid? lastReceiptId { get { JsonValue060 value = Field("lastReceiptId"); return value != null && value.Kind != JsonKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
 public long consumedWatermark { get { return Field("consumedWatermark").AsInt64Decimal(long.MinValue, long.MaxValue); } }
 }
 /// <summary>
@@ -137,7 +137,7 @@ public int tools { get { return Field("tools").AsInt32(int.MinValue, int.MaxValu
 public int mischief { get { return Field("mischief").AsInt32(int.MinValue, int.MaxValue); } }
 public int nativeSequence { get { return Field("nativeSequence").AsInt32(int.MinValue, int.MaxValue); } }
 public IReadOnlyList<string> tradedItemIds { get { return new SaveMappedList060<string>(Field("tradedItemIds").Items, x => x.AsString()); } }
-public System.Guid? lastReceiptId { get { JsonValue060 value = Field("lastReceiptId"); return value != null && value.Kind != ValueKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
+public System.Guid? lastReceiptId { get { JsonValue060 value = Field("lastReceiptId"); return value != null && value.Kind != JsonKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
 public long consumedWatermark { get { return Field("consumedWatermark").AsInt64Decimal(long.MinValue, long.MaxValue); } }
 }
 /// <summary>
@@ -149,8 +149,8 @@ public SaveData6_NpcStockMutation_effectRecords_items(JsonValue060 value, SaveDt
 public System.Guid effectId { get { return ContractDomains060.Uuid(Field("effectId").AsString()); } }
 public string kind { get { return Field("kind").AsString(); } }
 public SaveData6_NpcEffect_target target { get { return new SaveData6_NpcEffect_target(Field("target"), Lifetime); } }
-public string outputItemId { get { JsonValue060 value = Field("outputItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
-public string outputItemSourceSha256 { get { JsonValue060 value = Field("outputItemSourceSha256"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string outputItemId { get { JsonValue060 value = Field("outputItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
+public string outputItemSourceSha256 { get { JsonValue060 value = Field("outputItemSourceSha256"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 public string effectBodySha256 { get { return Field("effectBodySha256").AsString(); } }
 /// <summary>
 /// Read as a full-range int; this view does not check for gaps or repeats between effects.
@@ -166,8 +166,8 @@ public SaveData6_NpcEffect(JsonValue060 value, SaveDtoLease060 lifetime = null) 
 public System.Guid effectId { get { return ContractDomains060.Uuid(Field("effectId").AsString()); } }
 public string kind { get { return Field("kind").AsString(); } }
 public SaveData6_NpcEffect_target target { get { return new SaveData6_NpcEffect_target(Field("target"), Lifetime); } }
-public string outputItemId { get { JsonValue060 value = Field("outputItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
-public string outputItemSourceSha256 { get { JsonValue060 value = Field("outputItemSourceSha256"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string outputItemId { get { JsonValue060 value = Field("outputItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
+public string outputItemSourceSha256 { get { JsonValue060 value = Field("outputItemSourceSha256"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 public string effectBodySha256 { get { return Field("effectBodySha256").AsString(); } }
 public int nativeEffectSequence { get { return Field("nativeEffectSequence").AsInt32(int.MinValue, int.MaxValue); } }
 public bool nativeApplied { get { return Field("nativeApplied").AsBoolean(); } }
@@ -179,16 +179,16 @@ public bool nativeApplied { get { return Field("nativeApplied").AsBoolean(); } }
 public sealed class SaveData6_NpcEffect_target : FrozenSaveDto060 {
 public SaveData6_NpcEffect_target(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc6#/$defs/NpcEffect/properties/target", value, lifetime, false) {}
 public string kind { get { return Field("kind").AsString(); } }
-public string targetId { get { JsonValue060 value = Field("targetId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
-public string targetEquipmentOwner { get { JsonValue060 value = Field("targetEquipmentOwner"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string targetId { get { JsonValue060 value = Field("targetId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
+public string targetEquipmentOwner { get { JsonValue060 value = Field("targetEquipmentOwner"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 /// <summary>
 /// cellX and cellY are read on their own, so one can be null while the other is set; this view does
 /// not enforce that they come as a pair.
 /// </summary>
-public int? cellX { get { JsonValue060 value = Field("cellX"); return value != null && value.Kind != ValueKind060.Null ? value.AsInt32(int.MinValue, int.MaxValue) : (int?)null; } }
-public int? cellY { get { JsonValue060 value = Field("cellY"); return value != null && value.Kind != ValueKind060.Null ? value.AsInt32(int.MinValue, int.MaxValue) : (int?)null; } }
-public string targetSourceSha256 { get { JsonValue060 value = Field("targetSourceSha256"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
-public System.Guid? recipientOwnerId { get { JsonValue060 value = Field("recipientOwnerId"); return value != null && value.Kind != ValueKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
+public int? cellX { get { JsonValue060 value = Field("cellX"); return value != null && value.Kind != JsonKind060.Null ? value.AsInt32(int.MinValue, int.MaxValue) : (int?)null; } }
+public int? cellY { get { JsonValue060 value = Field("cellY"); return value != null && value.Kind != JsonKind060.Null ? value.AsInt32(int.MinValue, int.MaxValue) : (int?)null; } }
+public string targetSourceSha256 { get { JsonValue060 value = Field("targetSourceSha256"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
+public System.Guid? recipientOwnerId { get { JsonValue060 value = Field("recipientOwnerId"); return value != null && value.Kind != JsonKind060.Null ? ContractDomains060.Uuid(value.AsString()) : (System.Guid?)null; } }
 }
 /// <summary>
 /// First anyOf branch of walletActionJoin. All of its fields are required and are read without null
@@ -254,9 +254,9 @@ public sealed class SaveData6_NpcServiceReceipt_mutation : FrozenSaveDto060 {
 public SaveData6_NpcServiceReceipt_mutation(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc6#/$defs/NpcServiceReceipt/properties/mutation", value, lifetime, false) {}
 public SaveData6_NpcStockMutation_base @base { get { return new SaveData6_NpcStockMutation_base(Field("base"), Lifetime); } }
 public SaveData6_NpcStockMutation_result result { get { return new SaveData6_NpcStockMutation_result(Field("result"), Lifetime); } }
-public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != ValueKind060.Null ? value.AsString() : null; } }
+public string consumedIncomingItemId { get { JsonValue060 value = Field("consumedIncomingItemId"); return value != null && value.Kind != JsonKind060.Null ? value.AsString() : null; } }
 public IReadOnlyList<SaveData6_NpcStockMutation_effectRecords_items> effectRecords { get { return new SaveMappedList060<SaveData6_NpcStockMutation_effectRecords_items>(Field("effectRecords").Items, x => new SaveData6_NpcStockMutation_effectRecords_items(x, Lifetime)); } }
-public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
+public SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0 walletActionJoin { get { JsonValue060 value = Field("walletActionJoin"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcStockMutation_walletActionJoin_anyOf_Branch0(value, Lifetime) : null; } }
 }
 /// <summary>
 /// Delivery marker for one effect under doc0, with the same fields as SaveData6_NpcEffectMarker.
@@ -293,14 +293,14 @@ public DateTime recordedAt { get { return ContractDomains060.Utc7(Field("recorde
 public sealed class SaveData0_AccountNpcServiceReply : FrozenSaveDto060 {
 public SaveData0_AccountNpcServiceReply(JsonValue060 value, SaveDtoLease060 lifetime = null) : base("doc0#/$defs/AccountNpcServiceReply", value, lifetime, false) {}
 public string outcome { get { return Field("outcome").AsString(); } }
-public SaveData6_NpcServiceReply_originalReceipt_anyOf_Branch0 originalReceipt { get { JsonValue060 value = Field("originalReceipt"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcServiceReply_originalReceipt_anyOf_Branch0(value, Lifetime) : null; } }
+public SaveData6_NpcServiceReply_originalReceipt_anyOf_Branch0 originalReceipt { get { JsonValue060 value = Field("originalReceipt"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcServiceReply_originalReceipt_anyOf_Branch0(value, Lifetime) : null; } }
 public IReadOnlyList<SaveData6_NpcServiceReply_deliveryMarkers_items> deliveryMarkers { get { return new SaveMappedList060<SaveData6_NpcServiceReply_deliveryMarkers_items>(Field("deliveryMarkers").Items, x => new SaveData6_NpcServiceReply_deliveryMarkers_items(x, Lifetime)); } }
 /// <summary>
 /// The nullable long keeps a missing revision separate from zero: a reply with no observed revision
 /// gives null, not 0.
 /// </summary>
-public long? observedStockRevision { get { JsonValue060 value = Field("observedStockRevision"); return value != null && value.Kind != ValueKind060.Null ? value.AsInt64Decimal(long.MinValue, long.MaxValue) : (long?)null; } }
-public SaveData6_NpcServiceReply_error_anyOf_Branch0 error { get { JsonValue060 value = Field("error"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcServiceReply_error_anyOf_Branch0(value, Lifetime) : null; } }
-public SaveData6_NpcServiceReply_signedReceiptDelivery_anyOf_Branch0 signedReceiptDelivery { get { JsonValue060 value = Field("signedReceiptDelivery"); return value != null && value.Kind != ValueKind060.Null ? new SaveData6_NpcServiceReply_signedReceiptDelivery_anyOf_Branch0(value, Lifetime) : null; } }
+public long? observedStockRevision { get { JsonValue060 value = Field("observedStockRevision"); return value != null && value.Kind != JsonKind060.Null ? value.AsInt64Decimal(long.MinValue, long.MaxValue) : (long?)null; } }
+public SaveData6_NpcServiceReply_error_anyOf_Branch0 error { get { JsonValue060 value = Field("error"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcServiceReply_error_anyOf_Branch0(value, Lifetime) : null; } }
+public SaveData6_NpcServiceReply_signedReceiptDelivery_anyOf_Branch0 signedReceiptDelivery { get { JsonValue060 value = Field("signedReceiptDelivery"); return value != null && value.Kind != JsonKind060.Null ? new SaveData6_NpcServiceReply_signedReceiptDelivery_anyOf_Branch0(value, Lifetime) : null; } }
 }
 }

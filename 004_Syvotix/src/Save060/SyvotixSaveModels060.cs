@@ -82,7 +82,7 @@ namespace Syvotix.Save060
         /// Same null rule as TargetWorldSnapshot.liquid: a missing key and an explicit null both
         /// give null, and anything else is wrapped as branch 0.
         /// </summary>
-        public SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid { get { JsonValue060 branch = Field("liquid"); return branch is null || branch.Kind == Json060Kind.Null ? null : new SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(branch, Lifetime); } }
+        public SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid { get { JsonValue060 branch = Field("liquid"); return branch is null || branch.Kind == JsonKind060.Null ? null : new SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(branch, Lifetime); } }
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ namespace Syvotix.Save060
         /// JSON null, so an absent key and "liquid": null read the same to callers. A non-null
         /// value of any other kind is wrapped as the first anyOf branch with no further check.
         /// </summary>
-        public SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid { get { JsonValue060 branch = Field("liquid"); return branch is null || branch.Kind == Json060Kind.Null ? null : new SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(branch, Lifetime); } }
+        public SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0? liquid { get { JsonValue060 branch = Field("liquid"); return branch is null || branch.Kind == JsonKind060.Null ? null : new SaveData3_TargetWorldSnapshot_liquid_anyOf_Branch0(branch, Lifetime); } }
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ namespace Syvotix.Save060
         /// must tell "no tints" apart from "zero tints". A present array is mapped item by item as
         /// the second anyOf branch.
         /// </summary>
-        public IReadOnlyList<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>? tints { get { JsonValue060 branch = Field("tints"); return branch is null || branch.Kind == Json060Kind.Null ? null : new SaveMappedList060<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>(branch.Items, x => new SaveData3_TargetDebrisState_tints_anyOf_Branch1_items(x, Lifetime)); } }
+        public IReadOnlyList<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>? tints { get { JsonValue060 branch = Field("tints"); return branch is null || branch.Kind == JsonKind060.Null ? null : new SaveMappedList060<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>(branch.Items, x => new SaveData3_TargetDebrisState_tints_anyOf_Branch1_items(x, Lifetime)); } }
     }
 
     public sealed class SaveData3_TargetDebrisState : FrozenSaveDto060
@@ -242,7 +242,7 @@ namespace Syvotix.Save060
         /// A missing or null "tints" reads as null, while an empty array reads as an empty list.
         /// The two cases stay distinct.
         /// </summary>
-        public IReadOnlyList<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>? tints { get { JsonValue060 branch = Field("tints"); return branch is null || branch.Kind == Json060Kind.Null ? null : new SaveMappedList060<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>(branch.Items, x => new SaveData3_TargetDebrisState_tints_anyOf_Branch1_items(x, Lifetime)); } }
+        public IReadOnlyList<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>? tints { get { JsonValue060 branch = Field("tints"); return branch is null || branch.Kind == JsonKind060.Null ? null : new SaveMappedList060<SaveData3_TargetDebrisState_tints_anyOf_Branch1_items>(branch.Items, x => new SaveData3_TargetDebrisState_tints_anyOf_Branch1_items(x, Lifetime)); } }
     }
 
     public sealed class SaveData3_TargetDebrisState_position : FrozenSaveDto060

@@ -1,0 +1,505 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Syvotix.Campaign;
+using Syvotix.Progression;
+using Syvotix.World;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+namespace Syvotix
+{
+    public sealed partial class PrototypeGameSession : MonoBehaviour
+    {
+        // ---- Local matches (arena, free for all, co-op) ----
+
+        public bool IsLocalMatchActive { get; private set; }
+        public bool IsLocalMatchLobby { get; private set; }
+        private LocalPartyPreset localParty;
+        private LocalPartyPreferences localPreferences;
+        private LocalPartyPreset desiredParty;
+        private bool localEnded, localSupplySettingsOpen;
+        private float localStartedAt;
+        private LocalMatchScore localScore = new();
+        private LocalMatchResults localResults;
+        private LocalCharacterUnlocks localUnlocks;
+        private bool LocalNameEditing => Array.Exists(localNameDrafts, d => d != null);
+        public bool LocalFriendlyFire => IsLocalMatchActive && localParty != null && localParty.Settings.FriendlyFire;
+        private LocalMatchResults LocalResultsStore => localResults ??= new LocalMatchResults(MvpSaveStore.Backend);
+        private LocalPartyPreferences LocalPreferences => localPreferences ??= new LocalPartyPreferences(MvpSaveStore.Backend);
+
+        /// <summary>
+        /// Opens the player lobby for a local match of the given mode with the remembered party
+        /// settings.
+        /// </summary>
+        private void OpenLocalMatchLobby(LocalMatchMode mode)
+        {
+            shellSlotReturn = ShellScreen.Multiplayer;
+            OpenPlayerLobby(CurrentSaveSlot);
+            if (!IsPlayerLobby) return;
+            campaignShellLobbyReturn = true;
+            localParty = (desiredParty ??= LocalPreferences.Load() ?? new LocalPartyPreset()).Clone();
+            localParty.Settings.Mode = mode;
+            IsLocalMatchLobby = true;
+            activeSupplyDrops = localParty.Settings.SupplyDrops;
+        }
+
+        private void SetLocalLobbyRules(LocalMatchSettings settings)
+        {
+            if (localParty == null || settings == null || !settings.Valid()) return;
+            localParty.Settings = settings;
+            activeSupplyDrops = settings.SupplyDrops;
+            ResetLobbyReadiness();
+        }
+
+        private void LocalLobbyJoined(int slot)
+        {
+            if (!IsLocalMatchLobby || localParty == null || slot < 0 || slot > 3) return;
+            localParty.Seats[slot].Role = LocalSeatRole.Human;
+        }
+
+        private void ShiftLocalLobbyAfterLeave(int slot)
+        {
+            if (!IsLocalMatchLobby || localParty == null) return;
+            var seats = localParty.Seats.ToList();
+            var left = seats[slot]; seats.RemoveAt(slot); left.Role = LocalSeatRole.Empty; seats.Add(left);
+            localParty.Seats = seats.ToArray();
+        }
+
+        private void CommitLocalNameDrafts()
+        {
+            for (int slot = 0; slot < 4; slot++)
+            {
+                if (localNameDrafts[slot] == null) continue;
+                string name = LocalPartySeat.SanitizeName(localNameDrafts[slot]);
+                if (name.Length > 0 && localParty != null) localParty.Seats[slot].Name = name;
+                localNameDrafts[slot] = null;
+            }
+        }
+
+        private void PersistLocalLobbyOnCancel()
+        {
+            if (!IsLocalMatchLobby || localParty == null) return;
+            desiredParty = localParty.Clone();
+            LocalPreferences.Save(desiredParty);
+        }
+
+        private void CancelLocalLobby()
+        {
+            IsLocalMatchLobby = false;
+            localSupplySettingsOpen = false;
+            Array.Clear(localNameDrafts, 0, 4);
+        }
+
+        /// <summary>
+        /// Starts the match: humans take the joined seats, AI fighters the companion seats, on the
+        /// party's map; the round runs for the chosen duration.
+        /// </summary>
+        private bool ConfirmLocalMatchLobby()
+        {
+            if (localParty == null || LobbyPlayerCount + LobbyCompanionCount == 0) return false;
+            var next = CreateFreshSquadRun(localParty.Settings.Difficulty, MvpLifeMode.Campaign, LobbyPlayerCount + LobbyCompanionCount, RandomTestHeroesEnabled);
+            for (int i = LobbyPlayerCount; i < next.PlayerCount; i++) next.SetCompanion(i, true);
+            int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(localParty.Settings.MapKey);
+            if (level >= 0) next.SelectLevel(level);
+            desiredParty = localParty.Clone();
+            LocalPreferences.Save(desiredParty);
+            ClearMission();
+            Run = next;
+            IsPlayerLobby = false; IsLocalMatchLobby = false; IsLocalMatchActive = true; localEnded = false;
+            localScore = new LocalMatchScore();
+            CombatTeams.ResetMatch(this);
+            Array.Clear(localActors, 0, 4);
+            LoadLevel();
+            for (int slot = 0; slot < PlayerCount; slot++)
+            {
+                localActors[slot] = CampaignParticipantActor(slot);
+                if (localActors[slot]) CombatTeams.RememberParticipant(localActors[slot], this, slot);
+                localProtectionUntil[slot] = Time.time + 3f;
+            }
+            localStartedAt = Time.time;
+            return true;
+        }
+
+        /// <summary>
+        /// Counts the round down, respawns fallen fighters after three seconds and closes the
+        /// round with the results recorded once.
+        /// </summary>
+        private void TickLocalMatch()
+        {
+            if (localEnded)
+            {
+                if (MvpInput.MenuBackPressed) ExitLocalMatch(true);
+                return;
+            }
+            if (!Playing) return;
+            float duration = localParty.Settings.DurationSeconds;
+            for (int slot = 0; slot < PlayerCount; slot++)
+            {
+                if (localActors[slot] && localActors[slot].Alive) continue;
+                if (localRespawnAt[slot] <= 0f) localRespawnAt[slot] = Time.time + 3f;
+                if (Time.time < localRespawnAt[slot] || Run.IsPlayerDetached(slot)) continue;
+                localRespawnAt[slot] = 0f;
+                string id = Run.AssignPlayer(slot);
+                if (id == null) continue;
+                var hero = SpawnHero(slot, id);
+                hero.Body.position = SafePosition(localDeathPoints[slot].x); hero.transform.position = hero.Body.position;
+                localActors[slot] = hero; localProtectionUntil[slot] = Time.time + 3f;
+                CombatTeams.RememberParticipant(hero, this, slot);
+            }
+            localKillFeed.RemoveAll(k => Time.unscaledTime > k.Until);
+            bool heroesLost = localParty.Settings.Mode != LocalMatchMode.FreeForAll && LiveHeroes().Length == 0 && localRespawnAt.All(t => t <= 0f);
+            if ((duration > 0f && Time.time - localStartedAt >= duration) || heroesLost) EndLocalMatch();
+        }
+
+        private void EndLocalMatch()
+        {
+            localEnded = true; Playing = false; SetGameplayTimeScale(0f); menuFocus = 0;
+            var result = new LocalMatchResult
+            {
+                MatchId = Guid.NewGuid().ToString("N"), MapKey = localParty.Settings.MapKey, DateUtc = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm"),
+                Mode = localParty.Settings.Mode, Difficulty = localParty.Settings.Difficulty, FriendlyFire = localParty.Settings.FriendlyFire,
+                SupplyDrops = localParty.Settings.SupplyDrops, Seconds = Time.time - localStartedAt, Training = LobbyCompanionCount > 0,
+                Seats = Enumerable.Range(0, PlayerCount).Select(slot => new LocalResultSeat
+                {
+                    ProfileId = localParty.Seats[slot].ProfileId, Name = LocalPlayerName(slot), Team = LocalTeamId(slot), Bot = IsCompanion(slot),
+                    CharacterId = Run.PlayerHeroIds[slot], Points = localScore.Points[slot], Kills = localScore.Kills[slot], Deaths = localScore.Deaths[slot]
+                }).ToArray()
+            };
+            if (!LocalResultsStore.Record(result) && LocalResultsStore.Error != null) Notify(LocalResultsStore.Error);
+            audio.Play("win");
+        }
+
+        /// <summary>
+        /// Leaves the match for its lobby or for the main menu.
+        /// </summary>
+        private void ExitLocalMatch(bool returnToLobby)
+        {
+            if (!IsLocalMatchActive) return;
+            IsLocalMatchActive = false; localEnded = false;
+            CombatTeams.ResetMatch(this);
+            ClearMission();
+            Run = null;
+            var mode = localParty.Settings.Mode;
+            if (returnToLobby) { OpenLocalMatchLobby(mode); return; }
+            Playing = false; SetGameplayTimeScale(0f); menu = true; ResetShellMenu();
+        }
+
+        public int LocalTeamId(int slot)
+        {
+            if (localParty == null || slot < 0 || slot > 3) return slot;
+            return localParty.Settings.Mode switch
+            {
+                LocalMatchMode.FreeForAll => slot,
+                LocalMatchMode.HeroesVersusAi or LocalMatchMode.CooperativeCampaign => 0,
+                _ => localParty.Seats[slot].Team
+            };
+        }
+
+        public int LocalParticipantSlot(PrototypeActor actor)
+        {
+            if (!actor || !IsLocalMatchActive) return -1;
+            return Array.IndexOf(localActors, actor);
+        }
+
+        private string LocalPlayerName(int slot) => localParty != null && slot >= 0 && slot < 4 ? localParty.Seats[slot].Name : "P" + (slot + 1);
+        private int LocalPoints(int slot) => slot >= 0 && slot < 4 ? localScore.Points[slot] : 0;
+        private int LocalStanding(int slot) => 1 + Enumerable.Range(0, PlayerCount).Count(other => LocalPoints(other) > LocalPoints(slot));
+
+        public bool IsLocalSpawnProtected(PrototypeActor actor)
+        {
+            int slot = LocalParticipantSlot(actor);
+            return slot >= 0 && Time.time < localProtectionUntil[slot];
+        }
+
+        /// <summary>
+        /// Attacking ends the attacker's spawn protection.
+        /// </summary>
+        public void NotifyLocalParticipantAttack(PrototypeActor actor)
+        {
+            int slot = LocalParticipantSlot(actor);
+            if (slot >= 0) localProtectionUntil[slot] = 0f;
+        }
+
+        public bool NotifyLocalParticipantDeath(PrototypeActor victim, PrototypeActor source)
+        {
+            int slot = CombatTeams.CreditSlot(victim, this);
+            if (slot < 0) return false;
+            int killer = CombatTeams.CreditSlot(source, this);
+            bool opposing = killer >= 0 && LocalTeamId(killer) != LocalTeamId(slot);
+            localScore.RecordDeath(victim.GetInstanceID().ToString(), slot, killer, opposing);
+            localDeathPoints[slot] = victim.transform.position;
+            localRespawnAt[slot] = Time.time + 3f;
+            localKillFeed.Add(new LocalKillNotice
+            {
+                Text = (killer >= 0 ? LocalPlayerName(killer) + " → " : "") + LocalPlayerName(slot),
+                Until = Time.unscaledTime + 4f
+            });
+            if (victim is PrototypeHeroController hero) Run.MarkPlayerDead(hero.PlayerIndex);
+            return true;
+        }
+
+        private bool TryLocalMatchJoin(Gamepad pad, LocalKeyboardRole? role) => false;
+        private bool TryLeaveLocalParticipant(int slot) => false;
+
+        /// <summary>
+        /// A campaign enemy beaten outside arenas becomes playable in local matches.
+        /// </summary>
+        private void UnlockLocalInvader(string catalogId)
+        {
+            if (string.IsNullOrEmpty(catalogId) || !LocalCharacterUnlocks.Supported(catalogId)) return;
+            localUnlocks ??= new LocalCharacterUnlocks(MvpSaveStore.Backend);
+            localUnlocks.RecordCampaignVictory(catalogId);
+        }
+
+        // ---- Conquest ----
+
+        public bool IsConquestActive { get; private set; }
+        private bool IsConquestLobby { get; set; }
+        public ConquestRunState ConquestState { get; private set; }
+        private ConquestRunState conquestLobbyResume;
+        private int conquestSlot;
+        private ConquestSaveStore conquestStore;
+        private ConquestSaveStore ConquestStore => conquestStore ??= new ConquestSaveStore(MvpSaveStore.Backend);
+        private RuntimeConquestPortal conquestPortal;
+        public Vector2 ConquestPortalPosition => conquestPortal ? (Vector2)conquestPortal.transform.position : Layout?.Spawn ?? Vector2.zero;
+        private int ConquestLobbyCapacity => conquestLobbyResume != null ? Mathf.Max(1, conquestLobbyResume.NativeCharacters.Length) : 4;
+        private bool ConquestLobbyReady => LobbyPlayerCount > 0 && (conquestLobbyResume == null || LobbyPlayerCount == ConquestLobbyCapacity);
+
+        /// <summary>
+        /// Opens the player lobby for a conquest slot: the invaders are the players, choosing
+        /// from the native invader ids.
+        /// </summary>
+        private void OpenConquestLobby(int slot, ConquestRunState resume)
+        {
+            OpenPlayerLobby(slot);
+            if (!IsPlayerLobby) return;
+            IsConquestLobby = true;
+            conquestSlot = slot;
+            conquestLobbyResume = resume;
+            if (resume != null)
+                for (int i = 0; i < 4 && i < resume.NativeCharacters.Length; i++) conquestLobbyIds[i] = resume.NativeCharacters[i];
+        }
+
+        private bool ConfirmConquestLobby()
+        {
+            if (!ConquestLobbyReady) return false;
+            var state = conquestLobbyResume ?? new ConquestRunState
+            {
+                Campaign = CreateFreshSquadRun(selectedDifficulty, selectedMode, 4, RandomTestHeroesEnabled),
+                NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray()
+            };
+            ClearMission();
+            ConquestState = state;
+            Run = state.Campaign;
+            IsPlayerLobby = false; IsConquestLobby = false; IsConquestActive = true;
+            conquestLobbyResume = null;
+            Array.Clear(conquestFallen, 0, 4);
+            LoadLevel();
+            SaveRun(false);
+            return true;
+        }
+
+        private void LeaveConquestMode()
+        {
+            if (IsConquestActive) { SaveConquestRun(); ClearMission(); }
+            IsConquestActive = false; IsConquestLobby = false;
+            ConquestState = null; conquestLobbyResume = null;
+            Array.Clear(conquestParticipants, 0, 4);
+        }
+
+        /// <summary>
+        /// A conquest map: the invaders come through their portal at the exit, the heroes of the
+        /// campaign roster defend the map from its spawn.
+        /// </summary>
+        private void LoadConquestLevel()
+        {
+            ResetSupplyDropCycle(); ResetPersonalMenus(); ResetSplitCameras(); ResetDefeatPresentation();
+            ClearLighting(); ClearActors(false); ClearMarkers(); ClearEnvironmentProps();
+            won = false; bossDead = true; portalClosed = false; extractionAt = 0f;
+            Layout = CampaignLevelBuilder.Build(World, CampaignCatalog.PlayableLevelIds[Run.LevelIndex], Run.MapGeometryVersion);
+            spawn = Layout.Spawn;
+            CreateEnvironmentProps();
+            var portalObject = new GameObject("Conquest portal");
+            portalObject.transform.SetParent(environmentProps.transform, false);
+            conquestPortal = portalObject.AddComponent<RuntimeConquestPortal>();
+            if (ConquestState.Portal.Health <= 0f) ConquestState.Portal.Health = 160f;
+            conquestPortal.Initialize(this, SafeStandingNear(Layout.Exit));
+            for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++)
+            {
+                if (!RuntimePlayableInvader.TrySpawn(this, transform, ConquestState.NativeCharacters[slot], SafeStandingNear(Layout.Exit + Vector2.left * (1f + slot)), slot, false, out var invader)) continue;
+                conquestParticipants[slot] = invader;
+                var role = invader.gameObject.AddComponent<RuntimeConquestRole>();
+                role.Session = this; role.Faction = ConquestFaction.Invader; role.Slot = slot; role.StableId = "invader:" + slot;
+            }
+            for (int defender = 0; defender < Run.PlayerCount; defender++)
+            {
+                string id = Run.AssignPlayer(defender, null);
+                if (id == null) continue;
+                var hero = SpawnHero(defender, id);
+                var role = hero.gameObject.AddComponent<RuntimeConquestRole>();
+                role.Session = this; role.Faction = ConquestFaction.Hero; role.Slot = -1; role.StableId = "hero:" + id;
+                hero.gameObject.AddComponent<RuntimeConquestDefender>().Initialize(this, hero);
+            }
+            Playing = true; SetGameplayTimeScale(1f);
+            cameraCenter = new Vector3(Layout.Exit.x, Layout.Exit.y + 2f, -10f); gameCamera.transform.position = cameraCenter;
+            Notify(Text("ЗАВОЕВАНИЕ — захватите карту", "CONQUEST — capture the map"));
+        }
+
+        /// <summary>
+        /// The map is captured when no defender stands; it is lost when every invader has fallen.
+        /// </summary>
+        private void TickConquest()
+        {
+            bool invaders = conquestParticipants.Any(p => p && p.Alive);
+            bool defenders = LiveHeroes().Any(h => h.GetComponent<RuntimeConquestRole>()?.Faction == ConquestFaction.Hero);
+            if (!defenders)
+            {
+                if (!ConquestState.CapturedMaps.Contains(Run.LevelIndex)) ConquestState.CapturedMaps.Add(Run.LevelIndex);
+                Run.CompleteLevel();
+                ConquestState.Portal.Health = 0f;
+                won = true; Playing = false; SetGameplayTimeScale(0f); menuFocus = 0;
+                SaveConquestRun(); audio.Play("win");
+                Notify(Text("КАРТА ЗАХВАЧЕНА", "MAP CAPTURED"));
+            }
+            else if (!invaders && !won) BeginDefeatPresentation();
+        }
+
+        public bool NotifyConquestDeath(PrototypeActor victim, PrototypeActor source)
+        {
+            int slot = Array.IndexOf(conquestParticipants, victim as PrototypeEnemy);
+            if (slot < 0) return false;
+            conquestFallen[slot] = true;
+            Notify(Text("Захватчик P", "Invader P") + PartyPlayerNumber(slot) + Text(" пал", " fell"));
+            return true;
+        }
+
+        /// <summary>
+        /// The heroes broke the portal: the invasion of this map fails.
+        /// </summary>
+        public void ConquestPortalBroken()
+        {
+            if (!IsConquestActive || won) return;
+            foreach (var invader in conquestParticipants) if (invader && invader.Alive) invader.RestoreHealth(0f);
+            BeginDefeatPresentation();
+        }
+
+        /// <summary>
+        /// An invader bot fights the nearest defending hero.
+        /// </summary>
+        public PrototypeActor ConquestOpponent(PrototypeActor actor)
+            => LiveHeroes().Where(h => h.GetComponent<RuntimeConquestRole>()?.Faction == ConquestFaction.Hero)
+                .OrderBy(h => ((Vector2)h.transform.position - (Vector2)actor.transform.position).sqrMagnitude).FirstOrDefault();
+
+        /// <summary>
+        /// Without a defender in reach, an invader bot advances on the heroes' start; with one,
+        /// it goes for that hero.
+        /// </summary>
+        public Vector2 ConquestBotGoal(PrototypeActor actor, out bool held, out Vector2 from)
+        {
+            var opponent = ConquestOpponent(actor);
+            Vector2 goal = opponent ? (Vector2)opponent.transform.position : spawn;
+            held = false; from = goal;
+            return goal;
+        }
+
+        /// <summary>
+        /// Conquest has no interactions of its own; lifts and pickups answer as usual.
+        /// </summary>
+        public bool TryConquestInteraction(PrototypeActor actor) => false;
+
+        private bool TryConquestJoin(Gamepad pad, LocalKeyboardRole? role) => false;
+        private bool TryLeaveConquestPlayer(int slot) => false;
+
+        private bool SaveConquestRun()
+        {
+            if (ConquestState == null || DedicatedOnlineProfileAuthority) return false;
+            if (ConquestStore.Save(conquestSlot, ConquestState)) return true;
+            if (ConquestStore.Error != null) Notify(ConquestStore.Error);
+            return false;
+        }
+
+        // ---- Map editor (workshop) ----
+
+        private MapEditorController mapEditor;
+        private MapEditorTestRequest mapEditorTest;
+        private bool MapEditorOpen => mapEditor && mapEditor.IsOpen;
+        private bool MapEditorLobbyRequested { get; set; }
+        /// <summary>
+        /// A level built from the editor's test request rather than the campaign.
+        /// </summary>
+        private bool IsCustomMapPreview => mapEditorTest != null && !MapEditorLobbyRequested && !IsPlayerLobby;
+
+        private void OpenMapEditor()
+        {
+            if (!mapEditor) mapEditor = MapEditorController.Create(transform, RequestMapEditorTest, CloseMapEditor, Text);
+            menu = false;
+            mapEditor.Open();
+        }
+
+        private void CloseMapEditor()
+        {
+            mapEditorTest = null; MapEditorLobbyRequested = false;
+            menu = true; ResetShellMenu();
+        }
+
+        /// <summary>
+        /// Test play opens the player lobby; confirming it builds the test world.
+        /// </summary>
+        private void RequestMapEditorTest(MapEditorTestRequest request)
+        {
+            mapEditorTest = request;
+            mapEditor.SuspendForTest();
+            OpenPlayerLobby(CurrentSaveSlot);
+            MapEditorLobbyRequested = true;
+        }
+
+        private bool StartMapEditorTest()
+        {
+            if (mapEditorTest == null) return false;
+            var next = CreateFreshSquadRun(selectedDifficulty, MvpLifeMode.Campaign, LobbyPlayerCount + LobbyCompanionCount, RandomTestHeroesEnabled);
+            for (int i = LobbyPlayerCount; i < next.PlayerCount; i++) next.SetCompanion(i, true);
+            Run = next;
+            IsPlayerLobby = false; MapEditorLobbyRequested = false;
+            LoadLevel();
+            return true;
+        }
+
+        private LevelLayout BuildMapEditorTestWorld()
+        {
+            var layout = mapEditorTest.Layout;
+            World.Configure(layout.Width, layout.Height);
+            for (int y = 0; y < layout.Height; y++)
+                for (int x = 0; x < layout.Width; x++)
+                {
+                    int i = y * layout.Width + x;
+                    if (layout.Blocks[i] != BlockMaterial.Empty) World.SetCell(x, y, layout.Blocks[i], layout.RequiresSupport[i]);
+                }
+            foreach (var cell in mapEditorTest.CellProperties ?? Array.Empty<MapEditorCellProperties>())
+                if (cell.Health > 0f) World.SetAuthoredCellProperties(cell.X, cell.Y, cell.Health, Color.white);
+            World.Rebuild();
+            return layout;
+        }
+
+        private void ApplyMapEditorObjectProperties()
+        {
+            if (!IsCustomMapPreview) return;
+            foreach (var portal in mapEditorTest.EnemyPortals ?? Array.Empty<MapEditorEnemyPortal>())
+                RuntimeEditorEnemyPortal.Create(this, environmentProps.transform, portal);
+        }
+
+        /// <summary>
+        /// Ends a test play and goes back to the editor where it was left.
+        /// </summary>
+        private void ReturnToMapEditor()
+        {
+            if (IsPlayerLobby) { IsPlayerLobby = false; MvpInput.RestorePlayerDevices(lobbyPreviousDevices); }
+            MapEditorLobbyRequested = false;
+            ClearMission();
+            Run = null; mapEditorTest = null;
+            Playing = false; SetGameplayTimeScale(0f);
+            menu = false;
+            if (mapEditor) mapEditor.ResumeAfterTest();
+        }
+    }
+}

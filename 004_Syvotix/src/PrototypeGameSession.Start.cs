@@ -1,0 +1,79 @@
+using System.Linq;
+using Syvotix.Audio;
+using Syvotix.Progression;
+using Syvotix.World;
+using UnityEngine;
+
+namespace Syvotix
+{
+    public sealed partial class PrototypeGameSession : MonoBehaviour
+    {
+        /// <summary>
+        /// Scenes are not shipped, so the client creates the session the scene would have held.
+        /// Batch-mode processes are dedicated rooms and get theirs from DedicatedRoomBootstrap.
+        /// </summary>
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
+        static void Bootstrap()
+        {
+            if (Application.isBatchMode || FindFirstObjectByType<PrototypeGameSession>()) return;
+            new GameObject("Prototype game session").AddComponent<PrototypeGameSession>();
+        }
+
+        void Start()
+        {
+            EnsureInitialized();
+        }
+
+        /// <summary>
+        /// Builds what every mode shares: the block world, the game camera with its pixel output
+        /// and backdrop, audio, the local profile and settings. Runs once; later calls return at
+        /// once, so public entry points may call it before Start.
+        /// </summary>
+        private void EnsureInitialized()
+        {
+            if (initialized) return;
+            initialized = true;
+            Russian = PlayerPrefs.GetString("ui.language", "ru") == "ru";
+            profile = MvpSaveStore.LoadProfile();
+            gameplayRules = MvpGameplayRules.Load();
+
+            var worldObject = new GameObject("Block world");
+            worldObject.transform.SetParent(transform, false);
+            World = worldObject.AddComponent<BlockWorld>();
+
+            var cameraObject = new GameObject("Game camera");
+            cameraObject.transform.SetParent(transform, false);
+            gameCamera = cameraObject.AddComponent<Camera>();
+            gameCamera.orthographic = true;
+            gameCamera.orthographicSize = InitialCameraHalfHeight;
+            gameCamera.backgroundColor = new Color(.075f, .105f, .17f);
+            cameraCenter = new Vector3(0f, 0f, -10f);
+            gameCamera.transform.position = cameraCenter;
+            pixelCamera = cameraObject.AddComponent<MvpPixelCamera>();
+
+            var backdropObject = new GameObject("World backdrop");
+            backdropObject.transform.SetParent(transform, false);
+            worldBackdrop = backdropObject.AddComponent<WorldParallax>();
+            worldBackdrop.Initialize(gameCamera, 0f, 0f);
+
+            audio = MvpAudio.Create(gameObject);
+            RefreshImportedSettings();
+            RefreshShellSlots();
+
+            Playing = false;
+            menu = true;
+            shellScreen = ShellScreen.Main;
+            menuFocus = 0;
+            SetGameplayTimeScale(0f);
+        }
+
+        void OnDestroy()
+        {
+            CancelServerResultBoundary();
+            deployment?.Dispose();
+            deployment = null;
+            castleWorld?.Dispose();
+            castleWorld = null;
+        }
+    }
+}
