@@ -191,21 +191,21 @@ namespace Syvotix
                     // The prefix marks a source as budgeted. Calling Apply twice on the same list
                     // would prefix the ids again.
                     source.Id = SourcePrefix + source.Id;
-                    source.Kind = MvpResourceKind.Coin;
+                    source.Kind = MvpResourceKind.Coins;
                     // Same remainder split within a map: the first total % 16 sources get one more
                     // coin, so the sixteen amounts always add up to MapAmount(index).
                     source.Amount = total / budgeted + (i < total % budgeted ? 1 : 0);
-                } else if (source.Kind == MvpResourceKind.Coin) {
-                    // Coin sources past the first sixteen become two candy so a map never yields
+                } else if (source.Kind == MvpResourceKind.Coins) {
+                    // Coin sources past the first sixteen become two materials so a map never yields
                     // coins beyond its budgeted share.
-                    source.Kind = MvpResourceKind.Candy; source.Amount = 2;
+                    source.Kind = MvpResourceKind.Materials; source.Amount = 2;
                 }
             }
         }
         public static CampaignUpgradeSourceProof[] ExportSourceProof(BlockWorld world, string map)
         {
             // Ordinals count coin sources only, in the order the terrain table returns them.
-            return ResourceLootLedger.TerrainTable(world, map, true).Where(s => s.Kind == MvpResourceKind.Coin).Select((s,i) => new CampaignUpgradeSourceProof {
+            return ResourceLootLedger.TerrainTable(world, map, true).Where(s => s.Kind == MvpResourceKind.Coins).Select((s,i) => new CampaignUpgradeSourceProof {
                 map = map, sourceId = s.Id, ordinal = i, amount = s.Amount, cellX = (int)s.Position.x, cellY = (int)s.Position.y,
                 dropId = DropPrefix + ResourceLootLedger.DropId(s.Id,0),
                 receipt = Receipt(map, DropPrefix + ResourceLootLedger.DropId(s.Id,0))

@@ -24,9 +24,9 @@ namespace Syvotix
             if (actor == null || world == null || world.width < 16 || world.width > 1024 ||
                 world.height < 8 || world.height > 512 || world.cells == null || world.cells.Length != world.width * world.height || !NativePosition(actor.Position, world.width, world.height)) return false;
             if (!PortalMonsterCatalog060.TryKind(actor.CatalogId, out var kind)) return false;
-            // Slasher body is 0.7 by 1.65; every other kind uses 1.25 by 1.25.
-            var width = kind == PortalMonsterKind060.Slasher ? .7f : 1.25f;
-            var height = kind == PortalMonsterKind060.Slasher ? 1.65f : 1.25f;
+            // Orchestrant body is 0.7 by 1.65; every other kind uses 1.25 by 1.25.
+            var width = kind == PortalMonsterKind060.Orchestrant ? .7f : 1.25f;
+            var height = kind == PortalMonsterKind060.Orchestrant ? 1.65f : 1.25f;
             var bottom = actor.Position.y - height * .5f - .025f;
             // Insets of 0.04 stop a body edge lying on a cell boundary from counting the neighbour
             // cell.
@@ -40,7 +40,7 @@ namespace Syvotix
                     // Cells outside the world count as blocked, so a body overlapping an edge is
                     // never clear.
                     if (column < 0 || column >= world.width || row < 0 || row >= world.height ||
-                        world.cells[row * world.width + column].material != CellMaterialKind.Empty) return false;
+                        world.cells[row * world.width + column].material != BlockMaterial.Empty) return false;
                 }
             return true;
         }
@@ -57,7 +57,7 @@ namespace Syvotix
             // Each monster owns itself, must fit a catalog kind, stand in open cells, move at most
             // 200 units per second, and share no id with any actor, weapon or actor owner.
             if (!values.All(a => a != null && !string.IsNullOrEmpty(a.Id) && a.Id.Length < 128 &&
-                    a.Id == a.OwnerId && a.Archetype == EnemyArchetype.PortalStoryMonster &&
+                    a.Id == a.OwnerId && a.Archetype == EnemyArchetype.GuardBrawler &&
                     a.PortalPoint >= -1 && a.PortalPoint <= 32 &&
                     NativePosition(a.Position, snapshot.World.width, snapshot.World.height) &&
                     BodyClear(a, snapshot.World) && PortalMonsterCatalog060.TryKind(a.CatalogId, out _) &&

@@ -69,7 +69,7 @@ namespace Syvotix {
    if(!live||near<=0){StopMotion();return;}
    // A source joins Active only after its clip loads, so a missing clip never takes up one of the
    // four slots.
-   if(!Active.Contains(this)){if(Active.Count>=LoopLimit)return;var clip=Resources.Load<AudioClip>("SyvotixAudio/"+MotionResource(owner.Definition.Kind));if(!clip)return;source.clip=clip;Active.Add(this);mix.RegisterExternalSource(source,Syvotix.Audio.MvpAudioBus.Effects,localLoopGain,true,StopMotion);source.Play();}
+   if(!Active.Contains(this)){if(Active.Count>=LoopLimit)return;var clip=Resources.Load<AudioClip>("SyvotixAudio/"+MotionResource(owner.Definition.Kind));if(!clip)return;source.clip=clip;Active.Add(this);mix.RegisterExternalSource(source,Syvotix.Audio.MvpAudioBus.Sfx,localLoopGain,true,StopMotion);source.Play();}
    // The target gain is 0.12×near scaled by 0.55..1 with effort; unscaled time lets it ramp at 0.6
    // per second regardless of time scale.
    localLoopGain=Mathf.MoveTowards(localLoopGain,0.12f*near*Mathf.Lerp(0.55f,1,effort),Time.unscaledDeltaTime*0.6f);mix.SetExternalSourceGain(source,localLoopGain);source.pitch=owner.Definition.Kind==SharedEquipmentKind.Glider?1:Mathf.Lerp(0.88f,1.05f,effort);}

@@ -562,13 +562,13 @@ namespace Syvotix
                         // A horizontal move under 0.15 with no aim-up held gives no aim direction
                         // rather than a faint sideways one.
                         input.AimDirection = !input.AimUp && Mathf.Abs(input.Move) < .15f
-                            ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move);
+                            ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move, 0);
                     }
                     input.PausePressed |= touchPause;
                     input.BuildPressed |= Pressed[10];
                 } else {
                     input.AimDirection = !input.AimUp && Mathf.Abs(input.Move) < .15f
-                        ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move);
+                        ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move, 0);
                 }
             }
 
@@ -604,7 +604,7 @@ namespace Syvotix
                 // Aim-up held with the stick at rest still aims upward, resolved against the
                 // current move.
                 if (input.AimDirection == Vector2.zero && input.AimUp) {
-                    input.AimDirection = FiveWayAim.Resolve(true, input.Move);
+                    input.AimDirection = FiveWayAim.Resolve(true, input.Move, 0);
                 }
             }
             return input;
@@ -633,7 +633,7 @@ namespace Syvotix
                 input.SuperPressed |= Mouse.current.rightButton.wasPressedThisFrame;
             }
             input.AimDirection = !input.AimUp && Mathf.Abs(input.Move) < .15f
-                ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move);
+                ? Vector2.zero : FiveWayAim.Resolve(input.AimUp, input.Move, 0);
             return input;
         }
 

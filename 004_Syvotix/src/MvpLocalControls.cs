@@ -203,7 +203,7 @@ namespace Syvotix
     /// on a 0.0625-unit pixel grid; only presentation is scaled.
     /// </summary>
     [RequireComponent(typeof(Camera)), DefaultExecutionOrder(10000)]
-    public sealed class MvpPixelCamera : MonoBehaviour
+    public sealed partial class MvpPixelCamera : MonoBehaviour
     {
         Camera view; RenderTexture target; int renderWidth, renderHeight;
         public Rect NormalizedViewport { get; private set; } = new Rect(0, 0, 1, 1);

@@ -341,6 +341,7 @@ namespace Syvotix
                 role.Session = this; role.Faction = ConquestFaction.Hero; role.Slot = -1; role.StableId = "hero:" + id;
                 hero.gameObject.AddComponent<RuntimeConquestDefender>().Initialize(this, hero);
             }
+            for (int slot = 0; slot < 4; slot++) { slotHadDevice[slot] = HasDevice(slot); reviveAt[slot] = 0f; }
             Playing = true; SetGameplayTimeScale(1f);
             cameraCenter = new Vector3(Layout.Exit.x, Layout.Exit.y + 2f, -10f); gameCamera.transform.position = cameraCenter;
             Notify(Text("ЗАВОЕВАНИЕ — захватите карту", "CONQUEST — capture the map"));
@@ -365,8 +366,13 @@ namespace Syvotix
             else if (!invaders && !won) BeginDefeatPresentation();
         }
 
+        /// <summary>
+        /// Conquest decides its own outcome in TickConquest: a fallen defender is not a campaign
+        /// loss, and a fallen invader is announced.
+        /// </summary>
         public bool NotifyConquestDeath(PrototypeActor victim, PrototypeActor source)
         {
+            if (victim && victim.GetComponent<RuntimeConquestRole>()?.Faction == ConquestFaction.Hero) return true;
             int slot = Array.IndexOf(conquestParticipants, victim as PrototypeEnemy);
             if (slot < 0) return false;
             conquestFallen[slot] = true;

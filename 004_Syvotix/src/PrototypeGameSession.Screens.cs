@@ -130,7 +130,7 @@ namespace Syvotix
             if (squadMenu) { DrawSquadMenu(width, height, title, label, button); return; }
             if (upgradeMenu) { DrawUpgradeMenu(width, height, title, label, button); return; }
             if (IsLocalMatchActive && localEnded) { DrawLocalResults(width, height, title, label, button); return; }
-            if (Playing || BotSpectatorActive && Playing) return;
+            if (Playing) return;
             if (won) DrawVictoryMenu(width, height, title, button);
             else if (LiveHeroes().Length == 0 && !IsConquestActive && !CastleActive) DrawDefeatMenu(width, height, title, button);
             else DrawPauseMenu(width, height, title, button);

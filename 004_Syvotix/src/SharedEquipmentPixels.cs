@@ -83,11 +83,11 @@ namespace Syvotix
 ".....opppo..opppo.......",
 "....osssso..osssso......",
 "....oooooo..oooooo......"}.Select(r => r.Replace(" ", "")).ToArray();
-            // Roll uses the 44x20 grid; every other kind uses the 24x36 grid.
-            int width = kind == SharedEquipmentKind.Roll ? 44 : 24;
-            int height = kind == SharedEquipmentKind.Roll ? 20 : 36;
+            // Car uses the 44x20 grid; every other kind uses the 24x36 grid.
+            int width = kind == SharedEquipmentKind.Car ? 44 : 24;
+            int height = kind == SharedEquipmentKind.Car ? 20 : 36;
             var pixels = new Color32[width * height];
-            string[] source = kind == SharedEquipmentKind.Roll ? lux : stridewatt;
+            string[] source = kind == SharedEquipmentKind.Car ? lux : stridewatt;
             // Centres the grid vertically; 18 rows in a 20-high texture give offset 1.
             int offset = (height - source.Length) / 2;
             Color32 accent = (style & 1) == 0 ? new Color32(188, 113, 52, 255) : new Color32(70, 145, 161, 255);

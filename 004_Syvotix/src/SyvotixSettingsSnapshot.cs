@@ -32,7 +32,7 @@ namespace Syvotix {
             if(c.devices.Count(d=>d.kind=="gamepad")>16)return Invalid(out error,"Too many gamepads");
             var pr=p.preferences;
             if(pr.saveSlot<0||pr.saveSlot>2||!Enum.IsDefined(typeof(PartyCameraMode),pr.cameraMode))return Invalid(out error,"Invalid save slot or camera mode");
-            if(pr.localParty==null||!pr.localParty.Valid()||pr.campaignChoices==null||pr.campaignChoices.Any(x=>x==null))return Invalid(out error,"Invalid party or character preferences");
+            if(pr.localParty==null||!pr.localParty.Valid()||!LobbyCharacterPreferences.ValidChoices(pr.campaignChoices))return Invalid(out error,"Invalid party or character preferences");
             return true;
         }
         static bool Invalid(out string error,string message){error=message;return false;}

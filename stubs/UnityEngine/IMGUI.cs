@@ -108,7 +108,8 @@ namespace UnityEngine
         float Size => fontSize > 0 ? fontSize : DefaultFontSize;
         float CharWidth => Size * (fontStyle == FontStyle.Bold || fontStyle == FontStyle.BoldAndItalic ? 0.6f : 0.55f);
         float LineHeight => Mathf.Round(Size * 1.3f);
-        internal string Visible(string text) => richText && text != null && text.IndexOf('<') >= 0 ? Regex.Replace(text, "</?(b|i|size|color|material|quad)(=[^>]*)?>", "") : text ?? "";
+        string Visible(string text) => richText ? StripTags(text) : text ?? "";
+        internal static string StripTags(string text) => text != null && text.IndexOf('<') >= 0 ? Regex.Replace(text, "</?(b|i|size|color|material|quad)(=[^>]*)?>", "") : text ?? "";
         public Vector2 CalcSize(GUIContent content)
         {
             string[] lines = Visible(content?.text).Split('\n');

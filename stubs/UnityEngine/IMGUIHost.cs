@@ -151,7 +151,7 @@ namespace UnityEngine
             if (!GUIHost.s_Repainting) return;
             Rect screen = ScreenRect(r);
             if (screen.xMax <= s_Clip.xMin || screen.xMin >= s_Clip.xMax || screen.yMax <= s_Clip.yMin || screen.yMin >= s_Clip.yMax) return;
-            string text = content == null ? "" : content.text ?? "";
+            string text = GUIStyle.StripTags(content?.text);
             if (content?.image != null) text = (text.Length > 0 ? text + " " : "") + "<" + content.image.name + ">";
             GUIHost.Record(kind, screen, mark + text);
         }

@@ -82,7 +82,7 @@ namespace UnityEngine
 
         /// <summary>The world-space box of this collider; false when it has no shape of its own.</summary>
         internal virtual bool Box(out float x0, out float y0, out float x1, out float y1) { Vector3 p = transform.position; x0 = x1 = p.x; y0 = y1 = p.y; return false; }
-        internal bool HasShape => Box(out _, out _, out _, out _);
+        internal virtual bool HasShape => false;
         /// <summary>Exact overlap with a query circle (radius 0: a point); the box by default.</summary>
         internal virtual bool OverlapsCircle(float cx, float cy, float r)
         {
@@ -118,6 +118,7 @@ namespace UnityEngine
 
     public partial class BoxCollider2D : Collider2D
     {
+        internal override bool HasShape => true;
         Vector2 m_Size = Vector2.one;
         float m_EdgeRadius;
         public Vector2 size { get => m_Size; set { m_Size = value; Physics2DWorld.Touch(this); } }
@@ -133,6 +134,7 @@ namespace UnityEngine
 
     public partial class CircleCollider2D : Collider2D
     {
+        internal override bool HasShape => true;
         float m_Radius = 0.5f;
         public float radius { get => m_Radius; set { m_Radius = value; Physics2DWorld.Touch(this); } }
         float WorldRadius(Vector3 s) => m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));

@@ -57,6 +57,7 @@ namespace UnityEngine
             c.m_Body = c.GetComponentInParent<Rigidbody2D>(true);
             c.m_Mover = c.m_Body != null && c.m_Body.bodyType != RigidbodyType2D.Static;
             if (c.m_Body != null) c.m_Body.m_Colliders.Add(c);
+            if (!c.HasShape) return;
             if (c.m_Mover) s_Movers.Add(c);
             else { Grid(c); if (s_Listed.Add(c)) s_Statics.Add(c); }
         }
@@ -82,7 +83,7 @@ namespace UnityEngine
             c.Box(out c.m_X0, out c.m_Y0, out c.m_X1, out c.m_Y1);
             c.m_Gx0 = Cell(c.m_X0); c.m_Gy0 = Cell(c.m_Y0); c.m_Gx1 = Cell(c.m_X1); c.m_Gy1 = Cell(c.m_Y1);
             c.m_InGrid = true;
-            c.m_Big = (long)(c.m_Gx1 - c.m_Gx0 + 1) * (c.m_Gy1 - c.m_Gy0 + 1) > 256;
+            c.m_Big = !float.IsFinite(c.m_X0 + c.m_Y0 + c.m_X1 + c.m_Y1) || (long)(c.m_Gx1 - c.m_Gx0 + 1) * (c.m_Gy1 - c.m_Gy0 + 1) > 256;
             if (c.m_Big) { s_Big.Add(c); return; }
             for (int x = c.m_Gx0; x <= c.m_Gx1; x++)
                 for (int y = c.m_Gy0; y <= c.m_Gy1; y++)

@@ -141,7 +141,7 @@ namespace UnityEngine.InputSystem
     {
         internal static readonly List<InputDevice> s_Devices = new List<InputDevice>();
         public static ReadOnlyArray<InputDevice> devices { get { InputHost.EnsureDevices(); return new ReadOnlyArray<InputDevice>(s_Devices.ToArray()); } }
-        public static InputDevice GetDeviceById(int deviceId) => devices.Count < 0 ? null : s_Devices.Find(d => d.deviceId == deviceId);
+        public static InputDevice GetDeviceById(int deviceId) { InputHost.EnsureDevices(); return s_Devices.Find(d => d.deviceId == deviceId); }
         internal static void Add(InputDevice device) { device.added = true; s_Devices.Add(device); }
     }
 }
