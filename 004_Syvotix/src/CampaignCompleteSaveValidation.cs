@@ -16,7 +16,7 @@ namespace Syvotix
             error=null;
             try
             {
-                if(!CampaignSaveFormatSuccessor060.TryValidateRawFormat(campaign,wireFormat,payloadJson,ref error))return false;
+                if(!CampaignSaveFormatSuccessor060.TryValidateRawFormat(campaign,wireFormat,payloadJson,out error))return false;
                 // Older wire formats are delegated to the legacy validator and return early, so
                 // the run-id, catalogue, content-version and actor checks further down apply only
                 // to the current formats.
@@ -81,7 +81,7 @@ namespace Syvotix
                 // Local writes accept only the newest formats. Legacy formats are rejected before
                 // the shared validator can route them to the old checks.
                 if(wireFormat!="heroes-run-v6" && wireFormat!="invaders-conquest-v2" && wireFormat!="invaders-iron-v3") throw new InvalidDataException("Owned local successor format required");
-                if(!CampaignSaveFormatSuccessor060.TryValidateRawFormat(campaign,wireFormat,payloadJson,ref error)) return false;
+                if(!CampaignSaveFormatSuccessor060.TryValidateRawFormat(campaign,wireFormat,payloadJson,out error)) return false;
                 string id;
                 if(!CampaignSaveFormatSuccessor060.TryReadExactRunId(campaign,payloadJson,out id) || catalog==null || catalog.ContentVersion!=expectedContentVersion) throw new InvalidDataException("Exact local run/source catalogue required");
                 bool native;

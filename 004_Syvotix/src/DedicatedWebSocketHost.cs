@@ -57,6 +57,7 @@ namespace Syvotix
             public uint generation, level, tick;
             public ushort[] seats;
             public uint[] lives;
+            public ulong connectionEpoch, mappingEpoch = 1;
         }
         [Serializable] private sealed class FighterAck056
         {
@@ -95,7 +96,7 @@ namespace Syvotix
             public NativeFighterEntitlement056[] ownerAck056;
             public ushort[] ownedSeats056;
             public string phase = "upgrade";
-            public readonly BoundedPacketQueue input = new BoundedPacketQueue(128, 8192, 54);
+            public readonly BoundedPacketQueue input = new BoundedPacketQueue(128, 8192, OnlineInputCodec.Bytes);
             public readonly BoundedPacketQueue control = new BoundedPacketQueue(4, 16384, 4096);
             public readonly object sync = new object();
             public readonly AttemptDeliveryBarrier attemptBarrier = new AttemptDeliveryBarrier();
@@ -648,12 +649,12 @@ namespace Syvotix
             { while(!peer.cancel.IsCancellationRequested)
               { byte[] packet=await ReceiveMessage(peer.socket,76,WebSocketMessageType.Binary,peer.cancel.Token).ConfigureAwait(false);
                 // Applied-full confirmations must be exactly 76 bytes. All other input may be at
-                // most 54 bytes. A full queue drops the connection instead of discarding packets.
+                // most 70 bytes (an input). A full queue drops the connection instead of discarding packets.
                 if(packet[0]==(byte)NetworkProtocol.Packet.CampaignAppliedFull)
                 {
                     if(packet.Length!=76||!EnqueueObserved060(NetMetric060.ConfirmationQueue,peer.fullConfirmations060,packet))throw new InvalidDataException();
                 }
-                else if(packet.Length>54||!EnqueueObserved060(NetMetric060.InputQueue,peer.input,packet))throw new InvalidDataException();
+                else if(packet.Length>OnlineInputCodec.Bytes||!EnqueueObserved060(NetMetric060.InputQueue,peer.input,packet))throw new InvalidDataException();
               }
             }
             catch(Exception ex){UnityEngine.Debug.LogWarning("SYVOTIX_WS_LOOP_FAILED connection="+peer.id+" phase="+peer.phase+" type="+ex.GetType().Name);throw;}
@@ -709,8 +710,8 @@ namespace Syvotix
             // Admission happens only after seats are bound and the roster accepts the peer. The
             // audio cursor starts at the latest event, so history is never replayed.
             if(seats==null){Cancel(peer);continue;}peer.phase="welcome";UnityEngine.Debug.Log("SYVOTIX_WS_PHASE connection="+peer.id+" phase="+peer.phase);if(!session.AdmitOnlineRoster(Guid.Parse(peer.reservation.userId),Guid.Parse(peer.reservation.leaseId),peer.id,seats)){session.OnlineInputs.Disconnect(peer.id,now1,0d);Cancel(peer);continue;}peer.audioCursor=session.OnlineAudio.Latest;peer.admitted=true;peer.heartbeat=now1+30;peers.Add(peer.id,peer);
-            uint[] welcomeLives=new uint[seats.Length];for(int i=0;i<seats.Length;i++)welcomeLives[i]=session.OnlineInputs.Life(seats[i]);
-            byte[] welcomeJson=Encoding.UTF8.GetBytes(JsonUtility.ToJson(new Welcome{audioSeed=session.OnlineAudio.Latest,clockRunning=session.OnlineClockRunning,contentVersion=session.OnlineContentVersion,roomId=roomId,generation=generation,level=session.OnlineInputs.Level,tick=session.OnlineTick,seats=seats,lives=welcomeLives}));
+            uint[] welcomeLives=new uint[seats.Length];for(int i=0;i<seats.Length;i++){welcomeLives[i]=session.OnlineInputs.Life(seats[i]);session.OnlineInputs.BindTransport060(seats[i],peer.id,(ulong)peer.id,1UL,seats[i]);}
+            byte[] welcomeJson=Encoding.UTF8.GetBytes(JsonUtility.ToJson(new Welcome{audioSeed=session.OnlineAudio.Latest,clockRunning=session.OnlineClockRunning,contentVersion=session.OnlineContentVersion,roomId=roomId,generation=generation,level=session.OnlineInputs.Level,tick=session.OnlineTick,seats=seats,lives=welcomeLives,connectionEpoch=(ulong)peer.id}));
             byte[] welcome=new byte[welcomeJson.Length+1];welcome[0]=(byte)NetworkProtocol.Packet.Welcome;Buffer.BlockCopy(welcomeJson,0,welcome,1,welcomeJson.Length);
             // Setting snapshotAt to 0 forces a full snapshot on this frame for the new peer.
             EnqueueObserved060(NetMetric060.ControlQueue,peer.control,welcome);snapshotAt=0;
@@ -957,7 +958,7 @@ namespace Syvotix
                     if(full&&header.Offset==0&&!budget.FullPending){budget.BeginFull(header.LevelEpoch,(int)((header.TotalBytes+32767u)/32768u));fullTransfer=header.TransferId;}
                     PeerSendKind060 choice=budget.Select(full||fast?0:packet.Length,fast?packet.Length:0,header.LevelEpoch,full?packet.Length:0,now);
                     if(choice==PeerSendKind060.Disconnect)throw new TimeoutException("Bounded publication writer deadline");
-                    if(choice==PeerSendKind060.None)await Task.Delay(5,peer.Cancel.Token).ConfigureAwait(false);
+                    if(choice==PeerSendKind060.Wait)await Task.Delay(5,peer.Cancel.Token).ConfigureAwait(false);
                     else
                     {
                         double remainingWrite=peer.Driver.RemainingWriteSeconds;if(remainingWrite<=0d)throw new TimeoutException("Publication deadline");

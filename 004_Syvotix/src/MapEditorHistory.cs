@@ -123,7 +123,7 @@ namespace Syvotix
             var layout = document.Layout;
             if (x < 0 || y < 0 || x >= layout.Width || y >= layout.Height) return false;
             if (!BlockMaterials.IsKnown(material)) throw new ArgumentOutOfRangeException(nameof(material));
-            // Support is forced off for Empty and Interactable cells, whatever the caller asked
+            // Support is forced off for Empty and Bedrock cells, whatever the caller asked
             // for.
             support = support && material != BlockMaterial.Empty && material != BlockMaterial.Bedrock;
             int index = y * layout.Width + x;

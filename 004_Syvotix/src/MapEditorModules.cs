@@ -131,7 +131,7 @@ public static class MapEditorModuleInsertion
         foreach(var start in added) if(!ground.Contains(start)){
             bool rooted=false;var q=new Queue<int>();q.Enqueue(start);ground.Add(start);
             while(q.Count>0){int n=q.Dequeue();int x0=n%l.Width,y0=n/l.Width;
-                // A neighbour already in the layout roots the component if it is Ground or does
+                // A neighbour already in the layout roots the component if it is Bedrock or does
                 // not itself need support; row 0 always roots. Added cells never root each other,
                 // so a module must touch bearing geometry.
                 if(y0==0 || (!added.Contains(n) && (l.At(x0,y0)==BlockMaterial.Bedrock || !l.RequiresSupport[n]))) rooted=true;

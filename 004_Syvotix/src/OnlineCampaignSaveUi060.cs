@@ -156,7 +156,7 @@ try
     if(cached!=null)RememberMetadata(adapter.ParseSlotList(cached));
 }
 catch{metadata.Clear();}
-uiState=CanChangeAccount?AccountSaveUiState060.Idle:AccountSaveUiState060.Offline;
+uiState=CanChangeAccount?AccountSaveUiState060.Ready:AccountSaveUiState060.Offline;
 }
             catch{Cleanup();throw;}
         }
@@ -256,13 +256,13 @@ internal bool TryRefreshOwnerList060()
                     foreach(CampaignSaveMetadata060 meta in list.slots)
                         Saves.QueueRead(new CampaignSaveKey(owner,meta.@namespace,meta.slot));
                 }
-                uiState=CanChangeAccount?AccountSaveUiState060.Idle:AccountSaveUiState060.Offline;
+                uiState=CanChangeAccount?AccountSaveUiState060.Ready:AccountSaveUiState060.Offline;
             },outcome=>
             {
                 if(SessionEpoch!=epoch||Owner!=owner)return;
 uiState=outcome==CampaignAccountExchangeOutcome.Unauthorized
-    ?AccountSaveUiState060.SessionExpired
-    :AccountSaveUiState060.Unavailable;
+    ?AccountSaveUiState060.SessionLost
+    :AccountSaveUiState060.Offline;
                 // An Unauthorized outcome also invalidates the identity's session, which raises an
                 // identity change and a new epoch on the next sync.
                 if(outcome==CampaignAccountExchangeOutcome.Unauthorized&&identity)identity.InvalidateExpiredSession();
@@ -341,15 +341,15 @@ lease=AccountCampaignRestoreLease.Begin(
     current,accountCache,journal,source,selected,Guid.NewGuid(),
     selected.ContentId,selected.Format);
 uiState=lease.NativeVerified
-    ?AccountSaveUiState060.RestoredNativeVerified
-    :AccountSaveUiState060.WaitingNativeConfirmation;
+    ?AccountSaveUiState060.NativeRestored
+    :AccountSaveUiState060.NativeWaiting;
 }
         public void ConfirmNativeRestoreExplicit()
         {
 if(lease==null)throw new InvalidOperationException("No selected account restore.");
 uiState=lease.TryCompleteNativeRestore()
-    ?AccountSaveUiState060.RestoredNativeVerified
-    :AccountSaveUiState060.WaitingNativeConfirmation;
+    ?AccountSaveUiState060.NativeRestored
+    :AccountSaveUiState060.NativeWaiting;
 }
 internal void ConfigureChoiceSource060(ICampaignAccountChoiceSource060 choiceSource)
 {
@@ -385,7 +385,7 @@ internal void ChooseConflict060(PrototypeGameSession current,CampaignSaveVersion
         :null;
     uiState=AccountSaveUiState060.Choosing;
     bool started=choice.Begin(
-        local?CampaignOwnerChoice060.Local:CampaignOwnerChoice060.Remote,
+        local?CampaignOwnerChoice060.ChooseLocal:CampaignOwnerChoice060.ChooseRemote,
         remote,localVersion,Guid.NewGuid(),
         local?Guid.NewGuid():Guid.Empty,
         selected=>
@@ -398,7 +398,7 @@ internal void ChooseConflict060(PrototypeGameSession current,CampaignSaveVersion
             ownerChosen.Add(selected.Key.StorageKey);
             uiState=lease.NativeVerified
                 ?AccountSaveUiState060.OwnerChosenRemote
-                :AccountSaveUiState060.WaitingNativeConfirmation;
+                :AccountSaveUiState060.NativeWaiting;
         },
         pending=>
         {
@@ -466,12 +466,12 @@ public void CancelOwnedRequest()=>inner.CancelOwnedRequest();
                     {
                         completed(reply);
                         ui.RefreshSnapshot(request.Key);
-ui.uiState=reply.Outcome==CampaignAccountExchangeOutcome.Rejected
-    ||reply.Outcome==CampaignAccountExchangeOutcome.Expired
-        ?AccountSaveUiState060.Unavailable
-        :reply.Outcome==CampaignAccountExchangeOutcome.Purged
-            ?AccountSaveUiState060.Purged
-            :AccountSaveUiState060.Idle;
+ui.uiState=reply.Outcome==CampaignAccountExchangeOutcome.Invalid
+    ||reply.Outcome==CampaignAccountExchangeOutcome.AmbiguousTimeout
+        ?AccountSaveUiState060.Offline
+        :reply.Outcome==CampaignAccountExchangeOutcome.Conflict
+            ?AccountSaveUiState060.Choosing
+            :AccountSaveUiState060.Ready;
 }
             catch{ui.uiState=AccountSaveUiState060.Failed;}
         });

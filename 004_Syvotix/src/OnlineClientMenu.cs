@@ -59,7 +59,7 @@ public sealed class OnlineClientMenu : MonoBehaviour {
     private bool identityWasReady;
     private bool closing;
     private int modeFilter; private string partyMode; private string content; private string status = "";
-    private string apiOrigin = "https://rooms.example";
+    private string apiOrigin = "https://syvotix.example";
     private int selected; private int actionFrame = -1; private double connectionStarted;
     private bool connecting; private bool awaitingFirstFull;
     private Vector2 scroll;

@@ -671,7 +671,7 @@ namespace Syvotix
             Vector2 aim = sampled.AimDirection.normalized;
             OnlineButtons presses = OnlineClientInputEncoding.Buttons(sampled);
             pendingPresses[localSlot] |= presses &
-                ~(OnlineButtons.MoveLeft | OnlineButtons.MoveRight |
+                ~(OnlineButtons.JumpHeld | OnlineButtons.FireHeld | OnlineButtons.SecondaryFireHeld |
                   OnlineButtons.Jump);
             // At most one input goes out per slot per tick. Presses other than move and jump,
             // which are held state, are kept in pendingPresses first, so a tap sampled between
@@ -690,7 +690,9 @@ namespace Syvotix
                 Move = sampled.Move,
                 AimX = aim.x,
                 AimY = aim.y,
-                Buttons = presses
+                Buttons = presses,
+                ConnectionEpoch = welcome.connectionEpoch,
+                MappingEpoch = welcome.mappingEpoch
             };
             if (!socket.Send(OnlineInputCodec.Encode(input))) return false;
             // Sent tick and pending presses are committed only after a successful send, so a
@@ -846,7 +848,7 @@ namespace Syvotix
             if (!CleanReady060 || localSlot < 0 || localSlot >= cleanBindings060.Length) return false;
             uint tick = EstimatedGameplayTick;
             OnlineButtons presses = OnlineClientInputEncoding.Buttons(sampled);
-            cleanPendingEdges060[localSlot] |= presses & ~(OnlineButtons.MoveLeft | OnlineButtons.MoveRight | OnlineButtons.Jump);
+            cleanPendingEdges060[localSlot] |= presses & ~(OnlineButtons.JumpHeld | OnlineButtons.FireHeld | OnlineButtons.SecondaryFireHeld | OnlineButtons.Jump);
             if (tick <= cleanSentTick060[localSlot]) return false;
             presses |= cleanPendingEdges060[localSlot]; Vector2 aim = sampled.AimDirection.normalized; OwnedBinding060 binding = cleanBindings060[localSlot]; ReceiverContext060 ctx = cleanWelcome060.Context;
             byte[] raw = RawInput70Codec060.Encode(new RawInput70Value060(ctx.RoomId, ctx.Generation, ctx.LevelEpoch, binding.Life, ++cleanSequence060[localSlot], tick, binding.WireIndex, sampled.Move, aim.x, aim.y, (InputButtons060)presses, ctx.ConnectionEpoch, cleanWelcome060.MappingEpoch));

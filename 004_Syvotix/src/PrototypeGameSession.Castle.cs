@@ -97,18 +97,37 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// The castle rebases the world downwards as the party climbs; everything the session
-        /// placed moves with it so nothing visibly jumps.
+        /// The castle rebases the world downwards as the party climbs. The controller moves the
+        /// terrain and its own enemies; everything else the session placed moves here by the same
+        /// rows, so nothing visibly jumps.
         /// </summary>
         private void ShiftCastleActors(float dy)
         {
             Vector2 delta = new(0f, dy);
-            foreach (var actor in PrototypeActor.All)
-                if (actor && actor.transform.IsChildOf(transform) && actor.Body) { actor.Body.position += delta; actor.transform.position += (Vector3)delta; }
+            foreach (var actor in PrototypeActor.All.ToArray())
+            {
+                if (!actor || !actor.transform.IsChildOf(transform) || actor.GetComponent<EndlessCastleWorldReward>()) continue;
+                Move(actor.transform, actor.Body, delta);
+                if (actor is PrototypeHeroController hero) hero.OnFloatingOriginShift(delta);
+                else if (actor is PrototypeEnemy enemy) enemy.OnFloatingOriginShift(delta);
+            }
+            foreach (var pickup in RuntimeWeaponPickup.All.ToArray())
+                if (pickup && !pickup.Owner && pickup.transform.IsChildOf(transform)) Move(pickup.transform, pickup.GetComponent<Rigidbody2D>(), delta);
+            foreach (var item in RuntimeSharedEquipment.All.ToArray())
+                if (item && item.transform.IsChildOf(transform)) Move(item.transform, item.GetComponent<Rigidbody2D>(), delta);
             spawn += delta;
             cameraCenter += (Vector3)delta;
             if (gameCamera) gameCamera.transform.position += (Vector3)delta;
             ShiftSplitCameras(delta);
+        }
+
+        /// <summary>
+        /// Moves a body and its transform together, as the castle controller moves its enemies.
+        /// </summary>
+        private static void Move(Transform target, Rigidbody2D body, Vector2 delta)
+        {
+            if (body) { body.position += delta; target.position = body.position; }
+            else target.position += (Vector3)delta;
         }
     }
 }

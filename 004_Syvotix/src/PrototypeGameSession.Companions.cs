@@ -103,16 +103,9 @@ namespace Syvotix
         public bool HasGeographyFinitePlatform(string id) => IsGeographyFinitePlatform(id);
 
         /// <summary>
-        /// A story device that is a lift breaker stops or frees the lift it is wired to; a
-        /// suppressed hazard holds a finite platform still.
+        /// A story device drives the transports and lift breakers it is wired to.
         /// </summary>
-        public void ApplyGeographyStoryDevice(string id, bool applied)
-        {
-            if (Layout == null) return;
-            foreach (var breaker in Layout.LiftBreakers ?? Array.Empty<CampaignLiftBreakerDefinition>())
-                if (breaker.DeviceId == id)
-                    foreach (var lift in geographyLifts) if (lift && lift.Id == breaker.LiftId) lift.ApplyStoryBreaker(applied);
-        }
+        public void ApplyGeographyStoryDevice(string id, bool applied) => machineLinks?.ApplyDevice(id, applied);
 
         public void ApplyGeographyHazardSuppression(string id, bool suppressed)
         {

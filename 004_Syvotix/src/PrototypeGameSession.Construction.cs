@@ -33,6 +33,30 @@ namespace Syvotix
                 if (!missionResources.DestroyedSources.Contains(source.Id)) resourceSources[source.Id] = source;
         }
 
+        /// <summary>
+        /// Bushes are the level's resource props: a cut bush leaves wood for building. Their
+        /// health is reported and checked like any source.
+        /// </summary>
+        private void RegisterPropResourceSources()
+        {
+            foreach (var (source, prop, _, _) in resourceProps) if (prop) Destroy(prop.GetComponent<RuntimeResourcePropSource>());
+            resourceProps.Clear();
+            if (Layout == null || !environmentProps) return;
+            var bushes = environmentProps.GetComponentsInChildren<RuntimeBush>();
+            for (int index = 0; index < bushes.Length; index++)
+            {
+                var bush = bushes[index];
+                string id = Layout.LevelId + ":prop:" + index;
+                if (missionResources.DestroyedSources.Contains(id)) continue;
+                uint hash = ResourceLootLedger.Hash(id);
+                var source = new ResourceSource { Id = id, Position = bush.transform.position, Material = BlockMaterial.Wood, Kind = MvpResourceKind.Materials, Amount = 1 + (int)(hash % 3u), Materials = 1 + (int)(hash % 3u) };
+                var saved = missionResources.SourceStates.FirstOrDefault(s => s.Id == id);
+                if (saved != null) bush.RestoreHP(saved.Health);
+                bush.gameObject.AddComponent<RuntimeResourcePropSource>().Initialize(this, source, bush.CaptureState);
+                resourceProps.Add((source, bush.gameObject, bush.CaptureState, bush.RestoreHP));
+            }
+        }
+
         public void NotifyBuildResourceSourceHealth(string id, float health)
         {
             if (missionResources == null || Layout == null || string.IsNullOrEmpty(id)) return;
@@ -65,10 +89,12 @@ namespace Syvotix
         /// </summary>
         private void CheckTerrainResourceSources()
         {
-            if (Time.time < nextResourceSourceCheck || resourceSources.Count == 0) return;
+            if (Time.time < nextResourceSourceCheck) return;
             nextResourceSourceCheck = Time.time + .25f;
             foreach (var source in resourceSources.Values.Where(s => s.Terrain).ToArray())
                 if (!World.IsSolid((int)source.Position.x, (int)source.Position.y)) NotifyBuildResourceSourceDestroyed(source);
+            foreach (var (_, prop, _, _) in resourceProps.ToArray())
+                if (prop && prop.GetComponent<RuntimeResourcePropSource>() is { } reporter) reporter.Check();
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace Syvotix
             ResetSplitCameras();
             ClearLighting(); ClearActors(false); ClearMarkers(); ClearEnvironmentProps();
             ResetPersonalMenus();
-            Layout = null; checkpoint = null; extractionAt = 0f; won = false;
+            Layout = null; checkpoint = null; machineLinks = null; extractionAt = 0f; won = false;
             savedEnemies.Clear(); savedHeroes.Clear(); savedBushes.Clear(); savedHazards.Clear(); savedRifts.Clear(); savedEquipment.Clear();
             savedPilots.Clear(); savedPickups.Clear(); savedUnderground.Clear(); savedEditorPortals.Clear();
         }
@@ -234,14 +234,17 @@ namespace Syvotix
         /// </summary>
         private void CreateGeographyEnvironment()
         {
-            geographyLifts.Clear(); geographyTransports.Clear(); geographyPlatforms.Clear();
+            geographyLifts.Clear(); geographyTransports.Clear(); geographyPlatforms.Clear(); machineLinks = null;
             foreach (var lift in Layout.Elevators ?? Array.Empty<CampaignElevatorDefinition>())
                 geographyLifts.Add(RuntimeCampaignElevator.Create(World, environmentProps.transform, lift, ReceiveBuildResourceSource));
             foreach (var transport in Layout.Transports ?? Array.Empty<CampaignTransportDefinition>())
                 geographyTransports.Add(RuntimeCampaignTransport.Create(World, environmentProps.transform, transport, ReceiveBuildResourceSource));
             foreach (var platform in Layout.Platforms ?? Array.Empty<CampaignPlatformDefinition>())
                 geographyPlatforms.Add(RuntimeCampaignPlatform.Create(World, environmentProps.transform, platform, ReceiveBuildResourceSource));
+            machineLinks = new RuntimeCampaignMachineLinks(World, geographyTransports, geographyLifts, Layout.LiftBreakers);
         }
+
+        private RuntimeCampaignMachineLinks machineLinks;
 
         private bool IsGeographyFinitePlatform(string hazardId) => geographyPlatforms.Any(p => p && p.Id == hazardId);
 
@@ -312,9 +315,19 @@ namespace Syvotix
             return false;
         }
 
+        /// <summary>
+        /// The level's explosive barrels stand where the map places them; the world owns them
+        /// once they are registered.
+        /// </summary>
         private void SpawnAuthoredBarrels()
         {
             castleBarrelPresentations.Clear();
+            foreach (var position in Layout.BarrelPositions)
+            {
+                var barrel = new GameObject("Explosive barrel");
+                barrel.transform.position = position;
+                barrel.AddComponent<ExplosiveBarrel>().Initialize(World);
+            }
         }
 
         /// <summary>

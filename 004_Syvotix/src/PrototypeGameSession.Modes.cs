@@ -286,9 +286,10 @@ namespace Syvotix
             if (!ConquestLobbyReady) return false;
             var state = conquestLobbyResume ?? new ConquestRunState
             {
-                Campaign = CreateFreshSquadRun(selectedDifficulty, selectedMode, 4, RandomTestHeroesEnabled),
+                Campaign = CreateFreshSquadRun(selectedDifficulty, selectedMode, LobbyPlayerCount, RandomTestHeroesEnabled),
                 NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray()
             };
+            state.MapContentVersion ??= state.Campaign.MapGeometryVersion;
             ClearMission();
             ConquestState = state;
             Run = state.Campaign;

@@ -1,22 +1,29 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Syvotix.Campaign;
 using Syvotix.Online;
+using Syvotix.Online.Client;
 using Syvotix.Progression;
+using Syvotix.ServerResults;
 using UnityEngine;
 
 namespace Syvotix
 {
     /// <summary>
-    /// The session's side of online rooms as a local client sees it: no room is running, so
-    /// nothing here holds, publishes or replaces local play. Starting and running a room
-    /// (StartOnlineRoom, TickOnlineRoom's room work) belongs to the online client and dedicated
-    /// server.
+    /// The session's side of an online room. A dedicated room process starts it through
+    /// DedicatedRoomBootstrap: the room's inputs, roster, clock, snapshots, results outbox and
+    /// wallet live here; the WebSocket host reads and feeds them. A local client never starts a
+    /// room, so every member below is inert while OnlineInputs is null.
     /// </summary>
     public sealed partial class PrototypeGameSession : MonoBehaviour
     {
         /// <summary>
         /// The inputs of a running room, one per seat; null in local play.
         /// </summary>
-        public Func<int, HeroInput> OnlineInputs { get; private set; }
+        public RoomInputGate OnlineInputs { get; private set; }
         /// <summary>
         /// A dedicated room's profile authority is the server's; a client keeps its own.
         /// </summary>
@@ -26,9 +33,316 @@ namespace Syvotix
         public bool OnlineInitialCampaignHeld060 => false;
         private bool ArenaNativeActive060 => false;
 
-        // A client without a room has no room tick and no server results to deliver.
-        private void TickOnlineRoom() { }
-        private void TickServerResultBoundary() { }
+        /// <summary>Room tick at 60 per second of unpaused gameplay.</summary>
+        public uint OnlineTick { get; private set; }
+        public bool OnlineClockRunning => OnlineInputs != null && Playing && Time.timeScale > 0f && !OnlineResultBlocksSimulation;
+        public string OnlineContentVersion { get; private set; }
+        public string TrustedRoomConfigurationHash { get; private set; }
+        public bool OwnedHumanRoom056 { get; private set; }
+        public bool UserCreatedHumanRoom055 { get; private set; }
+        public int OwnedHumanAdmissionCapacity056 { get; private set; }
+        public int UserHumanAdmissionCapacity055 { get; private set; }
+        public ulong OnlineRosterEpoch060 { get; private set; }
+        public bool DedicatedCompletionLifetimeReady => completionLifetime != null && completionLifetime.Ready;
+        /// <summary>Cooperative rooms run on the scaled clock; the clock holds while no owner is connected.</summary>
+        public bool DedicatedClockSupported => OnlineInputs != null && !onlineArena;
+        public bool DedicatedClockActiveAllowed => OnlineInputs != null;
+        /// <summary>The session never asks the browser for a party; only an explicit menu action does.</summary>
+        public bool OnlinePartyRequested => false;
+
+        private string onlineMode, onlineGameKind = "campaign_heroes";
+        private TrustedRoomConfigurationV2 onlineConfiguration;
+        private double onlineTickClock;
+        private DedicatedCompletionLifetime completionLifetime;
+        private DurableResultOutbox completionOutbox;
+        private IResultTransport completionTransport;
+        private DedicatedFiniteWalletAdapter dedicatedWallet;
+        private DedicatedScaledClockOwner dedicatedClock;
+        private RoomResult pendingRoomResult;
+
+        /// <summary>
+        /// Starts the unconfigured room: a four-seat cooperative campaign on the first level, its
+        /// heroes driven by the room's seats.
+        /// </summary>
+        public bool StartOnlineRoom(Guid room, uint generation, string mode)
+        {
+            if (OnlineInputs != null || room == Guid.Empty || generation == 0) return false;
+            if (mode != null && mode != "coop") return false;
+            onlineMode = "coop";
+            return BeginOnlineRoom(room, generation, 4, MvpDifficulty.Normal, null);
+        }
+
+        /// <summary>
+        /// Starts a room from its trusted configuration: the file's canonical JSON must hash to the
+        /// given value and match the packaged content; its map, difficulty and seats set the run.
+        /// </summary>
+        public bool StartOnlineConfiguredRoom(Guid room, uint generation, string configurationJson, string configurationHash, string mode)
+        {
+            if (OnlineInputs != null || room == Guid.Empty || generation == 0) return false;
+            string content = PackagedOnlineContent();
+            if (content == null || !UserCreatedHumanRooms055Policy.TryRead(configurationJson, configurationHash, content, mode, out TrustedRoomConfigurationV2 configuration))
+                return false;
+            onlineConfiguration = configuration; onlineMode = configuration.mode; onlineGameKind = configuration.gameKind;
+            TrustedRoomConfigurationHash = configurationHash;
+            UserCreatedHumanRoom055 = true; UserHumanAdmissionCapacity055 = configuration.humanSeats;
+            int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(configuration.mapKey);
+            return BeginOnlineRoom(room, generation, configuration.humanSeats, (MvpDifficulty)configuration.difficulty, level >= 0 ? level : (int?)null);
+        }
+
+        private bool BeginOnlineRoom(Guid room, uint generation, int seats, MvpDifficulty difficulty, int? level)
+        {
+            EnsureInitialized();
+            OnlineContentVersion = PackagedOnlineContent();
+            if (OnlineContentVersion == null) return false;
+            OnlineInputs = new RoomInputGate(room, generation, 4);
+            DedicatedOnlineProfileAuthority = true;
+            OnlineRoster.Clear(); onlineRosterInitialized = true; OnlineRosterEpoch060 = 1;
+            OnlineTick = 0; onlineTickClock = 0;
+            MvpInput.OnlineRead = ReadOnlineSeat;
+            MvpInput.OnlineDevice = slot => OnlineRoster.Connected(slot);
+            var next = CreateFreshSquadRun(difficulty, MvpLifeMode.Campaign, Mathf.Clamp(seats, 1, 4), false);
+            if (level.HasValue) next.SelectLevel(level.Value);
+            ClearMission();
+            Run = next;
+            menu = false; IsPlayerLobby = false;
+            LoadLevel();
+            return Layout != null;
+        }
+
+        /// <summary>The packaged simulation manifest's verified content version, or null.</summary>
+        private static string PackagedOnlineContent()
+        {
+            TextAsset manifest = Resources.Load<TextAsset>("SyvotixOnline/SimulationManifest");
+            if (!manifest) return null;
+            OnlineSimulationManifest verified = null;
+            try { verified = JsonUtility.FromJson<OnlineSimulationManifest>(manifest.text); } catch (ArgumentException) { }
+            return verified != null && verified.TryVerify(manifest.bytes, out string version) ? version : null;
+        }
+
+        public void InitializeOnlineContentIdentity()
+        {
+            if (OnlineInputs == null) throw new InvalidOperationException("Online room required");
+            string content = PackagedOnlineContent();
+            if (content == null || (OnlineContentVersion != null && content != OnlineContentVersion)) throw new InvalidOperationException("Packaged content identity changed");
+            OnlineContentVersion = content;
+        }
+
+        /// <summary>A seat's sampled room input as the hero reads it; nothing while the seat is empty.</summary>
+        private HeroInput ReadOnlineSeat(int slot)
+        {
+            if (OnlineInputs == null || slot < 0 || slot > 3 || !OnlineRoster.Connected(slot)) return default;
+            OnlineInput input = OnlineInputs.Sample((ushort)slot, Time.realtimeSinceStartupAsDouble);
+            if (input.Sequence == 0) return default;
+            var aim = new Vector2(input.AimX, input.AimY);
+            return new HeroInput
+            {
+                Move = input.Move,
+                AimDirection = aim.sqrMagnitude > 0.0001f ? aim.normalized : Vector2.right,
+                AimUp = input.AimY > 0.5f,
+                JumpHeld = (input.Buttons & OnlineButtons.JumpHeld) != 0,
+                FireHeld = (input.Buttons & OnlineButtons.FireHeld) != 0,
+                SecondaryFireHeld = (input.Buttons & OnlineButtons.SecondaryFireHeld) != 0,
+                JumpPressed = (input.Buttons & OnlineButtons.Jump) != 0,
+                SuperPressed = (input.Buttons & OnlineButtons.Super) != 0,
+                MeleePressed = (input.Buttons & OnlineButtons.Melee) != 0,
+                InteractPressed = (input.Buttons & OnlineButtons.Interact) != 0,
+                DropPressed = (input.Buttons & OnlineButtons.Drop) != 0,
+                BuildPressed = (input.Buttons & OnlineButtons.Build) != 0
+            };
+        }
+
+        /// <summary>
+        /// Opens the results outbox for this room and generation: finished matches are recorded
+        /// there durably and posted to the private backend.
+        /// </summary>
+        public void InitializeDedicatedCompletionLifetime()
+        {
+            if (OnlineInputs == null || completionLifetime != null) throw new InvalidOperationException("Online room required");
+            if (!Uri.TryCreate(Environment.GetEnvironmentVariable("SYVOTIX_INTERNAL_API"), UriKind.Absolute, out Uri backend))
+                throw new InvalidOperationException("Missing private API configuration");
+            completionLifetime = DedicatedCompletionLifetime.CreateProduction(OnlineInputs.Room, OnlineInputs.Generation, OnlineContentVersion, PackagedOnlineContent(),
+                backend, Environment.GetEnvironmentVariable("SYVOTIX_INTERNAL_KEY"),
+                (outbox, journal, transport) => { completionOutbox = outbox; completionTransport = transport; });
+        }
+
+        /// <summary>
+        /// The finite coin wallet runs only when the environment names its reviewed policy and the
+        /// pinned source table; otherwise the room keeps its coins locally.
+        /// </summary>
+        public void InitializeDedicatedFiniteWalletFromEnvironment()
+        {
+            string policy = Environment.GetEnvironmentVariable("SYVOTIX_WALLET_POLICY");
+            string table = Environment.GetEnvironmentVariable("SYVOTIX_WALLET_SOURCES_PATH");
+            string tableHash = Environment.GetEnvironmentVariable("SYVOTIX_WALLET_SOURCES_SHA256");
+            if (policy == null && table == null && tableHash == null) return;
+            if (string.IsNullOrEmpty(policy) || string.IsNullOrEmpty(table) || string.IsNullOrEmpty(tableHash))
+                throw new InvalidOperationException("Incomplete wallet configuration");
+            dedicatedWallet = new DedicatedFiniteWalletAdapter(new Uri(Environment.GetEnvironmentVariable("SYVOTIX_INTERNAL_API")),
+                Environment.GetEnvironmentVariable("SYVOTIX_INTERNAL_KEY"), policy, DedicatedFiniteSourceTable.Load(table, tableHash));
+        }
+
+        public void InitializeDedicatedScaledClock()
+        {
+            if (OnlineInputs == null || dedicatedClock) throw new InvalidOperationException("Online room required");
+            dedicatedClock = gameObject.AddComponent<DedicatedScaledClockOwner>();
+            dedicatedClock.Configure(this);
+        }
+
+        /// <summary>Room tick phase: 60 ticks per second of running gameplay time.</summary>
+        public void AdvanceOnlineTick()
+        {
+            if (OnlineInputs == null || !OnlineClockRunning) return;
+            onlineTickClock += Time.fixedDeltaTime;
+            while (onlineTickClock >= 1d / 60d) { onlineTickClock -= 1d / 60d; OnlineTick = checked(OnlineTick + 1); }
+        }
+
+        public void StopOnlineRoom()
+        {
+            if (OnlineInputs == null) return;
+            if (MvpInput.OnlineRead == ReadOnlineSeat) { MvpInput.OnlineRead = null; MvpInput.OnlineDevice = null; }
+            OnlineRoster.Clear();
+            onlineRosterInitialized = false;
+        }
+
+        public bool AdmitOnlineRoster(Guid user, Guid lease, long connection, ushort[] seats)
+        {
+            if (OnlineInputs == null || !OnlineRoster.Admit(user, lease, connection, seats)) return false;
+            OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
+            return true;
+        }
+
+        public void DisconnectOnlineRoster(long connection)
+        {
+            if (OnlineInputs != null && OnlineRoster.Disconnect(connection) > 0) OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
+        }
+
+        /// <summary>Personal commands open and close the seat's personal menu or respawn its hero.</summary>
+        public void ApplyOnlinePersonal(long connection, PersonalCommand command, double now)
+        {
+            if (OnlineInputs == null || !OnlineInputs.AcceptPersonal(connection, command, OnlineTick, now)) return;
+            int slot = command.Seat;
+            if (command.Action == PersonalAction.Open && !IsPersonalMenuOpen(slot)) OpenPersonalMenu(slot);
+            else if (command.Action == PersonalAction.Close && IsPersonalMenuOpen(slot)) ClosePersonalMenu(slot);
+            else if (command.Action == PersonalAction.Respawn && !won && Layout != null && CampaignParticipantActor(slot) is PrototypeActor actor && !actor.Alive)
+                OnlineInputs.Respawn((ushort)slot);
+        }
+
+        public void ApplyOnlineConstruction(long connection, ConstructionCommand command, double now)
+        {
+            if (OnlineInputs == null || !OnlineInputs.AcceptConstruction(connection, command, OnlineTick, now)) return;
+            if (constructionPanels.TryGetValue(command.Seat, out var panel)) panel.MaterialIndex = command.MaterialIndex;
+        }
+
+        public bool PrepareOwnerFighters056(Guid room, uint generation, Guid owner, Guid lease, ushort[] seats, NativeFighterEntitlement056[] receipts,
+            NativeFighterHmac056 verifier, DateTimeOffset now, out OwnerFighterAuthority056.Prepared prepared)
+        {
+            prepared = null;
+            return OwnedHumanRoom056 && ownedHumanConfig056 != null &&
+                ownerFighters056.TryPrepare(room, generation, owner, lease, TrustedRoomConfigurationHash, OnlineContentVersion, ownedHumanConfig056, seats, receipts, verifier, now, out prepared);
+        }
+        private NativeUserHumanConfig056 ownedHumanConfig056;
+
+        public NativeFighterEntitlement056[] CommitOwnerFighters056(OwnerFighterAuthority056.Prepared prepared, ushort[] boundSeats)
+        {
+            uint[] lives = boundSeats.Select(seat => OnlineInputs.Life(seat)).ToArray();
+            return ownerFighters056.Commit(prepared, lives);
+        }
+
+        public Task GetCapturedLeaseReleaseTask(Guid user, Guid lease) => capturedCompletionLeases.GetReleaseTask(user, lease);
+
+        /// <summary>Only an owned human room brokers its campaign start; other rooms have no start binding.</summary>
+        public CampaignInitialStartLatch060.Binding CurrentCampaignBinding060(int seat) =>
+            OwnedHumanRoom056 && seat >= 0 && seat < appliedCampaignSeats060.Length ? appliedCampaignSeats060[seat] : null;
+
+        public CampaignDecisionContext060 ReadCurrentCampaignDecisionContext060()
+        {
+            if (!OwnedHumanRoom056 || OnlineInputs == null || Layout == null || !OnlineInitialCampaignHeld060) return null;
+            return new CampaignDecisionContext060(OnlineInputs.Room, OnlineInputs.Generation, TrustedRoomConfigurationHash, OnlineContentVersion, Layout.LevelId, OnlineInputs.Level, OnlineRosterEpoch060);
+        }
+
+        public string[] ReadCurrentCampaignRoles060()
+        {
+            var roles = new string[4];
+            for (int seat = 0; seat < 4; seat++)
+                roles[seat] = OnlineRoster.Connected(seat) ? "localHuman" : OnlineRoster.Get(seat).User != Guid.Empty ? "onlineVacancy" : "empty";
+            return roles;
+        }
+
+        public bool RecordCampaignAppliedGroup060(uint levelEpoch, ulong rosterEpoch, CampaignInitialStartLatch060.Binding[] group)
+        {
+            if (!OwnedHumanRoom056 || OnlineInputs == null || levelEpoch != OnlineInputs.Level || rosterEpoch != OnlineRosterEpoch060 || group == null) return false;
+            foreach (var binding in group) if (binding == null || binding.Seat < 0 || binding.Seat > 3 || !binding.AppliedFull) return false;
+            foreach (var binding in group) appliedCampaignSeats060[binding.Seat] = binding;
+            return true;
+        }
+
+        public bool ApplyCampaignStartAuthorization060(Guid room, uint generation, string configurationHash, string contentVersion, uint levelEpoch, string levelId,
+            ulong rosterEpoch, Guid authorization, long barrierEpoch, string rosterHash, DateTimeOffset expiresAt, DateTimeOffset now, CampaignInitialStartLatch060.Binding[] frozenRoster)
+        {
+            return false;
+        }
+
+        public Task ShutdownDedicatedCompletionLifetimeAsync()
+        {
+            if (completionLifetime == null) return Task.CompletedTask;
+            return completionLifetime.ShutdownAsync(StopDedicatedCompletionAsync);
+        }
+
+        public Task ShutdownConfiguredWalletLifetimeAsync() => dedicatedWallet?.StopAsync() ?? Task.CompletedTask;
+
+        // The room tick: expire seats whose reservation ran out and record a finished match.
+        private void TickOnlineRoom()
+        {
+            if (OnlineInputs == null) return;
+            OnlineInputs.Expire(Time.realtimeSinceStartupAsDouble);
+            TickServerResultBoundary();
+        }
+
+        /// <summary>
+        /// A won or lost level of a dedicated room becomes one result in the durable outbox, which
+        /// is then posted to the private backend until it is committed or parked.
+        /// </summary>
+        private void TickServerResultBoundary()
+        {
+            if (!DedicatedOnlineProfileAuthority || completionOutbox == null || serverResultHeld || Layout == null) return;
+            bool defeated = !won && Playing == false && LiveHeroes().Length == 0;
+            if (!won && !defeated) return;
+            var participants = new List<ResultParticipant>();
+            var users = new HashSet<Guid>();
+            for (int seat = 0; seat < 4; seat++)
+            {
+                var entry = OnlineRoster.Get(seat);
+                if (entry.User != Guid.Empty && users.Add(entry.User)) participants.Add(new ResultParticipant(entry.User, entry.Lease));
+            }
+            if (participants.Count == 0) return;
+            pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "coop", OnlineContentVersion,
+                Layout.LevelId + "-level-" + OnlineInputs.Level, won ? "completed" : "failed", Layout.LevelId, participants);
+            completionOutbox.RecordPending(pendingRoomResult);
+            if (won && participants.Count <= 4) capturedCompletionLeases.Hold(pendingRoomResult);
+            serverResultHeld = true;
+            serverResultDelivery = DeliverRoomResults(pendingRoomResult);
+        }
+
+        private async Task DeliverRoomResults(RoomResult result)
+        {
+            var token = serverResultShutdown.Token;
+            try
+            {
+                while (!token.IsCancellationRequested)
+                {
+                    OutboxRecord record = await completionOutbox.DispatchOneAsync(completionTransport, token).ConfigureAwait(false);
+                    if (record != null && record.Result.ResultId == result.ResultId && record.State != OutboxState.Pending)
+                    {
+                        if (record.State == OutboxState.Committed && result.Outcome == "completed") capturedCompletionLeases.ReceiptCommitted(result, record.Receipt);
+                        serverCompletionApplied = record.State == OutboxState.Committed;
+                        Debug.Log("SYVOTIX_RESULT_" + record.State.ToString().ToUpperInvariant() + " result=" + result.ResultId + " outcome=" + result.Outcome);
+                        return;
+                    }
+                    await Task.Delay(record == null ? 500 : 50, token).ConfigureAwait(false);
+                }
+            }
+            catch (OperationCanceledException) { }
+        }
 
         private void TickArenaNative060() { }
         private bool ArenaNativeDeath060(PrototypeHeroController hero) => false;
@@ -38,6 +352,11 @@ namespace Syvotix
             canDamage = false;
             return false;
         }
+
+        // No arena native context runs in this build: no seat is owned by it and nothing is scripted.
+        internal ArenaParticipantRegistry060 ArenaNativeRegistry060 { get; } = new ArenaParticipantRegistry060();
+        internal bool ArenaNativeOwns060(ArenaHeroInput060 control) => ArenaNativeActive060 && control && arenaNativeControls060.ContainsValue(control);
+        internal HeroInput ArenaScriptedInput060(ArenaHeroInput060 control) => default;
 
         private void BeginOnlineAttempt() => AuthorizeServerNextAttempt();
 
@@ -55,11 +374,153 @@ namespace Syvotix
         /// <summary>
         /// Audio events are published only to a room's clients; local play hears them directly.
         /// </summary>
-        public void EmitOnlineAudio(OnlineAudioKind kind, PrototypeActor source = null, int variant = 0) { }
+        public void EmitOnlineAudio(OnlineAudioKind kind, PrototypeActor source = null, int variant = 0)
+        {
+            if (OnlineInputs == null) return;
+            ushort sound = (ushort)(variant != 0 ? variant : kind switch
+            {
+                OnlineAudioKind.Shot => 1, OnlineAudioKind.Hit => 2, OnlineAudioKind.Death => 3, OnlineAudioKind.Explosion => 4,
+                OnlineAudioKind.Rescue => 5, OnlineAudioKind.Melee => 11, _ => 0
+            });
+            if (!OnlineAudioBank.Valid(kind, sound)) return;
+            OnlineAudio.Add(OnlineTick, kind, OnlineActorId(source), sound);
+        }
+        public void EmitOnlineHeroSound(PrototypeHeroController hero, bool super = false) => EmitOnlineAudio(super ? OnlineAudioKind.Ability : OnlineAudioKind.Shot, hero);
+        public void EmitOnlineEquipmentSound(string action, PrototypeActor source) => EmitOnlineAudio(OnlineAudioKind.Equipment, source);
+
+        private uint OnlineActorId(PrototypeActor actor)
+        {
+            if (!actor) return 0;
+            if (!onlineEntityIds.TryGetValue(actor, out uint id)) onlineEntityIds.Add(actor, id = onlineNextEntity++);
+            return id;
+        }
+
+        public void NotifyOnlineActorRestored(PrototypeActor actor, bool wasAlive)
+        {
+            if (OnlineInputs == null || !(actor is PrototypeHeroController hero) || hero.PlayerIndex < 0 || hero.PlayerIndex > 3 || wasAlive) return;
+            OnlineInputs.Respawn((ushort)hero.PlayerIndex);
+        }
+
+        public void CompleteHeroOnlineDispatch060(int slot) { }
 
         private void StopCapturedCompletionLeases() => capturedCompletionLeases.Stop();
 
         public bool HasOwnerFighter056(int slot) => OnlineInputs != null && ownerFighters056.Seat(slot) != null;
         public float OwnerDamageMultiplier056(int slot, PrototypeHero hero) => ownerFighters056.DamageMultiplier(slot, HeroCatalog.Get(hero).Id);
+        public ulong OwnerAuthorityEpoch056(int slot) => OnlineInputs != null ? ownerFighters056.Seat(slot)?.authorityEpoch ?? 0UL : 0UL;
+        /// <summary>An owned seat plays the hero its verified entitlement names; any other seat keeps its own.</summary>
+        public PrototypeHero AcceptedOwnerHero056(int slot, PrototypeHero hero)
+        {
+            var fighter = OnlineInputs != null ? ownerFighters056.Seat(slot) : null;
+            if (fighter == null) return hero;
+            foreach (PrototypeHero candidate in Enum.GetValues(typeof(PrototypeHero)))
+                if (HeroCatalog.Get(candidate).Id == fighter.characterId) return candidate;
+            return hero;
+        }
+
+        /// <summary>Bots bind to their native actor; an actor without a binding is a contract fault.</summary>
+        public NativeBotBinding060 RequireNativeBotBinding060(PrototypeActor actor)
+        {
+            if (!actor || !botActors060.TryGetValue(actor, out NativeBotBinding060 binding)) throw new InvalidOperationException("Native bot binding required");
+            return binding;
+        }
+
+        /// <summary>
+        /// A human room can only be captured from a local campaign party in its lobby; without one
+        /// there is nothing to offer.
+        /// </summary>
+        public bool TryCaptureHumanRoom056(string contentVersion, out NativeUserHumanConfig056 blueprint, out HumanJoinParticipant056[] joins, out HumanHeroProgress056[] imports)
+        {
+            blueprint = null; joins = null; imports = null;
+            return false;
+        }
+
+        /// <summary>
+        /// The full room state: identity, roster, world and actors. The fast snapshot leaves the
+        /// world out.
+        /// </summary>
+        public OnlineRoomSnapshot CaptureOnlineSnapshot() => CaptureOnlineState(true);
+        public OnlineRoomSnapshot CaptureOnlineFastSnapshot() => CaptureOnlineState(false);
+
+        private OnlineRoomSnapshot CaptureOnlineState(bool full)
+        {
+            if (OnlineInputs == null || Layout == null || !World) throw new InvalidOperationException("Online room required");
+            var actors = new List<OnlineActorState>();
+            foreach (PrototypeActor actor in PrototypeActor.All)
+            {
+                if (!actor || !actor.transform.IsChildOf(transform) || !actor.Body) continue;
+                var hero = actor as PrototypeHeroController;
+                int seat = hero && hero.PlayerIndex >= 0 && hero.PlayerIndex < 4 ? hero.PlayerIndex : -1;
+                actors.Add(new OnlineActorState
+                {
+                    id = OnlineActorId(actor),
+                    life = seat >= 0 ? OnlineInputs.Life((ushort)seat) : 0u,
+                    type = hero ? "hero" : actor.GetType().Name,
+                    contentId = hero ? HeroCatalog.Get(hero.Hero).Id : actor.name,
+                    position = actor.Body.position,
+                    velocity = actor.Body.linearVelocity,
+                    aim = hero ? hero.AimDirection : Vector2.right,
+                    health = actor.Health,
+                    facing = hero ? hero.Facing : 1,
+                    seat = seat,
+                    alive = actor.Alive
+                });
+            }
+            return new OnlineRoomSnapshot
+            {
+                roster = OnlineRoster.Snapshot(),
+                clockRunning = OnlineClockRunning,
+                roomId = OnlineInputs.Room.ToString(),
+                levelId = Layout.LevelId,
+                mode = onlineMode,
+                gameKind = onlineGameKind,
+                configurationHash = TrustedRoomConfigurationHash,
+                contentVersion = OnlineContentVersion,
+                generation = OnlineInputs.Generation,
+                level = OnlineInputs.Level,
+                tick = OnlineTick,
+                world = full ? World.CaptureSnapshot() : null,
+                actors = actors.ToArray(),
+                rescued = Rescued,
+                kills = Kills,
+                playing = Playing,
+                won = won,
+                defeat = !won && !Playing && LiveHeroes().Length == 0,
+                status = won ? Text("Победа", "Victory") : Playing ? Text("Идёт бой", "In play") : Text("Ожидание", "Waiting")
+            };
+        }
+
+        /// <summary>The camera a restore candidate renders through.</summary>
+        public GameObject AccountRestoreCamera => gameCamera ? gameCamera.gameObject : null;
+
+        /// <summary>Builds the restored run from the chosen account save and loads its level.</summary>
+        public void AccountRestoreBegin(CampaignSaveVersion remote, bool allowBotOnlyTests)
+        {
+            if (remote == null) throw new ArgumentNullException(nameof(remote));
+            EnsureInitialized();
+            MvpRunState restored = remote.Key.Campaign == "invaders"
+                ? JsonUtility.FromJson<ConquestRunState>(remote.Payload)?.Campaign
+                : JsonUtility.FromJson<MvpRunState>(remote.Payload);
+            if (restored == null) throw new InvalidDataException("Account save payload");
+            ClearMission();
+            Run = restored;
+            menu = false; IsPlayerLobby = false;
+            LoadLevel();
+        }
+
+        /// <summary>The restore is complete once its level is built and playable.</summary>
+        public bool AccountRestoreComplete() => Run != null && Layout != null && World;
+
+        /// <summary>The restored run written back out, hashed, so it can be compared with the chosen save.</summary>
+        public string AccountRestoreWorldWitness(string payload, string campaign)
+        {
+            if (Run == null || payload == null) throw new InvalidDataException("Restore witness");
+            return CampaignSaveVersion.Hash(campaign == "invaders" ? payload : JsonUtility.ToJson(Run));
+        }
+
+        public void DrawHumanRoomFighter056(string heroId, Rect rect)
+        {
+            GUI.Label(rect, heroId ?? "");
+        }
     }
 }

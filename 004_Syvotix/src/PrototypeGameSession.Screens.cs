@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Syvotix.Audio;
 using Syvotix.Campaign;
 using Syvotix.Progression;
 using UnityEngine;
@@ -160,9 +159,6 @@ namespace Syvotix
                     GUI.Label(new Rect(width * .5f - 300f, height * .25f, 600f, 60f), Text(story.Episode.OpeningRu, story.Episode.OpeningEn), new GUIStyle(label) { alignment = TextAnchor.MiddleCenter });
                     break;
                 }
-            string subtitle = audio ? audio.CurrentSubtitle : null;
-            if (!string.IsNullOrEmpty(subtitle) && GameplayRules.Subtitles)
-                GUI.Label(MvpAudio.SharedSubtitleRect(width, height, LocalViewportCount), subtitle, new GUIStyle(label) { alignment = TextAnchor.MiddleCenter });
         }
 
         private string LocalMatchClock()

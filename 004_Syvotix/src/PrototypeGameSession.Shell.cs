@@ -102,6 +102,7 @@ namespace Syvotix
         }
 
         private float menuRepeatAt;
+        private int shellConfirmSlot = -1;
 
         /// <summary>
         /// Moves the focus with the arrows, W / S, the d-pad or the left stick, wrapping at both
@@ -111,7 +112,7 @@ namespace Syvotix
         private void UpdateMenuInput()
         {
             int move = 0; bool submit = false;
-            var keyboard = MvpInput.MenuKeyboard ?? Keyboard.current;
+            var keyboard = MvpInput.MenuKeyboard;
             if (keyboard != null)
             {
                 if (keyboard.upArrowKey.wasPressedThisFrame || keyboard.wKey.wasPressedThisFrame) move = -1;
@@ -327,7 +328,14 @@ namespace Syvotix
             {
                 var run = shellSlotRuns[slot];
                 bool enabled = load ? run != null && !run.Completed && !run.Failed : shellSlotWritable[slot];
-                if (!ShellRow(ShellSlotLabel(slot), ref context, enabled, slot == CurrentSaveSlot)) continue;
+                bool overwrite = !load && run != null && !run.Completed && !run.Failed;
+                string rowText = overwrite && confirmMenu && shellConfirmSlot == slot
+                    ? Text("Слот ", "Slot ") + (slot + 1) + Text(" · перезаписать кампанию? Нажмите ещё раз", " · overwrite the campaign? Press again")
+                    : ShellSlotLabel(slot);
+                if (!ShellRow(rowText, ref context, enabled, slot == CurrentSaveSlot)) continue;
+                // A new campaign on a slot with an unfinished one asks once more before the lobby.
+                if (overwrite && !(confirmMenu && shellConfirmSlot == slot)) { confirmMenu = true; shellConfirmSlot = slot; return; }
+                confirmMenu = false;
                 shellSlotReturn = shellScreen;
                 if (load ? OpenSavedCampaignPlayerLobby(slot) : OpenNewCampaignLobby(slot)) campaignShellLobbyReturn = true;
                 return;

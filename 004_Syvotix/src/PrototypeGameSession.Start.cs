@@ -67,6 +67,19 @@ namespace Syvotix
             SetGameplayTimeScale(0f);
         }
 
+        /// <summary>
+        /// The cameras follow the party after everything has moved: the bot spectator's focus,
+        /// or the shared or split party cameras.
+        /// </summary>
+        void LateUpdate()
+        {
+            if (audio) audio.ConfigureSubtitleDisplay(GameplayRules.Subtitles, LocalViewportCount);
+            if (!initialized || Run == null || Layout == null || menu || IsPlayerLobby || deployment != null || MapEditorOpen) return;
+            TickBotSpectatorSelection();
+            if (TickBotSpectatorCamera()) return;
+            UpdateSplitCameras();
+        }
+
         void OnDestroy()
         {
             CancelServerResultBoundary();

@@ -190,7 +190,7 @@ internal static class OnlinePortalReadonlyAdapter060{
   if(pm!=rows.Count||!descriptor.MatchLocal(input))return false;ordered=rows.Values.OrderBy(r=>r.ActorId).Select(r=>r.Copy()).ToArray();return true;}catch(Exception){return false;}}
 }
 
-[Serializable] public sealed class OnlineWelcome { public int protocol; public string roomId,contentVersion; public uint generation,level,tick; public bool clockRunning; public ulong audioSeed; public ushort[] seats; public uint[] lives; }
+[Serializable] public sealed class OnlineWelcome { public int protocol; public string roomId,contentVersion; public uint generation,level,tick; public bool clockRunning; public ulong audioSeed; public ushort[] seats; public uint[] lives; public ulong connectionEpoch,mappingEpoch; }
 [Serializable] public sealed class OnlineActorState { public uint id,life; public string type, contentId;public Vector2 position,velocity,aim;public float health; public int facing,seat=-1,team=-1,superCharges;public bool alive; }
 [Serializable] public sealed class OnlineSpriteDefinition { public string key; public string png; public int width,height; public float ppu,pivotX,pivotY; }
 [Serializable] public sealed class OnlineVisualState { public uint id,actorId; public string spriteKey, layer; public Vector3 position,scale; public float angle;public Color color; public bool flipX,flipY;public int order; }

@@ -178,6 +178,8 @@ namespace UnityEngine
         }
     }
 
+    public static partial class ImageConversion { public static bool LoadImage(Texture2D texture, byte[] data, bool markNonReadable = false) => texture.LoadImage(data, markNonReadable); }
+
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
     public partial class RenderTexture : Texture
     {

@@ -73,6 +73,12 @@ namespace UnityEngine
             RunPass(EventType.MouseDown, invokeAllOnGUI);
             RunPass(EventType.Repaint, invokeAllOnGUI);
         }
+        /// <summary>Empties the event queue, the screens, keyboard focus, the skin and the scroll heights (PlayerLoopHost.Reset).</summary>
+        public static void Reset()
+        {
+            s_Queue.Clear(); s_Screen = new List<string>(); s_Drawing.Clear(); s_Repainting = false; s_Mouse = Vector2.zero;
+            GUI.skin = null; GUI.depth = 0; GUI.s_Focus = 0; GUILayout.s_ScrollHeights.Clear(); GUIUtility.systemCopyBuffer = "";
+        }
         /// <summary>The last Repaint, one line per drawn element: kind [x,y,width,height] text (screen space).</summary>
         public static string Describe() => string.Join("\n", s_Screen);
 
@@ -106,7 +112,7 @@ namespace UnityEngine
         static Rect s_Clip;
         static GUISkin s_Skin;
         static int s_NextId;
-        static int s_Focus;
+        internal static int s_Focus;
 
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static Color color { get; set; } = Color.white;
@@ -286,7 +292,7 @@ namespace UnityEngine
     {
         sealed class Frame { public float x, y, width, cursor, bottom; public Rect scrollRect; public int scrollIndex = -1; }
         static readonly Stack<Frame> s_Frames = new Stack<Frame>();
-        static readonly Dictionary<int, float> s_ScrollHeights = new Dictionary<int, float>();
+        internal static readonly Dictionary<int, float> s_ScrollHeights = new Dictionary<int, float>();
         static int s_ScrollCount;
         const float Spacing = 4f;
 

@@ -161,6 +161,7 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         internal bool m_Awoken, m_EnableSent, m_Started;
+        internal int m_GUIDepth; // GUI.depth as this script left it at the end of its last OnGUI
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         public bool useGUILayout { get; set; } = true;
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoopHost.StartCoroutine(this, routine);

@@ -13,6 +13,8 @@ namespace UnityEngine
     public static partial class Physics2DHost
     {
         public static void Simulate(float dt) => Physics2DWorld.Step(dt);
+        /// <summary>Empties the world (PlayerLoopHost.Reset): bodies, colliders, contacts, ignored pairs and layers, gravity.</summary>
+        public static void Reset() => Physics2DWorld.Reset();
     }
 
     internal static class Physics2DWorld
@@ -31,6 +33,13 @@ namespace UnityEngine
         static int s_Stamp;
 
         sealed class Pair { public Collider2D a, b; public bool trigger; public Vector2 normal, point, velocity; }
+
+        internal static void Reset()
+        {
+            Array.Clear(s_LayerIgnore); s_IgnoredPairs.Clear(); s_Bodies.Clear(); s_Statics.Clear(); s_Movers.Clear(); s_Big.Clear();
+            s_Pending.Clear(); s_Listed.Clear(); s_Grid.Clear(); s_Pairs.Clear(); s_NextPairs.Clear();
+            Physics2D.gravity = new Vector2(0f, -9.81f);
+        }
 
         // ---- registry ----
         internal static void Register(Collider2D c) => s_Pending.Add(c);

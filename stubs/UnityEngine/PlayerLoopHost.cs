@@ -367,10 +367,13 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Started && !mb.m_Destroyed && mb.m_EnableSent && mb.isActiveAndEnabled) { mb.m_Started = true; Send(mb, "Start", null); }
         }
+        // GUI.depth is each script's own, kept from the end of its last OnGUI: a lower depth gets the input events first and is drawn last
+        // (on top); equal depths keep the component order.
         static void InvokeAllOnGUI()
         {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_Started && mb.isActiveAndEnabled && Find(mb.GetType(), "OnGUI") != null) Send(mb, "OnGUI", null);
+            bool input = Event.current != null && Event.current.type != EventType.Layout && Event.current.type != EventType.Repaint;
+            foreach (MonoBehaviour mb in s_Behaviours.OrderBy(b => input ? b.m_GUIDepth : -b.m_GUIDepth).ToArray())
+                if (!mb.m_Destroyed && mb.m_Started && mb.isActiveAndEnabled && Find(mb.GetType(), "OnGUI") != null) { GUI.depth = mb.m_GUIDepth; Send(mb, "OnGUI", null); mb.m_GUIDepth = GUI.depth; }
         }
         internal static void SendToCamera(Camera camera, string message)
         {

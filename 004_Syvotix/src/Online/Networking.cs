@@ -214,6 +214,7 @@ namespace Syvotix.Networking
 
         public void Connect(string url, string firstTextMessage)
         {
+            url = Syvotix.Online.Client.OnlineHostOverride.Socket(url);
             if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || (uri.Scheme != "ws" && uri.Scheme != "wss"))
                 throw new ArgumentException("WebSocket address required");
             Stop();

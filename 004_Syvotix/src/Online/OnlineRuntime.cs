@@ -328,7 +328,7 @@ namespace Syvotix.Online
                 c.Level != Level || !places.TryGetValue(c.Seat, out Place place) ||
                 connection <= 0 || place.Connection != connection ||
                 c.Life != place.Life || c.Sequence == 0 ||
-                c.Action < PersonalAction.Retry || c.Action > PersonalAction.DiscardItem ||
+                c.Action < PersonalAction.Open || c.Action > PersonalAction.Respawn ||
                 (long)tick - c.Tick < -6 || (long)tick - c.Tick > 120) return false;
             int i = c.Seat;
             if (personalConnection[i] != connection || personalLevel[i] != c.Level ||

@@ -32,6 +32,12 @@ namespace UnityEngine.InputSystem
             foreach (ButtonControl b in s_ReleaseNextFrame) b.Set(0f);
             s_ReleaseNextFrame.Clear();
         }
+        /// <summary>Removes every device and pending release (PlayerLoopHost.Reset): the keyboard and mouse come back fresh when next asked for.</summary>
+        public static void Reset()
+        {
+            s_Ready = false; s_Frame = 0; s_ReleaseNextFrame.Clear(); InputSystem.s_Devices.Clear(); Gamepad.s_All.Clear();
+            Keyboard.s_Current = null; Mouse.s_Current = null; Gamepad.current = null; Touchscreen.current = null;
+        }
         public static void Press(string control) => Set(control, true);
         public static void Release(string control) => Set(control, false);
 

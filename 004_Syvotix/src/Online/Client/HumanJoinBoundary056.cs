@@ -68,7 +68,7 @@ namespace Syvotix.Online.Client
     }
 
     // Pure reply/request validators.
-    public static class OnlineHumanRoomsWire056
+    public static partial class OnlineHumanRoomsWire056
     {
         /// <summary>
         /// Must equal profile.provenance exactly; a profile from any other source fails Profile.

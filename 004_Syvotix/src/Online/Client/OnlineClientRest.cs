@@ -47,7 +47,7 @@ public sealed class OnlineClientRest : MonoBehaviour
         if (adapter060 != null) return;
         string root=Path.Combine(Application.persistentDataPath,"private-originals006");
         IPrivateJournalStore060 store=new FilePrivateJournalStore060(root,new WindowsPrivateJournalCipher060(root));
-        if(client==null)client=new HttpClient(new HttpClientHandler(){ CookieContainer=new CookieContainer(),UseCookies=true,AllowAutoRedirect=false }){Timeout=System.Threading.Timeout.InfiniteTimeSpan};
+        if(client==null)client=new HttpClient(OnlineHostOverride.Wrap(new HttpClientHandler(){ CookieContainer=new CookieContainer(),UseCookies=true,AllowAutoRedirect=false })){Timeout=System.Threading.Timeout.InfiniteTimeSpan};
         IHttpCookieTransport060 transport=new NativeCookieTransport060(client);
         journal060=new OriginalJournal060(store); adapter060=new ClientHttpAdapter060(transport,journal060); selected060=new SelectedClient060(adapter060);
     }
@@ -98,6 +98,8 @@ public sealed class OnlineClientRest : MonoBehaviour
                 } else {response.status=reply.Unknown?0:reply.Status;}
             } else if(path=="/api/profile/settings"){
                 await Settings060(method,json,response,cancellation);
+            } else if(AllowedPath(path)&&AllowedRoomMethod(path,method)){
+                await Fetch(flight,origin+path,method,json,cancellation);return;
             } else {
                 throw new InvalidOperationException("typed_room_consumer_required");
             }
