@@ -26,6 +26,6 @@ namespace Syvotix
         /// <summary>
         /// Desktop file storage under the player's persistent data folder.
         /// </summary>
-        public static Syvotix.Progression.IMvpSaveBackend Create()=>new Syvotix.Progression.DesktopFileSaveBackend(Path.Combine(Application.persistentDataPath,"SyvotixHeroEquipment"));
+        public static Syvotix.Progression.IMvpSaveBackend Create()=>new Syvotix.Progression.DesktopFileSaveBackend(Audio050VerificationSaves.OptedIn?Audio050VerificationSaves.OwnedDirectory("Equipment"):Path.Combine(Application.persistentDataPath,"SyvotixHeroEquipment"));
     }
 }

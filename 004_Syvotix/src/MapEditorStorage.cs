@@ -23,7 +23,7 @@ namespace Syvotix
         /// <summary>
         /// Maps live in a SyvotixCustomMaps folder under the per-user data path.
         /// </summary>
-        public static IMvpSaveBackend Create()=>new MapEditorDesktopStorage(Path.Combine(Application.persistentDataPath,"SyvotixCustomMaps"));
+        public static IMvpSaveBackend Create()=>new MapEditorDesktopStorage(Audio050VerificationSaves.OptedIn?Audio050VerificationSaves.OwnedDirectory("Maps"):Path.Combine(Application.persistentDataPath,"SyvotixCustomMaps"));
     }
     public sealed class MapEditorDesktopStorage:IMvpSaveBackend,IMapEditorBackendKeyCatalog
     {

@@ -173,6 +173,12 @@ namespace Syvotix
             missionResources.Spend(actor.EquipmentUserId, ResourceLootLedger.ConstructionCost(material), 0);
             World.SetCell(x, y, material);
             World.Rebuild();
+            if (Layout != null)
+            {
+                missionResources.BuiltBlocks.RemoveAll(b => b.MapKey == Layout.LevelId && b.X == x && b.Y == y);
+                missionResources.BuiltBlocks.Add(new MvpBuiltBlock { MapKey = Layout.LevelId, Material = material.ToString(), X = x, Y = y,
+                    Cost = ResourceLootLedger.ConstructionCost(material), Id = Guid.NewGuid().ToString("N"), Health = Mathf.Min(World.GetHealth(x, y), 10000f) });
+            }
             PlaySfx("drop");
             resourceDirty = true;
             return true;

@@ -100,6 +100,9 @@ namespace Syvotix
             if (localParty == null || LobbyPlayerCount + LobbyCompanionCount == 0) return false;
             var next = CreateFreshSquadRun(localParty.Settings.Difficulty, MvpLifeMode.Campaign, LobbyPlayerCount + LobbyCompanionCount, RandomTestHeroesEnabled);
             for (int i = LobbyPlayerCount; i < next.PlayerCount; i++) next.SetCompanion(i, true);
+            // A seat that picked a hero takes it; a random seat keeps the drawn one.
+            for (int slot = 0; slot < next.PlayerCount; slot++)
+                if (!localParty.Seats[slot].RandomCharacter && MvpRunState.SupportedHero(localParty.Seats[slot].CharacterId)) next.AssignPlayer(slot, localParty.Seats[slot].CharacterId);
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(localParty.Settings.MapKey);
             if (level >= 0) next.SelectLevel(level);
             desiredParty = localParty.Clone();
@@ -116,6 +119,11 @@ namespace Syvotix
                 localActors[slot] = CampaignParticipantActor(slot);
                 if (localActors[slot]) CombatTeams.RememberParticipant(localActors[slot], this, slot);
                 localProtectionUntil[slot] = Time.time + 3f;
+                if (LocalInvaderOf(slot) == null || !localActors[slot]) continue;
+                // A seat that picked an invader fights as that invader where its hero stood.
+                Vector2 at = localActors[slot].Body.position;
+                localActors[slot].gameObject.SetActive(false); Destroy(localActors[slot].gameObject);
+                SpawnLocalFighter(slot, at);
             }
             localStartedAt = Time.time;
             return true;
@@ -136,16 +144,11 @@ namespace Syvotix
             float duration = localParty.Settings.DurationSeconds;
             for (int slot = 0; slot < PlayerCount; slot++)
             {
-                if (localActors[slot] && localActors[slot].Alive) continue;
+                if (localActors[slot] && localActors[slot].Alive || Run.IsPlayerDetached(slot)) continue;
                 if (localRespawnAt[slot] <= 0f) localRespawnAt[slot] = Time.time + 3f;
-                if (Time.time < localRespawnAt[slot] || Run.IsPlayerDetached(slot)) continue;
+                if (Time.time < localRespawnAt[slot]) continue;
                 localRespawnAt[slot] = 0f;
-                string id = Run.AssignPlayer(slot);
-                if (id == null) continue;
-                var hero = SpawnHero(slot, id);
-                hero.Body.position = SafePosition(localDeathPoints[slot].x); hero.transform.position = hero.Body.position;
-                localActors[slot] = hero; localProtectionUntil[slot] = Time.time + 3f;
-                CombatTeams.RememberParticipant(hero, this, slot);
+                SpawnLocalFighter(slot, SafePosition(localDeathPoints[slot].x));
             }
             localKillFeed.RemoveAll(k => Time.unscaledTime > k.Until);
             bool heroesLost = localParty.Settings.Mode != LocalMatchMode.FreeForAll && LiveHeroes().Length == 0 && localRespawnAt.All(t => t <= 0f);
@@ -160,10 +163,12 @@ namespace Syvotix
                 MatchId = Guid.NewGuid().ToString("N"), MapKey = localParty.Settings.MapKey, DateUtc = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm"),
                 Mode = localParty.Settings.Mode, Difficulty = localParty.Settings.Difficulty, FriendlyFire = localParty.Settings.FriendlyFire,
                 SupplyDrops = localParty.Settings.SupplyDrops, Seconds = Time.time - localStartedAt, Training = LobbyCompanionCount > 0,
+                MapHash = Convert.ToHexStringLower(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(Layout)))),
+                Standard = localParty.Settings.Competitive && !localParty.Settings.FriendlyFire && string.IsNullOrEmpty(localParty.Settings.CustomMapId) && localParty.Settings.SupplyDrops == 0,
                 Seats = Enumerable.Range(0, PlayerCount).Select(slot => new LocalResultSeat
                 {
                     ProfileId = localParty.Seats[slot].ProfileId, Name = LocalPlayerName(slot), Team = LocalTeamId(slot), Bot = IsCompanion(slot),
-                    CharacterId = Run.PlayerHeroIds[slot], Points = localScore.Points[slot], Kills = localScore.Kills[slot], Deaths = localScore.Deaths[slot]
+                    CharacterId = LocalInvaderOf(slot) ?? Run.PlayerHeroIds[slot], Points = localScore.Points[slot], Kills = localScore.Kills[slot], Deaths = localScore.Deaths[slot]
                 }).ToArray()
             };
             if (!LocalResultsStore.Record(result) && LocalResultsStore.Error != null) Notify(LocalResultsStore.Error);
@@ -239,8 +244,81 @@ namespace Syvotix
             return true;
         }
 
-        private bool TryLocalMatchJoin(Gamepad pad, LocalKeyboardRole? role) => false;
-        private bool TryLeaveLocalParticipant(int slot) => false;
+        /// <summary>
+        /// A player dropping into a running match takes a left, AI or new seat as a human fighter;
+        /// one leaving frees the seat and the fighter leaves the arena until the seat is retaken.
+        /// </summary>
+        private bool TryLocalMatchJoin(Gamepad pad, LocalKeyboardRole? role)
+        {
+            if (localEnded || !CanJoinTeam() || (pad != null
+                ? !pad.added || Enumerable.Range(0, PlayerCount).Any(i => IsTeamSlotActive(i) && !IsCompanion(i) && MvpInput.GamepadForSlot(i) == pad)
+                : MvpInput.GamepadsOnly || MvpInput.KeyboardSlotForRole(role.Value) >= 0)) return false;
+            CaptureLegacyTeamDevices();
+            int slot = ClaimHumanSlot();
+            if (slot < 0) return false;
+            if (pad != null) MvpInput.AssignGamepad(slot, pad); else MvpInput.AssignKeyboard(slot, role.Value);
+            CompleteHumanJoin(slot);
+            localParty.Seats[slot].Role = LocalSeatRole.Human;
+            localActors[slot] = CampaignParticipantActor(slot);
+            if (localActors[slot]) CombatTeams.RememberParticipant(localActors[slot], this, slot);
+            localProtectionUntil[slot] = Time.time + 3f;
+            return true;
+        }
+
+        private bool TryLeaveLocalParticipant(int slot)
+        {
+            if (localEnded || Run == null || !IsTeamSlotActive(slot) || IsCompanion(slot)) return false;
+            CaptureLegacyTeamDevices();
+            if (!Run.DetachPlayer(slot)) return false;
+            if (localActors[slot]) { RuntimeWeaponPickup.TryDrop(localActors[slot]); Destroy(localActors[slot].gameObject); }
+            localActors[slot] = null; localRespawnAt[slot] = 0f; localParty.Seats[slot].Role = LocalSeatRole.Empty;
+            ClearPersonalMenuSlot(slot); MvpInput.ReleasePlayerDevice(slot); slotHadDevice[slot] = false;
+            MarkTeamAction(-1);
+            Notify(Text("Игрок вышел: P", "Player left: P") + PartyPlayerNumber(slot));
+            return true;
+        }
+
+        /// <summary>
+        /// A local seat fights as a random fighter, a hero of the profile or an invader unlocked
+        /// by a campaign victory.
+        /// </summary>
+        private void CycleLocalLobbyFighter(int seat)
+        {
+            if (localParty == null || seat < 0 || seat > 3) return;
+            localUnlocks ??= new LocalCharacterUnlocks(MvpSaveStore.Backend);
+            var choices = new[] { LobbyCharacterPreferences.Random }.Concat(HeroCatalog.Prototype.Where(h => profile.Contains(h.Id)).Select(h => h.Id)).Concat(localUnlocks.Unlocked).ToArray();
+            var party = localParty.Seats[seat];
+            string next = choices[(Array.IndexOf(choices, party.RandomCharacter ? LobbyCharacterPreferences.Random : party.CharacterId) + 1) % choices.Length];
+            party.RandomCharacter = next == LobbyCharacterPreferences.Random;
+            if (!party.RandomCharacter) party.CharacterId = next;
+            ResetLobbyReadiness();
+        }
+
+        private string LocalLobbyFighterLabel(int seat) => localParty == null || localParty.Seats[seat].RandomCharacter
+            ? Text("случайный боец", "random fighter") : FighterCardCatalog.Get(localParty.Seats[seat].CharacterId).Name(Russian);
+
+        private string LocalInvaderOf(int slot)
+        {
+            string id = localParty?.Seats[slot].CharacterId;
+            if (localParty == null || localParty.Seats[slot].RandomCharacter || !LocalCharacterUnlocks.Supported(id)) return null;
+            localUnlocks ??= new LocalCharacterUnlocks(MvpSaveStore.Backend);
+            return localUnlocks.IsUnlocked(id) ? id : null;
+        }
+
+        /// <summary>
+        /// Brings a seat's fighter into the match: its invader, driven by the seat's device or by
+        /// the AI for a bot seat, or else its hero.
+        /// </summary>
+        private void SpawnLocalFighter(int slot, Vector2 position)
+        {
+            PrototypeActor actor = null;
+            if (LocalInvaderOf(slot) is { } invaderId && RuntimePlayableInvader.TrySpawn(this, transform, invaderId, position, slot, IsCompanion(slot), out var invader)) actor = invader;
+            else if (Run.AssignPlayer(slot) is { } heroId) actor = SpawnHero(slot, heroId);
+            if (!actor) return;
+            actor.Body.position = position; actor.transform.position = position;
+            localActors[slot] = actor; localProtectionUntil[slot] = Time.time + 3f;
+            CombatTeams.RememberParticipant(actor, this, slot);
+        }
 
         /// <summary>
         /// A campaign enemy beaten outside arenas becomes playable in local matches.
@@ -326,13 +404,8 @@ namespace Syvotix
             conquestPortal = portalObject.AddComponent<RuntimeConquestPortal>();
             if (ConquestState.Portal.Health <= 0f) ConquestState.Portal.Health = 160f;
             conquestPortal.Initialize(this, SafeStandingNear(Layout.Exit));
-            for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++)
-            {
-                if (!RuntimePlayableInvader.TrySpawn(this, transform, ConquestState.NativeCharacters[slot], SafeStandingNear(Layout.Exit + Vector2.left * (1f + slot)), slot, false, out var invader)) continue;
-                conquestParticipants[slot] = invader;
-                var role = invader.gameObject.AddComponent<RuntimeConquestRole>();
-                role.Session = this; role.Faction = ConquestFaction.Invader; role.Slot = slot; role.StableId = "invader:" + slot;
-            }
+            Array.Clear(conquestParticipants, 0, 4);
+            for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++) if (!Run.IsPlayerDetached(slot)) SpawnConquestInvader(slot);
             for (int defender = 0; defender < Run.PlayerCount; defender++)
             {
                 string id = Run.AssignPlayer(defender, null);
@@ -353,7 +426,7 @@ namespace Syvotix
         /// </summary>
         private void TickConquest()
         {
-            bool invaders = conquestParticipants.Any(p => p && p.Alive);
+            bool invaders = conquestParticipants.Any(p => p && p.Alive && p.gameObject.activeSelf);
             bool defenders = LiveHeroes().Any(h => h.GetComponent<RuntimeConquestRole>()?.Faction == ConquestFaction.Hero);
             if (!defenders)
             {
@@ -415,8 +488,51 @@ namespace Syvotix
         /// </summary>
         public bool TryConquestInteraction(PrototypeActor actor) => false;
 
-        private bool TryConquestJoin(Gamepad pad, LocalKeyboardRole? role) => false;
-        private bool TryLeaveConquestPlayer(int slot) => false;
+        private void SpawnConquestInvader(int slot)
+        {
+            if (!RuntimePlayableInvader.TrySpawn(this, transform, ConquestState.NativeCharacters[slot], SafeStandingNear(Layout.Exit + Vector2.left * (1f + slot)), slot, false, out var invader)) return;
+            conquestParticipants[slot] = invader;
+            var role = invader.gameObject.AddComponent<RuntimeConquestRole>();
+            role.Session = this; role.Faction = ConquestFaction.Invader; role.Slot = slot; role.StableId = "invader:" + slot;
+        }
+
+        /// <summary>
+        /// A player dropping into a running conquest takes a left invader seat, or a new seat
+        /// with that seat's lobby fighter coming through the portal; one leaving steps the invader
+        /// aside until the seat is taken again, and an empty invasion waits paused.
+        /// </summary>
+        private bool TryConquestJoin(Gamepad pad, LocalKeyboardRole? role)
+        {
+            if (!CanJoinTeam() || Layout == null || (pad != null
+                ? !pad.added || Enumerable.Range(0, PlayerCount).Any(i => IsTeamSlotActive(i) && MvpInput.GamepadForSlot(i) == pad)
+                : MvpInput.GamepadsOnly || MvpInput.KeyboardSlotForRole(role.Value) >= 0)) return false;
+            CaptureLegacyTeamDevices();
+            int slot = Enumerable.Range(0, PlayerCount).Where(Run.IsPlayerDetached).DefaultIfEmpty(-1).First();
+            if (slot >= 0 ? !Run.ReattachPlayer(slot) : (slot = PlayerCount) >= 4 || !Run.AddPlayer(false)) return false;
+            if (slot == ConquestState.NativeCharacters.Length) ConquestState.NativeCharacters = ConquestState.NativeCharacters.Append(conquestLobbyIds[slot]).ToArray();
+            if (conquestParticipants[slot]) conquestParticipants[slot].gameObject.SetActive(true); else SpawnConquestInvader(slot);
+            if (pad != null) MvpInput.AssignGamepad(slot, pad); else MvpInput.AssignKeyboard(slot, role.Value);
+            slotHadDevice[slot] = true; conquestFallen[slot] = false;
+            MarkTeamAction(slot);
+            if (waitingForTeam) { waitingForTeam = false; Playing = true; SetGameplayTimeScale(1f); }
+            SaveConquestRun();
+            Notify(Text("Игрок присоединился: P", "Player joined: P") + PartyPlayerNumber(slot));
+            return true;
+        }
+
+        private bool TryLeaveConquestPlayer(int slot)
+        {
+            if (Run == null || !IsTeamSlotActive(slot)) return false;
+            CaptureLegacyTeamDevices();
+            if (!Run.DetachPlayer(slot)) return false;
+            if (conquestParticipants[slot]) { RuntimeWeaponPickup.TryDrop(conquestParticipants[slot]); conquestParticipants[slot].gameObject.SetActive(false); }
+            ClearPersonalMenuSlot(slot); MvpInput.ReleasePlayerDevice(slot); slotHadDevice[slot] = false;
+            MarkTeamAction(-1);
+            if (!Enumerable.Range(0, PlayerCount).Any(IsTeamSlotActive)) { waitingForTeam = Playing; Playing = false; SetGameplayTimeScale(0f); }
+            SaveConquestRun();
+            Notify(Text("Игрок вышел: P", "Player left: P") + PartyPlayerNumber(slot));
+            return true;
+        }
 
         private bool SaveConquestRun()
         {

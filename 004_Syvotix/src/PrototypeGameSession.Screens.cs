@@ -64,10 +64,12 @@ namespace Syvotix
             {
                 int current = seat;
                 string fighter = IsConquestLobby ? FighterCardCatalog.Get(conquestLobbyIds[seat]).Name(Russian)
-                    : IsLocalMatchLobby || CastleLobbyRequested || MapEditorLobbyRequested ? Text("случайный боец", "random fighter") : CampaignLobbyHeroLabel(seat);
-                if (ShellRow("P" + PartyPlayerNumber(seat) + " · " + LobbyDeviceLabel(seat) + " · " + fighter, ref context, !CastleLobbyRequested && !IsLocalMatchLobby && !MapEditorLobbyRequested))
+                    : IsLocalMatchLobby ? LocalLobbyFighterLabel(seat)
+                    : CastleLobbyRequested || MapEditorLobbyRequested ? Text("случайный боец", "random fighter") : CampaignLobbyHeroLabel(seat);
+                if (ShellRow("P" + PartyPlayerNumber(seat) + " · " + LobbyDeviceLabel(seat) + " · " + fighter, ref context, !CastleLobbyRequested && !MapEditorLobbyRequested))
                 {
                     if (IsConquestLobby) CycleConquestLobbyInvader(current);
+                    else if (IsLocalMatchLobby) CycleLocalLobbyFighter(current);
                     else CycleCampaignLobbyHero(current);
                 }
                 if (ShellRow("P" + PartyPlayerNumber(seat) + " · " + (IsLobbySlotReady(seat) ? Text("ГОТОВ", "READY") : Text("Готов?", "Ready?")), ref context, true, IsLobbySlotReady(seat)))

@@ -33,6 +33,9 @@ namespace Syvotix
         {
             if (initialized) return;
             initialized = true;
+            // The project's 2D gravity (a project setting in the editor): heroes (jump 16.25, a
+            // 3-row navigator reach), debris, barrels and failing cabins all fall at 62.5 units/s².
+            Physics2D.gravity = new Vector2(0f, -62.5f);
             Russian = PlayerPrefs.GetString("ui.language", "ru") == "ru";
             profile = MvpSaveStore.LoadProfile();
             gameplayRules = MvpGameplayRules.Load();

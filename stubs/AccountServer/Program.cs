@@ -36,16 +36,40 @@ static async Task<JsonObject> Body(HttpRequest request)
 
 // ---- Public account API ----------------------------------------------------------------------
 
-// A guest session: a new user id behind an http-only session cookie.
+static IResult Error(int status, string code, string outcome = "NoMutation", string operation = null) => Json(new JsonObject
+{
+    ["error"] = new JsonObject { ["code"] = code, ["retryable"] = false, ["retryAfterSeconds"] = null, ["operationId"] = operation, ["outcomeKnowledge"] = outcome }
+}, status);
+static string Utc7(DateTime value) => value.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", CultureInfo.InvariantCulture);
+
+// The auth flow: a flow id and CSRF token bound to the client's flow cookie, valid 10 minutes.
+app.MapGet("/api/auth/flow", (HttpContext context) =>
+{
+    if (context.Request.Headers["X-Syvotix-Client"] != "1") return Error(400, "invalid_request");
+    var flow = state.FlowOf(context) ?? state.NewFlow();
+    context.Response.Cookies.Append("syvotix_flow", flow.Cookie, new CookieOptions { HttpOnly = true, Path = "/" });
+    return Json(new JsonObject { ["flowId"] = flow.Id.ToString("D"), ["generation"] = "1", ["expiresAt"] = Utc7(flow.Expires), ["csrfToken"] = flow.Csrf });
+});
+
+// A guest session: a new user behind an http-only session cookie. The operation id makes the
+// request idempotent: a repeat of the same operation answers the same guest.
 app.MapPost("/api/auth/guest", (HttpContext context) =>
 {
-    var user = state.NewGuest();
+    var flow = state.FlowOf(context);
+    string operation = context.Request.Headers["X-Syvotix-Operation"];
+    if (flow == null || flow.Expires < DateTime.UtcNow || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (!Guid.TryParse(operation, out _)) return Error(400, "invalid_request");
+    var user = state.GuestFor(operation);
     context.Response.Cookies.Append("syvotix_session", user.Session, new CookieOptions { HttpOnly = true, Path = "/" });
-    return Json(user.Summary());
+    return Json(new JsonObject
+    {
+        ["original"] = new JsonObject { ["operationId"] = operation, ["result"] = new JsonObject { ["tag"] = "GuestIssued", ["profile"] = user.Summary() } },
+        ["current"] = new JsonObject { ["validity"] = "Current", ["profile"] = user.Summary() }
+    });
 });
 
 app.MapGet("/api/profile", (HttpContext context) =>
-    state.UserOf(context) is { } user ? Json(user.Summary()) : Results.StatusCode(401));
+    state.UserOf(context) is { } user ? Json(new JsonObject { ["ownerSummary"] = user.Summary() }) : Error(401, "credential_required"));
 
 // The rooms this stand-in knows: the one dedicated room it was started for.
 app.MapGet("/api/rooms", (HttpContext context) =>
@@ -122,6 +146,8 @@ sealed class User
     public JsonObject Summary() => new() { ["id"] = Id.ToString("D"), ["nickname"] = Nickname, ["guest"] = Guest };
 }
 
+sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; }
+
 sealed class Ticket
 {
     public string Value; public User Owner; public int Slots; public DateTime Expires; public Guid Lease; public bool Consumed;
@@ -154,6 +180,21 @@ sealed class ServerState
         sessions[user.Session] = user;
         return user;
     }
+
+    readonly ConcurrentDictionary<string, Flow> flows = new();
+    readonly ConcurrentDictionary<string, User> guestOperations = new();
+
+    public Flow NewFlow()
+    {
+        var flow = new Flow { Id = Guid.NewGuid(), Cookie = Secret(), Csrf = Secret(), Expires = DateTime.UtcNow.AddMinutes(10) };
+        flows[flow.Cookie] = flow;
+        return flow;
+    }
+
+    public Flow FlowOf(HttpContext context) =>
+        context.Request.Cookies.TryGetValue("syvotix_flow", out var cookie) && cookie != null && flows.TryGetValue(cookie, out var flow) && flow.Expires > DateTime.UtcNow ? flow : null;
+
+    public User GuestFor(string operation) => guestOperations.GetOrAdd(operation, _ => NewGuest());
 
     public User UserOf(HttpContext context) =>
         context.Request.Cookies.TryGetValue("syvotix_session", out var session) && session != null && sessions.TryGetValue(session, out var user) ? user : null;
