@@ -379,7 +379,7 @@ namespace Syvotix
         }
 
         private bool CanManuallySaveCampaign => Run != null && Layout != null && !CastleActive && !IsConquestActive && !IsLocalMatchActive
-            && !IsCustomMapPreview && !MapEditorOpen && !DedicatedOnlineProfileAuthority && MvpSaveStore.CanWriteRun(CurrentSaveSlot);
+            && !IsCustomMapPreview && !MapEditorOpen && !DedicatedOnlineProfileAuthority && !heroMissionRestoreBlocked && MvpSaveStore.CanWriteRun(CurrentSaveSlot);
 
         private string ManualCampaignSaveLabel => Text("Сохранить кампанию · слот ", "Save campaign · slot ") + (CurrentSaveSlot + 1);
 

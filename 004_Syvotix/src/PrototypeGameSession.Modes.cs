@@ -100,8 +100,8 @@ namespace Syvotix
             if (localParty == null || LobbyPlayerCount + LobbyCompanionCount == 0) return false;
             var next = CreateFreshSquadRun(localParty.Settings.Difficulty, MvpLifeMode.Campaign, LobbyPlayerCount + LobbyCompanionCount, RandomTestHeroesEnabled);
             for (int i = LobbyPlayerCount; i < next.PlayerCount; i++) next.SetCompanion(i, true);
-            // A seat that picked a hero takes it; a random seat keeps the drawn one.
-            for (int slot = 0; slot < next.PlayerCount; slot++)
+            // A player who picked a hero takes it; random seats and AI seats keep the drawn one.
+            for (int slot = 0; slot < LobbyPlayerCount; slot++)
                 if (!localParty.Seats[slot].RandomCharacter && MvpRunState.SupportedHero(localParty.Seats[slot].CharacterId)) next.AssignPlayer(slot, localParty.Seats[slot].CharacterId);
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(localParty.Settings.MapKey);
             if (level >= 0) next.SelectLevel(level);
@@ -168,7 +168,7 @@ namespace Syvotix
                 Seats = Enumerable.Range(0, PlayerCount).Select(slot => new LocalResultSeat
                 {
                     ProfileId = localParty.Seats[slot].ProfileId, Name = LocalPlayerName(slot), Team = LocalTeamId(slot), Bot = IsCompanion(slot),
-                    CharacterId = LocalInvaderOf(slot) ?? Run.PlayerHeroIds[slot], Points = localScore.Points[slot], Kills = localScore.Kills[slot], Deaths = localScore.Deaths[slot]
+                    CharacterId = LocalInvaderOf(slot) ?? Run.PlayerHeroIds[slot] ?? localParty.Seats[slot].CharacterId, Points = localScore.Points[slot], Kills = localScore.Kills[slot], Deaths = localScore.Deaths[slot]
                 }).ToArray()
             };
             if (!LocalResultsStore.Record(result) && LocalResultsStore.Error != null) Notify(LocalResultsStore.Error);

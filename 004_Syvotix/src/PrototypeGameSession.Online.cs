@@ -450,7 +450,8 @@ namespace Syvotix
             {
                 if (!actor || !actor.transform.IsChildOf(transform) || !actor.Body) continue;
                 var hero = actor as PrototypeHeroController;
-                int seat = hero && hero.PlayerIndex >= 0 && hero.PlayerIndex < 4 ? hero.PlayerIndex : -1;
+                // A hero is a seat's actor only while that seat has a life in the room.
+                int seat = hero && hero.PlayerIndex >= 0 && hero.PlayerIndex < 4 && OnlineInputs.Life((ushort)hero.PlayerIndex) != 0 ? hero.PlayerIndex : -1;
                 actors.Add(new OnlineActorState
                 {
                     id = OnlineActorId(actor),
@@ -466,9 +467,19 @@ namespace Syvotix
                     alive = actor.Alive
                 });
             }
+            var personal = new OnlinePersonalState[4];
+            var construction = new OnlineConstructionState[4];
+            for (int seat = 0; seat < 4; seat++)
+            {
+                var actor = CampaignParticipantActor(seat);
+                personal[seat] = new OnlinePersonalState { seat = seat, menuOpen = IsPersonalMenuOpen(seat), alive = actor && actor.Alive };
+                construction[seat] = new OnlineConstructionState { seat = seat, materialIndex = constructionPanels.TryGetValue(seat, out var panel) ? panel.MaterialIndex : 0 };
+            }
             return new OnlineRoomSnapshot
             {
                 roster = OnlineRoster.Snapshot(),
+                personal = personal,
+                construction = construction,
                 clockRunning = OnlineClockRunning,
                 roomId = OnlineInputs.Room.ToString(),
                 levelId = Layout.LevelId,

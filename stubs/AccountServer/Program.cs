@@ -71,7 +71,8 @@ app.MapPost("/api/auth/guest", (HttpContext context) =>
 app.MapGet("/api/profile", (HttpContext context) =>
     state.UserOf(context) is { } user ? Json(new JsonObject { ["ownerSummary"] = user.Summary() }) : Error(401, "credential_required"));
 
-// The rooms this stand-in knows: the one dedicated room it was started for.
+// The rooms this stand-in knows: the one unconfigured (legacy, schema 1) dedicated room it was
+// started for.
 app.MapGet("/api/rooms", (HttpContext context) =>
 {
     if (state.UserOf(context) == null) return Results.StatusCode(401);
@@ -79,8 +80,8 @@ app.MapGet("/api/rooms", (HttpContext context) =>
     if (state.Room != Guid.Empty)
         rooms.Add(new JsonObject
         {
-            ["id"] = state.Room.ToString("D"), ["name"] = "Local room", ["mode"] = "coop", ["gameKind"] = "campaign_heroes",
-            ["contentVersion"] = state.Content, ["schema"] = 2, ["protocol"] = 2, ["capacity"] = 4,
+            ["id"] = state.Room.ToString("D"), ["name"] = "Local room", ["mode"] = "coop", ["gameKind"] = "campaign",
+            ["contentVersion"] = state.Content, ["schema"] = 1, ["protocol"] = 2, ["capacity"] = 4,
             ["occupied"] = state.OccupiedSeats(), ["generation"] = state.Generation, ["ready"] = true
         });
     return Json(rooms);

@@ -30,15 +30,10 @@ namespace Syvotix.Tests
         [InlineData("[1.]", "invalid_json")]
         [InlineData("{\"a\":1} x", "invalid_json")]
         [InlineData("\"\\ud800\"", "invalid_json")]
+        [InlineData("\"xxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxx\"", "body_limit_exceeded")]
         public void StrictJsonRefuses(string json, string code)
         {
             Assert.Equal(code, Assert.Throws<ContractException060>(() => StrictJson060.Parse(Utf8(json), Limits)).Code);
-        }
-
-        [Fact]
-        public void StrictJsonRefusesOversizeBodies()
-        {
-            Assert.Equal("body_limit_exceeded", Assert.Throws<ContractException060>(() => StrictJson060.Parse(Utf8("\"" + new string('x', 300) + "\""), Limits)).Code);
         }
 
         const string StockHeadBody = "{\"identity\":{\"npcStateId\":\"6f1c2d3e-0000-4000-8000-000000000001\",\"runId\":\"6f1c2d3e-0000-4000-8000-000000000002\","

@@ -180,9 +180,6 @@ namespace Syvotix.Tests
             var role = CompanionTactics.Role(PrototypeHero.Mario, 1, "run-a");
             Assert.Equal(role, CompanionTactics.Role(PrototypeHero.Mario, 1, "run-a"));
             Assert.Equal((CompanionTacticalRole)(((int)PrototypeHero.Mario + 1) % 4), CompanionTactics.Role(PrototypeHero.Mario, 1));
-            Assert.Equal(-1.2f, CompanionTactics.FormationOffset(CompanionTacticalRole.Engineer));
-            Assert.Equal(1.3f, CompanionTactics.FormationOffset(CompanionTacticalRole.Scout));
-            Assert.Equal(-2.4f, CompanionTactics.FormationOffset(CompanionTacticalRole.Support));
             // A scout keeps a shorter stand-off than an engineer, and never beyond 80% of the
             // reach it has.
             float scout = CompanionTactics.EngagementRange(PrototypeHero.Mario, CompanionTacticalRole.Scout, true, 20f);

@@ -118,5 +118,31 @@ namespace Syvotix.Tests
             Assert.Same(invader, Field<PrototypeEnemy[]>(session, "conquestParticipants")[1]);
             Assert.True(invader.gameObject.activeSelf);
         }
+
+        // J7: a player who picked an invader unlocked by a campaign victory fights a local match as that invader, and comes
+        // back as it after falling.
+        [Fact]
+        public void ALocalSeatFightsAndRespawnsAsItsUnlockedInvader()
+        {
+            PlayerLoopHost.RunStartup();
+            PlayerLoopHost.RunFrames(2);
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            new LocalCharacterUnlocks(Syvotix.Progression.MvpSaveStore.Backend).RecordCampaignVictory("E03-1");
+            session.GetType().GetMethod("OpenLocalMatchLobby", Any).Invoke(session, new object[] { LocalMatchMode.FreeForAll });
+            Assert.True(session.TryJoinLobbyKeyboard());
+            session.ConfigureLobbyCompanions(1);
+            for (int i = 0; i < 30 && Call(session, "LocalInvaderOf", 0) == null; i++) Call(session, "CycleLocalLobbyFighter", 0);
+            Call(session, "ToggleLobbyReady", 0);
+            Assert.True(session.ConfirmPlayerLobby());
+            PlayerLoopHost.RunFrames(3);
+            var actors = Field<PrototypeActor[]>(session, "localActors");
+            var first = Assert.IsType<PrototypeEnemy>(actors[0]);
+            Assert.Equal("E03-1", first.CatalogId);
+            PlayerLoopHost.RunFrames(200);
+            first.ApplySourcedWorldDamage(100000f, Vector2.zero, actors[1]);
+            PlayerLoopHost.RunFrames(240);
+            Assert.NotSame(first, actors[0]);
+            Assert.Equal("E03-1", Assert.IsType<PrototypeEnemy>(actors[0]).CatalogId);
+        }
     }
 }

@@ -125,7 +125,21 @@ namespace Syvotix.Online
             OnlineRoomSnapshot state = JsonUtility.FromJson<OnlineRoomSnapshot>(Decompress(bytes));
             if (state == null || (full && state.world == null)) throw new InvalidDataException("Snapshot state");
             if (!full) state.world = null;
+            Absent(state);
             return state;
+        }
+
+        /// <summary>
+        /// Unity's JsonUtility writes a null object field as an empty object; the parts of a
+        /// snapshot that may be absent (the world's liquid, the campaign start facts) come back as
+        /// absent when they were sent empty.
+        /// </summary>
+        private static void Absent(OnlineRoomSnapshot state)
+        {
+            var liquid = state.world?.liquid;
+            if (liquid != null && liquid.Width == 0 && liquid.Height == 0 && (liquid.Cells == null || liquid.Cells.Length == 0))
+                state.world.liquid = null;
+            if (state.campaignStart060 != null && string.IsNullOrEmpty(state.campaignStart060.phase)) state.campaignStart060 = null;
         }
 
         internal static byte[] EncodePortalReadonlyCandidate060(OnlineRoomSnapshot state, OnlinePortalInventoryReadonly060 inventory,
@@ -146,7 +160,7 @@ namespace Syvotix.Online
             PortalCandidate060 candidate = JsonUtility.FromJson<PortalCandidate060>(Decompress(bytes));
             if (candidate?.snapshot == null || candidate.inventory == null || candidate.snapshot.snapshotSerialization != 2 ||
                 (full && candidate.snapshot.world == null)) return false;
-            state = candidate.snapshot; inventory = candidate.inventory;
+            state = candidate.snapshot; inventory = candidate.inventory; Absent(state);
             return true;
         }
 

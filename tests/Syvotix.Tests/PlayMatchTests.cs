@@ -1,0 +1,146 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Syvotix.Progression;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace Syvotix.Tests
+{
+    /// <summary>
+    /// Conquest, local matches and witness runs played as the Player plays them: menu buttons are clicked where the
+    /// screen drew them, keys and pads are pressed, and the session state, the screen and the save files are read.
+    /// </summary>
+    [Collection("MvpSaveStore")]
+    public sealed class PlayMatchTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
+
+        public PlayMatchTests()
+        {
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            PlayerLoopHost.RethrowExceptions = true;
+            MvpSaveStore.Backend = null;
+            _ = typeof(PrototypeGameSession).Assembly;
+        }
+        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
+
+        static void Frames(int count, Action input = null)
+        {
+            Action<int> step = _ => input?.Invoke();
+            PlayerLoopHost.FrameInput += step;
+            PlayerLoopHost.RunFrame();
+            PlayerLoopHost.FrameInput -= step;
+            PlayerLoopHost.RunFrames(count - 1);
+        }
+
+        // Clicks the middle of the button drawn with this text, as the Player's "click X Y" does.
+        static void Click(string text)
+        {
+            string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Contains(text));
+            Assert.True(line != null, "no button \"" + text + "\" on:\n" + GUIHost.Describe());
+            float[] r = line.Substring(8, line.IndexOf(']') - 8).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            Frames(3, () => GUIHost.Click(r[0] + r[2] / 2, r[1] + Math.Min(r[3], 12f) / 2));
+        }
+
+        static void Press(string key) { Frames(2, () => InputHost.Press(key)); Frames(2, () => InputHost.Release(key)); }
+
+        static PrototypeGameSession Start()
+        {
+            PlayerLoopHost.RunStartup();
+            Frames(2);
+            return UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+        }
+
+        // J6: the conquest lobby seats a keyboard invader; the level has the invaders' portal, hero defenders and the invader
+        // the keyboard drives, and the slot is saved through ConquestSaveStore.
+        [Fact]
+        public void ConquestLobbyStartsALevelWithPortalDefendersAndAPlayableInvaderAndSavesTheSlot()
+        {
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            Frames(30);
+
+            Assert.True(session.IsConquestActive);
+            Assert.Single(UnityEngine.Object.FindObjectsByType<RuntimeConquestPortal>(FindObjectsSortMode.None));
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None));
+            var invader = Assert.Single(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None));
+            float x = invader.transform.position.x;
+            Frames(40, () => InputHost.Press("rightArrow"));
+            Frames(1, () => InputHost.Release("rightArrow"));
+            Assert.True(invader.transform.position.x > x + 0.5f, "the invader did not walk right from " + x + ": " + invader.transform.position.x);
+
+            string save = File.ReadAllText(Path.Combine(dataPath, "SyvotixMvp", ConquestSaveStore.Key(0)));
+            var state = new ConquestSaveStore(MvpSaveStore.Backend).Load(0, out _);
+            Assert.True(state != null, save);
+            Assert.Equal(new[] { "E03-1" }, state.NativeCharacters);
+        }
+
+        // J7: heroes vs AI with an AI teammate and supply drops; a gamepad drops in over the AI seat (split screen), a drop
+        // lands, both humans drop out, the round closes with its results, and the match is listed in the match results.
+        [Fact]
+        public void LocalMatchTakesDropInsAndDropsSplitsTheScreenAndRecordsItsResult()
+        {
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Мультиплеер", "Арена: герои против AI", "AI-напарники: 0", "Падающие припасы", "Оружие", "Назад к команде",
+                "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            Assert.True(session.IsLocalMatchActive);
+            Assert.Contains("AI2", GUIHost.Describe());
+
+            Press("gamepad/start");
+            Assert.Contains("P2 ·", GUIHost.Describe());
+            Frames(5);
+            Assert.True(session.UsesSplitScreen);
+            Assert.Equal(2, session.LocalViewportCount);
+
+            // A drop is announced every 25 s (the first 12 s into the round) over a living human and falls under its parachute;
+            // with every human fallen at that moment, it waits for the next cycle.
+            bool dropped = false;
+            for (int frame = 0; frame < 150 * 60 && !dropped; frame++)
+            {
+                Frames(1);
+                dropped = UnityEngine.Object.FindFirstObjectByType<RuntimeSupplyParachute>() != null;
+            }
+            Assert.True(dropped);
+
+            Press("f10");
+            Press("gamepad/select");
+            Frames(3);
+            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), GUIHost.Describe());
+            foreach (string button in new[] { "Главное меню", "Играть", "Мультиплеер", "Результаты матчей" }) Click(button);
+            Assert.True(GUIHost.Describe().Contains("R01.01 · HeroesVersusAi · "), GUIHost.Describe());
+            Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", LocalMatchResults.Key)));
+        }
+
+        // J13: witness arguments move the saves into a fresh owned folder with its receipt; a bad argument quits with 2.
+        [Fact]
+        public void WitnessArgumentsSandboxTheSavesAndABadArgumentQuitsWithItsCode()
+        {
+            string sha = new string('a', 64);
+            Assert.Equal(0, Player("-syvotixAudioWitness", "-syvotixAudioWitnessRun", "witness-1", "-syvotixAudioWitnessBuild", sha));
+            string root = Assert.Single(Directory.GetDirectories(Path.Combine(dataPath, "SyvotixVerification"), "run-witness-1-*"));
+            Assert.Contains(sha, File.ReadAllText(Path.Combine(root, "owner.json")));
+            Assert.True(Directory.Exists(Path.Combine(root, "Campaign")));
+            Assert.False(Directory.Exists(Path.Combine(dataPath, "SyvotixMvp")));
+
+            Assert.Equal(2, Player("-syvotixAudioWitness", "-syvotixAudioWitnessRun", "bad/run", "-syvotixAudioWitnessBuild", sha));
+        }
+
+        int Player(params string[] args)
+        {
+            // The Player runs beside the tests, with their dependency list (it loads every Syvotix*.dll of its folder).
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+            string Beside(string file) => Path.Combine(AppContext.BaseDirectory, file);
+            foreach (string arg in new[] { "exec", "--runtimeconfig", Beside("Player.runtimeconfig.json"), "--depsfile", Beside("Syvotix.Tests.deps.json"), Beside("Player.dll"),
+                "-frames", "20", "-dataPath", dataPath }.Concat(args)) start.ArgumentList.Add(arg);
+            using var player = Process.Start(start);
+            player.StandardOutput.ReadToEnd(); player.StandardError.ReadToEnd();
+            player.WaitForExit();
+            return player.ExitCode;
+        }
+    }
+}
