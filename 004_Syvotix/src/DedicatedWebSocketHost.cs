@@ -738,7 +738,7 @@ namespace Syvotix
                 if(packet.Length==42&&packet[0]==(byte)NetworkProtocol.Packet.PersonalCommand)session.ApplyOnlinePersonal(peer.id,PersonalCommandCodec.Decode(packet),now1);
                 else if(packet.Length==42&&packet[0]==(byte)NetworkProtocol.Packet.ConstructionCommand)session.ApplyOnlineConstruction(peer.id,ConstructionCommandCodec.Decode(packet),now1);
                 else AcceptInputObserved060(peer.id,OnlineInputCodec.Decode(packet),session.OnlineTick,now1);
-                }catch(InvalidDataException tmpDebug){UnityEngine.Debug.Log("TMPDEBUG "+tmpDebug.Message+" len="+packet.Length+" kind="+packet[0]);Cancel(peer);break;}
+                }catch(InvalidDataException){Cancel(peer);break;}
             // The heartbeat is sent every 30 seconds without awaiting the result. Failures are
             // only logged.
             if(now1>=peer.heartbeat){peer.heartbeat=now1+30;ReservationRequest("/internal/reservations/heartbeat",peer.reservation);}

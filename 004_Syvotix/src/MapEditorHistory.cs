@@ -225,8 +225,10 @@ namespace Syvotix
         {
             // A snapshot replaces the whole document first. A snapshot command carries no cell or
             // marker data.
+            int revision = document.Revision; string savedUtc = document.SavedUtc;
             if (command.BeforeDocument != null) MapEditorAuthoring.CopyInto(JsonUtility.FromJson<MapEditorDocument>(
                 forward ? command.AfterDocument : command.BeforeDocument), document);
+            document.Revision = revision; document.SavedUtc = savedUtc;
             if (command.Marker) MapEditorDocuments.SetMarker(document, command.Kind, command.Index,
                 forward ? command.AfterPosition : command.BeforePosition);
             if (command.Rename) document.Name = forward ? command.AfterName : command.BeforeName;

@@ -654,7 +654,6 @@ namespace Syvotix
                 // required apply and the clock rebase.
                 CompleteCampaignFullCandidate060(campaignCandidate, value060);
             }
-            catch (Exception tmpDebug) when (UnityEngine.Debug.isDebugBuild || true) { UnityEngine.Debug.Log("TMPDEBUG " + tmpDebug); socket.Stop(); Closed("Protocol rejected"); }
             catch (Exception)
             {
                 // Any fault in a packet stops the socket and clears state through the same path as

@@ -331,13 +331,16 @@ namespace Syvotix
                 // during the two-second warning. The cue is already removed, so a refused drop
                 // just disappears.
                 if (!SupplyCapacity(pending.Kind)) continue;
+                SharedEquipmentKind supplyKind = pending.Kind == LocalSupplyDrops.Transport
+                    ? (UnityEngine.Random.value < .75f ? SharedEquipmentKind.Tank : SharedEquipmentKind.Car)
+                    : new[] { SharedEquipmentKind.Exosuit, SharedEquipmentKind.Jetpack, SharedEquipmentKind.Glider }[UnityEngine.Random.Range(0, 3)];
+                // Tanks, jetpacks and gliders exist only as catalogue models, so a drop is one of the models of its kind.
+                var supplyModels = CatalogEquipmentProfiles.All.Where(profile => profile.Kind == supplyKind).ToArray();
                 GameObject crate = pending.Kind == LocalSupplyDrops.Weapons
                     ? RuntimeWeaponPickup.Create(World, transform, (PickupWeaponKind)UnityEngine.Random.Range(0, 6), pending.Position, "supply:" + Guid.NewGuid().ToString("N")).gameObject
                     : RuntimeSharedEquipment.Create(World, transform, new SharedEquipmentDefinition
                     {
-                        Id = "supply:" + Guid.NewGuid().ToString("N"), Kind = pending.Kind == LocalSupplyDrops.Transport
-                            ? (UnityEngine.Random.value < .75f ? SharedEquipmentKind.Tank : SharedEquipmentKind.Car)
-                            : new[] { SharedEquipmentKind.Exosuit, SharedEquipmentKind.Jetpack, SharedEquipmentKind.Glider }[UnityEngine.Random.Range(0, 3)],
+                        Id = "supply:" + Guid.NewGuid().ToString("N"), Kind = supplyKind, CatalogId = supplyModels[UnityEngine.Random.Range(0, supplyModels.Length)].Id,
                         Position = pending.Position, Style = UnityEngine.Random.Range(0, 6)
                     }).gameObject;
                 crate.AddComponent<RuntimeSupplyParachute>().Initialize(World);

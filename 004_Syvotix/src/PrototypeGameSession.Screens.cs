@@ -280,9 +280,54 @@ namespace Syvotix
                 }
                 if (ShellRow(Text("Сбросить профиль геймпада", "Reset the gamepad profile"), ref context)) MvpGamepadBindings.Reset();
             }
+            if (Touchscreen.current != null && ShellRow(Text("Сбросить сенсорную раскладку", "Reset the touch layout"), ref context)) MvpTouchLayout.Reset();
             if (ShellRow(Text("Назад", "Back"), ref context)) { CancelVisualTouchLayout056(); controlsMenu = false; menuFocus = 0; }
             GUI.EndScrollView();
             navigationCount = menuButton;
+            DrawVisualTouchLayout056(label);
+        }
+
+        /// <summary>
+        /// On a touchscreen the controls menu shows the touch layout where it is played: a finger
+        /// drags a control, which moves only where the layout stays valid and is kept when the
+        /// finger lifts. Input is sampled once a frame, however many GUI passes draw it.
+        /// </summary>
+        private void DrawVisualTouchLayout056(GUIStyle label)
+        {
+            var screen = Touchscreen.current;
+            if (screen == null) return;
+            var layout = MvpTouchLayout.CaptureLayout();
+            Rect area = MvpInput.TouchSafeGuiArea;
+            if (touchEditorSampleFrame056 != Time.frameCount)
+            {
+                touchEditorSampleFrame056 = Time.frameCount;
+                foreach (var touch in screen.touches)
+                {
+                    int id = touch.touchId.ReadValue();
+                    Vector2 point = touch.position.ReadValue();
+                    point.y = Screen.height - point.y;
+                    if (!touch.press.isPressed)
+                    {
+                        if (touchEditorObservedDown056.Remove(id) && id == touchEditorFinger056) { touchDrag056 = -1; touchEditorFinger056 = -1; }
+                        continue;
+                    }
+                    if (touchEditorObservedDown056.Add(id))
+                    {
+                        // The sticks lie under the buttons, so the topmost control is picked first.
+                        for (int index = 13; touchDrag056 < 0 && index >= 0; index--)
+                            if (MvpInput.TouchGuiRect(TouchRegion056(layout, index)).Contains(point)) { touchDrag056 = index; touchEditorFinger056 = id; }
+                    }
+                    else if (id == touchEditorFinger056)
+                    {
+                        var region = TouchRegion056(layout, touchDrag056);
+                        var centre = new Vector2((point.x - area.x) / area.width, (point.y - area.y) / area.height);
+                        var candidate = new Rect(centre - region.size * .5f, region.size);
+                        if (TouchCandidateFits056(layout, touchDrag056, candidate)) { SetTouchRegion056(layout, touchDrag056, candidate); MvpTouchLayout.TrySaveLayout(layout); }
+                    }
+                }
+            }
+            for (int index = 0; index < 14; index++)
+                GUI.Box(MvpInput.TouchGuiRect(TouchRegion056(layout, index)), index < 12 ? TouchLabels056[index] : index == 12 ? Text("Движение", "Move") : Text("Прицел", "Aim"), label);
         }
 
         /// <summary>

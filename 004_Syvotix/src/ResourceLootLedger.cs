@@ -35,8 +35,8 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// Materials that one built block of the material costs: soft blocks 1, stone and masonry
-        /// 2, metal 3.
+        /// Materials that one built block of the material costs, as the run's save rules price built
+        /// blocks: soft blocks 4, stone and masonry 8, metal 12.
         /// </summary>
         public static int ConstructionCost(BlockMaterial material)
         {
@@ -44,9 +44,9 @@ namespace Syvotix
             {
                 case BlockMaterial.Empty: return 0;
                 case BlockMaterial.Dirt: case BlockMaterial.Wood: case BlockMaterial.Sand: case BlockMaterial.Mud: case BlockMaterial.Clay:
-                case BlockMaterial.Log: case BlockMaterial.TimberBeam: case BlockMaterial.LightPartition: case BlockMaterial.Snow: return 1;
-                case BlockMaterial.Metal: case BlockMaterial.SteelBeam: case BlockMaterial.SheetMetal: case BlockMaterial.TechPanel: case BlockMaterial.ReinforcedConcrete: return 3;
-                default: return 2;
+                case BlockMaterial.Log: case BlockMaterial.TimberBeam: case BlockMaterial.LightPartition: case BlockMaterial.Snow: return 4;
+                case BlockMaterial.Metal: case BlockMaterial.SteelBeam: case BlockMaterial.SheetMetal: case BlockMaterial.TechPanel: case BlockMaterial.ReinforcedConcrete: return 12;
+                default: return 8;
             }
         }
 
@@ -73,7 +73,7 @@ namespace Syvotix
             var table = new List<ResourceSource>();
             foreach (var cell in candidates.OrderBy(c => c.Hash).ThenBy(c => c.X).ThenBy(c => c.Y).Take(wanted).OrderBy(c => c.X).ThenBy(c => c.Y))
             {
-                bool metal = ConstructionCost(cell.Material) >= 3;
+                bool metal = ConstructionCost(cell.Material) >= 12;
                 table.Add(new ResourceSource
                 {
                     Id = CellId(map, cell.X, cell.Y), Position = new Vector2(cell.X, cell.Y), Material = cell.Material, Terrain = true,

@@ -42,8 +42,12 @@ namespace Player
                     list.Add(f.Skip(1).ToArray());
                 }
 
-            foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "Syvotix*.dll").OrderBy(f => f, StringComparer.Ordinal))
-                Assembly.Load(AssemblyName.GetAssemblyName(dll));
+            foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                AssemblyName name;
+                try { name = AssemblyName.GetAssemblyName(dll); } catch (BadImageFormatException) { continue; }
+                Assembly.Load(name);
+            }
 
             string[] commandLine = new[] { Environment.ProcessPath ?? "Syvotix" }.Concat(args).ToArray();
             PlayerLoopHost.Initialize(commandLine, dataPath != null ? Path.GetFullPath(dataPath) : null);

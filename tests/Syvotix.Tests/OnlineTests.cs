@@ -45,6 +45,7 @@ namespace Syvotix.Tests
             {
                 try { http.GetAsync(Api("/api/profile")).Wait(); break; }
                 catch (AggregateException) when (DateTime.UtcNow < until) { Thread.Sleep(100); }
+                catch (AggregateException) { server.Kill(); throw; }
             }
         }
 

@@ -1,0 +1,227 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Syvotix.Audio;
+using Syvotix.Campaign;
+using Syvotix.Progression;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+namespace Syvotix.Tests
+{
+    // J2, J3 and J9 as the Player runs them: the start creates the session, clicks and keys go through the stand-in's input and IMGUI.
+    [Collection("MvpSaveStore")]
+    public sealed class PlayCampaignTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
+        PrototypeGameSession session;
+
+        public PlayCampaignTests()
+        {
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            // A new Player process starts with no save backend and no devices bound to players.
+            MvpSaveStore.Backend = null;
+            MvpInput.ResetPlayerDevices();
+            _ = typeof(PrototypeGameSession).Assembly;
+        }
+        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
+
+        void Start()
+        {
+            PlayerLoopHost.RunStartup();
+            UnityEngine.Random.InitState(1);
+            PlayerLoopHost.RunFrames(2);
+            session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+        }
+
+        static void Frames(int count) => PlayerLoopHost.RunFrames(count);
+
+        // Clicks the first button whose text starts with the label, as "FRAME click X Y" does.
+        static void Click(string label)
+        {
+            string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Substring(l.IndexOf(']') + 2).StartsWith(label, StringComparison.Ordinal));
+            Assert.True(line != null, "no button " + label + " in\n" + GUIHost.Describe());
+            float[] r = line.Substring(8, line.IndexOf(']') - 8).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            Action<int> click = _ => GUIHost.Click(r[0] + r[2] / 2f, r[1] + r[3] / 2f);
+            PlayerLoopHost.FrameInput += click;
+            PlayerLoopHost.RunFrame();
+            PlayerLoopHost.FrameInput -= click;
+            Frames(3);
+        }
+
+        // Presses and releases land inside a frame's input step, as the Player's script lines do; each call runs that frame.
+        static void Down(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Press(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
+        static void Up(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Release(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
+        static void Tap(string key) { Down(key); Frames(1); Up(key); Frames(2); }
+
+        // New campaign in slot 1 from the main menu; keyboard 1 joins by its button, a gamepad by Start.
+        void NewCampaignLobby(bool gamepad)
+        {
+            Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 1");
+            Frames(10);
+            Click("Подключить клавиатуру 1");
+            if (gamepad) Tap("gamepad/start");
+        }
+
+        // From the helicopter map into the mission, with the keys of both heroes released.
+        void Deploy()
+        {
+            Assert.Contains("ВЫСАДИТЬСЯ", GUIHost.Describe());
+            Click("ВЫСАДИТЬСЯ");
+            Frames(20);
+            Assert.True(session.Playing);
+        }
+
+        // 40 frames: both heroes jump and press their action key once.
+        static void RunAndJump()
+        {
+            Down("space", "e"); Frames(2); Up("e"); Frames(8); Up("space"); Down("gamepad/buttonSouth"); Frames(11);
+            Up("gamepad/buttonSouth"); Down("gamepad/buttonEast"); Frames(1); Up("gamepad/buttonEast"); Frames(13);
+        }
+
+        PrototypeHeroController Hero(int slot) => PrototypeActor.All.OfType<PrototypeHeroController>().FirstOrDefault(h => h && h.PlayerIndex == slot);
+
+        // J2: lobby (keyboard and gamepad, hero, AI teammate, difficulty) -> map -> deploy -> pause and squad menus -> the first level
+        // played by input: the switch, both rifts, a checkpoint, the exit -> victory.
+        [Fact]
+        public void CampaignRunsFromTheLobbyThroughPauseAndSquadMenusToVictory()
+        {
+            Start();
+            NewCampaignLobby(true);
+            string lobby = GUIHost.Describe();
+            Assert.Contains("P1 · Клавиатура", lobby);
+            Assert.Contains("P2 · Геймпад", lobby);
+            Click("P1 · Клавиатура"); Click("P1 · Клавиатура");
+            Click("AI-напарники: 0");
+            Click("Сложность: высокая");
+            Click("P1 · Готов?"); Click("P2 · Готов?");
+            Assert.Contains("AI-напарники: 1", GUIHost.Describe());
+            Assert.Contains("Сложность: лёгкая", GUIHost.Describe());
+            Click("Начать");
+            Deploy();
+            Assert.Equal(CampaignCatalog.PlayableLevelIds[0], session.Layout.LevelId);
+            Assert.Equal(3, session.PlayerCount);
+
+            Tap("escape");
+            Assert.Contains("ПАУЗА", GUIHost.Describe());
+            Click("Игроки");
+            Assert.Contains("ИГРОКИ В ЗАБЕГЕ", GUIHost.Describe());
+            Click("Назад к паузе");
+            Click("Продолжить");
+            Assert.True(session.Playing);
+
+            float startX = Hero(0).transform.position.x;
+            Down("rightArrow", "z", "gamepad/leftStick/right", "gamepad/buttonWest");
+            float reached = startX;
+            Frames(29);
+            for (int step = 0; step < 10; step++) { RunAndJump(); if (Hero(0)) reached = Mathf.Max(reached, Hero(0).transform.position.x); }
+            Frames(11);
+            Up("gamepad/leftStick/right", "gamepad/buttonWest");
+            // P1 then steers by position to the exit and holds it (a fall can send the party back to the checkpoint).
+            Vector2 exit = session.Layout.Exit;
+            for (int frame = 0; frame < 1500 && !GUIHost.Describe().Contains("МИССИЯ ВЫПОЛНЕНА"); frame++)
+            {
+                var hero = Hero(0);
+                float dx = hero ? exit.x - hero.transform.position.x : 0f;
+                if (dx > 1f && Keyboard.current.rightArrowKey.isPressed == false) Down("rightArrow");
+                else if (dx <= 1f && Keyboard.current.rightArrowKey.isPressed) Up("rightArrow");
+                else if (dx < -1f && !Keyboard.current.leftArrowKey.isPressed) Down("leftArrow");
+                else if (dx >= -1f && Keyboard.current.leftArrowKey.isPressed) Up("leftArrow");
+                else if (dx > 1f && frame % 40 == 0) Down("space");
+                else if (frame % 40 == 12 && Keyboard.current.spaceKey.isPressed) Up("space");
+                else Frames(1);
+            }
+
+            Assert.True(session.Kills > 0);
+            Assert.Equal(2, session.Rescued);
+            Assert.True(GUIHost.Describe().Contains("МИССИЯ ВЫПОЛНЕНА"), GUIHost.Describe() + string.Join(";", PrototypeActor.All.OfType<PrototypeHeroController>().Select(h => h.name + h.transform.position + h.Alive)));
+            Assert.Equal(1, session.Run.LevelIndex);
+            Assert.True(reached > startX + 30f);
+        }
+
+        // J2: a lone hero on the highest difficulty runs into the first enemies without shooting: the party falls and the defeat menu follows.
+        [Fact]
+        public void ALoneHeroWhoDiesEndsTheRunInDefeat()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("P1 · Готов?");
+            Click("Начать");
+            Deploy();
+            Down("rightArrow");
+            Frames(400);
+            Assert.Contains("ПОРАЖЕНИЕ", GUIHost.Describe());
+            Assert.Contains("К чекпоинту", GUIHost.Describe());
+        }
+
+        // J9: during play MvpAudio computes the region music with the combat crossfade, the effects of shots and pickups, and an actor's
+        // speech with its subtitle (the stand-in plays nothing; clips, volumes and text are what is checked).
+        [Fact]
+        public void PlayProducesRegionMusicWithTheCombatCrossfadeEffectsAndSubtitledSpeech()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("AI-напарники: 0");
+            Click("Сложность: высокая");
+            Click("P1 · Готов?");
+            Click("Начать");
+            Deploy();
+            var audio = UnityEngine.Object.FindFirstObjectByType<MvpAudio>();
+            var sources = audio.GetComponentsInChildren<AudioSource>(true);
+            AudioSource calm = sources.Single(s => s.gameObject.name == "R01 Exploration"), combat = sources.Single(s => s.gameObject.name == "R01 Combat");
+            Assert.Equal("r01_exploration", calm.clip.name);
+            Assert.Equal("r01_combat", combat.clip.name);
+            bool calmOnly = false, fight = false, subtitled = false;
+            Down("rightArrow", "z");
+            for (int step = 0; step < 400 && !(calmOnly && fight && subtitled); step++)
+            {
+                if (step % 40 == 0) Down("space", "e");
+                else if (step % 40 == 12) Up("space", "e");
+                else Frames(1);
+                calmOnly |= calm.volume > 0f && combat.volume == 0f;
+                fight |= combat.volume > 0f && calm.volume == 0f;
+                subtitled |= audio.CurrentSpeechEventId != null && !string.IsNullOrEmpty(audio.CurrentSubtitle);
+            }
+            Assert.True(calmOnly);
+            Assert.True(fight);
+            Assert.True(subtitled);
+            Assert.Contains(sources, s => s.gameObject.name.StartsWith("SFX ", StringComparison.Ordinal) && s.clip && s.clip.name.EndsWith("_primary", StringComparison.Ordinal));
+        }
+
+        // J3: the run is saved to slot 1 from the pause menu, the main menu lists the slot, and Load campaign continues it on the saved
+        // level with the hero that the lobby remembered for the keyboard player.
+        [Fact]
+        public void ASavedRunContinuesFromItsSlotOnTheSavedLevel()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("P1 · Клавиатура"); Click("P1 · Клавиатура");
+            string hero = GUIHost.Describe().Split('\n').First(l => l.Contains("P1 · Клавиатура")).Split(" · ").Last();
+            Click("P1 · Готов?");
+            Click("Начать");
+            Deploy();
+            string level = session.Layout.LevelId;
+            Tap("escape");
+            Click("Сохранить кампанию · слот 1");
+            Assert.Contains("Кампания сохранена", GUIHost.Describe());
+            Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", "run.json")));
+            Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", "lobby-character-preferences.v1.json")));
+            Click("Главное меню");
+            Click("Играть"); Click("Кампания"); Click("Продолжить кампанию");
+            Assert.Contains("Слот 1 · миссия 1 · игроков 1", GUIHost.Describe());
+            Click("Слот 1");
+            Frames(10);
+            Assert.Contains("ПРОДОЛЖЕНИЕ КАМПАНИИ", GUIHost.Describe());
+            Click("Подключить клавиатуру 1");
+            Assert.Contains("P1 · Клавиатура · левая / соло · " + hero, GUIHost.Describe());
+            Click("P1 · Готов?");
+            Click("Начать");
+            Deploy();
+            Assert.Equal(level, session.Layout.LevelId);
+            Assert.Equal(0, session.Run.LevelIndex);
+        }
+    }
+}
