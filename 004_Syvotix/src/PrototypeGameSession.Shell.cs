@@ -457,7 +457,7 @@ namespace Syvotix
             if (ShellRow(Text("Тряска экрана: ", "Screen shake: ") + Mathf.RoundToInt(ScreenShakeIntensity * 100f) + "%", ref context))
                 ScreenShakeIntensity = ScreenShakeIntensity >= 1f ? 0f : Mathf.Min(1f, ScreenShakeIntensity + .25f);
             if (ShellRow(Text("Вибрация: ", "Vibration: ") + OnOff(VibrationEnabled), ref context)) VibrationEnabled = !VibrationEnabled;
-            if (ShellRow(Text("Камера отряда: ", "Party camera: ") + PartyCameraSelection, ref context))
+            if (ShellRow(Text("Камера отряда: ", "Party camera: ") + (PartyCameraSelection == PartyCameraMode.Shared ? Text("общая", "shared") : PartyCameraSelection == PartyCameraMode.Split ? Text("раздельная", "split") : Text("автоматически", "automatic")), ref context))
                 SetPartyCameraMode((PartyCameraMode)(((int)PartyCameraSelection + 1) % Enum.GetValues(typeof(PartyCameraMode)).Length));
             if (ShellRow(Text("Огонь по своим: ", "Friendly fire: ") + OnOff(GameplayRules.FriendlyFire), ref context)) { GameplayRules.FriendlyFire = !GameplayRules.FriendlyFire; SaveGameplayRules(); }
             if (ShellRow(Text("Субтитры: ", "Subtitles: ") + OnOff(GameplayRules.Subtitles), ref context)) { GameplayRules.Subtitles = !GameplayRules.Subtitles; SaveGameplayRules(); }
@@ -493,7 +493,7 @@ namespace Syvotix
                     SyvotixDisplaySettings.Apply(sizes[(current + 1) % sizes.Length], (FullScreenMode)graphics.screenMode);
                 var modes = new[] { FullScreenMode.Windowed, FullScreenMode.FullScreenWindow, FullScreenMode.ExclusiveFullScreen };
                 int mode = Array.IndexOf(modes, (FullScreenMode)graphics.screenMode);
-                if (ShellRow(Text("Экран: ", "Screen: ") + (FullScreenMode)graphics.screenMode, ref context))
+                if (ShellRow(Text("Экран: ", "Screen: ") + ((FullScreenMode)graphics.screenMode == FullScreenMode.Windowed ? Text("в окне", "windowed") : (FullScreenMode)graphics.screenMode == FullScreenMode.ExclusiveFullScreen ? Text("полный экран", "exclusive full screen") : Text("окно во весь экран", "full-screen window")), ref context))
                     SyvotixDisplaySettings.Apply(new SyvotixDisplaySettings.Size(graphics.width, graphics.height), modes[(mode + 1) % modes.Length]);
             }
             if (ShellRow(Text("Назад", "Back"), ref context)) OpenShellScreen(ShellScreen.Settings);

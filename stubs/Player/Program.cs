@@ -17,6 +17,18 @@ namespace Player
 {
     public static class Program
     {
+        static bool BuiltAgainstEngine(string dll)
+        {
+            try
+            {
+                using var pe = new System.Reflection.PortableExecutable.PEReader(File.OpenRead(dll));
+                if (!pe.HasMetadata) return false;
+                var md = System.Reflection.Metadata.PEReaderExtensions.GetMetadataReader(pe);
+                return md.AssemblyReferences.Any(r => md.GetString(md.GetAssemblyReference(r).Name) == "UnityEngine");
+            }
+            catch (BadImageFormatException) { return false; }
+        }
+
         public static int Main(string[] args)
         {
             int frames = -1; string inputFile = null, dataPath = null; var screens = new HashSet<int>();
@@ -42,12 +54,9 @@ namespace Player
                     list.Add(f.Skip(1).ToArray());
                 }
 
+            // The game's assemblies are those built against the engine, as a Unity player loads its scripting assemblies.
             foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll").OrderBy(f => f, StringComparer.Ordinal))
-            {
-                AssemblyName name;
-                try { name = AssemblyName.GetAssemblyName(dll); } catch (BadImageFormatException) { continue; }
-                Assembly.Load(name);
-            }
+                if (BuiltAgainstEngine(dll)) Assembly.Load(AssemblyName.GetAssemblyName(dll));
 
             string[] commandLine = new[] { Environment.ProcessPath ?? "Syvotix" }.Concat(args).ToArray();
             PlayerLoopHost.Initialize(commandLine, dataPath != null ? Path.GetFullPath(dataPath) : null);

@@ -38,7 +38,8 @@ namespace Syvotix.Tests
             PlayerLoopHost.RunFrames(count - 1);
         }
 
-        // Clicks the middle of the button drawn with this text, as the Player's "click X Y" does.
+        // Clicks the button drawn with this text, as the Player's "click X Y" does: mid-width, near its top edge, so a row
+        // cut by the bottom of a scroll view is still hit.
         static void Click(string text)
         {
             string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Contains(text));
@@ -110,7 +111,7 @@ namespace Syvotix.Tests
             Press("f10");
             Press("gamepad/select");
             Frames(3);
-            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), GUIHost.Describe());
+            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), "DBG det0=" + session.Run.IsPlayerDetached(0) + " det1=" + session.Run.IsPlayerDetached(1) + " heroes=" + string.Join(",", PrototypeActor.All.OfType<PrototypeHeroController>().Select(h => h.name + ":" + h.Alive + ":" + h.PlayerIndex)) + " respawn=" + string.Join(",", (float[])typeof(PrototypeGameSession).GetField("localRespawnAt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(session)) + " t=" + Time.time + " playing=" + session.Playing + "\n" + GUIHost.Describe());
             foreach (string button in new[] { "Главное меню", "Играть", "Мультиплеер", "Результаты матчей" }) Click(button);
             Assert.True(GUIHost.Describe().Contains("R01.01 · HeroesVersusAi · "), GUIHost.Describe());
             Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", LocalMatchResults.Key)));
@@ -132,15 +133,24 @@ namespace Syvotix.Tests
 
         int Player(params string[] args)
         {
-            // The Player runs beside the tests, with their dependency list (it loads every Syvotix*.dll of its folder).
+            // The Player loads every assembly beside it that was built against the engine, so it runs from a copy of the
+            // build output without the tests.
+            string folder = Path.Combine(dataPath, "player");
+            if (!Directory.Exists(folder))
+            {
+                foreach (string file in Directory.GetFiles(AppContext.BaseDirectory).Where(f => !Path.GetFileName(f).StartsWith("Syvotix.Tests", StringComparison.Ordinal)))
+                    Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+                foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), "*", SearchOption.AllDirectories))
+                    Copy(file, Path.Combine(folder, Path.GetRelativePath(AppContext.BaseDirectory, file)));
+            }
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-            string Beside(string file) => Path.Combine(AppContext.BaseDirectory, file);
-            foreach (string arg in new[] { "exec", "--runtimeconfig", Beside("Player.runtimeconfig.json"), "--depsfile", Beside("Syvotix.Tests.deps.json"), Beside("Player.dll"),
-                "-frames", "20", "-dataPath", dataPath }.Concat(args)) start.ArgumentList.Add(arg);
+            foreach (string arg in new[] { Path.Combine(folder, "Player.dll"), "-frames", "20", "-dataPath", dataPath }.Concat(args)) start.ArgumentList.Add(arg);
             using var player = Process.Start(start);
             player.StandardOutput.ReadToEnd(); player.StandardError.ReadToEnd();
             player.WaitForExit();
             return player.ExitCode;
         }
+
+        static void Copy(string from, string to) { Directory.CreateDirectory(Path.GetDirectoryName(to)); File.Copy(from, to, true); }
     }
 }
