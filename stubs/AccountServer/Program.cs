@@ -5,6 +5,8 @@
 //
 // dotnet run --project stubs/AccountServer -- --urls "http://127.0.0.1:5180;http://127.0.0.1:8080"
 //     --room <guid> --generation <n> --content sha256:<hex> --internal-key <32+ chars>
+//     [--room-address 127.0.0.1:<SYVOTIX_ROOM_PORT>] [--mode <SYVOTIX_ROOM_MODE>] [--capacity <seats>] [--name <text>] [--game-kind <kind>]
+// The room is listed as ready while its socket at --room-address accepts connections.
 // /api/* is the public API (point the client at it with SYVOTIX_ONLINE_ORIGIN=http://127.0.0.1:5180);
 // /internal/* is the private backend (SYVOTIX_INTERNAL_API=http://127.0.0.1:8080/ for the room).
 using System;
@@ -12,6 +14,9 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -26,6 +31,9 @@ var state = new ServerState(
     uint.TryParse(config["generation"], out var configuredGeneration) ? configuredGeneration : 0,
     config["content"],
     config["internal-key"] ?? Environment.GetEnvironmentVariable("SYVOTIX_INTERNAL_KEY"));
+// The unconfigured room plays coop with 4 seats when SYVOTIX_ROOM_MODE is unset.
+string roomMode = config["mode"] ?? "coop", roomName = config["name"], roomGameKind = config["game-kind"];
+int roomCapacity = int.TryParse(config["capacity"], out var configuredCapacity) ? configuredCapacity : 4;
 
 static IResult Json(JsonNode body, int status = 200) =>
     Results.Text(body.ToJsonString(), "application/json", System.Text.Encoding.UTF8, status);
@@ -48,7 +56,8 @@ app.MapGet("/api/auth/flow", (HttpContext context) =>
     if (context.Request.Headers["X-Syvotix-Client"] != "1") return Error(400, "invalid_request");
     var flow = state.FlowOf(context) ?? state.NewFlow();
     context.Response.Cookies.Append("syvotix_flow", flow.Cookie, new CookieOptions { HttpOnly = true, Path = "/" });
-    return Json(new JsonObject { ["flowId"] = flow.Id.ToString("D"), ["generation"] = "1", ["expiresAt"] = Utc7(flow.Expires), ["csrfToken"] = flow.Csrf });
+    string generation = Interlocked.Increment(ref flow.Generation).ToString(CultureInfo.InvariantCulture);
+    return Json(new JsonObject { ["flowId"] = flow.Id.ToString("D"), ["generation"] = generation, ["expiresAt"] = Utc7(flow.Expires), ["csrfToken"] = flow.Csrf });
 });
 
 // A guest session: a new user behind an http-only session cookie. The operation id makes the
@@ -73,19 +82,32 @@ app.MapGet("/api/profile", (HttpContext context) =>
 
 // The rooms this stand-in knows: the one unconfigured (legacy, schema 1) dedicated room it was
 // started for.
-app.MapGet("/api/rooms", (HttpContext context) =>
+app.MapGet("/api/rooms", async (HttpContext context) =>
 {
     if (state.UserOf(context) == null) return Results.StatusCode(401);
     var rooms = new JsonArray();
     if (state.Room != Guid.Empty)
-        rooms.Add(new JsonObject
+    {
+        var room = new JsonObject
         {
-            ["id"] = state.Room.ToString("D"), ["name"] = "Local room", ["mode"] = "coop", ["gameKind"] = "campaign",
-            ["contentVersion"] = state.Content, ["schema"] = 1, ["protocol"] = 2, ["capacity"] = 4,
-            ["occupied"] = state.OccupiedSeats(), ["generation"] = state.Generation, ["ready"] = true
-        });
+            ["id"] = state.Room.ToString("D"), ["mode"] = roomMode, ["contentVersion"] = state.Content, ["schema"] = 1, ["protocol"] = 2,
+            ["capacity"] = roomCapacity, ["occupied"] = state.OccupiedSeats(), ["generation"] = state.Generation,
+            ["ready"] = await Listening(config["room-address"])
+        };
+        if (roomName != null) room["name"] = roomName;
+        if (roomGameKind != null) room["gameKind"] = roomGameKind;
+        rooms.Add(room);
+    }
     return Json(rooms);
 });
+
+static async Task<bool> Listening(string address)
+{
+    if (!IPEndPoint.TryParse(address ?? "", out var endpoint)) return false;
+    using var client = new TcpClient();
+    try { await client.ConnectAsync(endpoint).WaitAsync(TimeSpan.FromSeconds(1)); return true; }
+    catch (Exception exception) when (exception is SocketException || exception is TimeoutException) { return false; }
+}
 
 // A ticket admits the signed-in user's local slots to the room once, within 60 seconds.
 app.MapPost("/api/rooms/{room}/tickets", async (HttpContext context, string room) =>
@@ -95,9 +117,9 @@ app.MapPost("/api/rooms/{room}/tickets", async (HttpContext context, string room
     var body = await Body(context.Request);
     if (!Guid.TryParse(room, out var roomId) || roomId != state.Room) return Results.StatusCode(404);
     int slots = body?["slots"]?.GetValue<int>() ?? 0;
-    if (slots < 1 || slots > 4 || (string)body["contentVersion"] != state.Content || (body["protocol"]?.GetValue<int>() ?? 2) != 2)
+    if (slots < 1 || slots > roomCapacity || (string)body["contentVersion"] != state.Content || (body["protocol"]?.GetValue<int>() ?? 2) != 2)
         return Results.StatusCode(400);
-    if (4 - state.OccupiedSeats() < slots) return Results.StatusCode(409);
+    if (roomCapacity - state.OccupiedSeats() < slots) return Results.StatusCode(409);
     var ticket = state.IssueTicket(user, slots);
     return Json(new JsonObject
     {
@@ -109,7 +131,7 @@ app.MapPost("/api/rooms/{room}/tickets", async (HttpContext context, string room
 // ---- Private room backend --------------------------------------------------------------------
 
 var internalApi = app.MapGroup("/internal").AddEndpointFilter(async (context, next) =>
-    state.InternalKey != null && context.HttpContext.Request.Headers["X-Internal-Key"] == state.InternalKey
+    !string.IsNullOrEmpty(state.InternalKey) && context.HttpContext.Request.Headers["X-Internal-Key"] == state.InternalKey
         ? await next(context) : Results.StatusCode(401));
 
 // Consuming a ticket turns it into a reservation with a new lease; a ticket works once.
@@ -136,9 +158,6 @@ internalApi.MapPost("/rooms/{room}/results", async (HttpContext context, string 
     return receipt == null ? Results.StatusCode(409) : Json(receipt);
 });
 
-app.MapGet("/internal/results", () => Json(state.ResultsJson())).AddEndpointFilter(async (context, next) =>
-    context.HttpContext.Request.Headers["X-Internal-Key"] == state.InternalKey ? await next(context) : Results.StatusCode(401));
-
 app.Run();
 
 sealed class User
@@ -147,7 +166,7 @@ sealed class User
     public JsonObject Summary() => new() { ["id"] = Id.ToString("D"), ["nickname"] = Nickname, ["guest"] = Guest };
 }
 
-sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; }
+sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; public long Generation; }
 
 sealed class Ticket
 {
@@ -165,7 +184,7 @@ sealed class ServerState
     public readonly Guid Room; public readonly uint Generation; public readonly string Content, InternalKey;
     readonly ConcurrentDictionary<string, User> sessions = new();
     readonly ConcurrentDictionary<string, Ticket> tickets = new();
-    readonly ConcurrentDictionary<Guid, Ticket> leases = new();
+    readonly ConcurrentDictionary<Guid, Ticket> leases = new(), issued = new();
     readonly ConcurrentDictionary<Guid, JsonObject> results = new();
     readonly object sync = new();
 
@@ -220,7 +239,7 @@ sealed class ServerState
         if (ticket.Consumed || ticket.Expires < DateTime.UtcNow || room != ticket.Room.ToString("D") || generation != ticket.Generation) return null;
         ticket.Consumed = true; ticket.Lease = Guid.NewGuid();
         ticket.LeaseExpires = DateTimeOffset.UtcNow.AddMinutes(2).ToUnixTimeMilliseconds();
-        leases[ticket.Lease] = ticket;
+        leases[ticket.Lease] = ticket; issued[ticket.Lease] = ticket;
         return ticket;
     }
 
@@ -245,6 +264,7 @@ sealed class ServerState
     /// <summary>
     /// Checks the result against the room and the leases it names, and answers the receipt the
     /// room's outbox expects: completed cooperative matches update every participant's progress.
+    /// A participant whose lease and user were not issued by Consume for this room refuses the result.
     /// </summary>
     public JsonObject RecordResult(Guid room, JsonObject body)
     {
@@ -254,12 +274,15 @@ sealed class ServerState
         if ((mode != "coop" && mode != "arena") || (outcome != "completed" && outcome != "failed") || participants == null ||
             body["generation"]?.GetValue<int>() != (int)Generation || (string)body["contentVersion"] != Content)
             return null;
+        int matching = participants.Count(p => p is JsonObject participant && Guid.TryParse((string)participant["leaseId"], out var lease) &&
+            issued.TryGetValue(lease, out var ticket) && ticket.Room == room && (string)participant["userId"] == ticket.Owner.Id.ToString("D"));
+        if (matching != participants.Count) return null;
         lock (sync)
         {
             if (results.TryGetValue(id, out var stored))
-                return stored.ToJsonString() == body.ToJsonString() ? Receipt(id, room, mode, outcome, participants.Count) : null;
+                return stored.ToJsonString() == body.ToJsonString() ? Receipt(id, room, mode, outcome, matching) : null;
             results[id] = (JsonObject)body.DeepClone();
-            return Receipt(id, room, mode, outcome, participants.Count);
+            return Receipt(id, room, mode, outcome, matching);
         }
     }
 
@@ -268,6 +291,4 @@ sealed class ServerState
         ["resultId"] = id.ToString("D"), ["roomId"] = room.ToString("D"), ["generation"] = (int)Generation, ["mode"] = mode, ["outcome"] = outcome,
         ["progressUpdatedUsers"] = mode == "coop" && outcome == "completed" ? participants : 0
     };
-
-    public JsonArray ResultsJson() { lock (sync) return new JsonArray(results.Values.Select(r => (JsonNode)r.DeepClone()).ToArray()); }
 }

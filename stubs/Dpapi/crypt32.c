@@ -1,9 +1,10 @@
 /*
  * Stand-in for Windows DPAPI (crypt32.dll CryptProtectData / CryptUnprotectData) and kernel32.dll
  * LocalFree, for running the game's WindowsPrivateJournalCipher060 off Windows. Data is bound to the
- * current user through a random 32-byte key kept in $HOME/.syvotix-dpapi/user.key (mode 0600) and
- * sealed with AES-256-GCM: version 1 | nonce 12 | ciphertext | tag 16. Only the members the game
- * calls are provided; the description, entropy and prompt arguments are accepted and not used.
+ * current user through a random 32-byte key kept in $SYVOTIX_DPAPI_DIR/user.key (unset:
+ * $HOME/.syvotix-dpapi/user.key; mode 0600) and sealed with AES-256-GCM: version 1 | nonce 12 |
+ * ciphertext | tag 16. Only the members the game calls are provided; the description, entropy and
+ * prompt arguments are accepted and not used.
  */
 #include <errno.h>
 #include <fcntl.h>
@@ -20,10 +21,11 @@ typedef struct { uint32_t cbData; unsigned char *pbData; } DATA_BLOB;
 
 static int user_key(unsigned char key[32])
 {
-    const char *home = getenv("HOME");
+    const char *home = getenv("HOME"), *configured = getenv("SYVOTIX_DPAPI_DIR");
     char dir[4096], path[4096];
     if (!home || !*home) home = "/tmp";
-    snprintf(dir, sizeof dir, "%s/.syvotix-dpapi", home);
+    if (configured && *configured) snprintf(dir, sizeof dir, "%s", configured);
+    else snprintf(dir, sizeof dir, "%s/.syvotix-dpapi", home);
     snprintf(path, sizeof path, "%s/user.key", dir);
     mkdir(dir, 0700);
     int fd = open(path, O_RDONLY);

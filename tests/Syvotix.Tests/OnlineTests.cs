@@ -54,10 +54,18 @@ namespace Syvotix.Tests
             PlayerLoopHost.Reset();
             foreach (string name in new[] { "SYVOTIX_ONLINE_ORIGIN", "SYVOTIX_ROOM_ID", "SYVOTIX_ROOM_GENERATION", "SYVOTIX_INTERNAL_API", "SYVOTIX_INTERNAL_KEY", "SYVOTIX_ROOM_PORT" })
                 Environment.SetEnvironmentVariable(name, null);
+            NativeEnvironment("SYVOTIX_DPAPI_DIR", "", 1);
             try { server.Kill(); server.WaitForExit(5000); } catch (InvalidOperationException) { }
             http.Dispose();
             if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+            // The room's results root is fixed by the game (DedicatedCompletionLifetime.CreateProduction).
+            string results = Path.Combine("/data/results", Room.ToString("D"));
+            if (Directory.Exists(results)) Directory.Delete(results, true);
         }
+
+        // The DPAPI stand-in (stubs/Dpapi) is native code: it reads the process environment, which
+        // Environment.SetEnvironmentVariable does not change off Windows.
+        [System.Runtime.InteropServices.DllImport("libc", EntryPoint = "setenv")] static extern int NativeEnvironment(string name, string value, int overwrite);
 
         static int FreePort() { var l = new TcpListener(IPAddress.Loopback, 0); l.Start(); int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop(); return port; }
         string Api(string path) => "http://127.0.0.1:" + apiPort + path;
@@ -172,6 +180,7 @@ namespace Syvotix.Tests
         public void ClientIdentity_GetsAGuestProfileFromTheAccountApi()
         {
             Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
+            NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
             PlayerLoopHost.Reset();
             PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
             var identity = Syvotix.Online.Client.OnlineClientIdentity.EnsureStarted();
@@ -183,21 +192,35 @@ namespace Syvotix.Tests
             Assert.True(Guid.TryParse(identity.ProfileId, out Guid id) && id != Guid.Empty);
         }
 
+        /// <summary>Consumes a ticket as the room does and names the reservation's user and lease.</summary>
+        async Task<ResultParticipant> Participant()
+        {
+            var consume = new HttpRequestMessage(HttpMethod.Post, Api("/internal/tickets/consume"))
+            { Content = new StringContent("{\"ticket\":\"" + await Ticket() + "\",\"roomId\":\"" + Room.ToString("D") + "\",\"generation\":1}", Encoding.UTF8, "application/json") };
+            consume.Headers.Add("X-Internal-Key", Key);
+            var reservation = JsonNode.Parse(await (await http.SendAsync(consume)).Content.ReadAsStringAsync());
+            return new ResultParticipant(Guid.Parse((string)reservation["userId"]), Guid.Parse((string)reservation["leaseId"]));
+        }
+
         [Fact]
-        public async Task ResultsOutbox_PostsAFinishedMatchAndCommitsTheBackendReceipt()
+        public async Task ResultsOutbox_CommitsTheReceiptForIssuedLeases_AndParksAResultWithAnUnissuedLease()
         {
             var folder = Path.Combine(dataPath, "outbox");
             Directory.CreateDirectory(folder);
             using var outbox = new DurableResultOutbox(folder, 256, 16384, 12, null, null);
             using var transport = PrivateHttpResultTransport.Create(new Uri(Api("/")), Key);
             var result = new RoomResult(Room, Guid.NewGuid(), 1, "coop", content, "R01.01-level-1", "completed", "R01.01",
-                new[] { new ResultParticipant(Guid.NewGuid(), Guid.NewGuid()), new ResultParticipant(Guid.NewGuid(), Guid.NewGuid()) });
+                new[] { await Participant(), await Participant() });
             outbox.RecordPending(result);
             OutboxRecord record = await outbox.DispatchOneAsync(transport);
             Assert.Equal(OutboxState.Committed, record.State);
             Assert.Equal(2, record.Receipt.ProgressUpdatedUsers);
-            http.DefaultRequestHeaders.Add("X-Internal-Key", Key);
-            Assert.Contains(result.ResultId.ToString("D"), await http.GetStringAsync(Api("/internal/results")));
+
+            outbox.RecordPending(new RoomResult(Room, Guid.NewGuid(), 1, "coop", content, "R01.01-level-2", "completed", "R01.01",
+                new[] { await Participant(), new ResultParticipant(Guid.NewGuid(), Guid.NewGuid()) }));
+            OutboxRecord refused = await outbox.DispatchOneAsync(transport);
+            Assert.Equal(OutboxState.Parked, refused.State);
+            Assert.Equal("http_409", refused.Reason);
         }
     }
 }
