@@ -1,5 +1,6 @@
 // Stand-in for Syvotix's servers, for local runs and tests: the public account API that the game
-// client calls (guest sessions, the room list and room tickets) and the private room backend that a
+// client calls (guest sessions, e-mail sign-in with the code written to standard output, the room
+// list and room tickets, account campaign saves) and the private room backend that a
 // dedicated room calls (ticket consume, reservation heartbeat/release, match results). Written from
 // the callers in 004_Syvotix/src; it keeps its state in memory and answers from what it is sent.
 //
@@ -77,6 +78,51 @@ app.MapPost("/api/auth/guest", (HttpContext context) =>
     });
 });
 
+// E-mail sign-in: a code request answers a challenge and "mails" its six-digit code by writing
+// `SYVOTIX_EMAIL_CODE <email> <code>` to standard output; verifying the code within 10 minutes
+// signs the address's registered (non-guest) account in behind a session cookie.
+app.MapPost("/api/auth/email/request", async (HttpContext context) =>
+{
+    var flow = state.FlowOf(context);
+    string operation = context.Request.Headers["X-Syvotix-Operation"];
+    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    var body = await Body(context.Request);
+    string email = (string)body?["email"];
+    if (!Guid.TryParse(operation, out _) || email == null || email.Length < 3 || email.Length > 254 || email.IndexOf('@') <= 0) return Error(400, "invalid_request");
+    var challenge = state.Challenge(operation, email);
+    Console.WriteLine("SYVOTIX_EMAIL_CODE " + challenge.Email + " " + challenge.Code);
+    return Json(new JsonObject
+    {
+        ["original"] = new JsonObject { ["operationId"] = operation, ["result"] = new JsonObject { ["tag"] = "EmailSent", ["challengeId"] = challenge.Id.ToString("D"), ["originalExpiresAt"] = Utc7(challenge.Expires) } },
+        ["current"] = Current(state.UserOf(context))
+    }, 202);
+});
+
+app.MapPost("/api/auth/email/verify", async (HttpContext context) =>
+{
+    var flow = state.FlowOf(context);
+    string operation = context.Request.Headers["X-Syvotix-Operation"];
+    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    var body = await Body(context.Request);
+    if (!Guid.TryParse(operation, out _) || !Guid.TryParse((string)body?["challengeId"], out var challengeId)) return Error(400, "invalid_request");
+    var user = state.Verify(challengeId, (string)body["code"]);
+    if (user == null)
+        return Json(new JsonObject
+        {
+            ["original"] = new JsonObject { ["operationId"] = operation, ["result"] = new JsonObject { ["tag"] = "VerifyRejected", ["code"] = "invalid_code", ["attemptConsumed"] = true } },
+            ["current"] = Current(state.UserOf(context))
+        });
+    context.Response.Cookies.Append("syvotix_session", user.Session, new CookieOptions { HttpOnly = true, Path = "/" });
+    return Json(new JsonObject
+    {
+        ["original"] = new JsonObject { ["operationId"] = operation, ["result"] = new JsonObject { ["tag"] = "VerifyIssued", ["profile"] = user.Summary() } },
+        ["current"] = Current(user)
+    });
+});
+static JsonObject Current(User user) => user == null
+    ? new JsonObject { ["validity"] = "Anonymous", ["profile"] = null }
+    : new JsonObject { ["validity"] = "Current", ["profile"] = user.Summary() };
+
 app.MapGet("/api/profile", (HttpContext context) =>
     state.UserOf(context) is { } user ? Json(new JsonObject { ["ownerSummary"] = user.Summary() }) : Error(401, "credential_required"));
 
@@ -128,6 +174,73 @@ app.MapPost("/api/rooms/{room}/tickets", async (HttpContext context, string room
     });
 });
 
+// ---- Account campaign saves (/api/campaign-saves060) ------------------------------------------
+// Whole campaign saves of signed-in registered accounts, per account, namespace and slot (0-2).
+// A POST names the revision it replaces (X-Syvotix-Save-Revision, 0 for an empty slot) and the
+// sha256 of its body; the slot takes it as the next revision only while it still holds that base
+// (else 409), and the operation id's receipt answers every repeat of the same operation.
+static string[] SaveFormats(string ns) => ns == "heroes" ? new[] { "heroes-run-v5", "heroes-run-v6" }
+    : new[] { "invaders-conquest-v1", "invaders-iron-v2", "invaders-conquest-v2", "invaders-iron-v3" };
+static bool SaveSlot(string ns, string slot, out int index)
+{
+    index = -1;
+    return (ns == "heroes" || ns == "invaders") && slot.Length == 1 && slot[0] >= '0' && slot[0] <= '2' && (index = slot[0] - '0') >= 0;
+}
+User SaveOwner(HttpContext context) => state.UserOf(context) is { Guest: false } user ? user : null;
+
+app.MapGet("/api/campaign-saves060", (HttpContext context) =>
+{
+    var user = SaveOwner(context);
+    if (user == null) return Error(401, "credential_required");
+    var slots = new JsonArray();
+    foreach (var save in state.Saves(user)) slots.Add(save.Metadata());
+    return Json(new JsonObject { ["ownerUserId"] = user.Id.ToString("D"), ["slots"] = slots });
+});
+
+app.MapGet("/api/campaign-saves060/receipts/{operation}", (HttpContext context, string operation) =>
+{
+    var user = SaveOwner(context);
+    if (user == null) return Error(401, "credential_required");
+    return Guid.TryParse(operation, out var id) && state.Receipt(user, id) is { } receipt ? Json(receipt) : Error(404, "not_found");
+});
+
+app.MapGet("/api/campaign-saves060/{ns}/{slot}", (HttpContext context, string ns, string slot) =>
+{
+    var user = SaveOwner(context);
+    if (user == null) return Error(401, "credential_required");
+    if (!SaveSlot(ns, slot, out int index)) return Error(404, "not_found");
+    var save = state.Save(user, ns, index);
+    if (save == null) return Error(404, "not_found");
+    var headers = context.Response.Headers;
+    headers["X-Syvotix-Save-Owner"] = user.Id.ToString("D");
+    headers["X-Syvotix-Save-Revision"] = save.Revision.ToString(CultureInfo.InvariantCulture);
+    headers["X-Syvotix-Save-Content-Version"] = save.Content;
+    headers["X-Syvotix-Save-Format"] = save.Format;
+    headers["X-Syvotix-Save-Sha256"] = save.Sha256;
+    headers["X-Syvotix-Save-Bytes"] = save.Payload.Length.ToString(CultureInfo.InvariantCulture);
+    return Results.Bytes(save.Payload, "application/json; charset=utf-8");
+});
+
+app.MapPost("/api/campaign-saves060/{ns}/{slot}", async (HttpContext context, string ns, string slot) =>
+{
+    var user = SaveOwner(context);
+    if (user == null) return Error(401, "credential_required");
+    var headers = context.Request.Headers;
+    string revisionText = headers["X-Syvotix-Save-Revision"], content = headers["X-Syvotix-Save-Content-Version"], format = headers["X-Syvotix-Save-Format"], sha = headers["X-Syvotix-Save-Sha256"];
+    if (!SaveSlot(ns, slot, out int index) || !Guid.TryParse(headers["X-Syvotix-Operation"], out var operation) ||
+        !long.TryParse(revisionText, NumberStyles.None, CultureInfo.InvariantCulture, out long baseRevision) ||
+        content == null || (state.Content != null && content != state.Content) || !SaveFormats(ns).Contains(format))
+        return Error(400, "invalid_request");
+    var buffer = new System.IO.MemoryStream();
+    await context.Request.Body.CopyToAsync(buffer);
+    byte[] payload = buffer.ToArray();
+    if (payload.Length > (ns == "heroes" ? 33554432 : 67108864)) return Error(413, "payload_too_large");
+    try { new System.Text.UTF8Encoding(false, true).GetString(payload); } catch (ArgumentException) { return Error(400, "invalid_request"); }
+    if (Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(payload)).ToLowerInvariant() != sha) return Error(400, "digest_mismatch");
+    var (receipt, created) = state.Store(user, ns, index, operation, baseRevision, content, format, sha, payload);
+    return receipt == null ? Error(409, "revision_conflict") : Json(receipt, created ? 201 : 200);
+});
+
 // ---- Private room backend --------------------------------------------------------------------
 
 var internalApi = app.MapGroup("/internal").AddEndpointFilter(async (context, next) =>
@@ -164,6 +277,18 @@ sealed class User
 {
     public Guid Id; public string Session, Nickname; public bool Guest;
     public JsonObject Summary() => new() { ["id"] = Id.ToString("D"), ["nickname"] = Nickname, ["guest"] = Guest };
+}
+
+sealed class Challenge { public Guid Id; public string Operation, Email, Code; public DateTime Expires; public bool Used; }
+
+sealed class CampaignSave
+{
+    public User Owner; public string Namespace, Content, Format, Sha256; public int Slot; public long Revision; public byte[] Payload; public DateTime Updated;
+    public JsonObject Metadata() => new()
+    {
+        ["namespace"] = Namespace, ["slot"] = Slot, ["revision"] = Revision, ["contentVersion"] = Content, ["format"] = Format,
+        ["payloadSha256"] = Sha256, ["payloadBytes"] = Payload.Length, ["updatedAt"] = Updated.ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", CultureInfo.InvariantCulture)
+    };
 }
 
 sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; public long Generation; }
@@ -213,6 +338,76 @@ sealed class ServerState
 
     public Flow FlowOf(HttpContext context) =>
         context.Request.Cookies.TryGetValue("syvotix_flow", out var cookie) && cookie != null && flows.TryGetValue(cookie, out var flow) && flow.Expires > DateTime.UtcNow ? flow : null;
+
+    readonly ConcurrentDictionary<string, User> accounts = new();
+    readonly ConcurrentDictionary<Guid, Challenge> challenges = new();
+    readonly ConcurrentDictionary<string, Challenge> challengeOperations = new();
+
+    /// <summary>A code challenge for the address; a repeat of the same operation answers the same challenge.</summary>
+    public Challenge Challenge(string operation, string email) => challengeOperations.GetOrAdd(operation, _ =>
+    {
+        var challenge = new Challenge
+        {
+            Id = Guid.NewGuid(), Operation = operation, Email = email.Trim().ToLowerInvariant(), Expires = DateTime.UtcNow.AddMinutes(10),
+            Code = System.Security.Cryptography.RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6", CultureInfo.InvariantCulture)
+        };
+        challenges[challenge.Id] = challenge;
+        return challenge;
+    });
+
+    /// <summary>The address's registered account once the challenge's code matches; a challenge signs in once.</summary>
+    public User Verify(Guid challengeId, string code)
+    {
+        lock (sync)
+        {
+            if (!challenges.TryGetValue(challengeId, out var challenge) || challenge.Used || challenge.Expires < DateTime.UtcNow || code != challenge.Code) return null;
+            challenge.Used = true;
+            var user = accounts.GetOrAdd(challenge.Email, email => new User { Id = Guid.NewGuid(), Nickname = email[..email.IndexOf('@')], Guest = false });
+            user.Session = Secret();
+            sessions[user.Session] = user;
+            return user;
+        }
+    }
+
+    readonly ConcurrentDictionary<(Guid, string, int), CampaignSave> saves = new();
+    readonly ConcurrentDictionary<(Guid, Guid), JsonObject> saveReceipts = new();
+
+    public System.Collections.Generic.IEnumerable<CampaignSave> Saves(User owner) =>
+        saves.Values.Where(s => s.Owner == owner).OrderBy(s => s.Namespace, StringComparer.Ordinal).ThenBy(s => s.Slot);
+    public CampaignSave Save(User owner, string ns, int slot) => saves.TryGetValue((owner.Id, ns, slot), out var save) ? save : null;
+    public JsonObject Receipt(User owner, Guid operation) => saveReceipts.TryGetValue((owner.Id, operation), out var receipt) ? receipt : null;
+
+    /// <summary>
+    /// Stores the save as revision base+1 while the slot still holds the base revision (0: empty).
+    /// A repeat of a recorded operation answers its receipt when it sends the same save, else a
+    /// conflict (null); so does a stale base.
+    /// </summary>
+    public (JsonObject receipt, bool created) Store(User owner, string ns, int slot, Guid operation, long baseRevision, string content, string format, string sha, byte[] payload)
+    {
+        lock (sync)
+        {
+            if (saveReceipts.TryGetValue((owner.Id, operation), out var recorded))
+                return ((string)recorded["namespace"] == ns && (int)recorded["slot"] == slot && (long)recorded["baseRevision"] == baseRevision &&
+                    (string)recorded["payloadSha256"] == sha && (string)recorded["format"] == format ? recorded : null, false);
+            long current = Save(owner, ns, slot)?.Revision ?? 0;
+            if (baseRevision != current) return (null, false);
+            var save = new CampaignSave
+            {
+                Owner = owner, Namespace = ns, Slot = slot, Revision = current + 1, Content = content, Format = format, Sha256 = sha,
+                Payload = payload, Updated = DateTime.UtcNow
+            };
+            saves[(owner.Id, ns, slot)] = save;
+            var receipt = new JsonObject
+            {
+                ["ownerUserId"] = owner.Id.ToString("D"), ["namespace"] = ns, ["slot"] = slot, ["operationId"] = operation.ToString("D"),
+                ["baseRevision"] = baseRevision, ["resultRevision"] = save.Revision, ["payloadSha256"] = sha, ["contentVersion"] = content,
+                ["format"] = format, ["receiptId"] = Guid.NewGuid().ToString("D"),
+                ["recordedAtUTC"] = save.Updated.ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", CultureInfo.InvariantCulture)
+            };
+            saveReceipts[(owner.Id, operation)] = receipt;
+            return (receipt, true);
+        }
+    }
 
     public User GuestFor(string operation) => guestOperations.GetOrAdd(operation, _ => NewGuest());
 

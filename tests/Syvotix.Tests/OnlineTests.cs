@@ -12,6 +12,7 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using Syvotix.Online;
+using Syvotix.Progression;
 using Syvotix.ServerResults;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,7 @@ namespace Syvotix.Tests
         public void Dispose()
         {
             PlayerLoopHost.Reset();
+            MvpSaveStore.Backend = null;
             foreach (string name in new[] { "SYVOTIX_ONLINE_ORIGIN", "SYVOTIX_ROOM_ID", "SYVOTIX_ROOM_GENERATION", "SYVOTIX_INTERNAL_API", "SYVOTIX_INTERNAL_KEY", "SYVOTIX_ROOM_PORT" })
                 Environment.SetEnvironmentVariable(name, null);
             NativeEnvironment("SYVOTIX_DPAPI_DIR", "", 1);
@@ -190,6 +192,80 @@ namespace Syvotix.Tests
             Assert.True(identity.HasProfile, identity.Status);
             Assert.True(identity.IsGuest);
             Assert.True(Guid.TryParse(identity.ProfileId, out Guid id) && id != Guid.Empty);
+        }
+
+        // J11. UploadExplicit and RestoreExplicit stand behind the normal-save capability, which the
+        // game grants only through a reviewed registry that ReviewedOrdinarySaveRegistryFactory060
+        // leaves null; the exchanges are driven here as the attachment builds them.
+        [Fact]
+        public void AccountCampaignSave_UploadsAndRestores_AndAStaleUploadIsAConflict()
+        {
+            Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
+            NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            _ = typeof(PrototypeGameSession).Assembly;
+            PlayerLoopHost.RunStartup();
+            PlayerLoopHost.RunFrames(2);
+            var identity = Syvotix.Online.Client.OnlineClientIdentity.EnsureStarted();
+            void Until(Func<bool> done, string what)
+            {
+                var until = DateTime.UtcNow.AddSeconds(20);
+                while (!done() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(); Thread.Sleep(5); }
+                Assert.True(done(), what + ": " + identity.Status);
+            }
+            Until(() => identity.HasProfile && !identity.Busy, "guest profile");
+            // E-mail sign-in: the stand-in "mails" the code on its standard output.
+            Assert.True(identity.RequestEmail("player@example.test"));
+            Until(() => identity.AwaitingEmailCode, "code request");
+            string line;
+            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("SYVOTIX_EMAIL_CODE player@example.test ")) { }
+            Assert.True(identity.VerifyEmail(line.Split(' ')[2]));
+            Until(() => identity.HasProfile && !identity.IsGuest, "registered sign-in");
+            var saves = identity.GetComponent<OnlineCampaignSaveUi060>();
+            Until(() => saves.IsAuthenticatedNonGuest && saves.Saves != null, "account saves configured");
+
+            // A campaign saved mid-level on this machine, as the pause menu saves it.
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
+            session.OpenPlayerLobby(0);
+            Assert.True(session.TryJoinLobbyKeyboard());
+            typeof(PrototypeGameSession).GetMethod("ToggleLobbyReady", Any, null, new[] { typeof(int) }, null).Invoke(session, new object[] { 0 });
+            Assert.True(session.ConfirmPlayerLobby());
+            session.DeploySelectedMission(0);
+            PlayerLoopHost.RunFrames(3);
+            typeof(PrototypeGameSession).GetMethod("SaveCampaign", Any, null, Type.EmptyTypes, null).Invoke(session, null);
+
+            // The signed-in owner's first heroes slot, with the attachment's adapter, transport and checks.
+            Guid owner = Guid.Parse(identity.ProfileId);
+            var key = new CampaignSaveKey(owner, "heroes", 0);
+            var source = new RegularCampaignAccountSource060(identity, owner, identity.AccountContextEpoch060, null, null, content);
+            using var adapter = new CampaignSaveHttpAdapter060(identity.Rest.CreateCampaignSaveTransport060(saves), saves,
+                AccountCampaignDurableStorage060.Desktop(Path.Combine(dataPath, "evidence", "SyvotixAccount060")), content, "heroes-run-v5", "invaders-full-checkpoint",
+                source.WireLabel, source.ValidateWholeSave);
+            CampaignAccountExchangeReply Exchange(CampaignSavePending pending)
+            {
+                Until(() => !identity.Rest.Busy, "idle transport");
+                CampaignAccountExchangeReply reply = null;
+                Assert.True(adapter.TryBegin(new CampaignAccountExchange(key, saves.SessionEpoch, pending), r => reply = r));
+                Until(() => reply != null, "save exchange");
+                return reply;
+            }
+            var local = CampaignLocalSaveBridge.Capture(key, 0, content, "heroes-run-v5", MvpSaveStore.Backend,
+                json => source.ValidateWholeSave(key, "heroes-run-v5", json));
+            var uploaded = Exchange(new CampaignSavePending(Guid.NewGuid(), local));
+            Assert.Equal(CampaignAccountExchangeOutcome.Receipt, uploaded.Outcome);
+            Assert.Equal(1, uploaded.Receipt.ResultRevision);
+
+            var restored = Exchange(null);
+            Assert.Equal(CampaignAccountExchangeOutcome.Remote, restored.Outcome);
+            Assert.Equal((1L, local.Payload), (restored.Remote.Revision, restored.Remote.Payload));
+            Assert.True(adapter.VerifyRemote(restored.Remote));
+
+            // Another upload on the same base revision 0 meets the slot at revision 1.
+            var stale = Exchange(new CampaignSavePending(Guid.NewGuid(), local));
+            Assert.Equal(CampaignAccountExchangeOutcome.Conflict, stale.Outcome);
+            Assert.Equal(1, stale.Remote.Revision);
         }
 
         /// <summary>Consumes a ticket as the room does and names the reservation's user and lease.</summary>
