@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Syvotix.Audio;
@@ -13,49 +12,16 @@ namespace Syvotix.Tests
 {
     // J2, J3 and J9 as the Player runs them: the start creates the session, clicks and keys go through the stand-in's input and IMGUI.
     [Collection("MvpSaveStore")]
-    public sealed class PlayCampaignTests : IDisposable
+    public sealed class PlayCampaignTests : EngineTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
         PrototypeGameSession session;
 
-        public PlayCampaignTests()
-        {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            // A new Player process starts with no save backend and no devices bound to players.
-            MvpSaveStore.Backend = null;
-            MvpInput.ResetPlayerDevices();
-            _ = typeof(PrototypeGameSession).Assembly;
-        }
-        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
-
-        void Start()
-        {
-            PlayerLoopHost.RunStartup();
-            UnityEngine.Random.InitState(1);
-            PlayerLoopHost.RunFrames(2);
-            session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-        }
-
-        static void Frames(int count) => PlayerLoopHost.RunFrames(count);
-
-        // Clicks the first button whose text starts with the label, as "FRAME click X Y" does.
-        static void Click(string label)
-        {
-            string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Substring(l.IndexOf(']') + 2).StartsWith(label, StringComparison.Ordinal));
-            Assert.True(line != null, "no button " + label + " in\n" + GUIHost.Describe());
-            float[] r = line.Substring(8, line.IndexOf(']') - 8).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-            Action<int> click = _ => GUIHost.Click(r[0] + r[2] / 2f, r[1] + r[3] / 2f);
-            PlayerLoopHost.FrameInput += click;
-            PlayerLoopHost.RunFrame();
-            PlayerLoopHost.FrameInput -= click;
-            Frames(3);
-        }
+        void Start() => session = Start(seed: 1);
 
         // Presses and releases land inside a frame's input step, as the Player's script lines do; each call runs that frame.
         static void Down(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Press(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
         static void Up(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Release(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
-        static void Tap(string key) { Down(key); Frames(1); Up(key); Frames(2); }
+        static void Tap(string key) => Tap(key, 2, 3);
 
         // New campaign in slot 1 from the main menu; keyboard 1 joins by its button, a gamepad by Start.
         void NewCampaignLobby(bool gamepad)

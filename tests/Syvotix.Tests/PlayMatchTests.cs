@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Syvotix.Progression;
@@ -15,47 +14,9 @@ namespace Syvotix.Tests
     /// screen drew them, keys and pads are pressed, and the session state, the screen and the save files are read.
     /// </summary>
     [Collection("MvpSaveStore")]
-    public sealed class PlayMatchTests : IDisposable
+    public sealed class PlayMatchTests : EngineTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
-
-        public PlayMatchTests()
-        {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            PlayerLoopHost.RethrowExceptions = true;
-            MvpSaveStore.Backend = null;
-            _ = typeof(PrototypeGameSession).Assembly;
-        }
-        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
-
-        static void Frames(int count, Action input = null)
-        {
-            Action<int> step = _ => input?.Invoke();
-            PlayerLoopHost.FrameInput += step;
-            PlayerLoopHost.RunFrame();
-            PlayerLoopHost.FrameInput -= step;
-            PlayerLoopHost.RunFrames(count - 1);
-        }
-
-        // Clicks the button drawn with this text, as the Player's "click X Y" does: mid-width, near its top edge, so a row
-        // cut by the bottom of a scroll view is still hit.
-        static void Click(string text)
-        {
-            string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Contains(text));
-            Assert.True(line != null, "no button \"" + text + "\" on:\n" + GUIHost.Describe());
-            float[] r = line.Substring(8, line.IndexOf(']') - 8).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-            Frames(3, () => GUIHost.Click(r[0] + r[2] / 2, r[1] + Math.Min(r[3], 12f) / 2));
-        }
-
-        static void Press(string key) { Frames(2, () => InputHost.Press(key)); Frames(2, () => InputHost.Release(key)); }
-
-        static PrototypeGameSession Start()
-        {
-            PlayerLoopHost.RunStartup();
-            Frames(2);
-            return UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-        }
+        static void Press(string key) => Tap(key, 2, 2);
 
         // J6: the conquest lobby seats a keyboard invader; the level has the invaders' portal, hero defenders and the invader
         // the keyboard drives, and the slot is saved through ConquestSaveStore.

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -7,31 +6,8 @@ using Xunit;
 
 namespace Syvotix.Tests
 {
-    public sealed class PlaySettingsTests : IDisposable
+    public sealed class PlaySettingsTests : EngineTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
-
-        public PlaySettingsTests()
-        {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            PlayerLoopHost.RethrowExceptions = true;
-            _ = typeof(PrototypeGameSession).Assembly;
-        }
-        public void Dispose() { PlayerLoopHost.Reset(); MvpKeyboardBindings.Invalidate(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
-
-        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-
-        static void FrameWith(string key)
-        {
-            Action<int> press = _ => InputHost.Press(key);
-            PlayerLoopHost.FrameInput += press;
-            PlayerLoopHost.RunFrame();
-            PlayerLoopHost.FrameInput -= press;
-            InputHost.Release(key);
-            PlayerLoopHost.RunFrame();
-        }
-
         static void Keys(params string[] keys) { foreach (string key in keys) FrameWith(key); }
 
         // J4: a key rebound in the controls menu and a bus volume stepped on the audio screen survive a restart.

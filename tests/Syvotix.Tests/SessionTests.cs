@@ -6,30 +6,8 @@ using Xunit;
 
 namespace Syvotix.Tests
 {
-    public sealed class SessionTests : IDisposable
+    public sealed class SessionTests : EngineTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-session-" + Guid.NewGuid().ToString("N"));
-
-        public SessionTests()
-        {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            PlayerLoopHost.RethrowExceptions = true;
-            // The game's assembly is loaded, as the player loads the assemblies beside it.
-            _ = typeof(PrototypeGameSession).Assembly;
-        }
-        public void Dispose() { PlayerLoopHost.Reset(); Directory.Delete(dataPath, true); }
-
-        static void FrameWith(string key)
-        {
-            Action<int> press = _ => InputHost.Press(key);
-            PlayerLoopHost.FrameInput += press;
-            PlayerLoopHost.RunFrame();
-            PlayerLoopHost.FrameInput -= press;
-            InputHost.Release(key);
-            PlayerLoopHost.RunFrame();
-        }
-
         // J1: the player's start creates the session (no scene holds it), the session builds itself and draws the main menu;
         // Enter opens the focused screen and Esc comes back.
         [Fact]
@@ -55,7 +33,6 @@ namespace Syvotix.Tests
             Assert.Contains("Настройки", GUIHost.Describe());
         }
 
-        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
         static object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(target, args);
         static T Field<T>(object target, string name) => (T)(target.GetType().GetField(name, Any)?.GetValue(target) ?? target.GetType().GetProperty(name, Any).GetValue(target));
 
