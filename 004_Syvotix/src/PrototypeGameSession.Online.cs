@@ -214,6 +214,9 @@ namespace Syvotix
         public void DisconnectOnlineRoster(long connection)
         {
             if (OnlineInputs != null && OnlineRoster.Disconnect(connection) > 0) OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
+            // A seat whose connection left is a departure, not a lost controller: no room input can
+            // resume a device-loss pause, and the scaled clock already holds while no one is connected.
+            if (OnlineInputs != null) for (int seat = 0; seat < 4; seat++) if (!OnlineRoster.Connected(seat)) slotHadDevice[seat] = false;
         }
 
         /// <summary>Personal commands open and close the seat's personal menu or respawn its hero.</summary>

@@ -167,6 +167,28 @@ namespace Syvotix.Tests
             Assert.Equal(WebSocketState.Open, socket.State);
         }
 
+        // A departed seat is no lost controller: the level plays on when another client joins.
+        [Fact]
+        public void Room_KeepsPlaying_WhenASecondClientJoinsAfterTheFirstLeft()
+        {
+            StartRoom();
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var first = Pump(Task.Run(async () => await Admit(await Ticket())));
+            Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
+            PlayerLoopHost.RunFrames(3);
+            Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
+            Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
+            var second = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var snapshots = new SnapshotReceiver();
+            for (int seen = 0; seen < 5;)
+            {
+                byte[] packet = Pump(Receive(second));
+                Assert.NotNull(packet);
+                if (packet[0] == (byte)OnlineBarrierKind.Current && snapshots.Add(packet, 0, out byte[] frame))
+                { seen++; Assert.True(OnlineSnapshotWireCodec.Decode(frame, true).playing, "the level stopped playing after the first client left"); }
+            }
+        }
+
         [Fact]
         public void Room_RefusesATicketTheBackendDidNotIssue()
         {
