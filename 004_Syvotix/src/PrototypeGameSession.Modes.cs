@@ -144,7 +144,8 @@ namespace Syvotix
             float duration = localParty.Settings.DurationSeconds;
             for (int slot = 0; slot < PlayerCount; slot++)
             {
-                if (localActors[slot] && localActors[slot].Alive || Run.IsPlayerDetached(slot)) continue;
+                if (Run.IsPlayerDetached(slot)) { localRespawnAt[slot] = 0f; continue; }
+                if (localActors[slot] && localActors[slot].Alive) continue;
                 if (localRespawnAt[slot] <= 0f) localRespawnAt[slot] = Time.time + 3f;
                 if (Time.time < localRespawnAt[slot]) continue;
                 localRespawnAt[slot] = 0f;

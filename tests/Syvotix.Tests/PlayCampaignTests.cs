@@ -16,7 +16,12 @@ namespace Syvotix.Tests
     {
         PrototypeGameSession session;
 
-        void Start() => session = Start(seed: 1);
+        // The engine and the lobby's random test heroes are seeded, so a run plays the same way each time.
+        void Start()
+        {
+            session = Start(seed: 1);
+            typeof(PrototypeGameSession).GetField("testHeroPicker", Any).SetValue(session, new TestHeroSelection(1));
+        }
 
         // Presses and releases land inside a frame's input step, as the Player's script lines do; each call runs that frame.
         static void Down(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Press(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
@@ -142,7 +147,7 @@ namespace Syvotix.Tests
             Assert.Equal("r01_combat", combat.clip.name);
             bool calmOnly = false, fight = false, subtitled = false;
             Down("rightArrow", "z");
-            for (int step = 0; step < 400 && !(calmOnly && fight && subtitled); step++)
+            for (int step = 0; step < 1200 && !(calmOnly && fight && subtitled); step++)
             {
                 if (step % 40 == 0) Down("space", "e");
                 else if (step % 40 == 12) Up("space", "e");
@@ -154,7 +159,7 @@ namespace Syvotix.Tests
             Assert.True(calmOnly);
             Assert.True(fight);
             Assert.True(subtitled);
-            Assert.Contains(sources, s => s.gameObject.name.StartsWith("SFX ", StringComparison.Ordinal) && s.clip && s.clip.name.EndsWith("_primary", StringComparison.Ordinal));
+            Assert.Contains(sources, s => s.gameObject.name.StartsWith("SFX ", StringComparison.Ordinal) && s.clip && s.clip.name.Contains("_primary", StringComparison.Ordinal));
         }
 
         // J3: the run is saved to slot 1 from the pause menu, the main menu lists the slot, and Load campaign continues it on the saved

@@ -72,7 +72,7 @@ namespace Syvotix.Tests
             Press("f10");
             Press("gamepad/select");
             Frames(3);
-            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), "DBG det0=" + session.Run.IsPlayerDetached(0) + " det1=" + session.Run.IsPlayerDetached(1) + " heroes=" + string.Join(",", PrototypeActor.All.OfType<PrototypeHeroController>().Select(h => h.name + ":" + h.Alive + ":" + h.PlayerIndex)) + " respawn=" + string.Join(",", (float[])typeof(PrototypeGameSession).GetField("localRespawnAt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(session)) + " t=" + Time.time + " playing=" + session.Playing + "\n" + GUIHost.Describe());
+            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), GUIHost.Describe());
             foreach (string button in new[] { "Главное меню", "Играть", "Мультиплеер", "Результаты матчей" }) Click(button);
             Assert.True(GUIHost.Describe().Contains("R01.01 · HeroesVersusAi · "), GUIHost.Describe());
             Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", LocalMatchResults.Key)));
