@@ -91,8 +91,8 @@ public static class MapEditorPalettes
     public static Color CellColor(MapEditorDocument doc,int x,int y)
     {
         var m=doc.Layout.At(x,y);
-        // Cells with no stored properties use palette 0.
-        return BlockMaterials.Color(m)*WorldRegionalPalette.Tint(m,doc.Layout.RegionalPaletteId)*Tint(m,MapEditorAuthoring.CellProperties(doc,x,y)?.Palette??0);
+        // Cells with no stored properties use palette 0; an empty cell has no palette and stays clear.
+        return m==BlockMaterial.Empty?Color.clear:BlockMaterials.Color(m)*WorldRegionalPalette.Tint(m,doc.Layout.RegionalPaletteId)*Tint(m,MapEditorAuthoring.CellProperties(doc,x,y)?.Palette??0);
     }
 }
 }

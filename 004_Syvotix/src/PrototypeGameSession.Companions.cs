@@ -62,11 +62,11 @@ namespace Syvotix
         }
 
         private LocalAnnouncerEvents localAnnouncer = new();
-        private readonly LocalAnnouncerReactions localReactions = new();
+        private LocalAnnouncerReactions localReactions = new();
 
         private void PlayAnnouncerCue(LocalAnnouncerCue cue)
         {
-            if (cue != null && audio && !audio.AnnouncerBusy) audio.TryPlayAnnouncer(cue.Event, Russian, out _);
+            if (cue != null && audio && !audio.AnnouncerBusy && audio.TryPlayAnnouncer(cue.Event, Russian, out _)) lastAnnouncerLine[cue.Event] = Time.frameCount;
         }
 
         public void NotifyLocalAnnouncerPickup(PrototypeActor actor, RuntimeWeaponPickup pickup)

@@ -193,9 +193,10 @@ namespace Syvotix
 
         /// <summary>
         /// Only a dedicated co-op room holds extraction until every seat arrives; a local party
-        /// never waits.
+        /// never waits. The seats are the connected ones: each live hero must stand in the exit.
         /// </summary>
-        private bool TryHoldServerCoopExtraction() => false;
+        private bool TryHoldServerCoopExtraction()
+            => OnlineInputs != null && onlineMode == "coop" && LiveHeroes().Any(hero => !InsideRegionalExit(hero));
 
         /// <summary>
         /// Clearing every enemy of a level after its boss pays one coin to each live hero's castle
@@ -389,16 +390,18 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// The goal line for a slot's HUD: the next story beat, then rescues, the portal node and
-        /// the exit.
+        /// The goal line for a slot's HUD: the level's briefed objectives while a story beat is
+        /// open, then rescues, the portal node and the exit.
         /// </summary>
         private string CurrentMissionGoal(int slot)
         {
             if (IsLocalMatchActive) return Text("Набирайте очки до конца раунда", "Score points before the round ends");
             if (CastleActive) return Text("Поднимайтесь выше", "Climb higher");
             if (Layout == null) return "";
+            if (IsConquestActive) return string.Join(" · ", CampaignMissionBriefings.Get(Run.LevelIndex).Objectives(Russian, true));
             var beat = story ? story.NextRequired : null;
-            if (beat != null) return Text(beat.TextRu ?? beat.Text, beat.TextEn ?? beat.Text);
+            int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(Layout.LevelId);
+            if (beat != null && level >= 0) return string.Join(" · ", CampaignMissionBriefings.Get(level).Objectives(Russian, false));
             if (Rescued < Mathf.Min(2, Layout.RescuePoints.Count)) return Text("Закройте разломы и спасите союзников: ", "Close the rifts and rescue allies: ") + Rescued + "/" + Mathf.Min(2, Layout.RescuePoints.Count);
             if (Layout.IsPortalFinale && !portalClosed) return bossDead ? Text("Отключите портальный узел", "Shut down the portal node") : Text("Победите хранителя узла", "Defeat the node guardian");
             return Text("Доберитесь до выхода", "Reach the exit");

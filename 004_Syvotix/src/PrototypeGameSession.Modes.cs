@@ -110,7 +110,7 @@ namespace Syvotix
             ClearMission();
             Run = next;
             IsPlayerLobby = false; IsLocalMatchLobby = false; IsLocalMatchActive = true; localEnded = false;
-            localScore = new LocalMatchScore();
+            localScore = new LocalMatchScore(); localAnnouncer = new LocalAnnouncerEvents(); localReactions = new LocalAnnouncerReactions();
             CombatTeams.ResetMatch(this);
             Array.Clear(localActors, 0, 4);
             LoadLevel();
@@ -131,7 +131,7 @@ namespace Syvotix
 
         /// <summary>
         /// Counts the round down, respawns fallen fighters after three seconds and closes the
-        /// round with the results recorded once.
+        /// round, when its time is up or no seat is left, with the results recorded once.
         /// </summary>
         private void TickLocalMatch()
         {
@@ -145,15 +145,20 @@ namespace Syvotix
             for (int slot = 0; slot < PlayerCount; slot++)
             {
                 if (Run.IsPlayerDetached(slot)) { localRespawnAt[slot] = 0f; continue; }
-                if (localActors[slot] && localActors[slot].Alive) continue;
+                var fighter = localActors[slot];
+                if (fighter && fighter.Alive)
+                {
+                    PlayAnnouncerCue(localReactions.MotionSample(slot, fighter.GetInstanceID(), fighter.Body.position, fighter.Body.linearVelocity, fighter is PrototypeHeroController hero ? hero.Grounded : fighter is PrototypeEnemy { ParticipantGrounded: true }, Time.time));
+                    continue;
+                }
                 if (localRespawnAt[slot] <= 0f) localRespawnAt[slot] = Time.time + 3f;
                 if (Time.time < localRespawnAt[slot]) continue;
                 localRespawnAt[slot] = 0f;
                 SpawnLocalFighter(slot, SafePosition(localDeathPoints[slot].x));
             }
             localKillFeed.RemoveAll(k => Time.unscaledTime > k.Until);
-            bool heroesLost = localParty.Settings.Mode != LocalMatchMode.FreeForAll && LiveHeroes().Length == 0 && localRespawnAt.All(t => t <= 0f);
-            if ((duration > 0f && Time.time - localStartedAt >= duration) || heroesLost) EndLocalMatch();
+            bool nobodyLeft = !localActors.Any(a => a && a.Alive) && localRespawnAt.All(t => t <= 0f);
+            if ((duration > 0f && Time.time - localStartedAt >= duration) || nobodyLeft) EndLocalMatch();
         }
 
         private void EndLocalMatch()
@@ -174,6 +179,7 @@ namespace Syvotix
             };
             if (!LocalResultsStore.Record(result) && LocalResultsStore.Error != null) Notify(LocalResultsStore.Error);
             audio.Play("win");
+            PlayAnnouncerCue(localAnnouncer.Finish(Time.time));
         }
 
         /// <summary>
@@ -234,6 +240,10 @@ namespace Syvotix
             int killer = CombatTeams.CreditSlot(source, this);
             bool opposing = killer >= 0 && LocalTeamId(killer) != LocalTeamId(slot);
             localScore.RecordDeath(victim.GetInstanceID().ToString(), slot, killer, opposing);
+            bool killerAlive = killer >= 0 && localActors[killer] && localActors[killer].Alive;
+            int[] teams = Enumerable.Range(0, 4).Select(i => i < PlayerCount ? LocalTeamId(i) : -1).ToArray();
+            if (localAnnouncer.RecordDeath(victim.GetInstanceID().ToString(), slot, killer, opposing, localScore.Points, teams, Time.time, RuntimeAnnouncerHitProof.ConsumeDeath(victim, source), out var cue, killerAlive))
+                PlayAnnouncerCue(localReactions.AcceptedDeath(slot, killer, opposing, killerAlive, victim.transform.position.y < -5f, Time.time, cue));
             localDeathPoints[slot] = victim.transform.position;
             localRespawnAt[slot] = Time.time + 3f;
             localKillFeed.Add(new LocalKillNotice
@@ -341,6 +351,10 @@ namespace Syvotix
         private ConquestSaveStore conquestStore;
         private ConquestSaveStore ConquestStore => conquestStore ??= new ConquestSaveStore(MvpSaveStore.Backend);
         private RuntimeConquestPortal conquestPortal;
+        // The map in progress as last saved, with the map's entry checkpoint, and the lobby's AI
+        // companions, who fight as invaders without a seat.
+        private string conquestRuntimeJson, conquestEntryStateJson, conquestEntryRuntimeJson;
+        private string[] conquestCompanionIds = Array.Empty<string>();
         public Vector2 ConquestPortalPosition => conquestPortal ? (Vector2)conquestPortal.transform.position : Layout?.Spawn ?? Vector2.zero;
         private int ConquestLobbyCapacity => conquestLobbyResume != null ? Mathf.Max(1, conquestLobbyResume.NativeCharacters.Length) : 4;
         private bool ConquestLobbyReady => LobbyPlayerCount > 0 && (conquestLobbyResume == null || LobbyPlayerCount == ConquestLobbyCapacity);
@@ -369,6 +383,9 @@ namespace Syvotix
                 NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray()
             };
             state.MapContentVersion ??= state.Campaign.MapGeometryVersion;
+            conquestRuntimeJson = null;
+            if (conquestLobbyResume != null) ConquestStore.Load(conquestSlot, out conquestRuntimeJson);
+            conquestCompanionIds = conquestLobbyIds.Skip(LobbyPlayerCount).Take(LobbyCompanionCount).ToArray();
             ClearMission();
             ConquestState = state;
             Run = state.Campaign;
@@ -406,11 +423,15 @@ namespace Syvotix
             if (ConquestState.Portal.Health <= 0f) ConquestState.Portal.Health = 160f;
             conquestPortal.Initialize(this, SafeStandingNear(Layout.Exit));
             Array.Clear(conquestParticipants, 0, 4);
-            for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++) if (!Run.IsPlayerDetached(slot)) SpawnConquestInvader(slot);
+            var saved = ReadConquestRuntime();
+            for (int slot = 0; slot < 4; slot++) conquestFallen[slot] = saved != null && saved.DeadSlots.Contains(slot);
+            for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++) if (!Run.IsPlayerDetached(slot) && !conquestFallen[slot]) SpawnConquestInvader(slot);
+            foreach (var (companion, stableId) in saved == null ? conquestCompanionIds.Select((id, i) => (id, "companion:" + i))
+                : saved.Actors.Where(a => !a.Hero && a.Slot < 0).Select(a => (a.CatalogId, a.StableId))) SpawnConquestInvader(-1, companion, stableId);
             for (int defender = 0; defender < Run.PlayerCount; defender++)
             {
                 string id = Run.AssignPlayer(defender, null);
-                if (id == null) continue;
+                if (id == null || saved != null && saved.Actors.All(a => a.StableId != "hero:" + id)) continue;
                 var hero = SpawnHero(defender, id);
                 var role = hero.gameObject.AddComponent<RuntimeConquestRole>();
                 role.Session = this; role.Faction = ConquestFaction.Hero; role.Slot = -1; role.StableId = "hero:" + id;
@@ -419,7 +440,80 @@ namespace Syvotix
             for (int slot = 0; slot < 4; slot++) { slotHadDevice[slot] = HasDevice(slot); reviveAt[slot] = 0f; }
             Playing = true; SetGameplayTimeScale(1f);
             cameraCenter = new Vector3(Layout.Exit.x, Layout.Exit.y + 2f, -10f); gameCamera.transform.position = cameraCenter;
+            if (saved != null) RestoreConquestRuntime(saved);
+            else { conquestEntryStateJson = conquestEntryRuntimeJson = null; conquestEntryRuntimeJson = CaptureConquestRuntime(); conquestEntryStateJson = JsonUtility.ToJson(ConquestState); }
             Notify(Text("ЗАВОЕВАНИЕ — захватите карту", "CONQUEST — capture the map"));
+        }
+
+        /// <summary>
+        /// The conquest map as the campaign's mission snapshot keeps a level: the block world, the
+        /// lifts, the invaders and companions with their native weapons, the defenders, the weapons
+        /// and the map's entry checkpoint. Null when the capture fails its checks.
+        /// </summary>
+        private string CaptureConquestRuntime()
+        {
+            var actors = PrototypeActor.All.Where(a => a && a.Alive && a.transform.IsChildOf(transform) && a.GetComponent<RuntimeConquestRole>()).ToArray();
+            var state = new ConquestRuntimeSnapshot
+            {
+                MapIndex = Run.LevelIndex, GeometryVersion = Layout.GeometryVersion, GeometryFingerprint = Layout.GeometryFingerprint, World = World.CaptureSnapshot(),
+                Lifts = geographyLifts.Where(l => l).Select(l => l.Capture()).ToArray(),
+                Transports = geographyTransports.Where(t => t).Select(t => t.Capture()).ToArray(),
+                Platforms = geographyPlatforms.Where(p => p).Select(p => p.Capture()).ToArray(),
+                Actors = actors.Select(a => (actor: a, role: a.GetComponent<RuntimeConquestRole>(), hero: a as PrototypeHeroController, invader: a as PrototypeEnemy)).Select(a => new ConquestActorState
+                {
+                    StableId = a.role.StableId, Slot = a.role.Slot, OwnerId = a.actor.EquipmentUserId, Hero = a.hero, CatalogId = a.hero ? a.hero.Hero.ToString() : a.invader.CatalogId,
+                    Position = a.actor.Body.position, Velocity = a.actor.Body.linearVelocity, Health = a.actor.Health, Armor = a.hero ? 0f : a.invader.ArmorRemaining,
+                    Native = a.actor.GetComponent<RuntimePlayableInvader>()?.CaptureConquestState(), HeroCharges = a.hero?.CaptureChargeState(), HeroArmor = a.hero?.CaptureUpgradeArmor()
+                }).ToArray(),
+                EntryStateJson = conquestEntryStateJson, EntryRuntimeJson = conquestEntryRuntimeJson
+            };
+            state.DeadSlots = Enumerable.Range(0, Run.PlayerCount).Where(s => !Run.IsPlayerDetached(s) && state.Actors.All(a => a.Slot != s)).ToArray();
+            ConquestState.Portal.LiveDefenderIds = state.Actors.Where(a => a.Hero).Select(a => a.StableId).ToArray();
+            // A weapon keeps its owner only when the owner is saved with it, one weapon each.
+            var owners = state.Actors.Select(a => a.OwnerId).ToList();
+            state.Weapons = RuntimeWeaponPickup.All.Where(p => p && p.transform.IsChildOf(transform)).Select(p => p.Capture()).GroupBy(w => w.Id).Select(g => g.First()).ToArray();
+            foreach (var weapon in state.Weapons) if (!owners.Remove(weapon.OwnerId ?? "")) weapon.OwnerId = null;
+            return state.Valid(Run.LevelIndex) ? CampaignLegacyGeneratedWriter060.OmitAbsentPortalFieldFromGenerated(JsonUtility.ToJson(state)) : null;
+        }
+
+        /// <summary>
+        /// The saved map in progress, when it is this map's; one that cannot be read starts the map
+        /// over.
+        /// </summary>
+        private ConquestRuntimeSnapshot ReadConquestRuntime()
+        {
+            if (string.IsNullOrEmpty(conquestRuntimeJson)) return null;
+            ConquestRuntimeSnapshot saved = null;
+            try { saved = JsonUtility.FromJson<ConquestRuntimeSnapshot>(conquestRuntimeJson); } catch (ArgumentException) { }
+            if (saved != null && saved.Valid(Run.LevelIndex) && saved.World.width == World.Width && saved.World.height == World.Height
+                && (Layout.GeometryVersion != "alpha-geography-1" || CampaignGeography.SameGeometry(saved.GeometryVersion, saved.GeometryFingerprint, Layout))) return saved;
+            Notify(Text("Сохранённую карту завоевания не удалось прочитать; карта начинается заново.", "The saved conquest map could not be read; the map starts over."));
+            return null;
+        }
+
+        /// <summary>
+        /// The saved world replaces the fresh one, and the invaders, companions and defenders spawned
+        /// for it stand where they were saved, with their health and weapons.
+        /// </summary>
+        private void RestoreConquestRuntime(ConquestRuntimeSnapshot saved)
+        {
+            World.RestoreSnapshot(saved.World);
+            foreach (var s in saved.Lifts) geographyLifts.FirstOrDefault(l => l && l.Id == s.Id)?.Restore(s);
+            foreach (var s in saved.Transports) geographyTransports.FirstOrDefault(t => t && t.Id == s.Id)?.Restore(s);
+            foreach (var s in saved.Platforms) geographyPlatforms.FirstOrDefault(p => p && p.Id == s.Id)?.Restore(s);
+            foreach (var actor in PrototypeActor.All.Where(a => a && a.transform.IsChildOf(transform) && a.GetComponent<RuntimeConquestRole>()).ToArray())
+            {
+                var s = saved.Actors.FirstOrDefault(a => a.StableId == actor.GetComponent<RuntimeConquestRole>().StableId);
+                if (s == null) continue;
+                actor.Body.position = s.Position; actor.transform.position = s.Position; actor.Body.linearVelocity = s.Velocity; actor.RestoreHealth(s.Health);
+                if (actor is PrototypeHeroController hero) { hero.RestoreChargeState(s.HeroCharges); hero.RestoreUpgradeArmor(s.HeroArmor); }
+                else if (actor is PrototypeEnemy invader && invader.CatalogId == s.CatalogId) { invader.RestoreArmor(s.Armor); invader.GetComponent<RuntimePlayableInvader>().RestoreConquestState(s.Native); }
+            }
+            var pickups = RuntimeWeaponPickup.All.Where(p => p && p.transform.IsChildOf(transform)).ToArray();
+            foreach (var pickup in pickups) if (saved.Weapons.All(w => w.Id != pickup.Id)) { pickup.gameObject.SetActive(false); Destroy(pickup.gameObject); }
+            foreach (var s in saved.Weapons) (pickups.FirstOrDefault(p => p && p.Id == s.Id) ?? RuntimeWeaponPickup.Create(World, transform, s.Kind, s.Position, s.Id)).Restore(s);
+            ResolveBuildResourceWeaponOwners();
+            conquestEntryStateJson = saved.EntryStateJson; conquestEntryRuntimeJson = saved.EntryRuntimeJson;
         }
 
         /// <summary>
@@ -489,12 +583,16 @@ namespace Syvotix
         /// </summary>
         public bool TryConquestInteraction(PrototypeActor actor) => false;
 
-        private void SpawnConquestInvader(int slot)
+        /// <summary>
+        /// A seat's invader, or with slot -1 an AI companion invader.
+        /// </summary>
+        private void SpawnConquestInvader(int slot, string companionId = null, string stableId = null)
         {
-            if (!RuntimePlayableInvader.TrySpawn(this, transform, ConquestState.NativeCharacters[slot], SafeStandingNear(Layout.Exit + Vector2.left * (1f + slot)), slot, false, out var invader)) return;
-            conquestParticipants[slot] = invader;
+            if (!RuntimePlayableInvader.TrySpawn(this, transform, companionId ?? ConquestState.NativeCharacters[slot], SafeStandingNear(Layout.Exit + Vector2.left * (1f + slot)), slot, slot < 0, out var invader)) return;
+            if (slot >= 0) conquestParticipants[slot] = invader;
+            invader.EquipmentUserId = slot >= 0 ? "conquest-player:" + Run.CampaignRunId + ":" + slot : "conquest-" + stableId;
             var role = invader.gameObject.AddComponent<RuntimeConquestRole>();
-            role.Session = this; role.Faction = ConquestFaction.Invader; role.Slot = slot; role.StableId = "invader:" + slot;
+            role.Session = this; role.Faction = ConquestFaction.Invader; role.Slot = slot; role.StableId = stableId ?? "invader:" + slot;
         }
 
         /// <summary>
@@ -538,7 +636,10 @@ namespace Syvotix
         private bool SaveConquestRun()
         {
             if (ConquestState == null || DedicatedOnlineProfileAuthority) return false;
-            if (ConquestStore.Save(conquestSlot, ConquestState)) return true;
+            // A captured map starts the next one fresh; a lost one keeps the map as last saved.
+            if (won) conquestRuntimeJson = null;
+            else if (Layout != null && Layout.LevelId == CampaignCatalog.PlayableLevelIds[Run.LevelIndex] && !DefeatPresentationActive && conquestParticipants.Any(p => p && p.Alive)) conquestRuntimeJson = CaptureConquestRuntime() ?? conquestRuntimeJson;
+            if (ConquestStore.Save(conquestSlot, ConquestState, conquestRuntimeJson)) return true;
             if (ConquestStore.Error != null) Notify(ConquestStore.Error);
             return false;
         }

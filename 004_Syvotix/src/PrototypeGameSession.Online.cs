@@ -31,7 +31,8 @@ namespace Syvotix
         private CastleProgression DedicatedOnlineBaselineProgression => castleProgression ??= CastleProgression.Load();
         public bool OnlineResultBlocksSimulation => OnlineInputs != null && serverResultHeld && !serverResultApplying;
         public bool OnlineInitialCampaignHeld060 => false;
-        private bool ArenaNativeActive060 => false;
+        /// <summary>An arena room runs its own tick: the room's seats fight each other on its map.</summary>
+        private bool ArenaNativeActive060 => onlineArena && OnlineInputs != null && Layout != null;
 
         /// <summary>Room tick at 60 per second of unpaused gameplay.</summary>
         public uint OnlineTick { get; private set; }
@@ -44,8 +45,8 @@ namespace Syvotix
         public int UserHumanAdmissionCapacity055 { get; private set; }
         public ulong OnlineRosterEpoch060 { get; private set; }
         public bool DedicatedCompletionLifetimeReady => completionLifetime != null && completionLifetime.Ready;
-        /// <summary>Cooperative rooms run on the scaled clock; the clock holds while no owner is connected.</summary>
-        public bool DedicatedClockSupported => OnlineInputs != null && !onlineArena;
+        /// <summary>Rooms of both modes run on the scaled clock; the clock holds while no owner is connected.</summary>
+        public bool DedicatedClockSupported => OnlineInputs != null && onlineMode is "coop" or "arena";
         public bool DedicatedClockActiveAllowed => OnlineInputs != null;
         /// <summary>The session never asks the browser for a party; only an explicit menu action does.</summary>
         public bool OnlinePartyRequested => false;
@@ -62,14 +63,18 @@ namespace Syvotix
 
         /// <summary>
         /// Starts the unconfigured room: a four-seat cooperative campaign on the first level, its
-        /// heroes driven by the room's seats.
+        /// heroes driven by the room's seats; or, in mode "arena", a four-seat free-for-all on the
+        /// local arena's default map, difficulty and round.
         /// </summary>
         public bool StartOnlineRoom(Guid room, uint generation, string mode)
         {
             if (OnlineInputs != null || room == Guid.Empty || generation == 0) return false;
-            if (mode != null && mode != "coop") return false;
-            onlineMode = "coop";
-            return BeginOnlineRoom(room, generation, 4, MvpDifficulty.Normal, null);
+            if (mode != null && mode != "coop" && mode != "arena") return false;
+            onlineMode = mode ?? "coop";
+            if (onlineMode == "coop") return BeginOnlineRoom(room, generation, 4, MvpDifficulty.Normal, null);
+            onlineArena = true; onlineGameKind = "arena_ffa";
+            int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(onlineArenaRules.MapKey);
+            return BeginOnlineRoom(room, generation, 4, onlineArenaRules.Difficulty, level >= 0 ? level : (int?)null);
         }
 
         /// <summary>
@@ -132,7 +137,11 @@ namespace Syvotix
         {
             if (OnlineInputs == null || slot < 0 || slot > 3 || !OnlineRoster.Connected(slot)) return default;
             OnlineInput input = OnlineInputs.Sample((ushort)slot, Time.realtimeSinceStartupAsDouble);
-            if (input.Sequence == 0) return default;
+            return input.Sequence == 0 ? default : OnlineHeroInput(input);
+        }
+
+        private static HeroInput OnlineHeroInput(OnlineInput input)
+        {
             var aim = new Vector2(input.AimX, input.AimY);
             return new HeroInput
             {
@@ -206,9 +215,18 @@ namespace Syvotix
 
         public bool AdmitOnlineRoster(Guid user, Guid lease, long connection, ushort[] seats)
         {
-            if (OnlineInputs == null || !OnlineRoster.Admit(user, lease, connection, seats)) return false;
+            if (OnlineInputs == null) return false;
+            ReleaseExpiredOnlineSeats();
+            if (!OnlineRoster.Admit(user, lease, connection, seats)) return false;
             OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
             return true;
+        }
+
+        /// <summary>A departed seat whose reservation the input gate let expire is free for another user.</summary>
+        private void ReleaseExpiredOnlineSeats()
+        {
+            for (ushort seat = 0; seat < 4; seat++)
+                if (!OnlineInputs.OwnsSeat(OnlineRoster.Get(seat).User, seat) && OnlineRoster.Release(seat)) OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
         }
 
         public void DisconnectOnlineRoster(long connection)
@@ -298,6 +316,7 @@ namespace Syvotix
         {
             if (OnlineInputs == null) return;
             OnlineInputs.Expire(Time.realtimeSinceStartupAsDouble);
+            ReleaseExpiredOnlineSeats();
             TickServerResultBoundary();
         }
 
@@ -336,9 +355,9 @@ namespace Syvotix
                     OutboxRecord record = await completionOutbox.DispatchOneAsync(completionTransport, token).ConfigureAwait(false);
                     if (record != null && record.Result.ResultId == result.ResultId && record.State != OutboxState.Pending)
                     {
-                        if (record.State == OutboxState.Committed && result.Outcome == "completed") capturedCompletionLeases.ReceiptCommitted(result, record.Receipt);
+                        if (record.State == OutboxState.Committed && result.Mode == "coop" && result.Outcome == "completed") capturedCompletionLeases.ReceiptCommitted(result, record.Receipt);
                         serverCompletionApplied = record.State == OutboxState.Committed;
-                        Debug.Log("SYVOTIX_RESULT_" + record.State.ToString().ToUpperInvariant() + " result=" + result.ResultId + " outcome=" + result.Outcome);
+                        Debug.Log("SYVOTIX_RESULT_" + record.State.ToString().ToUpperInvariant() + " result=" + result.ResultId + " mode=" + result.Mode + " outcome=" + result.Outcome);
                         return;
                     }
                     await Task.Delay(record == null ? 500 : 50, token).ConfigureAwait(false);
@@ -347,19 +366,127 @@ namespace Syvotix
             catch (OperationCanceledException) { }
         }
 
-        private void TickArenaNative060() { }
-        private bool ArenaNativeDeath060(PrototypeHeroController hero) => false;
+        // ---- Arena rooms ----
+        // The rules come from the local arena's free-for-all defaults (LocalMatchSettings): its map,
+        // difficulty and round length.
+        private readonly LocalMatchSettings onlineArenaRules = new LocalMatchSettings { Mode = LocalMatchMode.FreeForAll };
+        private readonly float[] arenaRespawnAt060 = new float[4];
+        private float arenaElapsed060;
+        private bool arenaEnded060;
+        private ulong arenaRosterEpoch060;
 
+        /// <summary>
+        /// The arena's frame: the connected seats become its human participants, their room
+        /// inputs are handed to their heroes, fallen heroes come back after three seconds, and
+        /// the round, counted while at least two seats play, ends with one arena result.
+        /// </summary>
+        private void TickArenaNative060()
+        {
+            double now = Time.realtimeSinceStartupAsDouble;
+            OnlineInputs.Expire(now);
+            if (arenaRosterEpoch060 != OnlineRosterEpoch060) RegisterArenaParticipants060();
+            foreach (ArenaParticipant060 row in ArenaNativeRegistry060.Rows)
+            {
+                OnlineInput input = OnlineInputs.Sample((ushort)row.GlobalSeat, now);
+                if (input.Sequence != 0 && arenaNativeControls060.TryGetValue(row.GlobalSeat, out ArenaHeroInput060 control) && control)
+                    control.Submit(row.Owner, row.Lease, row.Connection, row.LocalSlot, input.Life, input.Sequence, OnlineHeroInput(input));
+            }
+            if (arenaEnded060 || !Playing) return;
+            foreach (ArenaParticipant060 row in ArenaNativeRegistry060.Rows)
+            {
+                if (row.NativeBody is PrototypeHeroController body && body && body.Alive) continue;
+                int seat = row.GlobalSeat;
+                if (arenaRespawnAt060[seat] <= 0f) arenaRespawnAt060[seat] = Time.time + 3f;
+                if (Time.time < arenaRespawnAt060[seat]) continue;
+                arenaRespawnAt060[seat] = 0f;
+                string id = Run.AssignPlayer(seat);
+                if (id == null) continue;
+                row.Life = OnlineInputs.Respawn((ushort)seat);
+                BindArenaBody060(row, SpawnHero(seat, id));
+            }
+            if (OnlineRoster.ConnectedSeats >= 2) arenaElapsed060 += Time.deltaTime;
+            if (arenaElapsed060 >= onlineArenaRules.DurationSeconds) EndArenaRoom060();
+        }
+
+        /// <summary>Every connected seat is a human participant with its roster owner, lease and connection.</summary>
+        private void RegisterArenaParticipants060()
+        {
+            arenaRosterEpoch060 = OnlineRosterEpoch060;
+            var registry = new ArenaParticipantRegistry060();
+            arenaNativeControls060.Clear();
+            for (int seat = 0; seat < 4; seat++)
+            {
+                var entry = OnlineRoster.Get(seat);
+                if (!entry.Connected) continue;
+                var hero = CampaignParticipantActor(seat) as PrototypeHeroController;
+                // A remote human holds no local slot on the room's machine.
+                var row = new ArenaParticipant060(seat, ArenaControllerKind060.Human, -1, entry.User, entry.Lease, entry.Connection, OnlineInputs.Life((ushort)seat), hero);
+                registry.Register(row);
+                if (hero && hero.Alive) BindArenaBody060(row, hero);
+            }
+            ArenaNativeRegistry060 = registry;
+        }
+
+        private void BindArenaBody060(ArenaParticipant060 row, PrototypeHeroController hero)
+        {
+            row.NativeBody = hero;
+            var control = hero.GetComponent<ArenaHeroInput060>();
+            if (!control) control = hero.gameObject.AddComponent<ArenaHeroInput060>();
+            control.Bind(this, row);
+            arenaNativeControls060[row.GlobalSeat] = control;
+        }
+
+        private int ArenaSeat060(PrototypeActor actor)
+        {
+            if (actor is null) return -1;
+            foreach (ArenaParticipant060 row in ArenaNativeRegistry060.Rows) if (ReferenceEquals(row.NativeBody, actor)) return row.GlobalSeat;
+            return -1;
+        }
+
+        /// <summary>
+        /// The round is over: play stops and the seats that took part are posted as one completed
+        /// arena result, which names no campaign level.
+        /// </summary>
+        private void EndArenaRoom060()
+        {
+            arenaEnded060 = true; Playing = false;
+            var participants = new List<ResultParticipant>();
+            var users = new HashSet<Guid>();
+            for (int seat = 0; seat < 4; seat++)
+            {
+                var entry = OnlineRoster.Get(seat);
+                if (entry.User != Guid.Empty && users.Add(entry.User)) participants.Add(new ResultParticipant(entry.User, entry.Lease));
+            }
+            if (completionOutbox == null || participants.Count == 0) return;
+            pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "arena", OnlineContentVersion,
+                "arena-level-" + OnlineInputs.Level, "completed", null, participants);
+            completionOutbox.RecordPending(pendingRoomResult);
+            serverResultHeld = true;
+            serverResultDelivery = DeliverRoomResults(pendingRoomResult);
+        }
+
+        /// <summary>The arena takes every hero death: a participant's hero comes back through TickArenaNative060.</summary>
+        private bool ArenaNativeDeath060(PrototypeHeroController hero) => ArenaNativeActive060;
+
+        /// <summary>Between two participants the arena decides: every seat is its own side.</summary>
         public bool ArenaNativeCanDamage060(PrototypeActor source, PrototypeActor target, out bool canDamage)
         {
             canDamage = false;
-            return false;
+            if (!ArenaNativeActive060) return false;
+            int attacker = ArenaSeat060(source), victim = ArenaSeat060(target);
+            if (attacker < 0 || victim < 0) return false;
+            canDamage = attacker != victim;
+            return true;
         }
 
-        // No arena native context runs in this build: no seat is owned by it and nothing is scripted.
-        internal ArenaParticipantRegistry060 ArenaNativeRegistry060 { get; } = new ArenaParticipantRegistry060();
+        internal ArenaParticipantRegistry060 ArenaNativeRegistry060 { get; private set; } = new ArenaParticipantRegistry060();
         internal bool ArenaNativeOwns060(ArenaHeroInput060 control) => ArenaNativeActive060 && control && arenaNativeControls060.ContainsValue(control);
-        internal HeroInput ArenaScriptedInput060(ArenaHeroInput060 control) => default;
+        /// <summary>A scripted seat plays as the hero's companion brain would.</summary>
+        internal HeroInput ArenaScriptedInput060(ArenaHeroInput060 control)
+        {
+            var companion = control ? control.GetComponent<RuntimeHeroCompanion>() : null;
+            return companion && companion.enabled ? companion.Sample() : default;
+        }
 
         private void BeginOnlineAttempt() => AuthorizeServerNextAttempt();
 
@@ -499,8 +626,9 @@ namespace Syvotix
                 kills = Kills,
                 playing = Playing,
                 won = won,
-                defeat = !won && !Playing && LiveHeroes().Length == 0,
-                status = won ? Text("Победа", "Victory") : Playing ? Text("Идёт бой", "In play") : Text("Ожидание", "Waiting")
+                // An arena has no team to lose: its round ends.
+                defeat = !onlineArena && !won && !Playing && LiveHeroes().Length == 0,
+                status = won ? Text("Победа", "Victory") : Playing ? Text("Идёт бой", "In play") : arenaEnded060 ? Text("Раунд окончен", "Round over") : Text("Ожидание", "Waiting")
             };
         }
 

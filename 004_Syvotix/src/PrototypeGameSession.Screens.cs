@@ -82,7 +82,7 @@ namespace Syvotix
                 if (MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Secondary) < 0 && ShellRow(Text("Подключить клавиатуру 2", "Connect keyboard 2"), ref context))
                     TryJoinLobbyKeyboard(LocalKeyboardRole.Secondary);
             }
-            if (!IsConquestLobby && ShellRow(Text("AI-напарники: ", "AI teammates: ") + LobbyCompanionCount, ref context, !ContinuingCampaignLobby))
+            if (!(IsConquestLobby && conquestLobbyResume != null) && ShellRow(Text("AI-напарники: ", "AI teammates: ") + LobbyCompanionCount, ref context, !ContinuingCampaignLobby))
                 ConfigureLobbyCompanions(LobbyCompanionCount + 1 > 4 - LobbyPlayerCount ? 0 : LobbyCompanionCount + 1);
             if (!ContinuingCampaignLobby && !IsLocalMatchLobby && ShellRow(Text("Сложность: ", "Difficulty: ") + DifficultyName(selectedDifficulty), ref context))
             { selectedDifficulty = (MvpDifficulty)(((int)selectedDifficulty + 1) % Enum.GetValues(typeof(MvpDifficulty)).Length); ResetLobbyReadiness(); }

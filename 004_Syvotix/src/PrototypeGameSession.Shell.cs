@@ -221,7 +221,7 @@ namespace Syvotix
             Fill(new Rect(context.x, context.y, panelWidth, 3f), new Color(0.86f, 0.58f, 0.19f));
             GUI.Label(new Rect(context.x + 28f, context.y + 12f, panelWidth - 56f, 40f), ShellTitle(shellScreen), title);
             Rect viewport = new(context.x, context.y + 60f, panelWidth, Mathf.Max(1f, chrome.Content.height - 60f));
-            float contentHeight = ShellRowCount(shellScreen) * 54f + 20f;
+            float contentHeight = shellScreen == ShellScreen.Account ? accountContentHeight : ShellRowCount(shellScreen) * 54f + 20f;
             mainMenuScroll = GUI.BeginScrollView(viewport, mainMenuScroll, new Rect(viewport.x, viewport.y, panelWidth - 18f, Mathf.Max(viewport.height, contentHeight)));
             context.row = context.y + 60f;
             switch (shellScreen)
@@ -425,14 +425,6 @@ namespace Syvotix
             context.row += 52f;
             if (ShellRow(Text("Открыть редактор карт", "Open the map editor"), ref context)) OpenMapEditor();
             if (ShellRow(Text("Назад", "Back"), ref context)) OpenShellScreen(ShellScreen.Game);
-        }
-
-        private void DrawShellAccount(ref MenuRowContext context, GUIStyle label)
-        {
-            GUI.Label(new Rect(context.x + 28f, context.row, context.panelWidth - 56f, 60f), Text("Профиль, вход и сохранения кампании в аккаунте открываются в интернет-меню.", "Profile, sign-in and account campaign saves are in the online menu."), label);
-            context.row += 66f;
-            if (ShellRow(Text("Открыть интернет-меню", "Open the online menu"), ref context)) OnlineClientMenu.Open();
-            if (ShellRow(Text("Назад", "Back"), ref context)) OpenShellScreen(ShellScreen.Main);
         }
 
         private void DrawShellSettings(ref MenuRowContext context)

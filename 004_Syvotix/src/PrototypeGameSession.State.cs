@@ -231,7 +231,8 @@ namespace Syvotix
         /// </summary>
         public PrototypeActor CampaignParticipantActor(int slot)
         {
-            if (IsConquestActive && slot >= 0 && slot < conquestParticipants.Length && conquestParticipants[slot]) return conquestParticipants[slot];
+            // A conquest seat plays only its invader: a fallen or departed one is no actor.
+            if (IsConquestActive) return slot >= 0 && slot < conquestParticipants.Length && conquestParticipants[slot] && conquestParticipants[slot].gameObject.activeSelf ? conquestParticipants[slot] : null;
             if (IsLocalMatchActive && slot >= 0 && slot < localActors.Length && localActors[slot]) return localActors[slot];
             return PrototypeActor.All.OfType<PrototypeHeroController>().FirstOrDefault(h => h && h.PlayerIndex == slot && h.transform.IsChildOf(transform));
         }

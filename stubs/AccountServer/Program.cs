@@ -1,15 +1,16 @@
 // Stand-in for Syvotix's servers, for local runs and tests: the public account API that the game
-// client calls (guest sessions, e-mail sign-in with the code written to standard output, the room
-// list and room tickets, account campaign saves) and the private room backend that a
-// dedicated room calls (ticket consume, reservation heartbeat/release, match results). Written from
-// the callers in 004_Syvotix/src; it keeps its state in memory and answers from what it is sent.
+// client calls (guest sessions, e-mail sign-in with the code written to standard output, logout,
+// profile settings per account, the room list and room tickets, account campaign saves) and the
+// private room backend that a dedicated room calls (ticket consume, reservation heartbeat/release,
+// match results). Written from the callers in 004_Syvotix/src; it keeps its state in memory and
+// answers from what it is sent.
 //
-// dotnet run --project stubs/AccountServer -- --urls "http://127.0.0.1:5180;http://127.0.0.1:8080"
+// dotnet run --project stubs/AccountServer -- --urls "http://127.0.0.1:5180"
 //     --room <guid> --generation <n> --content sha256:<hex> --internal-key <32+ chars>
 //     [--room-address 127.0.0.1:<SYVOTIX_ROOM_PORT>] [--mode <SYVOTIX_ROOM_MODE>] [--capacity <seats>] [--name <text>] [--game-kind <kind>]
 // The room is listed as ready while its socket at --room-address accepts connections.
 // /api/* is the public API (point the client at it with SYVOTIX_ONLINE_ORIGIN=http://127.0.0.1:5180);
-// /internal/* is the private backend (SYVOTIX_INTERNAL_API=http://127.0.0.1:8080/ for the room).
+// /internal/* is the private backend (SYVOTIX_INTERNAL_API=http://127.0.0.1:5180/ for the room).
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -125,6 +126,70 @@ static JsonObject Current(User user) => user == null
 
 app.MapGet("/api/profile", (HttpContext context) =>
     state.UserOf(context) is { } user ? Json(new JsonObject { ["ownerSummary"] = user.Summary() }) : Error(401, "credential_required"));
+
+// Logout ends the session behind the cookie (204, no body); the flow that asked reads the operation
+// back at /api/auth/operations/{id}, as the client does before it drops its signed-in owner.
+app.MapPost("/api/auth/logout", (HttpContext context) =>
+{
+    var flow = state.FlowOf(context);
+    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (!Guid.TryParse(context.Request.Headers["X-Syvotix-Operation"], out var operation)) return Error(400, "invalid_request");
+    if (!state.Logout(context, flow, operation)) return Error(401, "credential_required");
+    context.Response.Cookies.Delete("syvotix_session", new CookieOptions { Path = "/" });
+    return Results.NoContent();
+});
+
+app.MapGet("/api/auth/operations/{operation}", (HttpContext context, string operation) =>
+{
+    var flow = state.FlowOf(context);
+    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (!Guid.TryParse(operation, out var id) || !flow.Operations.TryGetValue(id, out var original) ||
+        context.Request.Headers["X-Syvotix-Operation-Kind"] != (string)original["kind"]) return Error(404, "not_found");
+    return Json(new JsonObject
+    {
+        ["observation"] = new JsonObject
+        {
+            ["operationId"] = id.ToString("D"), ["kind"] = (string)original["kind"], ["state"] = "Committed", ["original"] = original.DeepClone(),
+            ["current"] = Current(state.UserOf(context)), ["delivery"] = null
+        }
+    });
+});
+
+// ---- Profile settings (/api/profile/settings) -------------------------------------------------
+// Each profile's settings with their revision (0: none stored yet). A PUT names the revision it
+// replaces: the profile takes the settings as the next revision only while it still holds that
+// one, else the operation is recorded as refused with 409 and the current copy. A repeat of the
+// operation id answers the recorded original.
+app.MapGet("/api/profile/settings", (HttpContext context) =>
+    state.UserOf(context) is { } user ? Json(state.SettingsSnapshot(user)) : Error(401, "credential_required"));
+
+app.MapPut("/api/profile/settings", async (HttpContext context) =>
+{
+    var flow = state.FlowOf(context);
+    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    var user = state.UserOf(context);
+    if (user == null) return Error(401, "credential_required");
+    if (context.Request.ContentLength is not (> 0 and <= 524288)) return Error(413, "payload_too_large");
+    var body = await Body(context.Request);
+    string operation = context.Request.Headers["X-Syvotix-Operation"];
+    if (body == null || !Guid.TryParse(operation, out var id) || Text(body["requestId"]) != operation ||
+        !(body["schemaVersion"] is JsonValue schema && schema.TryGetValue(out int version) && version == 2) ||
+        !long.TryParse(Text(body["expectedRevision"]), NumberStyles.None, CultureInfo.InvariantCulture, out long expected) ||
+        expected.ToString(CultureInfo.InvariantCulture) != Text(body["expectedRevision"]) || body["settings"] is not JsonObject settings)
+        return Error(400, "invalid_request", operation: operation);
+    var original = state.PutSettings(user, id, body.ToJsonString(), expected, settings);
+    if (original == null) return Error(409, "operation_conflict", operation: operation);
+    return Json(new JsonObject
+    {
+        ["original"] = original.DeepClone(),
+        ["current"] = new JsonObject
+        {
+            ["currentAuth"] = Current(user), ["projection"] = null, ["observedAt"] = Utc7(DateTime.UtcNow),
+            ["isOriginalCurrentHead"] = (string)original["committedResult"]?["revision"] == (string)state.SettingsSnapshot(user)["revision"]
+        }
+    });
+});
+static string Text(JsonNode node) => node is JsonValue value && value.TryGetValue(out string text) ? text : null;
 
 // The rooms this stand-in knows: the one unconfigured (legacy, schema 1) dedicated room it was
 // started for.
@@ -291,7 +356,7 @@ sealed class CampaignSave
     };
 }
 
-sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; public long Generation; }
+sealed class Flow { public Guid Id; public string Cookie, Csrf; public DateTime Expires; public long Generation; public readonly ConcurrentDictionary<Guid, JsonObject> Operations = new(); }
 
 sealed class Ticket
 {
@@ -407,6 +472,58 @@ sealed class ServerState
             saveReceipts[(owner.Id, operation)] = receipt;
             return (receipt, true);
         }
+    }
+
+    readonly ConcurrentDictionary<Guid, (long Revision, JsonObject Values)> settings = new();
+    readonly ConcurrentDictionary<(Guid, Guid), (string Request, JsonObject Original)> settingsOperations = new();
+
+    public JsonObject SettingsSnapshot(User owner)
+    {
+        lock (sync)
+        {
+            var (revision, values) = settings.TryGetValue(owner.Id, out var stored) ? stored : (0, new JsonObject());
+            return new JsonObject { ["schemaVersion"] = 2, ["revision"] = revision.ToString(CultureInfo.InvariantCulture), ["settings"] = values.DeepClone() };
+        }
+    }
+
+    /// <summary>
+    /// Stores the settings as revision expected+1 while the profile holds revision expected, and
+    /// records the operation's original result (committed, or refused with 409 and the current
+    /// copy). A repeat of the operation answers that original when it sends the same request, else null.
+    /// </summary>
+    public JsonObject PutSettings(User owner, Guid operation, string request, long expected, JsonObject values)
+    {
+        lock (sync)
+        {
+            if (settingsOperations.TryGetValue((owner.Id, operation), out var recorded)) return recorded.Request == request ? recorded.Original : null;
+            long current = settings.TryGetValue(owner.Id, out var stored) ? stored.Revision : 0;
+            bool committed = expected == current;
+            if (committed) settings[owner.Id] = (current + 1, (JsonObject)values.DeepClone());
+            string id = operation.ToString("D"), now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", CultureInfo.InvariantCulture);
+            var original = new JsonObject
+            {
+                ["family"] = "Settings", ["kind"] = "SettingsPut", ["requestId"] = id, ["receiptId"] = Guid.NewGuid().ToString("D"),
+                ["outcomeKnowledge"] = committed ? "Committed" : "NoMutation", ["resultState"] = committed ? "Committed" : "Rejected",
+                ["originalHttpStatus"] = committed ? 200 : 409, ["originalCreatedAt"] = now, ["originalCommitAt"] = now,
+                ["committedResult"] = committed ? SettingsSnapshot(owner) : null,
+                ["rejectedResult"] = committed ? null : new JsonObject
+                {
+                    ["error"] = new JsonObject { ["code"] = "revision_conflict", ["retryable"] = false, ["retryAfterSeconds"] = null, ["operationId"] = id, ["outcomeKnowledge"] = "NoMutation" },
+                    ["requestId"] = id, ["currentRevision"] = current.ToString(CultureInfo.InvariantCulture), ["current"] = SettingsSnapshot(owner)
+                }
+            };
+            settingsOperations[(owner.Id, operation)] = (request, original);
+            return original;
+        }
+    }
+
+    /// <summary>Ends the session behind the request's cookie and records the logout in the flow; a repeat of the operation is answered again.</summary>
+    public bool Logout(HttpContext context, Flow flow, Guid operation)
+    {
+        if (flow.Operations.ContainsKey(operation)) return true;
+        if (!context.Request.Cookies.TryGetValue("syvotix_session", out var session) || session == null || !sessions.TryRemove(session, out var user)) return false;
+        flow.Operations[operation] = new JsonObject { ["operationId"] = operation.ToString("D"), ["kind"] = "Logout", ["result"] = new JsonObject { ["tag"] = "LoggedOut", ["userId"] = user.Id.ToString("D") } };
+        return true;
     }
 
     public User GuestFor(string operation) => guestOperations.GetOrAdd(operation, _ => NewGuest());

@@ -2,7 +2,10 @@
 // beside it, sets Application from the command line, calls the [RuntimeInitializeOnLoadMethod] methods in Unity's order and runs frames
 // until Application.Quit or -frames N. It knows no game class.
 //   Player [Unity-style arguments] [-frames N] [-input FILE] [-screen FRAME,...] [-dataPath DIR]
-//   -input FILE: lines "FRAME press KEY", "FRAME release KEY" (Input System key and gamepad button names) and "FRAME click X Y".
+//   -input FILE: lines "FRAME press KEY", "FRAME release KEY" (Input System key and gamepad button names), "FRAME click X Y",
+//     "FRAME touch X Y" (a finger down, or moved while down), "FRAME untouch" and "FRAME type TEXT" (TEXT typed into the focused
+//     text field; "-" types a line read from standard input).
+//   -platform WindowsPlayer: Application.platform (LinuxPlayer without it), read by the game from its command line.
 //   -screen FRAME,...: prints what OnGUI drew on those frames.
 using System;
 using System.Collections.Generic;
@@ -48,7 +51,7 @@ namespace Player
                 foreach (string line in File.ReadAllLines(inputFile))
                 {
                     string[] f = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                    if (f.Length < 3 || f[0].StartsWith("#", StringComparison.Ordinal)) continue;
+                    if (f.Length < 2 || f[0].StartsWith("#", StringComparison.Ordinal)) continue;
                     int frame = int.Parse(f[0], CultureInfo.InvariantCulture);
                     if (!script.TryGetValue(frame, out var list)) script[frame] = list = new List<string[]>();
                     list.Add(f.Skip(1).ToArray());
@@ -69,6 +72,9 @@ namespace Player
                     if (step[0] == "press") UnityEngine.InputSystem.InputHost.Press(step[1]);
                     else if (step[0] == "release") UnityEngine.InputSystem.InputHost.Release(step[1]);
                     else if (step[0] == "click" && step.Length >= 3) GUIHost.Click(float.Parse(step[1], CultureInfo.InvariantCulture), float.Parse(step[2], CultureInfo.InvariantCulture));
+                    else if (step[0] == "touch" && step.Length >= 3) UnityEngine.InputSystem.InputHost.Touch(float.Parse(step[1], CultureInfo.InvariantCulture), float.Parse(step[2], CultureInfo.InvariantCulture));
+                    else if (step[0] == "untouch") UnityEngine.InputSystem.InputHost.Untouch();
+                    else if (step[0] == "type" && step.Length >= 2) GUIHost.Type(step[1] == "-" ? Console.ReadLine() ?? "" : string.Join(" ", step.Skip(1)));
                 }
             };
             using var term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; Application.Quit(); });

@@ -11,8 +11,8 @@ namespace UnityEngine
         // Layout, the queued input events of this frame in order, then Repaint.
         internal static void RunGUI(Action invokeAllOnGUI) => GUIHost.RunFrame(invokeAllOnGUI);
 
-        // Clears the input, physics and IMGUI stand-ins' state (PlayerLoopHost.Reset) where they offer a static Reset().
-        static readonly string[] s_Resettable = { "UnityEngine.InputSystem.InputHost", "UnityEngine.Physics2DHost", "UnityEngine.GUIHost" };
+        // Clears the input, physics, IMGUI and screen stand-ins' state (PlayerLoopHost.Reset) where they offer a static Reset().
+        static readonly string[] s_Resettable = { "UnityEngine.InputSystem.InputHost", "UnityEngine.Physics2DHost", "UnityEngine.GUIHost", "UnityEngine.Screen" };
         internal static void Reset()
         {
             foreach (string name in s_Resettable)

@@ -42,6 +42,11 @@ namespace UnityEngine
             }
             s_Queue.Add(new Event { type = EventType.KeyDown, keyCode = key, character = Character(key, (modifiers & EventModifiers.Shift) != 0), modifiers = modifiers, m_ScreenMouse = s_Mouse });
         }
+        /// <summary>Text typed as IMGUI sees it: one KeyDown a character (no key code), for the focused text field.</summary>
+        public static void Type(string text)
+        {
+            foreach (char c in text) s_Queue.Add(new Event { type = EventType.KeyDown, keyCode = KeyCode.None, character = c, m_ScreenMouse = s_Mouse });
+        }
         static char Character(KeyCode key, bool shift)
         {
             if (key >= KeyCode.A && key <= KeyCode.Z) return (char)((shift ? 'A' : 'a') + (key - KeyCode.A));

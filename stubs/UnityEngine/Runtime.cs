@@ -102,7 +102,12 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static bool isFocused => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        /// <summary>The command line's "-platform NAME" (the Player's flag: -platform WindowsPlayer stands in for the Windows player the
+        /// game is built for); LinuxPlayer without it.</summary>
+        public static RuntimePlatform platform
+        {
+            get { int i = Array.IndexOf(s_CommandLine, "-platform"); return i >= 0 && i + 1 < s_CommandLine.Length && Enum.TryParse(s_CommandLine[i + 1], out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer; }
+        }
         public static string version { get; set; } = "1.0";
         public static string productName { get; set; } = "Syvotix";
         public static string companyName { get; set; } = "Syvotix";
@@ -216,7 +221,7 @@ namespace UnityEngine
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Rect safeArea => new Rect(0, 0, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
+        public static Resolution currentResolution => fullScreenMode != FullScreenMode.ExclusiveFullScreen ? s_Desktop : new Resolution { width = width, height = height, refreshRateRatio = s_Desktop.refreshRateRatio };
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } }, new Resolution { width = 1920, height = 1080, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } } };
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
         public static void SetResolution(int width, int height, FullScreenMode mode) { Screen.width = width; Screen.height = height; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }

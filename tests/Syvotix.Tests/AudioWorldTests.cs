@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Syvotix.Audio;
 using Syvotix.World;
 using UnityEngine;
@@ -21,11 +20,11 @@ namespace Syvotix.Tests
         void StartPlayer()
         {
             PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            // A batch-mode start with no room to host: its hooks clear the static state (the audio part's clip ledger), and no
+            // client session builds a world of its own beside the tests' worlds.
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, true);
             PlayerLoopHost.RethrowExceptions = true;
-            // As at a play start: the audio part's SubsystemRegistration hooks clear its static clip ledger.
-            foreach (MethodInfo hook in typeof(MvpAudio).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)))
-                if (hook.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()?.loadType == RuntimeInitializeLoadType.SubsystemRegistration) hook.Invoke(null, null);
+            PlayerLoopHost.RunStartup();
         }
         public void Dispose() { PlayerLoopHost.Reset(); Directory.Delete(dataPath, true); }
 
@@ -323,23 +322,6 @@ namespace Syvotix.Tests
             Assert.Equal("first line", audio.CurrentSubtitle);
             PlayerLoopHost.RunFrames(70);
             Assert.Null(audio.CurrentSubtitle);
-        }
-
-        [Fact]
-        public void RegionMusicCrossfadesToTheCombatLayer()
-        {
-            MvpAudio audio = MvpAudio.Create(new GameObject("Session"));
-            PlayerLoopHost.RunFrame();
-            Assert.True(audio.SetRegionMusic("r19_calm", "R19_COMBAT"));
-            Assert.False(audio.SetRegionMusic("r19_calm", " "));
-            PlayerLoopHost.RunFrames(40);
-            AudioSource[] layers = audio.GetComponentsInChildren<AudioSource>().Where(s => s.loop).ToArray();
-            Assert.Equal(new[] { "r19_calm", "r19_combat" }, layers.Select(s => s.clip.name));
-            Assert.True(layers[0].volume > 0f && layers[1].volume == 0f);
-            audio.SetCombat(true);
-            PlayerLoopHost.RunFrames(30);
-            Assert.True(layers[0].volume == 0f && layers[1].volume > 0f);
-            Assert.Equal(2, audio.CachedRegionalMusicCount);
         }
 
         [Fact]

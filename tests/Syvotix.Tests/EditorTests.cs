@@ -76,6 +76,32 @@ namespace Syvotix.Tests
             Assert.Equal("user", Assert.Single(list).Origin);
         }
 
+        // The eraser: an erased cell has no palette, so the overview draws it clear instead of refusing its tint; painted cells keep their colour.
+        [Fact]
+        public void ErasedCellsDrawClearAndPaintedCellsKeepTheirTint()
+        {
+            var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "Eraser");
+            var history = new MapEditorHistory(copy, true);
+            Assert.True(history.PaintProperties(6, 3, BlockMaterial.Empty, false, 0, 0));
+            Assert.True(history.PaintProperties(7, 3, BlockMaterial.Stone, false, 2, 0));
+            Assert.Equal(Color.clear, MapEditorPalettes.CellColor(copy, 6, 3));
+            Assert.NotEqual(Color.clear, MapEditorPalettes.CellColor(copy, 7, 3));
+        }
+
+        // The NPC tool: a voiced NPC of the catalogue is placed on a copy that still validates, and spawns with its service profile.
+        [Fact]
+        public void AVoicedNpcIsPlacedOnACopyAndSpawns()
+        {
+            var npc = AlphaActorRegistry.All.First(d => d.RuntimeReady && d.Kind == AlphaActorKind.Npc && Syvotix.Audio.ActorVoiceCatalog.TryFind(d.Id, "warning", out _));
+            var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "NPC");
+            Assert.True(MapEditorAuthoring.AddActor(copy, npc.Id, new Vector2(7.5f, 4f), out var error), error);
+            Assert.DoesNotContain(MapEditorValidation.Validate(copy, true), issue => issue.Error);
+            PlayerLoopHost.RunStartup(); PlayerLoopHost.RunFrames(2);
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            Assert.True(AlphaActorRegistry.TrySpawnNpc(session, session.transform, npc.Id, new Vector2(7.5f, 4f), out var actor));
+            Assert.NotNull(actor.GetComponent<AlphaNpcActions>().Profile);
+        }
+
         // J8: a key rebinding survives a restart; a key already bound to another action is refused.
         [Fact]
         public void KeyRebindingPersistsAcrossARestart()

@@ -16,7 +16,6 @@ namespace Syvotix.Tests
     public abstract class EngineTest : IDisposable
     {
         protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
-        protected const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
         protected EngineTest()
         {
@@ -28,7 +27,7 @@ namespace Syvotix.Tests
             // The game's assembly is loaded, as the player loads the assemblies beside it.
             _ = typeof(PrototypeGameSession).Assembly;
         }
-        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); MvpKeyboardBindings.Invalidate(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
+        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); MvpKeyboardBindings.Invalidate(); MvpTouchLayout.Invalidate(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
 
         /// <summary>Runs the start and two frames; with a seed, Random is seeded after the start.</summary>
         protected static PrototypeGameSession Start(int? seed = null)

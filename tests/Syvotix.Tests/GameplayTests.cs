@@ -9,21 +9,10 @@ using Xunit;
 
 namespace Syvotix.Tests
 {
-    public sealed class GameplayTests : IDisposable
+    public sealed class GameplayTests : EngineTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-gameplay-" + Guid.NewGuid().ToString("N"));
-
-        public GameplayTests()
-        {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            PlayerLoopHost.RethrowExceptions = true;
-            // As at a play start: the SubsystemRegistration hooks clear the static registries.
-            foreach (var hook in new[] { typeof(PrototypeGameSession), typeof(BlockWorld), typeof(Syvotix.Audio.MvpAudio) }.SelectMany(t => t.Assembly.GetTypes())
-                .SelectMany(t => t.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)))
-                if (System.Reflection.CustomAttributeExtensions.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>(hook)?.loadType == RuntimeInitializeLoadType.SubsystemRegistration) hook.Invoke(null, null);
-        }
-        public void Dispose() { PlayerLoopHost.Reset(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
+        // As at a play start: the start's hooks clear the static registries, and the client creates its session.
+        public GameplayTests() { PlayerLoopHost.RunStartup(); }
 
         static T Actor<T>(string name) where T : PrototypeActor => new GameObject(name).AddComponent<T>();
 
@@ -33,7 +22,7 @@ namespace Syvotix.Tests
         /// </summary>
         static PrototypeGameSession DeployFirstMission()
         {
-            var session = new GameObject("Prototype game session").AddComponent<PrototypeGameSession>();
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
             PlayerLoopHost.RunFrame();
             session.OpenPlayerLobby();
             UnityEngine.InputSystem.InputHost.Release("gamepad/buttonNorth");
@@ -57,28 +46,6 @@ namespace Syvotix.Tests
         // ---- Enemies and bosses in a deployed level ----
 
         [Fact]
-        public void AnEnemyThatSeesTheHeroTurnsOnItAndAttacksUntilTheRunIsLost()
-        {
-            var session = DeployFirstMission();
-            var hero = PrototypeActor.All.OfType<PrototypeHeroController>().Single();
-            var enemies = PrototypeActor.All.OfType<PrototypeEnemy>().ToArray();
-            var enemy = enemies.FirstOrDefault(e => e.Shooter) ?? enemies.First();
-            Vector2 spot = enemy.Body.position + Vector2.left * 6f;
-            hero.transform.position = spot; hero.Body.position = spot;
-            int shots = 0;
-            for (int frame = 0; frame < 600 && hero.Alive; frame++)
-            {
-                PlayerLoopHost.RunFrame();
-                shots = Math.Max(shots, UnityEngine.Object.FindObjectsByType<PrototypeProjectile>(FindObjectsSortMode.None).Length);
-            }
-            Assert.False(hero.Alive);
-            Assert.True(enemy.AimDirection.x < 0f);
-            if (enemy.Shooter) Assert.True(shots > 0);
-            PlayerLoopHost.RunFrames(300);
-            Assert.False(session.Playing);
-        }
-
-        [Fact]
         public void APhaseBossShrugsOffHitsUntilANodeBreaksAndEntersItsNextPhaseAtItsThreshold()
         {
             var session = DeployFirstMission();
@@ -100,6 +67,24 @@ namespace Syvotix.Tests
             bool defeated = false; boss.BossController.Defeated += _ => defeated = true;
             boss.TakeDamage(10000f);
             Assert.True(defeated);
+        }
+
+        // A phase boss's warning and floor press play effects the audio part declares; none is reported unknown.
+        [Fact]
+        public void ABossWarnsAndPressesWithDeclaredEffects()
+        {
+            var session = DeployFirstMission();
+            var hero = PrototypeActor.All.OfType<PrototypeHeroController>().Single();
+            var warnings = new System.Collections.Generic.List<string>(); var sink = Debug.Sink; Debug.Sink = (type, text) => warnings.Add(text);
+            try
+            {
+                Assert.True(AlphaBossFactory.TrySpawn(session, session.transform, "E02-5", hero.Body.position + new Vector2(6f, 1f), out _));
+                PlayerLoopHost.RunFrames(300);
+            }
+            finally { Debug.Sink = sink; }
+            string[] played = session.GetComponentInChildren<Syvotix.Audio.MvpAudio>().GetComponentsInChildren<AudioSource>().Where(s => s.clip).Select(s => s.clip.name).ToArray();
+            Assert.True(played.Contains("press_warning_v01") && played.Contains("h06_super"), string.Join(",", played));
+            Assert.DoesNotContain(warnings, w => w.Contains("Unknown MVP audio event"));
         }
 
         // ---- Damage and teams ----
@@ -147,8 +132,15 @@ namespace Syvotix.Tests
         public void AHerosSavedNativeWeaponStateRestoresIntoAnotherHero()
         {
             var saved = Actor<PrototypeHeroController>("saved").CaptureMissionNative();
-            Assert.True(saved.Valid());
-            Actor<PrototypeHeroController>("restored").RestoreMissionNative(saved);
+            var hero = Actor<PrototypeHeroController>("restored");
+            var weapon = HeroCatalog.Get(hero.Hero).NativeMelee ? saved.Melee[(int)hero.Hero] : saved.Primary[(int)hero.Hero];
+            weapon.Remaining = 0; weapon.WaitRemaining = weapon.Recovery / 2f; saved.FireRemaining = .4f;
+            hero.RestoreMissionNative(saved);
+            // The emptied weapon waits out the rest of its pause, and the shot cooldown carries over.
+            Assert.Equal((0, weapon.Recovery / 2f), (hero.WeaponStatus.Remaining, hero.WeaponStatus.CooldownRemaining));
+            Assert.Equal(.4f, hero.CaptureMissionNative().FireRemaining, 3);
+            saved.FireRemaining = float.NaN;
+            Assert.Throws<ArgumentException>(() => hero.RestoreMissionNative(saved));
         }
 
         // ---- Boss phases ----

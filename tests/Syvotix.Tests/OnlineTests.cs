@@ -54,7 +54,7 @@ namespace Syvotix.Tests
         {
             PlayerLoopHost.Reset();
             MvpSaveStore.Backend = null;
-            foreach (string name in new[] { "SYVOTIX_ONLINE_ORIGIN", "SYVOTIX_ROOM_ID", "SYVOTIX_ROOM_GENERATION", "SYVOTIX_INTERNAL_API", "SYVOTIX_INTERNAL_KEY", "SYVOTIX_ROOM_PORT" })
+            foreach (string name in new[] { "SYVOTIX_ONLINE_ORIGIN", "SYVOTIX_ROOM_MODE", "SYVOTIX_ROOM_ID", "SYVOTIX_ROOM_GENERATION", "SYVOTIX_INTERNAL_API", "SYVOTIX_INTERNAL_KEY", "SYVOTIX_ROOM_PORT" })
                 Environment.SetEnvironmentVariable(name, null);
             NativeEnvironment("SYVOTIX_DPAPI_DIR", "", 1);
             try { server.Kill(); server.WaitForExit(5000); } catch (InvalidOperationException) { }
@@ -189,6 +189,76 @@ namespace Syvotix.Tests
             }
         }
 
+        // A departed holder's seat is free again once the input gate lets its reservation expire.
+        [Fact]
+        public void Room_GivesAnotherUserTheSeatOfAHolderWhoLeft()
+        {
+            StartRoom();
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var first = Pump(Task.Run(async () => await Admit(await Ticket())));
+            Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
+            Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
+            Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
+            PlayerLoopHost.RunFrame(31f); // the room's frame clock passes the seat's 30 s reservation
+            var second = Pump(Task.Run(async () => await Admit(await Ticket())));
+            byte[] welcome = Pump(Receive(second));
+            Assert.True(welcome != null && welcome[0] == (byte)NetworkProtocol.Packet.Welcome, "the freed seat was refused");
+            Assert.Equal(0, Assert.Single(JsonUtility.FromJson<OnlineWelcome>(Encoding.UTF8.GetString(welcome, 1, welcome.Length - 1)).seats));
+        }
+
+        // A dedicated co-op room holds extraction until every connected seat's hero stands in the exit.
+        [Fact]
+        public void Room_HoldsCoopExtraction_UntilEverySeatArrives()
+        {
+            StartRoom();
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            for (int client = 0; client < 2; client++)
+            {
+                var socket = Pump(Task.Run(async () => await Admit(await Ticket())));
+                Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(socket))[0]);
+                _ = Task.Run(async () => { while (await Receive(socket) != null) { } });
+            }
+            PlayerLoopHost.RunFrames(3);
+            // The level's story, rescues and enemies are settled directly; then seat 0 waits in the exit alone.
+            var heroes = PrototypeActor.All.OfType<PrototypeHeroController>().OrderBy(h => h.PlayerIndex).ToArray();
+            var story = UnityEngine.Object.FindFirstObjectByType<AlphaStoryRuntime>();
+            heroes[0].Body.position = story.Episode.Beats.Single(b => b.Trigger == "UseSwitch").Feet + Vector2.up * 0.61f;
+            Assert.True(story.TryInteract(heroes[0]));
+            for (int point = 0; point < session.Layout.RescuePoints.Count; point++) session.CompletePortalRescue(point);
+            foreach (var enemy in PrototypeActor.All.OfType<PrototypeEnemy>().ToArray()) enemy.TakeDamage(1e6f);
+            heroes[0].Body.position = session.Layout.Exit;
+            PlayerLoopHost.RunFrames(150);
+            Assert.True(story.Complete && heroes[0].Alive);
+            Assert.Equal(0, session.Run.LevelIndex);
+            heroes[1].Body.position = session.Layout.Exit;
+            PlayerLoopHost.RunFrames(10);
+            Assert.Equal(1, session.Run.LevelIndex);
+        }
+
+        // An arena room: two clients take seats, and the end of the round posts one arena result.
+        [Fact]
+        public void ArenaRoom_AdmitsTwoClients_AndPostsAnArenaResult()
+        {
+            Environment.SetEnvironmentVariable("SYVOTIX_ROOM_MODE", "arena");
+            var logged = new List<string>();
+            var sink = UnityEngine.Debug.Sink;
+            UnityEngine.Debug.Sink = (type, text) => { lock (logged) logged.Add(text); sink(type, text); };
+            try
+            {
+                StartRoom();
+                var clients = new[] { Pump(Task.Run(async () => await Admit(await Ticket()))), Pump(Task.Run(async () => await Admit(await Ticket()))) };
+                foreach (var client in clients) Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(client))[0]);
+                foreach (var client in clients) _ = Task.Run(async () => { while (await Receive(client) != null) { } });
+                Assert.Equal(2, UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>().OnlineRoster.ConnectedSeats);
+                // The round runs on game time: frames of a quarter second until its result is posted.
+                bool Posted() { lock (logged) return logged.Any(line => line.StartsWith("SYVOTIX_RESULT_COMMITTED") && line.Contains(" mode=arena ")); }
+                var until = DateTime.UtcNow.AddSeconds(90);
+                while (!Posted() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(0.25f); Thread.Sleep(1); }
+                Assert.True(Posted(), "no arena result was committed");
+            }
+            finally { UnityEngine.Debug.Sink = sink; }
+        }
+
         [Fact]
         public void Room_RefusesATicketTheBackendDidNotIssue()
         {
@@ -247,16 +317,25 @@ namespace Syvotix.Tests
             var saves = identity.GetComponent<OnlineCampaignSaveUi060>();
             Until(() => saves.IsAuthenticatedNonGuest && saves.Saves != null, "account saves configured");
 
-            // A campaign saved mid-level on this machine, as the pause menu saves it.
+            // A campaign saved mid-level on this machine, as the pause menu saves it: a gamepad joins (Start) and marks ready (north),
+            // and its Start, down and south take the pause menu's save row. Keys go in through a frame's input step, as in the Player.
+            void Press(string key)
+            {
+                foreach (bool down in new[] { true, false })
+                {
+                    Action<int> step = _ => { if (down) UnityEngine.InputSystem.InputHost.Press(key); else UnityEngine.InputSystem.InputHost.Release(key); };
+                    PlayerLoopHost.FrameInput += step; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= step;
+                }
+            }
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
             session.OpenPlayerLobby(0);
-            Assert.True(session.TryJoinLobbyKeyboard());
-            typeof(PrototypeGameSession).GetMethod("ToggleLobbyReady", Any, null, new[] { typeof(int) }, null).Invoke(session, new object[] { 0 });
+            Press("gamepad/start");
+            Press("gamepad/buttonNorth");
             Assert.True(session.ConfirmPlayerLobby());
             session.DeploySelectedMission(0);
             PlayerLoopHost.RunFrames(3);
-            typeof(PrototypeGameSession).GetMethod("SaveCampaign", Any, null, Type.EmptyTypes, null).Invoke(session, null);
+            foreach (string name in new[] { "gamepad/start", "gamepad/dpad/down", "gamepad/buttonSouth" }) Press(name);
+            Assert.Contains("Кампания сохранена", GUIHost.Describe());
 
             // The signed-in owner's first heroes slot, with the attachment's adapter, transport and checks.
             Guid owner = Guid.Parse(identity.ProfileId);
@@ -288,6 +367,118 @@ namespace Syvotix.Tests
             var stale = Exchange(new CampaignSavePending(Guid.NewGuid(), local));
             Assert.Equal(CampaignAccountExchangeOutcome.Conflict, stale.Outcome);
             Assert.Equal(1, stale.Remote.Revision);
+        }
+
+        // ---- The Account screen (ShellScreen.Account), driven by clicks and typed text as the Player does ----
+
+        static void Until(Func<bool> done, string what)
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!done() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(); Thread.Sleep(5); }
+            Assert.True(done(), what + ":\n" + GUIHost.Describe());
+        }
+
+        /// <summary>Clicks the drawn control whose text is given (a text field: the one after its caption; "Esc": the back key), then runs frames.</summary>
+        static void ClickOn(string text, bool field = false)
+        {
+            if (text == "Esc")
+            {
+                Action<int> press = _ => UnityEngine.InputSystem.InputHost.Press("escape");
+                PlayerLoopHost.FrameInput += press; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= press;
+                UnityEngine.InputSystem.InputHost.Release("escape"); PlayerLoopHost.RunFrames(2);
+                return;
+            }
+            var lines = GUIHost.Describe().Split('\n').ToList();
+            int at = lines.FindIndex(l => l.EndsWith("] " + text, StringComparison.Ordinal));
+            if (field) at = lines.FindIndex(at, l => l.StartsWith("TextField", StringComparison.Ordinal));
+            Assert.True(at >= 0, text + ":\n" + GUIHost.Describe());
+            float[] r = lines[at].Split('[', ']')[1].Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            GUIHost.Click(r[0] + r[2] / 2, r[1] + r[3] / 2);
+            PlayerLoopHost.RunFrames(2);
+        }
+
+        string EmailCode(string email)
+        {
+            string line;
+            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("SYVOTIX_EMAIL_CODE " + email + " ", StringComparison.Ordinal)) { }
+            return line.Split(' ')[2];
+        }
+
+        /// <summary>The client started as the Player starts it, on its Account screen, signed in by e-mail there.</summary>
+        Syvotix.Online.Client.OnlineClientIdentity SignInOnAccountScreen(string email)
+        {
+            Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
+            NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            MvpInput.ResetPlayerDevices();
+            _ = typeof(PrototypeGameSession).Assembly;
+            PlayerLoopHost.RunStartup();
+            PlayerLoopHost.RunFrames(2);
+            ClickOn("Аккаунт");
+            var identity = UnityEngine.Object.FindFirstObjectByType<Syvotix.Online.Client.OnlineClientIdentity>();
+            Until(() => identity.HasProfile && !identity.Busy, "guest profile");
+            ClickOn("Почта", true);
+            GUIHost.Type(email);
+            ClickOn("Получить код для входа");
+            Until(() => identity.AwaitingEmailCode, "code request");
+            ClickOn("Код из письма", true);
+            GUIHost.Type(EmailCode(email));
+            ClickOn("Войти по коду");
+            // Signed in once the settings sync and the account saves have read the account.
+            var sync = identity.GetComponent<Syvotix.Online.Client.OnlineProfileSettingsSync>();
+            Until(() => identity.HasProfile && !identity.IsGuest && !identity.Busy && GUIHost.Describe().Contains("Выберите действие со слотом") &&
+                new[] { "Настройки сохранены в профиле.", "Настройки профиля загружены." }.Contains(sync.Status), "registered sign-in");
+            return identity;
+        }
+
+        [Fact]
+        public void AccountScreen_SignsInByEmail_AndLogsOut()
+        {
+            var identity = SignInOnAccountScreen("player@example.test");
+            Assert.Contains("player · профиль", GUIHost.Describe());
+            // The typed logout: a 204, then the operation read back before the owner is dropped.
+            ClickOn("Выйти из аккаунта");
+            Until(() => !identity.HasProfile && !identity.Busy, "logout");
+            ClickOn("Продолжить гостем");
+            Until(() => identity.HasProfile && identity.IsGuest, "a guest after logout");
+        }
+
+        [Fact]
+        public async Task SettingsSync_SendsAGameChange_RefusesAStaleRevision_AndAppliesTheServerCopy()
+        {
+            var identity = SignInOnAccountScreen("settings@example.test");
+            var sync = identity.GetComponent<Syvotix.Online.Client.OnlineProfileSettingsSync>();
+            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            // This test's own client signs in to the same account, as a second device.
+            var flow = new HttpRequestMessage(HttpMethod.Get, Api("/api/auth/flow"));
+            flow.Headers.Add("X-Syvotix-Client", "1");
+            string csrf = (string)JsonNode.Parse(await (await http.SendAsync(flow)).Content.ReadAsStringAsync())["csrfToken"];
+            async Task<JsonNode> Send(HttpMethod method, string path, string body)
+            {
+                var request = new HttpRequestMessage(method, Api(path)) { Content = body == null ? null : new StringContent(body, Encoding.UTF8, "application/json") };
+                request.Headers.Add("X-Syvotix-CSRF", csrf);
+                request.Headers.Add("X-Syvotix-Operation", (string)(body == null ? null : JsonNode.Parse(body)["requestId"]) ?? Guid.NewGuid().ToString("D"));
+                return JsonNode.Parse(await (await http.SendAsync(request)).Content.ReadAsStringAsync());
+            }
+            string challenge = (string)(await Send(HttpMethod.Post, "/api/auth/email/request", "{\"email\":\"settings@example.test\"}"))["original"]["result"]["challengeId"];
+            await Send(HttpMethod.Post, "/api/auth/email/verify", "{\"challengeId\":\"" + challenge + "\",\"code\":\"" + EmailCode("settings@example.test") + "\"}");
+
+            // A change made in the game (Settings, Language, English) reaches the stand-in.
+            foreach (string row in new[] { "Esc", "Настройки", "Язык", "English", "Esc", "Esc", "Account" }) ClickOn(row);
+            JsonNode stored = null;
+            Until(() => (string)(stored = Send(HttpMethod.Get, "/api/profile/settings", null).Result)["settings"]["language"] == "en", "the change on the stand-in");
+
+            // Another device stores a newer copy; the game's next change names the old revision and is refused as a conflict.
+            stored["settings"]["language"] = "ru";
+            var put = await Send(HttpMethod.Put, "/api/profile/settings", new JsonObject { ["schemaVersion"] = 2, ["requestId"] = Guid.NewGuid().ToString("D"),
+                ["expectedRevision"] = (string)stored["revision"], ["settings"] = stored["settings"].DeepClone() }.ToJsonString());
+            Assert.Equal("Committed", (string)put["original"]["resultState"]);
+            foreach (string row in new[] { "Esc", "Settings", "Gameplay", "Subtitles: on", "Esc", "Esc", "Account" }) ClickOn(row);
+            Until(() => sync.HasConflict, "the refused stale revision's conflict");
+            ClickOn("Use the server's settings");
+            Assert.True(session.Russian);
+            Assert.Contains("Настройки профиля загружены.", GUIHost.Describe());
         }
 
         /// <summary>Consumes a ticket as the room does and names the reservation's user and lease.</summary>

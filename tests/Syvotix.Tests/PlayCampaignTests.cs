@@ -16,25 +16,23 @@ namespace Syvotix.Tests
     {
         PrototypeGameSession session;
 
-        // The engine and the lobby's random test heroes are seeded, so a run plays the same way each time.
-        void Start()
-        {
-            session = Start(seed: 1);
-            typeof(PrototypeGameSession).GetField("testHeroPicker", Any).SetValue(session, new TestHeroSelection(1));
-        }
+        // The engine is seeded, so a run plays the same way each time.
+        void Start() => session = Start(seed: 1);
 
         // Presses and releases land inside a frame's input step, as the Player's script lines do; each call runs that frame.
         static void Down(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Press(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
         static void Up(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Release(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
         static void Tap(string key) => Tap(key, 2, 3);
 
-        // New campaign in slot 1 from the main menu; keyboard 1 joins by its button, a gamepad by Start.
+        // New campaign in slot 1 from the main menu; keyboard 1 joins by its button, a gamepad by Start. Each player picks
+        // the first hero (past "random"), so no random test hero is drawn for them.
         void NewCampaignLobby(bool gamepad)
         {
             Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 1");
             Frames(10);
             Click("Подключить клавиатуру 1");
-            if (gamepad) Tap("gamepad/start");
+            Click("P1 · Клавиатура"); Click("P1 · Клавиатура");
+            if (gamepad) { Tap("gamepad/start"); Click("P2 · Геймпад"); Click("P2 · Геймпад"); }
         }
 
         // From the helicopter map into the mission, with the keys of both heroes released.
@@ -65,7 +63,6 @@ namespace Syvotix.Tests
             string lobby = GUIHost.Describe();
             Assert.Contains("P1 · Клавиатура", lobby);
             Assert.Contains("P2 · Геймпад", lobby);
-            Click("P1 · Клавиатура"); Click("P1 · Клавиатура");
             Click("AI-напарники: 0");
             Click("Сложность: высокая");
             Click("P1 · Готов?"); Click("P2 · Готов?");
@@ -75,6 +72,8 @@ namespace Syvotix.Tests
             Deploy();
             Assert.Equal(CampaignCatalog.PlayableLevelIds[0], session.Layout.LevelId);
             Assert.Equal(3, session.PlayerCount);
+            // The HUD's goal is the mission's briefed objectives, not a story beat's completion line.
+            Assert.Contains("Освободить диспетчера · Разбить замок ремонтных ворот", GUIHost.Describe());
 
             Tap("escape");
             Assert.Contains("ПАУЗА", GUIHost.Describe());
@@ -169,7 +168,6 @@ namespace Syvotix.Tests
         {
             Start();
             NewCampaignLobby(false);
-            Click("P1 · Клавиатура"); Click("P1 · Клавиатура");
             string hero = GUIHost.Describe().Split('\n').First(l => l.Contains("P1 · Клавиатура")).Split(" · ").Last();
             Click("P1 · Готов?");
             Click("Начать");
@@ -193,6 +191,31 @@ namespace Syvotix.Tests
             Deploy();
             Assert.Equal(level, session.Layout.LevelId);
             Assert.Equal(0, session.Run.LevelIndex);
+        }
+
+        // Hero equipment memory: the hero takes the first map's pistol, the memory file keeps it, and after a restart the same
+        // hero of a new run starts the map holding it.
+        [Fact]
+        public void APickedWeaponIsRememberedAndComesBackWithTheHeroInALaterRun()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("P1 · Готов?"); Click("Начать"); Deploy();
+            var loot = RuntimeWeaponPickup.All.Single(p => p.Id == "R01.01-loot-0");
+            Down("rightArrow");
+            for (int frame = 0; frame < 120 && Hero(0).transform.position.x < loot.transform.position.x - .3f; frame++) Frames(1);
+            Up("rightArrow"); Tap("e");
+            Assert.Same(loot, RuntimeWeaponPickup.HeldBy(Hero(0)));
+            Frames(320);
+            Assert.Contains("pickup.pistol", File.ReadAllText(Path.Combine(dataPath, "SyvotixHeroEquipment", HeroEquipmentMemory.SaveKey)));
+
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices();
+            Start();
+            Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
+            Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
+            Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
         }
     }
 }

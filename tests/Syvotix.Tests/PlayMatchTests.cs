@@ -42,6 +42,48 @@ namespace Syvotix.Tests
             Assert.Equal(new[] { "E03-1" }, state.NativeCharacters);
         }
 
+        // J6: a conquest left mid-map is saved as the complete checkpoint (the map's runtime with its entry) that the
+        // account upload validates; Continue puts the invader back where it stood, and the lobby's AI companion invader too.
+        [Fact]
+        public void ConquestContinueRestoresTheMapAsSavedWithItsCompanion()
+        {
+            Start();
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "AI-напарники: 0", "P1 · Готов?", "Начать" }) Click(button);
+            Frames(30);
+            Assert.Single(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None), i => i.Companion && i.Slot == -1);
+            var player = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).transform;
+            Vector2 spawned = player.position;
+            Frames(40, () => InputHost.Press("leftArrow"));
+            Frames(1, () => InputHost.Release("leftArrow"));
+            Press("escape");
+            Vector2 standing = player.position;
+            Assert.True(Vector2.Distance(spawned, standing) > 1f);
+            Click("Главное меню");
+            CampaignCompleteSaveValidation.Invaders(File.ReadAllText(Path.Combine(dataPath, "SyvotixMvp", ConquestSaveStore.Key(0))));
+
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            var invaders = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None);
+            Assert.True(Vector2.Distance(standing, invaders.Single(i => i.Slot == 0).transform.position) < 0.5f);
+            Assert.Single(invaders, i => i.Companion);
+        }
+
+        // J6: the conquest HUD: a fallen invader's line and a departed one's read down, never a defender's health, and
+        // the goal line gives the map's invader objectives.
+        [Fact]
+        public void ConquestHudShowsFallenAndDepartedInvadersDownAndTheInvadersGoal()
+        {
+            Start();
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            Press("gamepad/start");
+            Press("gamepad/select");
+            var invader = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).GetComponent<PrototypeEnemy>();
+            invader.ApplySourcedWorldDamage(100000f, Vector2.zero, PrototypeActor.All.OfType<PrototypeHeroController>().First());
+            Frames(3);
+            string screen = GUIHost.Describe();
+            Assert.True(screen.Contains("P1 · выбыл") && screen.Contains("P2 · выбыл") && !screen.Contains("· HP"), screen);
+            Assert.Contains(Syvotix.Campaign.CampaignMissionBriefings.Get(0).Objectives(true, true)[0], screen);
+        }
+
         // J7: heroes vs AI with an AI teammate and supply drops; a gamepad drops in over the AI seat (split screen), a drop
         // lands, both humans drop out, the round closes with its results, and the match is listed in the match results.
         [Fact]
@@ -76,6 +118,37 @@ namespace Syvotix.Tests
             foreach (string button in new[] { "Главное меню", "Играть", "Мультиплеер", "Результаты матчей" }) Click(button);
             Assert.True(GUIHost.Describe().Contains("R01.01 · HeroesVersusAi · "), GUIHost.Describe());
             Assert.True(File.Exists(Path.Combine(dataPath, "SyvotixMvp", LocalMatchResults.Key)));
+        }
+
+        // J7: a free-for-all round without a time limit ends when its only seat leaves, and the announcer calls the win.
+        [Fact]
+        public void AnEndlessFreeForAllEndsWhenEverySeatHasLeft()
+        {
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Мультиплеер", "Арена: каждый сам за себя", "Раунд: 3 мин", "Раунд: 10 мин" }) Click(button);
+            Assert.Contains("Раунд: без ограничения", GUIHost.Describe());
+            foreach (string button in new[] { "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            Press("f10");
+            Frames(3);
+            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА"), GUIHost.Describe());
+            Assert.Equal("win", session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true).CurrentAnnouncerId);
+        }
+
+        // J7: a kill in a local match is called by the announcer: the match's first kill.
+        [Fact]
+        public void TheAnnouncerCallsTheFirstKillOfALocalMatch()
+        {
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Мультиплеер", "Арена: каждый сам за себя", "Подключить клавиатуру 1" }) Click(button);
+            Press("gamepad/start");
+            foreach (string button in new[] { "P1 · Готов?", "P2 · Готов?" }) Click(button);
+            // With two seats the start row lies below the fold: the menu focus scrolls down to it.
+            for (int i = 0; i < 10; i++) Press("downArrow");
+            Click("Начать");
+            var heroes = PrototypeActor.All.OfType<PrototypeHeroController>().OrderBy(h => h.PlayerIndex).ToArray();
+            Frames(200);
+            heroes[1].TakeHit(1000f, Vector2.zero, heroes[0]);
+            Assert.Equal("first", session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true).CurrentAnnouncerId);
         }
 
         // J13: witness arguments move the saves into a fresh owned folder with its receipt; a bad argument quits with 2.

@@ -68,10 +68,8 @@ namespace Syvotix.Tests
             editor.OpenWorkspaceDocument(copy);
             Assert.True(editor.RequestTest());
             Assert.False(editor.IsOpen);
-            Assert.True(session.TryJoinLobbyKeyboard());
-            session.GetType().GetMethod("ToggleLobbyReady", Any).Invoke(session, new object[] { 0 });
-            Assert.True(session.ConfirmPlayerLobby());
-            PlayerLoopHost.RunFrames(3);
+            Frames(1);
+            foreach (string button in new[] { "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
             var world = UnityEngine.Object.FindFirstObjectByType<Syvotix.World.BlockWorld>();
             Assert.Equal(Syvotix.World.BlockMaterial.Stone, world.GetMaterial(1, layout.Height - 2));
             Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<PrototypeHeroController>());
@@ -81,6 +79,44 @@ namespace Syvotix.Tests
             Assert.Equal(copy.MapId, editor.CurrentDocument.MapId);
             Assert.Equal(Syvotix.World.BlockMaterial.Stone, editor.CurrentDocument.Layout.At(1, layout.Height - 2));
             Assert.Contains("РЕДАКТОР КАРТ", GUIHost.Describe());
+        }
+
+        // As the Windows player (-platform WindowsPlayer), the Graphics screen steps the resolution and the window mode; both
+        // come back after a restart.
+        [Fact]
+        public void GraphicsScreenResolutionAndModeSurviveARestart()
+        {
+            string[] windows = { "Syvotix", "-platform", "WindowsPlayer" };
+            PlayerLoopHost.Initialize(windows, dataPath, false);
+            Start();
+            Assert.Equal(1920, Screen.width);
+            Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "downArrow", "enter", "enter", "downArrow", "enter");
+            Assert.Contains("Разрешение: 1280 × 720", GUIHost.Describe());
+            Assert.Contains("Экран: полный экран", GUIHost.Describe());
+
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.Initialize(windows, dataPath, false);
+            Start();
+            Assert.Equal((1280, 720, FullScreenMode.ExclusiveFullScreen), (Screen.width, Screen.height, Screen.fullScreenMode));
+        }
+
+        // A finger drags the Pause control of the touch layout in the controls menu; the moved control is there after a restart.
+        [Fact]
+        public void TouchLayoutDragSurvivesARestart()
+        {
+            Start();
+            Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "enter");
+            Frames(1, () => InputHost.Touch(1203, 43));
+            Frames(1, () => InputHost.Touch(700, 43));
+            Frames(1, InputHost.Untouch);
+            Assert.Contains("Box [649,14,102,58] Pause", GUIHost.Describe());
+
+            PlayerLoopHost.Reset(); MvpTouchLayout.Invalidate();
+            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            Start();
+            Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "enter");
+            Frames(2, () => InputHost.Touch(640, 300));
+            Assert.Contains("Box [649,14,102,58] Pause", GUIHost.Describe());
         }
     }
 }

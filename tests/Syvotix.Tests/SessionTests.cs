@@ -33,38 +33,39 @@ namespace Syvotix.Tests
             Assert.Contains("Настройки", GUIHost.Describe());
         }
 
-        static object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(target, args);
-        static T Field<T>(object target, string name) => (T)(target.GetType().GetField(name, Any)?.GetValue(target) ?? target.GetType().GetProperty(name, Any).GetValue(target));
+        // A raised checkpoint's banner is drawn with its active sprite.
+        static bool CheckpointRaised() => Array.Exists(UnityEngine.Object.FindObjectsByType<SpriteRenderer>(FindObjectsSortMode.None), r => r.name == "Mission pixels checkpoint-active");
 
         // J3: a campaign saved in the middle of its level comes back there: on the reached checkpoint, with the heroes where they stood.
         [Fact]
         public void AMidLevelSaveReloadsOnTheSavedCheckpoint()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var session = Start();
             void Deploy()
             {
-                Assert.True(session.TryJoinLobbyKeyboard());
-                Call(session, "ToggleLobbyReady", 0);
+                Frames(1);
+                Click("Подключить клавиатуру 1"); Click("P1 · Готов?");
                 Assert.True(session.ConfirmPlayerLobby());
                 session.DeploySelectedMission(0);
                 PlayerLoopHost.RunFrames(3);
             }
             session.OpenPlayerLobby(0);
             Deploy();
-            var layout = Field<Syvotix.Campaign.LevelLayout>(session, "Layout");
+            // The hero raises the first checkpoint and walks back to the start, where the campaign is saved from the pause menu.
             var hero = UnityEngine.Object.FindFirstObjectByType<PrototypeHeroController>();
-            hero.Body.position = layout.Checkpoints[0]; hero.transform.position = layout.Checkpoints[0];
-            PlayerLoopHost.RunFrames(3);
-            Assert.Equal(0, Field<int>(session, "activeCheckpoint"));
             Vector2 standing = hero.Body.position;
-            Call(session, "SaveCampaign");
+            hero.Body.position = session.Layout.Checkpoints[0]; hero.transform.position = session.Layout.Checkpoints[0];
+            PlayerLoopHost.RunFrames(3);
+            Assert.True(CheckpointRaised());
+            hero.Body.position = standing; hero.transform.position = standing;
+            PlayerLoopHost.RunFrames(3);
+            Tap("escape", 2, 3);
+            Click("Сохранить кампанию · слот 1");
 
             // The level is left and the slot is loaded again, as Load campaign does.
             Assert.True(session.OpenSavedCampaignPlayerLobby(0));
             Deploy();
-            Assert.Equal(0, Field<int>(session, "activeCheckpoint"));
+            Assert.True(CheckpointRaised());
             hero = UnityEngine.Object.FindFirstObjectByType<PrototypeHeroController>();
             Assert.True(Vector2.Distance(standing, hero.Body.position) < 1f);
         }
@@ -74,17 +75,12 @@ namespace Syvotix.Tests
         [Fact]
         public void ConquestDropInTakesASeatAndRejoinsTheLeftOne()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            session.GetType().GetMethod("OpenConquestLobby", Any).Invoke(session, new object[] { 0, null });
-            Assert.True(session.TryJoinLobbyKeyboard());
-            Call(session, "ToggleLobbyReady", 0);
-            Assert.True(session.ConfirmPlayerLobby());
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
             PlayerLoopHost.RunFrames(3);
 
             FrameWith("gamepad/start");
-            var invader = Field<PrototypeEnemy[]>(session, "conquestParticipants")[1];
+            var invader = session.CampaignParticipantActor(1);
             Assert.Equal(2, session.ConquestState.NativeCharacters.Length);
             Assert.True(invader.gameObject.activeSelf);
             FrameWith("gamepad/select");
@@ -92,7 +88,7 @@ namespace Syvotix.Tests
             Assert.False(invader.gameObject.activeSelf);
             FrameWith("gamepad/start");
             Assert.False(session.Run.IsPlayerDetached(1));
-            Assert.Same(invader, Field<PrototypeEnemy[]>(session, "conquestParticipants")[1]);
+            Assert.Same(invader, session.CampaignParticipantActor(1));
             Assert.True(invader.gameObject.activeSelf);
         }
 
@@ -101,25 +97,21 @@ namespace Syvotix.Tests
         [Fact]
         public void ALocalSeatFightsAndRespawnsAsItsUnlockedInvader()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var session = Start();
             new LocalCharacterUnlocks(Syvotix.Progression.MvpSaveStore.Backend).RecordCampaignVictory("E03-1");
-            session.GetType().GetMethod("OpenLocalMatchLobby", Any).Invoke(session, new object[] { LocalMatchMode.FreeForAll });
-            Assert.True(session.TryJoinLobbyKeyboard());
-            session.ConfigureLobbyCompanions(1);
-            for (int i = 0; i < 30 && Call(session, "LocalInvaderOf", 0) == null; i++) Call(session, "CycleLocalLobbyFighter", 0);
-            Call(session, "ToggleLobbyReady", 0);
+            foreach (string button in new[] { "Играть", "Мультиплеер", "Арена: каждый сам за себя", "AI-напарники: 0", "Подключить клавиатуру 1" }) Click(button);
+            string invaderName = FighterCardCatalog.Get("E03-1").Name(true);
+            for (int i = 0; i < 30 && !GUIHost.Describe().Contains("P1 · Клавиатура · левая / соло · " + invaderName); i++) Click("P1 · Клавиатура");
+            Click("P1 · Готов?");
             Assert.True(session.ConfirmPlayerLobby());
             PlayerLoopHost.RunFrames(3);
-            var actors = Field<PrototypeActor[]>(session, "localActors");
-            var first = Assert.IsType<PrototypeEnemy>(actors[0]);
+            var first = Assert.IsType<PrototypeEnemy>(session.CampaignParticipantActor(0));
             Assert.Equal("E03-1", first.CatalogId);
             PlayerLoopHost.RunFrames(200);
-            first.ApplySourcedWorldDamage(100000f, Vector2.zero, actors[1]);
+            first.ApplySourcedWorldDamage(100000f, Vector2.zero, session.CampaignParticipantActor(1));
             PlayerLoopHost.RunFrames(240);
-            Assert.NotSame(first, actors[0]);
-            Assert.Equal("E03-1", Assert.IsType<PrototypeEnemy>(actors[0]).CatalogId);
+            Assert.NotSame(first, session.CampaignParticipantActor(0));
+            Assert.Equal("E03-1", Assert.IsType<PrototypeEnemy>(session.CampaignParticipantActor(0)).CatalogId);
         }
     }
 }

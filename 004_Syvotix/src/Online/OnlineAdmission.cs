@@ -7,7 +7,8 @@ namespace Syvotix.Online
 {
     /// <summary>
     /// Who holds each of the four room seats: the admitted user, lease and connection. A seat stays
-    /// with its user after a disconnect (Connection 0) so a reconnect finds it again.
+    /// with its user after a disconnect (Connection 0) so a reconnect finds it again, until its
+    /// reservation expires and Release frees it.
     /// </summary>
     public sealed class AdmittedRoster
     {
@@ -46,6 +47,14 @@ namespace Syvotix.Online
             for (int seat = 0; seat < seats.Length; seat++)
                 if (connection > 0 && seats[seat].Connection == connection) { seats[seat] = new Entry(seats[seat].User, seats[seat].Lease, 0); count++; }
             return count;
+        }
+
+        /// <summary>Frees a disconnected seat whose holder is gone; returns whether it held one.</summary>
+        public bool Release(int seat)
+        {
+            if (seat < 0 || seat >= seats.Length || seats[seat].Connected || seats[seat].User == Guid.Empty) return false;
+            seats[seat] = default;
+            return true;
         }
 
         public void Clear() { Array.Clear(seats, 0, seats.Length); }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the Input System's devices (Keyboard, Mouse, Gamepad, Touchscreen), the Key enum and InputSystem,
 // written from the project's callers. The Player is a desktop: a keyboard and a mouse are there from the start; a gamepad is added
-// when the input script first uses it; there is no touchscreen.
+// when the input script first uses it, and a touchscreen when it first touches.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;

@@ -3,7 +3,7 @@
 // "leftShift", "1", "f5", optionally "keyboard/..."), mouse buttons ("mouse/leftButton") and gamepad controls ("gamepad/buttonSouth",
 // "gamepad/start", "gamepad/leftStick/up", "gamepad/dpad/left", "gamepad2/..." for a second pad). A change made during a frame shows
 // in that frame (wasPressedThisFrame) and no longer after the next BeginFrame. A key press is also queued for
-// IMGUI as a KeyDown event.
+// IMGUI as a KeyDown event. Touch/Untouch put one finger on the touchscreen and lift it; the touchscreen is added at the first touch.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;
@@ -14,6 +14,7 @@ namespace UnityEngine.InputSystem
     {
         internal static int s_Frame;
         static readonly List<ButtonControl> s_ReleaseNextFrame = new List<ButtonControl>();
+        static int s_TouchId;
 
         static bool s_Ready;
         // The desktop's keyboard and mouse, there before anything asks for them.
@@ -35,7 +36,7 @@ namespace UnityEngine.InputSystem
         /// <summary>Removes every device and pending release (PlayerLoopHost.Reset): the keyboard and mouse come back fresh when next asked for.</summary>
         public static void Reset()
         {
-            s_Ready = false; s_Frame = 0; s_ReleaseNextFrame.Clear(); InputSystem.s_Devices.Clear(); Gamepad.s_All.Clear();
+            s_Ready = false; s_Frame = 0; s_TouchId = 0; s_ReleaseNextFrame.Clear(); InputSystem.s_Devices.Clear(); Gamepad.s_All.Clear();
             Keyboard.s_Current = null; Mouse.s_Current = null; Gamepad.current = null; Touchscreen.current = null;
         }
         public static void Press(string control) => Set(control, true);
@@ -48,6 +49,19 @@ namespace UnityEngine.InputSystem
             Mouse.current.leftButton.Set(1f);
             s_ReleaseNextFrame.Add(Mouse.current.leftButton);
         }
+
+        /// <summary>A finger at a GUI point (top-left origin, as for a click): it goes down with a new touch id, or moves while down.</summary>
+        public static void Touch(float x, float y)
+        {
+            EnsureDevices();
+            if (Touchscreen.current == null) { Touchscreen.current = new Touchscreen(); InputSystem.Add(Touchscreen.current); }
+            TouchControl finger = Touchscreen.current.touches[0];
+            if (!finger.press.isPressed) finger.touchId.m_Value = ++s_TouchId;
+            finger.position.Set(new Vector2(x, Screen.height - y));
+            finger.press.Set(1f);
+        }
+        /// <summary>Lifts the finger; its touch id and last position stay.</summary>
+        public static void Untouch() => Touchscreen.current?.touches[0].press.Set(0f);
 
         static void Set(string control, bool down)
         {

@@ -59,8 +59,9 @@ namespace Syvotix.Online.Client
                     var value2 = JsonUtility.FromJson<LocalState>(json);
                     if (value2 != null && value2.owner == owner && value2.revision >= 0)
                     {
-                        acknowledged = value2.acknowledged; dirty = value2.dirty; revision = value2.revision;
-                        pendingJson = value2.pendingJson; pendingLocal = value2.pendingLocal;
+                        // JsonUtility writes a null string as "", so an empty field reads back as none.
+                        acknowledged = Stored(value2.acknowledged); dirty = Stored(value2.dirty); revision = value2.revision;
+                        pendingJson = Stored(value2.pendingJson); pendingLocal = Stored(value2.pendingLocal);
                     }
                 }
             }
@@ -70,6 +71,8 @@ namespace Syvotix.Online.Client
             if (acknowledged != null && observed != acknowledged) dirty = observed;
             Status = "Загружаем настройки профиля…";
         }
+
+        static string Stored(string value) { return string.IsNullOrEmpty(value) ? null : value; }
 
         string Capture()
         {
