@@ -146,6 +146,8 @@ namespace Syvotix.Tests
             for (int i = 0; i < 10; i++) Press("downArrow");
             Click("Начать");
             var heroes = PrototypeActor.All.OfType<PrototypeHeroController>().OrderBy(h => h.PlayerIndex).ToArray();
+            // The map's own enemies would kill both seats once their spawn protection ends: only the two seats fight here.
+            foreach (var enemy in PrototypeActor.All.OfType<PrototypeEnemy>().ToArray()) UnityEngine.Object.Destroy(enemy.gameObject);
             Frames(200);
             heroes[1].TakeHit(1000f, Vector2.zero, heroes[0]);
             Assert.Equal("first", session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true).CurrentAnnouncerId);
