@@ -305,6 +305,7 @@ namespace Syvotix
                 if (keyboard?.spaceKey.wasPressedThisFrame == true) TryJoinLobbyKeyboard(LocalKeyboardRole.Primary);
                 if (keyboard?.enterKey.wasPressedThisFrame == true) TryJoinLobbyKeyboard(LocalKeyboardRole.Secondary);
             }
+            if (Touchscreen.current?.touches.Any(touch => touch.press.wasPressedThisFrame) == true) TryJoinLobbyTouch();
             if (keyboard?.f10Key.wasPressedThisFrame == true)
                 TryLeaveLobbyPlayer(MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Primary));
             if (keyboard?.f11Key.wasPressedThisFrame == true)

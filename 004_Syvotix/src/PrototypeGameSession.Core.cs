@@ -336,6 +336,8 @@ namespace Syvotix
         {
             CaptureHeroEquipmentWorld();
             FlushHeroEquipmentMemory(false);
+            // With every weapon gone, the next spawn begins a new run of the equipment memory.
+            if (!preserveCheckpointPickups) HeroEquipment.BeginRun();
             if (audio) { audio.BeginLevelAudioLifetime(); audio.StopSpeech(); }
             AlphaNpcDecoy.ClearAll(this);
             AlphaHeroAbilities.ClearWorldObjects(World);

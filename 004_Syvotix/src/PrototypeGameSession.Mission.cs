@@ -258,13 +258,14 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// Alpha levels place their enemies and NPCs from the authored placements.
+        /// Alpha levels place their enemies and NPCs from the authored placements; a map editor
+        /// test play places those of the edited copy.
         /// </summary>
         private void SpawnAlphaEncounter()
         {
             alphaSpawnFailures.Clear();
             AlphaEnemiesSpawned = AlphaNpcsSpawned = 0;
-            foreach (var placement in AlphaCampaignMapImporter.GetPlacements(Layout.LevelId, Layout.GeometryVersion))
+            foreach (var placement in IsCustomMapPreview && mapEditorTest.Placements != null ? mapEditorTest.Placements : AlphaCampaignMapImporter.GetPlacements(Layout.LevelId, Layout.GeometryVersion))
             {
                 if (placement.Kind == "Boss") continue;
                 if (!AlphaActorRegistry.TryGet(placement.CatalogId, out var definition))

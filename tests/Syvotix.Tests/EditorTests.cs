@@ -160,4 +160,25 @@ namespace Syvotix.Tests
             Assert.InRange(kept.Body.position.y, keptY - 34f, keptY - 30f);
         }
     }
+
+    // The map editor's test play, from the main menu, as the Player runs it.
+    public sealed class EditorPlayTests : EngineTest
+    {
+        // An enemy placed on a copy is in the test-played level, with the id of its editor placement.
+        [Fact]
+        public void AnEnemyPlacedOnACopyIsInItsTestPlay()
+        {
+            var enemy = AlphaActorRegistry.All.First(d => d.RuntimeReady && d.Kind == AlphaActorKind.Enemy && !AlphaBossFactory.Supports(d.Id) && d.Height <= 1.5f);
+            var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "Enemy");
+            Assert.True(MapEditorAuthoring.AddActor(copy, enemy.Id, new Vector2(7.5f, 4f), out var error), error);
+            var session = Start();
+            Click("Играть"); Click("Мастерская карт"); Click("Открыть редактор карт");
+            var editor = UnityEngine.Object.FindFirstObjectByType<MapEditorController>();
+            editor.OpenWorkspaceDocument(copy);
+            Assert.True(editor.RequestTest());
+            Frames(2); Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Frames(10);
+            Assert.True(session.Playing);
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<PrototypeEnemy>(FindObjectsSortMode.None), e => e.EquipmentUserId == "enemy:" + copy.Placements.Last().Id);
+        }
+    }
 }

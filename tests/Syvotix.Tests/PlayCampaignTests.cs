@@ -217,5 +217,34 @@ namespace Syvotix.Tests
             Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
             Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
         }
+
+        // The next run of the same game, after the main menu, gives the hero back the weapon it held when the last run was left.
+        [Fact]
+        public void ARememberedWeaponComesBackInTheNextRunWithoutARestart()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("P1 · Готов?"); Click("Начать"); Deploy();
+            var loot = RuntimeWeaponPickup.All.Single(p => p.Id == "R01.01-loot-0");
+            Down("rightArrow");
+            for (int frame = 0; frame < 120 && Hero(0).transform.position.x < loot.transform.position.x - .3f; frame++) Frames(1);
+            Up("rightArrow"); Tap("e");
+            Assert.Same(loot, RuntimeWeaponPickup.HeldBy(Hero(0)));
+            Tap("escape"); Click("Главное меню");
+            Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
+            Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
+            Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0))?.State.Kind);
+        }
+
+        // A finger on the screen joins the campaign lobby as a touch player, who then deploys.
+        [Fact]
+        public void ATouchJoinsTheCampaignLobbyAndDeploys()
+        {
+            Start();
+            Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 1"); Frames(10);
+            Frames(1, () => InputHost.Touch(640, 600)); Frames(2, InputHost.Untouch);
+            Assert.Contains("P1 · Сенсор", GUIHost.Describe());
+            Click("P1 · Готов?"); Click("Начать"); Deploy();
+        }
     }
 }
