@@ -198,14 +198,7 @@ namespace Syvotix.Tests
         [Fact]
         public void APickedWeaponIsRememberedAndComesBackWithTheHeroInALaterRun()
         {
-            Start();
-            NewCampaignLobby(false);
-            Click("P1 · Готов?"); Click("Начать"); Deploy();
-            var loot = RuntimeWeaponPickup.All.Single(p => p.Id == "R01.01-loot-0");
-            Down("rightArrow");
-            for (int frame = 0; frame < 120 && Hero(0).transform.position.x < loot.transform.position.x - .3f; frame++) Frames(1);
-            Up("rightArrow"); Tap("e");
-            Assert.Same(loot, RuntimeWeaponPickup.HeldBy(Hero(0)));
+            TakeTheFirstMapsPistol();
             Frames(320);
             Assert.Contains("pickup.pistol", File.ReadAllText(Path.Combine(dataPath, "SyvotixHeroEquipment", HeroEquipmentMemory.SaveKey)));
 
@@ -218,9 +211,8 @@ namespace Syvotix.Tests
             Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
         }
 
-        // The next run of the same game, after the main menu, gives the hero back the weapon it held when the last run was left.
-        [Fact]
-        public void ARememberedWeaponComesBackInTheNextRunWithoutARestart()
+        // A new campaign's hero walks to the first map's pistol and picks it up.
+        void TakeTheFirstMapsPistol()
         {
             Start();
             NewCampaignLobby(false);
@@ -230,6 +222,13 @@ namespace Syvotix.Tests
             for (int frame = 0; frame < 120 && Hero(0).transform.position.x < loot.transform.position.x - .3f; frame++) Frames(1);
             Up("rightArrow"); Tap("e");
             Assert.Same(loot, RuntimeWeaponPickup.HeldBy(Hero(0)));
+        }
+
+        // The next run of the same game, after the main menu, gives the hero back the weapon it held when the last run was left.
+        [Fact]
+        public void ARememberedWeaponComesBackInTheNextRunWithoutARestart()
+        {
+            TakeTheFirstMapsPistol();
             Tap("escape"); Click("Главное меню");
             Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
             Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
