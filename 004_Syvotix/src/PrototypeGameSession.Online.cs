@@ -64,7 +64,8 @@ namespace Syvotix
         /// <summary>
         /// Starts the unconfigured room: a four-seat cooperative campaign on the first level, its
         /// heroes driven by the room's seats; or, in mode "arena", a four-seat free-for-all on the
-        /// local arena's default map, difficulty and round.
+        /// local arena's default map and difficulty, with the "ffa-infinite" rules of
+        /// TrustedRoomConfiguration: no time limit.
         /// </summary>
         public bool StartOnlineRoom(Guid room, uint generation, string mode)
         {
@@ -87,7 +88,7 @@ namespace Syvotix
             string content = PackagedOnlineContent();
             if (content == null || !UserCreatedHumanRooms055Policy.TryRead(configurationJson, configurationHash, content, mode, out TrustedRoomConfigurationV2 configuration))
                 return false;
-            onlineConfiguration = configuration; onlineMode = configuration.mode; onlineGameKind = configuration.gameKind;
+            onlineConfiguration = configuration; onlineMode = configuration.mode; onlineGameKind = configuration.gameKind; onlineArena = onlineMode == "arena";
             TrustedRoomConfigurationHash = configurationHash;
             UserCreatedHumanRoom055 = true; UserHumanAdmissionCapacity055 = configuration.humanSeats;
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(configuration.mapKey);
@@ -367,8 +368,8 @@ namespace Syvotix
         }
 
         // ---- Arena rooms ----
-        // The rules come from the local arena's free-for-all defaults (LocalMatchSettings): its map,
-        // difficulty and round length.
+        // The map and difficulty come from the local arena's free-for-all defaults (LocalMatchSettings);
+        // the round is timed only by a configuration's durationSeconds (0: no time limit).
         private readonly LocalMatchSettings onlineArenaRules = new LocalMatchSettings { Mode = LocalMatchMode.FreeForAll };
         private readonly float[] arenaRespawnAt060 = new float[4];
         private float arenaElapsed060;
@@ -378,7 +379,8 @@ namespace Syvotix
         /// <summary>
         /// The arena's frame: the connected seats become its human participants, their room
         /// inputs are handed to their heroes, fallen heroes come back after three seconds, and
-        /// the round, counted while at least two seats play, ends with one arena result.
+        /// the round, counted while at least two seats play, ends with one arena result when its
+        /// time is up or, with no time limit, when every seat has left.
         /// </summary>
         private void TickArenaNative060()
         {
@@ -405,7 +407,8 @@ namespace Syvotix
                 BindArenaBody060(row, SpawnHero(seat, id));
             }
             if (OnlineRoster.ConnectedSeats >= 2) arenaElapsed060 += Time.deltaTime;
-            if (arenaElapsed060 >= onlineArenaRules.DurationSeconds) EndArenaRoom060();
+            int limit = onlineConfiguration?.durationSeconds ?? 0;
+            if (limit > 0 ? arenaElapsed060 >= limit : arenaElapsed060 > 0f && OnlineRoster.ConnectedSeats == 0) EndArenaRoom060();
         }
 
         /// <summary>Every connected seat is a human participant with its roster owner, lease and connection.</summary>

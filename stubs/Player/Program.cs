@@ -6,7 +6,7 @@
 //     "FRAME touch X Y" (a finger down, or moved while down), "FRAME untouch" and "FRAME type TEXT" (TEXT typed into the focused
 //     text field; "-" types a line read from standard input).
 //   -platform WindowsPlayer: Application.platform (LinuxPlayer without it), read by the game from its command line.
-//   -screen FRAME,...: prints what OnGUI drew on those frames.
+//   -screen FRAME,...: prints what OnGUI drew on those frames, and the clips the audio sources are playing then.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -90,6 +90,8 @@ namespace Player
                 {
                     Console.WriteLine("=== screen at frame " + Time.frameCount + " ===");
                     Console.WriteLine(GUIHost.Describe());
+                    foreach (AudioSource source in UnityEngine.Object.FindObjectsByType<AudioSource>(FindObjectsSortMode.None))
+                        if (source.isPlaying) Console.WriteLine("Audio [" + source.name + "] " + source.clip.name);
                 }
             }
             PlayerLoopHost.Shutdown();

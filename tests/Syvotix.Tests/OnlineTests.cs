@@ -235,7 +235,8 @@ namespace Syvotix.Tests
             Assert.Equal(1, session.Run.LevelIndex);
         }
 
-        // An arena room: two clients take seats, and the end of the round posts one arena result.
+        // An arena room: two clients take seats and fight; with no time limit, the round ends when both have left,
+        // and posts one arena result.
         [Fact]
         public void ArenaRoom_AdmitsTwoClients_AndPostsAnArenaResult()
         {
@@ -250,9 +251,11 @@ namespace Syvotix.Tests
                 foreach (var client in clients) Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(client))[0]);
                 foreach (var client in clients) _ = Task.Run(async () => { while (await Receive(client) != null) { } });
                 Assert.Equal(2, UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>().OnlineRoster.ConnectedSeats);
-                // The round runs on game time: frames of a quarter second until its result is posted.
+                for (int frame = 0; frame < 20; frame++) PlayerLoopHost.RunFrame(0.25f);
                 bool Posted() { lock (logged) return logged.Any(line => line.StartsWith("SYVOTIX_RESULT_COMMITTED") && line.Contains(" mode=arena ")); }
-                var until = DateTime.UtcNow.AddSeconds(90);
+                Assert.False(Posted(), "the round has no time limit");
+                foreach (var client in clients) Pump(client.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
+                var until = DateTime.UtcNow.AddSeconds(30);
                 while (!Posted() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(0.25f); Thread.Sleep(1); }
                 Assert.True(Posted(), "no arena result was committed");
             }
