@@ -199,12 +199,12 @@ namespace Syvotix
             => OnlineInputs != null && onlineMode == "coop" && LiveHeroes().Any(hero => !InsideRegionalExit(hero));
 
         /// <summary>
-        /// Clearing every enemy of a level after its boss pays one coin to each live hero's castle
-        /// wallet.
+        /// Clearing every enemy of a campaign level after its boss is announced; the castle's coins
+        /// come only from the map's coin budget, so it pays nothing.
         /// </summary>
         private void TryRewardOptionalCampaignCleanup()
         {
-            if (CastleActive || IsLocalMatchActive || IsCustomMapPreview || Layout == null || !bossDead) return;
+            if (CastleActive || IsLocalMatchActive || IsConquestActive || IsCustomMapPreview || Layout == null || !bossDead) return;
             if (PrototypeActor.All.OfType<PrototypeEnemy>().Any(e => e && e.Alive && e.HostileToHeroes)) return;
             Notify(Text("Карта зачищена", "Map cleared"));
         }
