@@ -52,6 +52,7 @@ namespace Syvotix
 
             gamepadFeedback.Tick(Playing && VibrationEnabled);
             TickSupplyDrops();
+            TickFriendlyCollisions();
             TickCastleTransactions();
 
             if (IsPlayerLobby)

@@ -144,9 +144,9 @@ namespace Syvotix.Tests
             AudioSource calm = sources.Single(s => s.gameObject.name == "R01 Exploration"), combat = sources.Single(s => s.gameObject.name == "R01 Combat");
             Assert.Equal("r01_exploration", calm.clip.name);
             Assert.Equal("r01_combat", combat.clip.name);
-            bool calmOnly = false, fight = false, subtitled = false;
+            bool calmOnly = false, fight = false, subtitled = false, shot = false;
             Down("rightArrow", "z");
-            for (int step = 0; step < 1200 && !(calmOnly && fight && subtitled); step++)
+            for (int step = 0; step < 1200 && !(calmOnly && fight && subtitled && shot); step++)
             {
                 if (step % 40 == 0) Down("space", "e");
                 else if (step % 40 == 12) Up("space", "e");
@@ -154,11 +154,13 @@ namespace Syvotix.Tests
                 calmOnly |= calm.volume > 0f && combat.volume == 0f;
                 fight |= combat.volume > 0f && calm.volume == 0f;
                 subtitled |= audio.CurrentSpeechEventId != null && !string.IsNullOrEmpty(audio.CurrentSubtitle);
+                // The shot is heard while it plays: its pooled voice is taken by later effects once it ends.
+                shot |= sources.Any(s => s.isPlaying && s.gameObject.name.StartsWith("SFX ", StringComparison.Ordinal) && s.clip && s.clip.name.Contains("_primary", StringComparison.Ordinal));
             }
             Assert.True(calmOnly);
             Assert.True(fight);
             Assert.True(subtitled);
-            Assert.Contains(sources, s => s.gameObject.name.StartsWith("SFX ", StringComparison.Ordinal) && s.clip && s.clip.name.Contains("_primary", StringComparison.Ordinal));
+            Assert.True(shot);
         }
 
         // J3: the run is saved to slot 1 from the pause menu, the main menu lists the slot, and Load campaign continues it on the saved
