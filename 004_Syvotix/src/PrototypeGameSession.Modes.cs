@@ -169,7 +169,7 @@ namespace Syvotix
                 MatchId = Guid.NewGuid().ToString("N"), MapKey = localParty.Settings.MapKey, DateUtc = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm"),
                 Mode = localParty.Settings.Mode, Difficulty = localParty.Settings.Difficulty, FriendlyFire = localParty.Settings.FriendlyFire,
                 SupplyDrops = localParty.Settings.SupplyDrops, Seconds = Time.time - localStartedAt, Training = LobbyCompanionCount > 0,
-                MapHash = Convert.ToHexStringLower(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(Layout)))),
+                MapHash = Syvotix.Contracts060.ExactHash060.Sha256(System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(Layout))),
                 Standard = localParty.Settings.Competitive && !localParty.Settings.FriendlyFire && string.IsNullOrEmpty(localParty.Settings.CustomMapId) && localParty.Settings.SupplyDrops == 0,
                 Seats = Enumerable.Range(0, PlayerCount).Select(slot => new LocalResultSeat
                 {
@@ -469,10 +469,7 @@ namespace Syvotix
             };
             state.DeadSlots = Enumerable.Range(0, Run.PlayerCount).Where(s => !Run.IsPlayerDetached(s) && state.Actors.All(a => a.Slot != s)).ToArray();
             ConquestState.Portal.LiveDefenderIds = state.Actors.Where(a => a.Hero).Select(a => a.StableId).ToArray();
-            // A weapon keeps its owner only when the owner is saved with it, one weapon each.
-            var owners = state.Actors.Select(a => a.OwnerId).ToList();
-            state.Weapons = RuntimeWeaponPickup.All.Where(p => p && p.transform.IsChildOf(transform)).Select(p => p.Capture()).GroupBy(w => w.Id).Select(g => g.First()).ToArray();
-            foreach (var weapon in state.Weapons) if (!owners.Remove(weapon.OwnerId ?? "")) weapon.OwnerId = null;
+            state.Weapons = CaptureMissionWeapons(state.Actors.Select(a => a.OwnerId).ToList());
             return state.Valid(Run.LevelIndex) ? CampaignLegacyGeneratedWriter060.OmitAbsentPortalFieldFromGenerated(JsonUtility.ToJson(state)) : null;
         }
 
@@ -498,9 +495,7 @@ namespace Syvotix
         private void RestoreConquestRuntime(ConquestRuntimeSnapshot saved)
         {
             World.RestoreSnapshot(saved.World);
-            foreach (var s in saved.Lifts) geographyLifts.FirstOrDefault(l => l && l.Id == s.Id)?.Restore(s);
-            foreach (var s in saved.Transports) geographyTransports.FirstOrDefault(t => t && t.Id == s.Id)?.Restore(s);
-            foreach (var s in saved.Platforms) geographyPlatforms.FirstOrDefault(p => p && p.Id == s.Id)?.Restore(s);
+            RestoreMissionGeography(saved.Lifts, saved.Transports, saved.Platforms);
             foreach (var actor in PrototypeActor.All.Where(a => a && a.transform.IsChildOf(transform) && a.GetComponent<RuntimeConquestRole>()).ToArray())
             {
                 var s = saved.Actors.FirstOrDefault(a => a.StableId == actor.GetComponent<RuntimeConquestRole>().StableId);
@@ -509,9 +504,7 @@ namespace Syvotix
                 if (actor is PrototypeHeroController hero) { hero.RestoreChargeState(s.HeroCharges); hero.RestoreUpgradeArmor(s.HeroArmor); }
                 else if (actor is PrototypeEnemy invader && invader.CatalogId == s.CatalogId) { invader.RestoreArmor(s.Armor); invader.GetComponent<RuntimePlayableInvader>().RestoreConquestState(s.Native); }
             }
-            var pickups = RuntimeWeaponPickup.All.Where(p => p && p.transform.IsChildOf(transform)).ToArray();
-            foreach (var pickup in pickups) if (saved.Weapons.All(w => w.Id != pickup.Id)) { pickup.gameObject.SetActive(false); Destroy(pickup.gameObject); }
-            foreach (var s in saved.Weapons) (pickups.FirstOrDefault(p => p && p.Id == s.Id) ?? RuntimeWeaponPickup.Create(World, transform, s.Kind, s.Position, s.Id)).Restore(s);
+            RestoreMissionWeapons(saved.Weapons);
             ResolveBuildResourceWeaponOwners();
             conquestEntryStateJson = saved.EntryStateJson; conquestEntryRuntimeJson = saved.EntryRuntimeJson;
         }

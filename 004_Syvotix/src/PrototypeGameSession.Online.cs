@@ -312,13 +312,13 @@ namespace Syvotix
 
         public Task ShutdownConfiguredWalletLifetimeAsync() => dedicatedWallet?.StopAsync() ?? Task.CompletedTask;
 
-        // The room tick: expire seats whose reservation ran out and record a finished match.
+        // The room tick: expire seats whose reservation ran out (Update records a finished match
+        // through TickServerResultBoundary just before).
         private void TickOnlineRoom()
         {
             if (OnlineInputs == null) return;
             OnlineInputs.Expire(Time.realtimeSinceStartupAsDouble);
             ReleaseExpiredOnlineSeats();
-            TickServerResultBoundary();
         }
 
         /// <summary>
@@ -330,13 +330,7 @@ namespace Syvotix
             if (!DedicatedOnlineProfileAuthority || completionOutbox == null || serverResultHeld || Layout == null) return;
             bool defeated = !won && Playing == false && LiveHeroes().Length == 0;
             if (!won && !defeated) return;
-            var participants = new List<ResultParticipant>();
-            var users = new HashSet<Guid>();
-            for (int seat = 0; seat < 4; seat++)
-            {
-                var entry = OnlineRoster.Get(seat);
-                if (entry.User != Guid.Empty && users.Add(entry.User)) participants.Add(new ResultParticipant(entry.User, entry.Lease));
-            }
+            var participants = OnlineResultParticipants();
             if (participants.Count == 0) return;
             pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "coop", OnlineContentVersion,
                 Layout.LevelId + "-level-" + OnlineInputs.Level, won ? "completed" : "failed", Layout.LevelId, participants);
@@ -344,6 +338,19 @@ namespace Syvotix
             if (won && participants.Count <= 4) capturedCompletionLeases.Hold(pendingRoomResult);
             serverResultHeld = true;
             serverResultDelivery = DeliverRoomResults(pendingRoomResult);
+        }
+
+        /// <summary>Each user holding a seat, once, with its lease: the participants of a room result.</summary>
+        private List<ResultParticipant> OnlineResultParticipants()
+        {
+            var participants = new List<ResultParticipant>();
+            var users = new HashSet<Guid>();
+            for (int seat = 0; seat < 4; seat++)
+            {
+                var entry = OnlineRoster.Get(seat);
+                if (entry.User != Guid.Empty && users.Add(entry.User)) participants.Add(new ResultParticipant(entry.User, entry.Lease));
+            }
+            return participants;
         }
 
         private async Task DeliverRoomResults(RoomResult result)
@@ -453,13 +460,7 @@ namespace Syvotix
         private void EndArenaRoom060()
         {
             arenaEnded060 = true; Playing = false;
-            var participants = new List<ResultParticipant>();
-            var users = new HashSet<Guid>();
-            for (int seat = 0; seat < 4; seat++)
-            {
-                var entry = OnlineRoster.Get(seat);
-                if (entry.User != Guid.Empty && users.Add(entry.User)) participants.Add(new ResultParticipant(entry.User, entry.Lease));
-            }
+            var participants = OnlineResultParticipants();
             if (completionOutbox == null || participants.Count == 0) return;
             pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "arena", OnlineContentVersion,
                 "arena-level-" + OnlineInputs.Level, "completed", null, participants);
@@ -546,9 +547,8 @@ namespace Syvotix
         {
             var fighter = OnlineInputs != null ? ownerFighters056.Seat(slot) : null;
             if (fighter == null) return hero;
-            foreach (PrototypeHero candidate in Enum.GetValues(typeof(PrototypeHero)))
-                if (HeroCatalog.Get(candidate).Id == fighter.characterId) return candidate;
-            return hero;
+            PrototypeHero owned = HeroFromId(fighter.characterId);
+            return HeroCatalog.Get(owned).Id == fighter.characterId ? owned : hero;
         }
 
         /// <summary>Bots bind to their native actor; an actor without a binding is a contract fault.</summary>
