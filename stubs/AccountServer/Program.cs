@@ -50,6 +50,8 @@ static IResult Error(int status, string code, string outcome = "NoMutation", str
 {
     ["error"] = new JsonObject { ["code"] = code, ["retryable"] = false, ["retryAfterSeconds"] = null, ["operationId"] = operation, ["outcomeKnowledge"] = outcome }
 }, status);
+// The request's auth flow while it is live and the request carries its CSRF token, else null.
+Flow CheckedFlow(HttpContext context) => state.FlowOf(context) is { } flow && context.Request.Headers["X-Syvotix-CSRF"] == flow.Csrf ? flow : null;
 static string Utc7(DateTime value) => value.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'", CultureInfo.InvariantCulture);
 
 // The auth flow: a flow id and CSRF token bound to the client's flow cookie, valid 10 minutes.
@@ -66,9 +68,8 @@ app.MapGet("/api/auth/flow", (HttpContext context) =>
 // request idempotent: a repeat of the same operation answers the same guest.
 app.MapPost("/api/auth/guest", (HttpContext context) =>
 {
-    var flow = state.FlowOf(context);
     string operation = context.Request.Headers["X-Syvotix-Operation"];
-    if (flow == null || flow.Expires < DateTime.UtcNow || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (CheckedFlow(context) == null) return Error(403, "csrf_denied");
     if (!Guid.TryParse(operation, out _)) return Error(400, "invalid_request");
     var user = state.GuestFor(operation);
     context.Response.Cookies.Append("syvotix_session", user.Session, new CookieOptions { HttpOnly = true, Path = "/" });
@@ -84,9 +85,8 @@ app.MapPost("/api/auth/guest", (HttpContext context) =>
 // signs the address's registered (non-guest) account in behind a session cookie.
 app.MapPost("/api/auth/email/request", async (HttpContext context) =>
 {
-    var flow = state.FlowOf(context);
     string operation = context.Request.Headers["X-Syvotix-Operation"];
-    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (CheckedFlow(context) == null) return Error(403, "csrf_denied");
     var body = await Body(context.Request);
     string email = (string)body?["email"];
     if (!Guid.TryParse(operation, out _) || email == null || email.Length < 3 || email.Length > 254 || email.IndexOf('@') <= 0) return Error(400, "invalid_request");
@@ -101,9 +101,8 @@ app.MapPost("/api/auth/email/request", async (HttpContext context) =>
 
 app.MapPost("/api/auth/email/verify", async (HttpContext context) =>
 {
-    var flow = state.FlowOf(context);
     string operation = context.Request.Headers["X-Syvotix-Operation"];
-    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (CheckedFlow(context) == null) return Error(403, "csrf_denied");
     var body = await Body(context.Request);
     if (!Guid.TryParse(operation, out _) || !Guid.TryParse((string)body?["challengeId"], out var challengeId)) return Error(400, "invalid_request");
     var user = state.Verify(challengeId, (string)body["code"]);
@@ -131,8 +130,8 @@ app.MapGet("/api/profile", (HttpContext context) =>
 // back at /api/auth/operations/{id}, as the client does before it drops its signed-in owner.
 app.MapPost("/api/auth/logout", (HttpContext context) =>
 {
-    var flow = state.FlowOf(context);
-    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    var flow = CheckedFlow(context);
+    if (flow == null) return Error(403, "csrf_denied");
     if (!Guid.TryParse(context.Request.Headers["X-Syvotix-Operation"], out var operation)) return Error(400, "invalid_request");
     if (!state.Logout(context, flow, operation)) return Error(401, "credential_required");
     context.Response.Cookies.Delete("syvotix_session", new CookieOptions { Path = "/" });
@@ -141,8 +140,8 @@ app.MapPost("/api/auth/logout", (HttpContext context) =>
 
 app.MapGet("/api/auth/operations/{operation}", (HttpContext context, string operation) =>
 {
-    var flow = state.FlowOf(context);
-    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    var flow = CheckedFlow(context);
+    if (flow == null) return Error(403, "csrf_denied");
     if (!Guid.TryParse(operation, out var id) || !flow.Operations.TryGetValue(id, out var original) ||
         context.Request.Headers["X-Syvotix-Operation-Kind"] != (string)original["kind"]) return Error(404, "not_found");
     return Json(new JsonObject
@@ -165,8 +164,7 @@ app.MapGet("/api/profile/settings", (HttpContext context) =>
 
 app.MapPut("/api/profile/settings", async (HttpContext context) =>
 {
-    var flow = state.FlowOf(context);
-    if (flow == null || context.Request.Headers["X-Syvotix-CSRF"] != flow.Csrf) return Error(403, "csrf_denied");
+    if (CheckedFlow(context) == null) return Error(403, "csrf_denied");
     var user = state.UserOf(context);
     if (user == null) return Error(401, "credential_required");
     if (context.Request.ContentLength is not (> 0 and <= 524288)) return Error(413, "payload_too_large");

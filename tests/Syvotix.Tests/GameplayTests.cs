@@ -27,15 +27,8 @@ namespace Syvotix.Tests
             session.OpenPlayerLobby();
             UnityEngine.InputSystem.InputHost.Release("gamepad/buttonNorth");
             Assert.True(session.TryJoinLobbyGamepad(UnityEngine.InputSystem.Gamepad.all[0]));
-            int pressAt = Time.frameCount + 1;
-            Action<int> ready = frame =>
-            {
-                if (frame == pressAt) UnityEngine.InputSystem.InputHost.Press("gamepad/buttonNorth");
-                else if (frame == pressAt + 1) UnityEngine.InputSystem.InputHost.Release("gamepad/buttonNorth");
-            };
-            PlayerLoopHost.FrameInput += ready;
-            PlayerLoopHost.RunFrames(3);
-            PlayerLoopHost.FrameInput -= ready;
+            FrameWith("gamepad/buttonNorth");
+            PlayerLoopHost.RunFrame();
             Assert.True(session.ConfirmPlayerLobby());
             session.DeploySelectedMission(0);
             PlayerLoopHost.RunFrame();

@@ -98,13 +98,15 @@ namespace Syvotix.Tests
             return task.Result;
         }
 
-        async Task<ClientWebSocket> Admit(string ticket)
+        /// <summary>A client at the room's socket with the ticket (by default a new guest's), the room pumped meanwhile.</summary>
+        ClientWebSocket Admit(string ticket = null) => Pump(Task.Run(async () =>
         {
+            ticket ??= await Ticket();
             var socket = new ClientWebSocket();
             await socket.ConnectAsync(new Uri("ws://127.0.0.1:" + roomPort + "/room"), CancellationToken.None);
             await socket.SendAsync(Encoding.UTF8.GetBytes("{\"ticket\":\"" + ticket + "\"}"), WebSocketMessageType.Text, true, CancellationToken.None);
             return socket;
-        }
+        }));
 
         static async Task<byte[]> Receive(ClientWebSocket socket)
         {
@@ -115,13 +117,18 @@ namespace Syvotix.Tests
             return result.MessageType == WebSocketMessageType.Close ? null : buffer.Take(used).ToArray();
         }
 
+        /// <summary>The CSRF token of this test client's auth flow.</summary>
+        async Task<string> Csrf()
+        {
+            var flow = new HttpRequestMessage(HttpMethod.Get, Api("/api/auth/flow"));
+            flow.Headers.Add("X-Syvotix-Client", "1");
+            return (string)JsonNode.Parse(await (await http.SendAsync(flow)).Content.ReadAsStringAsync())["csrfToken"];
+        }
+
         async Task<string> Ticket()
         {
-            var flowRequest = new HttpRequestMessage(HttpMethod.Get, Api("/api/auth/flow"));
-            flowRequest.Headers.Add("X-Syvotix-Client", "1");
-            var flow = JsonNode.Parse(await (await http.SendAsync(flowRequest)).Content.ReadAsStringAsync());
             var guest = new HttpRequestMessage(HttpMethod.Post, Api("/api/auth/guest")) { Content = new StringContent("{\"nickname\":null}", Encoding.UTF8, "application/json") };
-            guest.Headers.Add("X-Syvotix-CSRF", (string)flow["csrfToken"]);
+            guest.Headers.Add("X-Syvotix-CSRF", await Csrf());
             guest.Headers.Add("X-Syvotix-Operation", Guid.NewGuid().ToString("D"));
             Assert.True((await http.SendAsync(guest)).IsSuccessStatusCode);
             var reply = await http.PostAsync(Api("/api/rooms/" + Room.ToString("D") + "/tickets"),
@@ -133,7 +140,7 @@ namespace Syvotix.Tests
         public void Room_AdmitsTicketedClient_SendsWelcomeAndSnapshots_AndMovesItsHeroByInput()
         {
             StartRoom();
-            var socket = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var socket = Admit();
             byte[] welcomePacket = Pump(Receive(socket));
             Assert.Equal((byte)NetworkProtocol.Packet.Welcome, welcomePacket[0]);
             var welcome = JsonUtility.FromJson<OnlineWelcome>(Encoding.UTF8.GetString(welcomePacket, 1, welcomePacket.Length - 1));
@@ -173,12 +180,12 @@ namespace Syvotix.Tests
         {
             StartRoom();
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            var first = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var first = Admit();
             Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
             PlayerLoopHost.RunFrames(3);
             Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
             Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
-            var second = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var second = Admit();
             var snapshots = new SnapshotReceiver();
             for (int seen = 0; seen < 5;)
             {
@@ -195,12 +202,12 @@ namespace Syvotix.Tests
         {
             StartRoom();
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            var first = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var first = Admit();
             Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
             Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
             Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
             PlayerLoopHost.RunFrame(31f); // the room's frame clock passes the seat's 30 s reservation
-            var second = Pump(Task.Run(async () => await Admit(await Ticket())));
+            var second = Admit();
             byte[] welcome = Pump(Receive(second));
             Assert.True(welcome != null && welcome[0] == (byte)NetworkProtocol.Packet.Welcome, "the freed seat was refused");
             Assert.Equal(0, Assert.Single(JsonUtility.FromJson<OnlineWelcome>(Encoding.UTF8.GetString(welcome, 1, welcome.Length - 1)).seats));
@@ -214,7 +221,7 @@ namespace Syvotix.Tests
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
             for (int client = 0; client < 2; client++)
             {
-                var socket = Pump(Task.Run(async () => await Admit(await Ticket())));
+                var socket = Admit();
                 Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(socket))[0]);
                 _ = Task.Run(async () => { while (await Receive(socket) != null) { } });
             }
@@ -247,7 +254,7 @@ namespace Syvotix.Tests
             try
             {
                 StartRoom();
-                var clients = new[] { Pump(Task.Run(async () => await Admit(await Ticket()))), Pump(Task.Run(async () => await Admit(await Ticket()))) };
+                var clients = new[] { Admit(), Admit() };
                 foreach (var client in clients) Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(client))[0]);
                 foreach (var client in clients) _ = Task.Run(async () => { while (await Receive(client) != null) { } });
                 Assert.Equal(2, UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>().OnlineRoster.ConnectedSeats);
@@ -266,7 +273,7 @@ namespace Syvotix.Tests
         public void Room_RefusesATicketTheBackendDidNotIssue()
         {
             StartRoom();
-            var socket = Pump(Admit("never-issued-ticket"));
+            var socket = Admit("never-issued-ticket");
             Task<byte[]> first = Receive(socket);
             var until = DateTime.UtcNow.AddSeconds(10);
             while (!first.IsCompleted && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(); Thread.Sleep(2); }
@@ -313,9 +320,7 @@ namespace Syvotix.Tests
             // E-mail sign-in: the stand-in "mails" the code on its standard output.
             Assert.True(identity.RequestEmail("player@example.test"));
             Until(() => identity.AwaitingEmailCode, "code request");
-            string line;
-            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("SYVOTIX_EMAIL_CODE player@example.test ")) { }
-            Assert.True(identity.VerifyEmail(line.Split(' ')[2]));
+            Assert.True(identity.VerifyEmail(EmailCode("player@example.test")));
             Until(() => identity.HasProfile && !identity.IsGuest, "registered sign-in");
             var saves = identity.GetComponent<OnlineCampaignSaveUi060>();
             Until(() => saves.IsAuthenticatedNonGuest && saves.Saves != null, "account saves configured");
@@ -454,9 +459,7 @@ namespace Syvotix.Tests
             var sync = identity.GetComponent<Syvotix.Online.Client.OnlineProfileSettingsSync>();
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
             // This test's own client signs in to the same account, as a second device.
-            var flow = new HttpRequestMessage(HttpMethod.Get, Api("/api/auth/flow"));
-            flow.Headers.Add("X-Syvotix-Client", "1");
-            string csrf = (string)JsonNode.Parse(await (await http.SendAsync(flow)).Content.ReadAsStringAsync())["csrfToken"];
+            string csrf = await Csrf();
             async Task<JsonNode> Send(HttpMethod method, string path, string body)
             {
                 var request = new HttpRequestMessage(method, Api(path)) { Content = body == null ? null : new StringContent(body, Encoding.UTF8, "application/json") };

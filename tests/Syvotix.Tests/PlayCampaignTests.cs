@@ -20,8 +20,8 @@ namespace Syvotix.Tests
         void Start() => session = Start(seed: 1);
 
         // Presses and releases land inside a frame's input step, as the Player's script lines do; each call runs that frame.
-        static void Down(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Press(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
-        static void Up(params string[] keys) { Action<int> input = _ => { foreach (string key in keys) InputHost.Release(key); }; PlayerLoopHost.FrameInput += input; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= input; }
+        static void Down(params string[] keys) => Frames(1, () => { foreach (string key in keys) InputHost.Press(key); });
+        static void Up(params string[] keys) => Frames(1, () => { foreach (string key in keys) InputHost.Release(key); });
         static void Tap(string key) => Tap(key, 2, 3);
 
         // New campaign in slot 1 from the main menu; keyboard 1 joins by its button, a gamepad by Start. Each player picks

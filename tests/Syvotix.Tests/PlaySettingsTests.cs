@@ -14,8 +14,7 @@ namespace Syvotix.Tests
         [Fact]
         public void SettingsScreensRebindAndVolumeSurviveARestart()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
+            Start();
             Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "enter", "enter", "k", "escape");
             Assert.Equal(Key.K, MvpKeyboardBindings.GetKey(MvpInputAction.Left));
             Keys("downArrow", "downArrow", "downArrow", "enter", "enter");
@@ -23,8 +22,7 @@ namespace Syvotix.Tests
 
             PlayerLoopHost.Reset(); MvpKeyboardBindings.Invalidate();
             PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
+            Start();
             Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "downArrow", "downArrow", "enter");
             Assert.Contains("Общая громкость: 90%", GUIHost.Describe());
             Keys("escape", "downArrow", "enter");
@@ -50,9 +48,7 @@ namespace Syvotix.Tests
         [Fact]
         public void WorkshopOpensTheEditorAndTestPlayReturnsToIt()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var session = Start();
             FrameWith("enter");
             for (int i = 0; i < 4; i++) FrameWith("downArrow");
             FrameWith("enter");

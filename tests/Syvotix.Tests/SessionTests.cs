@@ -13,8 +13,7 @@ namespace Syvotix.Tests
         [Fact]
         public void StartDrawsTheMainMenuAndKeysMoveIntoAScreenAndBack()
         {
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
+            Start();
 
             Assert.Single(UnityEngine.Object.FindObjectsByType<PrototypeGameSession>(FindObjectsSortMode.None));
             Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<Syvotix.World.BlockWorld>());
