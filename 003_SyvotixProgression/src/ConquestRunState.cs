@@ -7,8 +7,8 @@ namespace Syvotix.Progression
 {
     /// <summary>
     /// An invaders (Conquest) campaign: the hero-style run that carries level, mode and roster, the
-    /// native fighter chosen for each player slot, the captured maps and the portal on the current
-    /// map.
+    /// native fighter chosen for each player slot and for each AI companion, the captured maps and
+    /// the portal on the current map.
     /// </summary>
     [Serializable]
     public sealed class ConquestRunState
@@ -21,6 +21,7 @@ namespace Syvotix.Progression
         static readonly string[] IronSeats = { "H09", "H01", "H02", "H13" };
         public MvpRunState Campaign;
         public string[] NativeCharacters = Array.Empty<string>();
+        public string[] CompanionCharacters = Array.Empty<string>();
         public List<int> CapturedMaps = new List<int>();
         public ConquestPortalState Portal = new ConquestPortalState();
         public string MapContentVersion;

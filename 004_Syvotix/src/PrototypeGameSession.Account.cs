@@ -8,7 +8,6 @@ namespace Syvotix
 {
     public sealed partial class PrototypeGameSession
     {
-        private static readonly string[] accountCampaigns = { "heroes", "invaders" };
         /// <summary>
         /// The account save slot the actions apply to: 0 to 2 heroes, 3 to 5 invaders.
         /// </summary>
@@ -64,13 +63,14 @@ namespace Syvotix
         private void DrawAccountSaves(ref MenuRowContext context, GUIStyle label, OnlineCampaignSaveUi060 saves)
         {
             if (ShellRow(Text("Обновить список сохранений", "Refresh the save list"), ref context)) AccountSaveAction(saves, saves.RefreshExplicit);
-            for (int i = 0; i < 6; i++)
+            CampaignSaveKey[] slots = saves.Saves.Slots();
+            for (int i = 0; i < slots.Length; i++)
             {
-                var slot = new CampaignSaveKey(saves.Owner, accountCampaigns[i / 3], i % 3);
+                var slot = slots[i];
                 if (ShellRow(AccountCampaignSavePresentation060.Campaign(slot.Campaign, Russian) + Text(" · слот ", " · slot ") + (slot.Slot + 1) + ": " + saves.SlotStatus060(slot, Russian), ref context, true, accountSaveSlot == i))
                     accountSaveSlot = i;
             }
-            var key = new CampaignSaveKey(saves.Owner, accountCampaigns[accountSaveSlot / 3], accountSaveSlot % 3);
+            var key = slots[accountSaveSlot];
             CampaignAccountJournalState state = saves.Snapshot060(key);
             CampaignSaveVersion remote = state.Remotes.OrderBy(r => r.Revision).LastOrDefault();
             AccountLabel(ref context, label, saves.Metadata060(key, Russian) + (remote != null ? " · " + saves.Summary060(remote, Russian) : ""));

@@ -63,10 +63,19 @@ namespace Syvotix
 
         private LocalAnnouncerEvents localAnnouncer = new();
         private LocalAnnouncerReactions localReactions = new();
+        private LocalAnnouncerCue waitingAnnouncerCue;
 
+        /// <summary>
+        /// A cue that comes while the announcer speaks waits, a higher priority replacing a lower one, and plays
+        /// when the announcer is free unless it has expired; a null cue plays only the waiting one.
+        /// </summary>
         private void PlayAnnouncerCue(LocalAnnouncerCue cue)
         {
-            if (cue != null && audio && !audio.AnnouncerBusy && audio.TryPlayAnnouncer(cue.Event, Russian, out _)) lastAnnouncerLine[cue.Event] = Time.frameCount;
+            if (cue == null || waitingAnnouncerCue != null && Time.time < waitingAnnouncerCue.Expires && waitingAnnouncerCue.Priority >= cue.Priority) cue = waitingAnnouncerCue;
+            waitingAnnouncerCue = null;
+            if (cue == null || Time.time >= cue.Expires || !audio) return;
+            if (audio.AnnouncerBusy) waitingAnnouncerCue = cue;
+            else if (audio.TryPlayAnnouncer(cue.Event, Russian, out _)) lastAnnouncerLine[cue.Event] = Time.frameCount;
         }
 
         public void NotifyLocalAnnouncerPickup(PrototypeActor actor, RuntimeWeaponPickup pickup)

@@ -18,6 +18,7 @@ namespace Syvotix
             deployment?.Dispose();
             menu = false; Playing = false; SetGameplayTimeScale(0f);
             deployment = new HelicopterMapView(Run.LevelIndex);
+            deployment.SetCampaignFaction(IsConquestActive);
             menuFocus = 0;
         }
 

@@ -110,7 +110,7 @@ namespace Syvotix
             ClearMission();
             Run = next;
             IsPlayerLobby = false; IsLocalMatchLobby = false; IsLocalMatchActive = true; localEnded = false;
-            localScore = new LocalMatchScore(); localAnnouncer = new LocalAnnouncerEvents(); localReactions = new LocalAnnouncerReactions();
+            localScore = new LocalMatchScore(); localAnnouncer = new LocalAnnouncerEvents(); localReactions = new LocalAnnouncerReactions(); waitingAnnouncerCue = null;
             CombatTeams.ResetMatch(this);
             Array.Clear(localActors, 0, 4);
             LoadLevel();
@@ -135,6 +135,7 @@ namespace Syvotix
         /// </summary>
         private void TickLocalMatch()
         {
+            PlayAnnouncerCue(null);
             if (localEnded)
             {
                 if (MvpInput.MenuBackPressed) ExitLocalMatch(true);
@@ -351,12 +352,11 @@ namespace Syvotix
         private ConquestSaveStore conquestStore;
         private ConquestSaveStore ConquestStore => conquestStore ??= new ConquestSaveStore(MvpSaveStore.Backend);
         private RuntimeConquestPortal conquestPortal;
-        // The map in progress as last saved, with the map's entry checkpoint, and the lobby's AI
-        // companions, who fight as invaders without a seat.
+        // The map in progress as last saved, with the map's entry checkpoint.
         private string conquestRuntimeJson, conquestEntryStateJson, conquestEntryRuntimeJson;
-        private string[] conquestCompanionIds = Array.Empty<string>();
         public Vector2 ConquestPortalPosition => conquestPortal ? (Vector2)conquestPortal.transform.position : Layout?.Spawn ?? Vector2.zero;
-        private int ConquestLobbyCapacity => conquestLobbyResume != null ? Mathf.Max(1, conquestLobbyResume.NativeCharacters.Length) : 4;
+        // A continued run is confirmed by its attached humans, as the campaign continue is.
+        private int ConquestLobbyCapacity => conquestLobbyResume is { Campaign: var saved } ? Mathf.Max(1, Enumerable.Range(0, saved.PlayerCount).Count(i => !saved.IsPlayerDetached(i) && !saved.IsCompanion(i))) : 4;
         private bool ConquestLobbyReady => LobbyPlayerCount > 0 && (conquestLobbyResume == null || LobbyPlayerCount == ConquestLobbyCapacity);
 
         /// <summary>
@@ -370,8 +370,11 @@ namespace Syvotix
             IsConquestLobby = true;
             conquestSlot = slot;
             conquestLobbyResume = resume;
-            if (resume != null)
-                for (int i = 0; i < 4 && i < resume.NativeCharacters.Length; i++) conquestLobbyIds[i] = resume.NativeCharacters[i];
+            if (resume == null) return;
+            for (int i = 0; i < 4 && i < resume.NativeCharacters.Length; i++) conquestLobbyIds[i] = resume.NativeCharacters[i];
+            campaignLobbyPreviousDifficulty = selectedDifficulty;
+            selectedDifficulty = resume.Campaign.Difficulty;
+            LobbyCompanionCount = resume.CompanionCharacters.Length;
         }
 
         private bool ConfirmConquestLobby()
@@ -380,12 +383,12 @@ namespace Syvotix
             var state = conquestLobbyResume ?? new ConquestRunState
             {
                 Campaign = CreateFreshSquadRun(selectedDifficulty, selectedMode, LobbyPlayerCount, RandomTestHeroesEnabled),
-                NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray()
+                NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray(),
+                CompanionCharacters = conquestLobbyIds.Skip(LobbyPlayerCount).Take(LobbyCompanionCount).ToArray()
             };
             state.MapContentVersion ??= state.Campaign.MapGeometryVersion;
             conquestRuntimeJson = null;
             if (conquestLobbyResume != null) ConquestStore.Load(conquestSlot, out conquestRuntimeJson);
-            conquestCompanionIds = conquestLobbyIds.Skip(LobbyPlayerCount).Take(LobbyCompanionCount).ToArray();
             ClearMission();
             ConquestState = state;
             Run = state.Campaign;
@@ -400,6 +403,7 @@ namespace Syvotix
         private void LeaveConquestMode()
         {
             if (IsConquestActive) { SaveConquestRun(); ClearMission(); }
+            if (conquestLobbyResume != null) selectedDifficulty = campaignLobbyPreviousDifficulty;
             IsConquestActive = false; IsConquestLobby = false;
             ConquestState = null; conquestLobbyResume = null;
             Array.Clear(conquestParticipants, 0, 4);
@@ -426,7 +430,7 @@ namespace Syvotix
             var saved = ReadConquestRuntime();
             for (int slot = 0; slot < 4; slot++) conquestFallen[slot] = saved != null && saved.DeadSlots.Contains(slot);
             for (int slot = 0; slot < ConquestState.NativeCharacters.Length && slot < 4; slot++) if (!Run.IsPlayerDetached(slot) && !conquestFallen[slot]) SpawnConquestInvader(slot);
-            foreach (var (companion, stableId) in saved == null ? conquestCompanionIds.Select((id, i) => (id, "companion:" + i))
+            foreach (var (companion, stableId) in saved == null ? ConquestState.CompanionCharacters.Select((id, i) => (id, "companion:" + i))
                 : saved.Actors.Where(a => !a.Hero && a.Slot < 0).Select(a => (a.CatalogId, a.StableId))) SpawnConquestInvader(-1, companion, stableId);
             for (int defender = 0; defender < Run.PlayerCount; defender++)
             {
@@ -456,9 +460,6 @@ namespace Syvotix
             var state = new ConquestRuntimeSnapshot
             {
                 MapIndex = Run.LevelIndex, GeometryVersion = Layout.GeometryVersion, GeometryFingerprint = Layout.GeometryFingerprint, World = World.CaptureSnapshot(),
-                Lifts = geographyLifts.Where(l => l).Select(l => l.Capture()).ToArray(),
-                Transports = geographyTransports.Where(t => t).Select(t => t.Capture()).ToArray(),
-                Platforms = geographyPlatforms.Where(p => p).Select(p => p.Capture()).ToArray(),
                 Actors = actors.Select(a => (actor: a, role: a.GetComponent<RuntimeConquestRole>(), hero: a as PrototypeHeroController, invader: a as PrototypeEnemy)).Select(a => new ConquestActorState
                 {
                     StableId = a.role.StableId, Slot = a.role.Slot, OwnerId = a.actor.EquipmentUserId, Hero = a.hero, CatalogId = a.hero ? a.hero.Hero.ToString() : a.invader.CatalogId,
@@ -467,6 +468,7 @@ namespace Syvotix
                 }).ToArray(),
                 EntryStateJson = conquestEntryStateJson, EntryRuntimeJson = conquestEntryRuntimeJson
             };
+            (state.Lifts, state.Transports, state.Platforms) = CaptureMissionGeography();
             state.DeadSlots = Enumerable.Range(0, Run.PlayerCount).Where(s => !Run.IsPlayerDetached(s) && state.Actors.All(a => a.Slot != s)).ToArray();
             ConquestState.Portal.LiveDefenderIds = state.Actors.Where(a => a.Hero).Select(a => a.StableId).ToArray();
             state.Weapons = CaptureMissionWeapons(state.Actors.Select(a => a.OwnerId).ToList());

@@ -52,7 +52,6 @@ namespace Syvotix
         public bool OnlinePartyRequested => false;
 
         private string onlineMode, onlineGameKind = "campaign_heroes";
-        private TrustedRoomConfigurationV2 onlineConfiguration;
         private double onlineTickClock;
         private DedicatedCompletionLifetime completionLifetime;
         private DurableResultOutbox completionOutbox;
@@ -88,7 +87,7 @@ namespace Syvotix
             string content = PackagedOnlineContent();
             if (content == null || !UserCreatedHumanRooms055Policy.TryRead(configurationJson, configurationHash, content, mode, out TrustedRoomConfigurationV2 configuration))
                 return false;
-            onlineConfiguration = configuration; onlineMode = configuration.mode; onlineGameKind = configuration.gameKind; onlineArena = onlineMode == "arena";
+            onlineMode = configuration.mode; onlineGameKind = configuration.gameKind; onlineArena = onlineMode == "arena";
             TrustedRoomConfigurationHash = configurationHash;
             UserCreatedHumanRoom055 = true; UserHumanAdmissionCapacity055 = configuration.humanSeats;
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(configuration.mapKey);
@@ -133,12 +132,17 @@ namespace Syvotix
             OnlineContentVersion = content;
         }
 
-        /// <summary>A seat's sampled room input as the hero reads it; nothing while the seat is empty.</summary>
+        /// <summary>
+        /// A seat's room input as the hero reads it; nothing while the seat is empty. The seat is
+        /// sampled once a frame, so every reader of that frame (the pause check, the hero) sees its presses.
+        /// </summary>
         private HeroInput ReadOnlineSeat(int slot)
         {
             if (OnlineInputs == null || slot < 0 || slot > 3 || !OnlineRoster.Connected(slot)) return default;
+            if (onlineFrameNumber[slot] == Time.frameCount) return onlineFrameInput[slot];
+            onlineFrameNumber[slot] = Time.frameCount;
             OnlineInput input = OnlineInputs.Sample((ushort)slot, Time.realtimeSinceStartupAsDouble);
-            return input.Sequence == 0 ? default : OnlineHeroInput(input);
+            return onlineFrameInput[slot] = input.Sequence == 0 ? default : OnlineHeroInput(input);
         }
 
         private static HeroInput OnlineHeroInput(OnlineInput input)
@@ -147,7 +151,8 @@ namespace Syvotix
             return new HeroInput
             {
                 Move = input.Move,
-                AimDirection = aim.sqrMagnitude > 0.0001f ? aim.normalized : Vector2.right,
+                // No aim: the hero aims where it faces, as with local input.
+                AimDirection = aim.sqrMagnitude > 0.0001f ? aim.normalized : Vector2.zero,
                 AimUp = input.AimY > 0.5f,
                 JumpHeld = (input.Buttons & OnlineButtons.JumpHeld) != 0,
                 FireHeld = (input.Buttons & OnlineButtons.FireHeld) != 0,
@@ -220,6 +225,8 @@ namespace Syvotix
             ReleaseExpiredOnlineSeats();
             if (!OnlineRoster.Admit(user, lease, connection, seats)) return false;
             OnlineRosterEpoch060 = checked(OnlineRosterEpoch060 + 1);
+            // A seat whose hero fell while nobody held it is revived for its new holder (ReviveSlot).
+            foreach (ushort seat in seats) reviveAt[seat] = Mathf.Max(reviveAt[seat], Time.time);
             return true;
         }
 
@@ -329,13 +336,17 @@ namespace Syvotix
         {
             if (!DedicatedOnlineProfileAuthority || completionOutbox == null || serverResultHeld || Layout == null) return;
             bool defeated = !won && Playing == false && LiveHeroes().Length == 0;
-            if (!won && !defeated) return;
+            if (won || defeated) PostRoomResult("coop", Layout.LevelId + "-level-" + OnlineInputs.Level, won ? "completed" : "failed", Layout.LevelId);
+        }
+
+        /// <summary>The seats that took part as one result of the room: recorded, then posted.</summary>
+        private void PostRoomResult(string mode, string levelKey, string outcome, string levelId)
+        {
             var participants = OnlineResultParticipants();
-            if (participants.Count == 0) return;
-            pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "coop", OnlineContentVersion,
-                Layout.LevelId + "-level-" + OnlineInputs.Level, won ? "completed" : "failed", Layout.LevelId, participants);
+            if (completionOutbox == null || participants.Count == 0) return;
+            pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, mode, OnlineContentVersion, levelKey, outcome, levelId, participants);
             completionOutbox.RecordPending(pendingRoomResult);
-            if (won && participants.Count <= 4) capturedCompletionLeases.Hold(pendingRoomResult);
+            if (mode == "coop" && outcome == "completed" && participants.Count <= 4) capturedCompletionLeases.Hold(pendingRoomResult);
             serverResultHeld = true;
             serverResultDelivery = DeliverRoomResults(pendingRoomResult);
         }
@@ -376,7 +387,7 @@ namespace Syvotix
 
         // ---- Arena rooms ----
         // The map and difficulty come from the local arena's free-for-all defaults (LocalMatchSettings);
-        // the round is timed only by a configuration's durationSeconds (0: no time limit).
+        // the round has no time limit (an accepted configuration's durationSeconds is 0).
         private readonly LocalMatchSettings onlineArenaRules = new LocalMatchSettings { Mode = LocalMatchMode.FreeForAll };
         private readonly float[] arenaRespawnAt060 = new float[4];
         private float arenaElapsed060;
@@ -386,8 +397,8 @@ namespace Syvotix
         /// <summary>
         /// The arena's frame: the connected seats become its human participants, their room
         /// inputs are handed to their heroes, fallen heroes come back after three seconds, and
-        /// the round, counted while at least two seats play, ends with one arena result when its
-        /// time is up or, with no time limit, when every seat has left.
+        /// the round, counted while at least two seats play, ends with one arena result when
+        /// every seat has left.
         /// </summary>
         private void TickArenaNative060()
         {
@@ -414,8 +425,7 @@ namespace Syvotix
                 BindArenaBody060(row, SpawnHero(seat, id));
             }
             if (OnlineRoster.ConnectedSeats >= 2) arenaElapsed060 += Time.deltaTime;
-            int limit = onlineConfiguration?.durationSeconds ?? 0;
-            if (limit > 0 ? arenaElapsed060 >= limit : arenaElapsed060 > 0f && OnlineRoster.ConnectedSeats == 0) EndArenaRoom060();
+            if (arenaElapsed060 > 0f && OnlineRoster.ConnectedSeats == 0) EndArenaRoom060();
         }
 
         /// <summary>Every connected seat is a human participant with its roster owner, lease and connection.</summary>
@@ -460,13 +470,7 @@ namespace Syvotix
         private void EndArenaRoom060()
         {
             arenaEnded060 = true; Playing = false;
-            var participants = OnlineResultParticipants();
-            if (completionOutbox == null || participants.Count == 0) return;
-            pendingRoomResult = new RoomResult(OnlineInputs.Room, Guid.NewGuid(), (int)OnlineInputs.Generation, "arena", OnlineContentVersion,
-                "arena-level-" + OnlineInputs.Level, "completed", null, participants);
-            completionOutbox.RecordPending(pendingRoomResult);
-            serverResultHeld = true;
-            serverResultDelivery = DeliverRoomResults(pendingRoomResult);
+            PostRoomResult("arena", "arena-level-" + OnlineInputs.Level, "completed", null);
         }
 
         /// <summary>The arena takes every hero death: a participant's hero comes back through TickArenaNative060.</summary>
@@ -485,12 +489,8 @@ namespace Syvotix
 
         internal ArenaParticipantRegistry060 ArenaNativeRegistry060 { get; private set; } = new ArenaParticipantRegistry060();
         internal bool ArenaNativeOwns060(ArenaHeroInput060 control) => ArenaNativeActive060 && control && arenaNativeControls060.ContainsValue(control);
-        /// <summary>A scripted seat plays as the hero's companion brain would.</summary>
-        internal HeroInput ArenaScriptedInput060(ArenaHeroInput060 control)
-        {
-            var companion = control ? control.GetComponent<RuntimeHeroCompanion>() : null;
-            return companion && companion.enabled ? companion.Sample() : default;
-        }
+        // A room has no bot seats (UserCreatedHumanRooms055Policy refuses botSeats): nothing is scripted.
+        internal HeroInput ArenaScriptedInput060(ArenaHeroInput060 control) => default;
 
         private void BeginOnlineAttempt() => AuthorizeServerNextAttempt();
 

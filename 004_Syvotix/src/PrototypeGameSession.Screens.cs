@@ -82,9 +82,9 @@ namespace Syvotix
                 if (MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Secondary) < 0 && ShellRow(Text("Подключить клавиатуру 2", "Connect keyboard 2"), ref context))
                     TryJoinLobbyKeyboard(LocalKeyboardRole.Secondary);
             }
-            if (!(IsConquestLobby && conquestLobbyResume != null) && ShellRow(Text("AI-напарники: ", "AI teammates: ") + LobbyCompanionCount, ref context, !ContinuingCampaignLobby))
+            if (ShellRow(Text("AI-напарники: ", "AI teammates: ") + LobbyCompanionCount, ref context, !ContinuingCampaignLobby && conquestLobbyResume == null))
                 ConfigureLobbyCompanions(LobbyCompanionCount + 1 > 4 - LobbyPlayerCount ? 0 : LobbyCompanionCount + 1);
-            if (!ContinuingCampaignLobby && !IsLocalMatchLobby && ShellRow(Text("Сложность: ", "Difficulty: ") + DifficultyName(selectedDifficulty), ref context))
+            if (!ContinuingCampaignLobby && conquestLobbyResume == null && !IsLocalMatchLobby && ShellRow(Text("Сложность: ", "Difficulty: ") + DifficultyName(selectedDifficulty), ref context))
             { selectedDifficulty = (MvpDifficulty)(((int)selectedDifficulty + 1) % Enum.GetValues(typeof(MvpDifficulty)).Length); ResetLobbyReadiness(); }
             if (IsLocalMatchLobby) DrawLocalLobbyRules(ref context);
             if (ShellRow(Text("Начать", "Start"), ref context, CampaignLobbyReady)) ConfirmPlayerLobby();
@@ -326,8 +326,11 @@ namespace Syvotix
                     }
                 }
             }
+            // The controls are drawn in screen pixels, where the finger test finds them.
+            var matrix = GUI.matrix; GUI.matrix = Matrix4x4.identity;
             for (int index = 0; index < 14; index++)
                 GUI.Box(MvpInput.TouchGuiRect(TouchRegion056(layout, index)), index < 12 ? TouchLabels056[index] : index == 12 ? Text("Движение", "Move") : Text("Прицел", "Aim"), label);
+            GUI.matrix = matrix;
         }
 
         /// <summary>

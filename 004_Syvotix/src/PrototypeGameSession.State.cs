@@ -218,7 +218,10 @@ namespace Syvotix
         private string HudBinding(int slot, MvpInputAction action)
         {
             var pad = MvpInput.GamepadForSlot(slot);
-            return pad != null ? MvpGamepadBindings.Label(MvpGamepadBindings.Binding(action)) : MvpKeyboardBindings.BindingLabel(action);
+            if (pad != null) return MvpGamepadBindings.Label(MvpGamepadBindings.Binding(action));
+            var role = MvpKeyboardBindings.EditingRole;
+            MvpKeyboardBindings.EditingRole = slot == MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Secondary) ? LocalKeyboardRole.Secondary : LocalKeyboardRole.Primary;
+            try { return MvpKeyboardBindings.BindingLabel(action); } finally { MvpKeyboardBindings.EditingRole = role; }
         }
 
         /// <summary>

@@ -214,6 +214,10 @@ namespace UnityEngine
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
     public static partial class Screen
     {
+        // The window starts at 1280 × 720 on a 1920 × 1080 desktop.
+        static readonly Resolution s_Desktop = new Resolution { width = 1920, height = 1080, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
+        /// <summary>A fresh player's window (PlayerLoopHost.Reset).</summary>
+        internal static void Reset() { width = 1280; height = 720; fullScreen = false; fullScreenMode = FullScreenMode.Windowed; orientation = ScreenOrientation.LandscapeLeft; }
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static float dpi => 96f;

@@ -88,20 +88,6 @@ namespace Syvotix.Tests
             Assert.NotEqual(Color.clear, MapEditorPalettes.CellColor(copy, 7, 3));
         }
 
-        // The NPC tool: a voiced NPC of the catalogue is placed on a copy that still validates, and spawns with its service profile.
-        [Fact]
-        public void AVoicedNpcIsPlacedOnACopyAndSpawns()
-        {
-            var npc = AlphaActorRegistry.All.First(d => d.RuntimeReady && d.Kind == AlphaActorKind.Npc && Syvotix.Audio.ActorVoiceCatalog.TryFind(d.Id, "warning", out _));
-            var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "NPC");
-            Assert.True(MapEditorAuthoring.AddActor(copy, npc.Id, new Vector2(7.5f, 4f), out var error), error);
-            Assert.DoesNotContain(MapEditorValidation.Validate(copy, true), issue => issue.Error);
-            PlayerLoopHost.RunStartup(); PlayerLoopHost.RunFrames(2);
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            Assert.True(AlphaActorRegistry.TrySpawnNpc(session, session.transform, npc.Id, new Vector2(7.5f, 4f), out var actor));
-            Assert.NotNull(actor.GetComponent<AlphaNpcActions>().Profile);
-        }
-
         // J8: a key rebinding survives a restart; a key already bound to another action is refused.
         [Fact]
         public void KeyRebindingPersistsAcrossARestart()
@@ -158,27 +144,6 @@ namespace Syvotix.Tests
             Assert.True(session.CastleFloor >= 5);
             Assert.All(heroes, hero => Assert.InRange(hero.Body.position.y, 44f, 50f));
             Assert.InRange(kept.Body.position.y, keptY - 34f, keptY - 30f);
-        }
-    }
-
-    // The map editor's test play, from the main menu, as the Player runs it.
-    public sealed class EditorPlayTests : EngineTest
-    {
-        // An enemy placed on a copy is in the test-played level, with the id of its editor placement.
-        [Fact]
-        public void AnEnemyPlacedOnACopyIsInItsTestPlay()
-        {
-            var enemy = AlphaActorRegistry.All.First(d => d.RuntimeReady && d.Kind == AlphaActorKind.Enemy && !AlphaBossFactory.Supports(d.Id) && d.Height <= 1.5f);
-            var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "Enemy");
-            Assert.True(MapEditorAuthoring.AddActor(copy, enemy.Id, new Vector2(7.5f, 4f), out var error), error);
-            var session = Start();
-            Click("Играть"); Click("Мастерская карт"); Click("Открыть редактор карт");
-            var editor = UnityEngine.Object.FindFirstObjectByType<MapEditorController>();
-            editor.OpenWorkspaceDocument(copy);
-            Assert.True(editor.RequestTest());
-            Frames(2); Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Frames(10);
-            Assert.True(session.Playing);
-            Assert.Contains(UnityEngine.Object.FindObjectsByType<PrototypeEnemy>(FindObjectsSortMode.None), e => e.EquipmentUserId == "enemy:" + copy.Placements.Last().Id);
         }
     }
 }

@@ -17,17 +17,20 @@ namespace Syvotix.Tests
     {
         protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-play-" + Guid.NewGuid().ToString("N"));
 
-        protected EngineTest()
+        protected EngineTest() => Restart();
+
+        /// <summary>A fresh player on the same data folder, as after a restart, with these arguments after "Syvotix".</summary>
+        protected void Restart(params string[] args)
         {
             PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            PlayerLoopHost.Initialize(args.Prepend("Syvotix").ToArray(), dataPath, false);
             PlayerLoopHost.RethrowExceptions = true;
             MvpSaveStore.Backend = null;
-            MvpInput.ResetPlayerDevices();
+            MvpInput.ResetPlayerDevices(); MvpKeyboardBindings.Invalidate(); MvpTouchLayout.Invalidate();
             // The game's assembly is loaded, as the player loads the assemblies beside it.
             _ = typeof(PrototypeGameSession).Assembly;
         }
-        public void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); MvpKeyboardBindings.Invalidate(); MvpTouchLayout.Invalidate(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
+        public virtual void Dispose() { PlayerLoopHost.Reset(); MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices(); MvpKeyboardBindings.Invalidate(); MvpTouchLayout.Invalidate(); if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true); }
 
         /// <summary>Runs the start and two frames; with a seed, Random is seeded after the start.</summary>
         protected static PrototypeGameSession Start(int? seed = null)
@@ -56,11 +59,12 @@ namespace Syvotix.Tests
 
         // Clicks the button drawn with this text, as the Player's "click X Y" does: mid-width, near its top edge, so a row
         // cut by the bottom of a scroll view is still hit.
-        protected static void Click(string text)
+        // A text field (field): the one after the label with this text.
+        protected static void Click(string text, bool field = false)
         {
-            string line = GUIHost.Describe().Split('\n').FirstOrDefault(l => l.StartsWith("Button [", StringComparison.Ordinal) && l.Contains(text));
+            string line = GUIHost.Describe().Split('\n').SkipWhile(l => !(l.StartsWith(field ? "Label [" : "Button [", StringComparison.Ordinal) && l.Contains(text))).FirstOrDefault(l => !field || l.StartsWith("TextField"));
             Assert.True(line != null, "no button \"" + text + "\" on:\n" + GUIHost.Describe());
-            float[] r = line.Substring(8, line.IndexOf(']') - 8).Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            float[] r = line.Split('[', ']')[1].Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             Frames(3, () => GUIHost.Click(r[0] + r[2] / 2, r[1] + Math.Min(r[3], 12f) / 2));
         }
     }

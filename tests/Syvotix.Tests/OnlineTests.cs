@@ -23,11 +23,10 @@ namespace Syvotix.Tests
     /// The dedicated room (J12) through DedicatedRoomBootstrap, against the account/backend
     /// stand-in (stubs/AccountServer) run as a child process.
     /// </summary>
-    public sealed class OnlineTests : IDisposable
+    public sealed class OnlineTests : EngineTest
     {
         const string Key = "online-tests-internal-key-0123456789abcdef";
         readonly Guid Room = Guid.NewGuid();
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "syvotix-online-" + Guid.NewGuid().ToString("N"));
         readonly int apiPort = FreePort(), roomPort = FreePort();
         readonly Process server;
         readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromSeconds(10) };
@@ -50,16 +49,14 @@ namespace Syvotix.Tests
             }
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            PlayerLoopHost.Reset();
-            MvpSaveStore.Backend = null;
+            base.Dispose();
             foreach (string name in new[] { "SYVOTIX_ONLINE_ORIGIN", "SYVOTIX_ROOM_MODE", "SYVOTIX_ROOM_ID", "SYVOTIX_ROOM_GENERATION", "SYVOTIX_INTERNAL_API", "SYVOTIX_INTERNAL_KEY", "SYVOTIX_ROOM_PORT" })
                 Environment.SetEnvironmentVariable(name, null);
             NativeEnvironment("SYVOTIX_DPAPI_DIR", "", 1);
             try { server.Kill(); server.WaitForExit(5000); } catch (InvalidOperationException) { }
             http.Dispose();
-            if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
             // The room's results root is fixed by the game (DedicatedCompletionLifetime.CreateProduction).
             string results = Path.Combine("/data/results", Room.ToString("D"));
             if (Directory.Exists(results)) Directory.Delete(results, true);
@@ -73,20 +70,19 @@ namespace Syvotix.Tests
         string Api(string path) => "http://127.0.0.1:" + apiPort + path;
 
         /// <summary>Starts the room as the player does: batch mode, the room environment, the startup methods.</summary>
-        void StartRoom()
+        PrototypeGameSession StartRoom()
         {
             Environment.SetEnvironmentVariable("SYVOTIX_ROOM_ID", Room.ToString("D"));
             Environment.SetEnvironmentVariable("SYVOTIX_ROOM_GENERATION", "1");
             Environment.SetEnvironmentVariable("SYVOTIX_INTERNAL_API", Api("/"));
             Environment.SetEnvironmentVariable("SYVOTIX_INTERNAL_KEY", Key);
             Environment.SetEnvironmentVariable("SYVOTIX_ROOM_PORT", roomPort.ToString());
-            PlayerLoopHost.Reset();
             PlayerLoopHost.Initialize(new[] { "Syvotix", "-batchmode" }, dataPath, true);
-            _ = typeof(PrototypeGameSession).Assembly;
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(3);
+            var session = Start();
+            Frames(1);
             Assert.False(PlayerLoopHost.QuitRequested);
             Assert.True(UnityEngine.Object.FindFirstObjectByType<DedicatedWebSocketHost>().RuntimeListenerReady060);
+            return session;
         }
 
         /// <summary>Runs room frames until the task ends (the room's main thread is this test's thread).</summary>
@@ -174,17 +170,22 @@ namespace Syvotix.Tests
             Assert.Equal(WebSocketState.Open, socket.State);
         }
 
-        // A departed seat is no lost controller: the level plays on when another client joins.
-        [Fact]
-        public void Room_KeepsPlaying_WhenASecondClientJoinsAfterTheFirstLeft()
+        /// <summary>The room started; its first client is welcomed, plays a few frames and leaves.</summary>
+        void StartRoomWhoseFirstClientLeft()
         {
-            StartRoom();
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var session = StartRoom();
             var first = Admit();
             Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
             PlayerLoopHost.RunFrames(3);
             Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
-            Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
+            Until(() => session.OnlineRoster.ConnectedSeats == 0, "the first client's departure");
+        }
+
+        // A departed seat is no lost controller: the level plays on when another client joins.
+        [Fact]
+        public void Room_KeepsPlaying_WhenASecondClientJoinsAfterTheFirstLeft()
+        {
+            StartRoomWhoseFirstClientLeft();
             var second = Admit();
             var snapshots = new SnapshotReceiver();
             for (int seen = 0; seen < 5;)
@@ -200,12 +201,7 @@ namespace Syvotix.Tests
         [Fact]
         public void Room_GivesAnotherUserTheSeatOfAHolderWhoLeft()
         {
-            StartRoom();
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
-            var first = Admit();
-            Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(first))[0]);
-            Pump(first.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
-            Pump(Task.Run(() => { while (session.OnlineRoster.ConnectedSeats > 0) Thread.Sleep(5); return true; }));
+            StartRoomWhoseFirstClientLeft();
             PlayerLoopHost.RunFrame(31f); // the room's frame clock passes the seat's 30 s reservation
             var second = Admit();
             byte[] welcome = Pump(Receive(second));
@@ -217,8 +213,7 @@ namespace Syvotix.Tests
         [Fact]
         public void Room_HoldsCoopExtraction_UntilEverySeatArrives()
         {
-            StartRoom();
-            var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
+            var session = StartRoom();
             for (int client = 0; client < 2; client++)
             {
                 var socket = Admit();
@@ -242,8 +237,8 @@ namespace Syvotix.Tests
             Assert.Equal(1, session.Run.LevelIndex);
         }
 
-        // An arena room: two clients take seats and fight; with no time limit, the round ends when both have left,
-        // and posts one arena result.
+        // An arena room: two clients take seats; a seat's shot fells the other seat's hero (every seat is its own side), which
+        // comes back after three seconds; with no time limit, the round ends when both have left, and posts one arena result.
         [Fact]
         public void ArenaRoom_AdmitsTwoClients_AndPostsAnArenaResult()
         {
@@ -253,15 +248,19 @@ namespace Syvotix.Tests
             UnityEngine.Debug.Sink = (type, text) => { lock (logged) logged.Add(text); sink(type, text); };
             try
             {
-                StartRoom();
-                var clients = new[] { Admit(), Admit() };
-                foreach (var client in clients) Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(client))[0]);
-                foreach (var client in clients) _ = Task.Run(async () => { while (await Receive(client) != null) { } });
-                Assert.Equal(2, UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>().OnlineRoster.ConnectedSeats);
+                var session = StartRoom();
+                var clients = new[] { Join(), Join() };
+                Assert.Equal(2, session.OnlineRoster.ConnectedSeats);
+                PlayerLoopHost.RunFrame(1.1f); // past the heroes' spawn protection
+                var target = Hero(1);
+                target.Body.position = Hero(0).Body.position + Vector2.right * 1.5f;
+                for (uint sequence = 1; sequence <= 10 && target.Alive; sequence++) Send(clients[0], sequence, 0, OnlineButtons.FireHeld);
+                Assert.False(target.Alive, "seat 0's shot did not fell seat 1's hero");
                 for (int frame = 0; frame < 20; frame++) PlayerLoopHost.RunFrame(0.25f);
+                Assert.NotNull(Hero(1));
                 bool Posted() { lock (logged) return logged.Any(line => line.StartsWith("SYVOTIX_RESULT_COMMITTED") && line.Contains(" mode=arena ")); }
                 Assert.False(Posted(), "the round has no time limit");
-                foreach (var client in clients) Pump(client.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
+                foreach (var client in clients) Pump(client.Socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
                 var until = DateTime.UtcNow.AddSeconds(30);
                 while (!Posted() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(0.25f); Thread.Sleep(1); }
                 Assert.True(Posted(), "no arena result was committed");
@@ -285,13 +284,9 @@ namespace Syvotix.Tests
         {
             Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
             NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
             var identity = Syvotix.Online.Client.OnlineClientIdentity.EnsureStarted();
             Assert.NotNull(identity);
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (!identity.HasProfile && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(); Thread.Sleep(5); }
-            Assert.True(identity.HasProfile, identity.Status);
+            Until(() => identity.HasProfile, "guest profile");
             Assert.True(identity.IsGuest);
             Assert.True(Guid.TryParse(identity.ProfileId, out Guid id) && id != Guid.Empty);
         }
@@ -302,47 +297,20 @@ namespace Syvotix.Tests
         [Fact]
         public void AccountCampaignSave_UploadsAndRestores_AndAStaleUploadIsAConflict()
         {
-            Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
-            NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            _ = typeof(PrototypeGameSession).Assembly;
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            var identity = Syvotix.Online.Client.OnlineClientIdentity.EnsureStarted();
-            void Until(Func<bool> done, string what)
-            {
-                var until = DateTime.UtcNow.AddSeconds(20);
-                while (!done() && DateTime.UtcNow < until) { PlayerLoopHost.RunFrame(); Thread.Sleep(5); }
-                Assert.True(done(), what + ": " + identity.Status);
-            }
-            Until(() => identity.HasProfile && !identity.Busy, "guest profile");
-            // E-mail sign-in: the stand-in "mails" the code on its standard output.
-            Assert.True(identity.RequestEmail("player@example.test"));
-            Until(() => identity.AwaitingEmailCode, "code request");
-            Assert.True(identity.VerifyEmail(EmailCode("player@example.test")));
-            Until(() => identity.HasProfile && !identity.IsGuest, "registered sign-in");
+            var identity = SignInOnAccountScreen("player@example.test");
             var saves = identity.GetComponent<OnlineCampaignSaveUi060>();
             Until(() => saves.IsAuthenticatedNonGuest && saves.Saves != null, "account saves configured");
 
             // A campaign saved mid-level on this machine, as the pause menu saves it: a gamepad joins (Start) and marks ready (north),
-            // and its Start, down and south take the pause menu's save row. Keys go in through a frame's input step, as in the Player.
-            void Press(string key)
-            {
-                foreach (bool down in new[] { true, false })
-                {
-                    Action<int> step = _ => { if (down) UnityEngine.InputSystem.InputHost.Press(key); else UnityEngine.InputSystem.InputHost.Release(key); };
-                    PlayerLoopHost.FrameInput += step; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= step;
-                }
-            }
+            // and its Start, down and south take the pause menu's save row.
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
             session.OpenPlayerLobby(0);
-            Press("gamepad/start");
-            Press("gamepad/buttonNorth");
+            FrameWith("gamepad/start");
+            FrameWith("gamepad/buttonNorth");
             Assert.True(session.ConfirmPlayerLobby());
             session.DeploySelectedMission(0);
             PlayerLoopHost.RunFrames(3);
-            foreach (string name in new[] { "gamepad/start", "gamepad/dpad/down", "gamepad/buttonSouth" }) Press(name);
+            foreach (string name in new[] { "gamepad/start", "gamepad/dpad/down", "gamepad/buttonSouth" }) FrameWith(name);
             Assert.Contains("Кампания сохранена", GUIHost.Describe());
 
             // The signed-in owner's first heroes slot, with the attachment's adapter, transport and checks.
@@ -386,25 +354,6 @@ namespace Syvotix.Tests
             Assert.True(done(), what + ":\n" + GUIHost.Describe());
         }
 
-        /// <summary>Clicks the drawn control whose text is given (a text field: the one after its caption; "Esc": the back key), then runs frames.</summary>
-        static void ClickOn(string text, bool field = false)
-        {
-            if (text == "Esc")
-            {
-                Action<int> press = _ => UnityEngine.InputSystem.InputHost.Press("escape");
-                PlayerLoopHost.FrameInput += press; PlayerLoopHost.RunFrame(); PlayerLoopHost.FrameInput -= press;
-                UnityEngine.InputSystem.InputHost.Release("escape"); PlayerLoopHost.RunFrames(2);
-                return;
-            }
-            var lines = GUIHost.Describe().Split('\n').ToList();
-            int at = lines.FindIndex(l => l.EndsWith("] " + text, StringComparison.Ordinal));
-            if (field) at = lines.FindIndex(at, l => l.StartsWith("TextField", StringComparison.Ordinal));
-            Assert.True(at >= 0, text + ":\n" + GUIHost.Describe());
-            float[] r = lines[at].Split('[', ']')[1].Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-            GUIHost.Click(r[0] + r[2] / 2, r[1] + r[3] / 2);
-            PlayerLoopHost.RunFrames(2);
-        }
-
         string EmailCode(string email)
         {
             string line;
@@ -417,22 +366,17 @@ namespace Syvotix.Tests
         {
             Environment.SetEnvironmentVariable("SYVOTIX_ONLINE_ORIGIN", Api(""));
             NativeEnvironment("SYVOTIX_DPAPI_DIR", Directory.CreateDirectory(Path.Combine(dataPath, "dpapi")).FullName, 1);
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            MvpInput.ResetPlayerDevices();
-            _ = typeof(PrototypeGameSession).Assembly;
-            PlayerLoopHost.RunStartup();
-            PlayerLoopHost.RunFrames(2);
-            ClickOn("Аккаунт");
+            Start();
+            Click("Аккаунт");
             var identity = UnityEngine.Object.FindFirstObjectByType<Syvotix.Online.Client.OnlineClientIdentity>();
             Until(() => identity.HasProfile && !identity.Busy, "guest profile");
-            ClickOn("Почта", true);
+            Click("Почта", true);
             GUIHost.Type(email);
-            ClickOn("Получить код для входа");
+            Click("Получить код для входа");
             Until(() => identity.AwaitingEmailCode, "code request");
-            ClickOn("Код из письма", true);
+            Click("Код из письма", true);
             GUIHost.Type(EmailCode(email));
-            ClickOn("Войти по коду");
+            Click("Войти по коду");
             // Signed in once the settings sync and the account saves have read the account.
             var sync = identity.GetComponent<Syvotix.Online.Client.OnlineProfileSettingsSync>();
             Until(() => identity.HasProfile && !identity.IsGuest && !identity.Busy && GUIHost.Describe().Contains("Выберите действие со слотом") &&
@@ -446,17 +390,16 @@ namespace Syvotix.Tests
             var identity = SignInOnAccountScreen("player@example.test");
             Assert.Contains("player · профиль", GUIHost.Describe());
             // The typed logout: a 204, then the operation read back before the owner is dropped.
-            ClickOn("Выйти из аккаунта");
+            Click("Выйти из аккаунта");
             Until(() => !identity.HasProfile && !identity.Busy, "logout");
-            ClickOn("Продолжить гостем");
+            Click("Продолжить гостем");
             Until(() => identity.HasProfile && identity.IsGuest, "a guest after logout");
         }
 
         [Fact]
         public async Task SettingsSync_SendsAGameChange_RefusesAStaleRevision_AndAppliesTheServerCopy()
         {
-            var identity = SignInOnAccountScreen("settings@example.test");
-            var sync = identity.GetComponent<Syvotix.Online.Client.OnlineProfileSettingsSync>();
+            SignInOnAccountScreen("settings@example.test");
             var session = UnityEngine.Object.FindFirstObjectByType<PrototypeGameSession>();
             // This test's own client signs in to the same account, as a second device.
             string csrf = await Csrf();
@@ -471,20 +414,20 @@ namespace Syvotix.Tests
             await Send(HttpMethod.Post, "/api/auth/email/verify", "{\"challengeId\":\"" + challenge + "\",\"code\":\"" + EmailCode("settings@example.test") + "\"}");
 
             // A change made in the game (Settings, Language, English) reaches the stand-in.
-            foreach (string row in new[] { "Esc", "Настройки", "Язык", "English", "Esc", "Esc", "Account" }) ClickOn(row);
+            foreach (string row in new[] { "Esc", "Настройки", "Язык", "English", "Esc", "Esc", "Account" }) if (row == "Esc") FrameWith("escape"); else Click(row);
             JsonNode stored = null;
             Until(() => (string)(stored = Send(HttpMethod.Get, "/api/profile/settings", null).Result)["settings"]["language"] == "en", "the change on the stand-in");
 
-            // Another device stores a newer copy; the game's next change names the old revision and is refused as a conflict.
+            // Another device stores a newer copy; the game's next change (subtitles off) names the old revision and is refused: the
+            // Account screen shows the conflict, and the server's copy, once chosen, is applied whole.
             stored["settings"]["language"] = "ru";
-            var put = await Send(HttpMethod.Put, "/api/profile/settings", new JsonObject { ["schemaVersion"] = 2, ["requestId"] = Guid.NewGuid().ToString("D"),
+            await Send(HttpMethod.Put, "/api/profile/settings", new JsonObject { ["schemaVersion"] = 2, ["requestId"] = Guid.NewGuid().ToString("D"),
                 ["expectedRevision"] = (string)stored["revision"], ["settings"] = stored["settings"].DeepClone() }.ToJsonString());
-            Assert.Equal("Committed", (string)put["original"]["resultState"]);
-            foreach (string row in new[] { "Esc", "Settings", "Gameplay", "Subtitles: on", "Esc", "Esc", "Account" }) ClickOn(row);
-            Until(() => sync.HasConflict, "the refused stale revision's conflict");
-            ClickOn("Use the server's settings");
-            Assert.True(session.Russian);
-            Assert.Contains("Настройки профиля загружены.", GUIHost.Describe());
+            foreach (string row in new[] { "Esc", "Settings", "Gameplay", "Subtitles: on", "Esc", "Esc", "Account" }) if (row == "Esc") FrameWith("escape"); else Click(row);
+            Until(() => GUIHost.Describe().Contains("Profile settings: Настройки на сервере отличаются от локальных."), "the refused stale revision's conflict");
+            Click("Use the server's settings");
+            Assert.True(session.Russian && session.GameplayRules.Subtitles, "the server's copy was not applied");
+            Assert.Contains("Настройки профиля: Настройки профиля загружены.", GUIHost.Describe());
         }
 
         /// <summary>Consumes a ticket as the room does and names the reservation's user and lease.</summary>
@@ -516,6 +459,74 @@ namespace Syvotix.Tests
             OutboxRecord refused = await outbox.DispatchOneAsync(transport);
             Assert.Equal(OutboxState.Parked, refused.State);
             Assert.Equal("http_409", refused.Reason);
+        }
+
+        /// <summary>A client admitted to a seat, its welcome read and its snapshots drained meanwhile.</summary>
+        (ClientWebSocket Socket, OnlineWelcome Welcome) Join()
+        {
+            var socket = Admit();
+            byte[] packet = Pump(Receive(socket));
+            Assert.Equal((byte)NetworkProtocol.Packet.Welcome, packet[0]);
+            _ = Task.Run(async () => { while (await Receive(socket) != null) { } });
+            return (socket, JsonUtility.FromJson<OnlineWelcome>(Encoding.UTF8.GetString(packet, 1, packet.Length - 1)));
+        }
+
+        /// <summary>The client's input number <paramref name="sequence"/>, then three room frames.</summary>
+        void Send((ClientWebSocket Socket, OnlineWelcome Welcome) client, uint sequence, float move, OnlineButtons buttons = OnlineButtons.None)
+        {
+            var welcome = client.Welcome;
+            var input = new OnlineInput
+            {
+                Room = Room, Generation = 1, Level = welcome.level, Life = welcome.lives[0], Seat = welcome.seats[0], Sequence = sequence, Tick = welcome.tick + sequence,
+                Move = move, Buttons = buttons, ConnectionEpoch = welcome.connectionEpoch, MappingEpoch = welcome.mappingEpoch
+            };
+            Pump(client.Socket.SendAsync(OnlineInputCodec.Encode(input), WebSocketMessageType.Binary, true, CancellationToken.None).ContinueWith(_ => true));
+            PlayerLoopHost.RunFrames(3);
+        }
+
+        static PrototypeHeroController Hero(int seat) => PrototypeActor.All.OfType<PrototypeHeroController>().SingleOrDefault(h => h.PlayerIndex == seat && h.Alive);
+
+        // A pressed Interact reaches the seat's hero although the pause check reads the seat first: the level's switch is used.
+        [Fact]
+        public void Room_HandsAClientsPressToItsHero()
+        {
+            StartRoom();
+            var client = Join();
+            var story = UnityEngine.Object.FindFirstObjectByType<AlphaStoryRuntime>();
+            var beat = story.Episode.Beats.Single(b => b.Trigger == "UseSwitch");
+            Hero(client.Welcome.seats[0]).Body.position = beat.Feet + Vector2.up * 0.61f;
+            Send(client, 1, 0, OnlineButtons.Interact);
+            Assert.True(story.HasCompleted(beat.Id), "the client's Interact did not reach its hero");
+        }
+
+        // The client sends no aim while its hero stands: the hero shoots the way it faces.
+        [Fact]
+        public void Room_StandingHeroShootsTheWayItFaces()
+        {
+            StartRoom();
+            var client = Join();
+            uint sequence = 0;
+            for (int step = 0; step < 5; step++) Send(client, ++sequence, -1);
+            Send(client, ++sequence, 0, OnlineButtons.FireHeld);
+            var hero = Hero(client.Welcome.seats[0]);
+            Assert.Equal(-1, hero.Facing);
+            Assert.True(hero.AimDirection.x < 0, "a standing hero facing left aims " + hero.AimDirection);
+        }
+
+        // A user admitted into a freed seat whose hero fell while its holder was away gets a live hero.
+        [Fact]
+        public void Room_GivesTheNextHolderOfAFreedSeatAHero_WhenItsHeroFell()
+        {
+            var session = StartRoom();
+            Join();
+            var second = Join();
+            Hero(1).TakeDamage(1e6f);
+            Pump(second.Socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).ContinueWith(_ => true));
+            Until(() => session.OnlineRoster.ConnectedSeats == 1, "the second client's departure");
+            PlayerLoopHost.RunFrame(31f); // the revive time and the seat's 30 s reservation pass
+            Assert.Equal(1, Assert.Single(Join().Welcome.seats));
+            PlayerLoopHost.RunFrames(3);
+            Assert.NotNull(Hero(1));
         }
     }
 }

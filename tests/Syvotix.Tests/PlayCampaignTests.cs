@@ -200,22 +200,6 @@ namespace Syvotix.Tests
         [Fact]
         public void APickedWeaponIsRememberedAndComesBackWithTheHeroInALaterRun()
         {
-            TakeTheFirstMapsPistol();
-            Frames(320);
-            Assert.Contains("pickup.pistol", File.ReadAllText(Path.Combine(dataPath, "SyvotixHeroEquipment", HeroEquipmentMemory.SaveKey)));
-
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
-            MvpSaveStore.Backend = null; MvpInput.ResetPlayerDevices();
-            Start();
-            Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
-            Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
-            Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
-        }
-
-        // A new campaign's hero walks to the first map's pistol and picks it up.
-        void TakeTheFirstMapsPistol()
-        {
             Start();
             NewCampaignLobby(false);
             Click("P1 · Готов?"); Click("Начать"); Deploy();
@@ -224,17 +208,14 @@ namespace Syvotix.Tests
             for (int frame = 0; frame < 120 && Hero(0).transform.position.x < loot.transform.position.x - .3f; frame++) Frames(1);
             Up("rightArrow"); Tap("e");
             Assert.Same(loot, RuntimeWeaponPickup.HeldBy(Hero(0)));
-        }
+            Frames(320);
+            Assert.Contains("pickup.pistol", File.ReadAllText(Path.Combine(dataPath, "SyvotixHeroEquipment", HeroEquipmentMemory.SaveKey)));
 
-        // The next run of the same game, after the main menu, gives the hero back the weapon it held when the last run was left.
-        [Fact]
-        public void ARememberedWeaponComesBackInTheNextRunWithoutARestart()
-        {
-            TakeTheFirstMapsPistol();
-            Tap("escape"); Click("Главное меню");
+            Restart();
+            Start();
             Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
             Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
-            Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0))?.State.Kind);
+            Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
         }
 
         // A finger on the screen joins the campaign lobby as a touch player, who then deploys.

@@ -19,7 +19,8 @@ namespace Syvotix.Tests
         static void Press(string key) => Tap(key, 2, 2);
 
         // J6: the conquest lobby seats a keyboard invader; the level has the invaders' portal, hero defenders and the invader
-        // the keyboard drives, and the slot is saved through ConquestSaveStore.
+        // the keyboard drives, and the slot is saved through ConquestSaveStore; once the map is captured, the next mission's
+        // helicopter map is the invaders'.
         [Fact]
         public void ConquestLobbyStartsALevelWithPortalDefendersAndAPlayableInvaderAndSavesTheSlot()
         {
@@ -40,15 +41,35 @@ namespace Syvotix.Tests
             var state = new ConquestSaveStore(MvpSaveStore.Backend).Load(0, out _);
             Assert.True(state != null, save);
             Assert.Equal(new[] { "E03-1" }, state.NativeCharacters);
+
+            foreach (var defender in UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None))
+                defender.GetComponent<PrototypeHeroController>().ApplySourcedWorldDamage(100000f, Vector2.zero, invader.GetComponent<PrototypeEnemy>());
+            Frames(3);
+            Click("Следующая миссия");
+            Assert.Contains("ЗАХВАТИТЬ МИР", GUIHost.Describe());
         }
 
-        // J6: a conquest left mid-map is saved as the complete checkpoint (the map's runtime with its entry) that the
-        // account upload validates; Continue puts the invader back where it stood, and the lobby's AI companion invader too.
+        // J6: a conquest whose drop-in has left and whose map is captured continues after a restart with its one attached
+        // keyboard, at its saved difficulty (the lobby offers no other) and with its AI companion. Left mid-map, it is saved
+        // as the complete checkpoint (the map's runtime with its entry) that the account upload validates; Continue puts
+        // the invader back where it stood, and the companion too.
         [Fact]
         public void ConquestContinueRestoresTheMapAsSavedWithItsCompanion()
         {
             Start();
-            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "AI-напарники: 0", "P1 · Готов?", "Начать" }) Click(button);
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "AI-напарники: 0", "Сложность: высокая", "P1 · Готов?", "Начать" }) Click(button);
+            Press("gamepad/start");
+            Press("gamepad/select");
+            var first = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).GetComponent<PrototypeEnemy>();
+            foreach (var defender in UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None))
+                defender.GetComponent<PrototypeHeroController>().ApplySourcedWorldDamage(100000f, Vector2.zero, first);
+            Frames(3);
+            Restart();
+            var session = Start();
+            foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?" }) Click(button);
+            string lobby = GUIHost.Describe();
+            Assert.True(lobby.Contains("AI-напарники: 1") && !lobby.Contains("Сложность") && session.Difficulty == MvpDifficulty.Easy, lobby);
+            Click("Начать");
             Frames(30);
             Assert.Single(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None), i => i.Companion && i.Slot == -1);
             var player = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).transform;
@@ -134,7 +155,8 @@ namespace Syvotix.Tests
             Assert.Equal("win", session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true).CurrentAnnouncerId);
         }
 
-        // J7: a kill in a local match is called by the announcer: the match's first kill.
+        // J7: a kill in a local match is called by the announcer: the match's first kill; every seat leaving while it is
+        // called ends the match, and its "win" follows once the announcer is free.
         [Fact]
         public void TheAnnouncerCallsTheFirstKillOfALocalMatch()
         {
@@ -150,7 +172,14 @@ namespace Syvotix.Tests
             foreach (var enemy in PrototypeActor.All.OfType<PrototypeEnemy>().ToArray()) UnityEngine.Object.Destroy(enemy.gameObject);
             Frames(200);
             heroes[1].TakeHit(1000f, Vector2.zero, heroes[0]);
-            Assert.Equal("first", session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true).CurrentAnnouncerId);
+            var audio = session.GetComponentInChildren<Syvotix.Audio.MvpAudio>(true);
+            Assert.Equal("first", audio.CurrentAnnouncerId);
+            Press("f10");
+            Press("gamepad/select");
+            Frames(3);
+            Assert.True(GUIHost.Describe().Contains("ИТОГИ МАТЧА") && audio.CurrentAnnouncerId == "first", GUIHost.Describe());
+            Frames(90);
+            Assert.Equal("win", audio.CurrentAnnouncerId);
         }
 
         // J13: witness arguments move the saves into a fresh owned folder with its receipt; a bad argument quits with 2.

@@ -20,8 +20,7 @@ namespace Syvotix.Tests
             Keys("downArrow", "downArrow", "downArrow", "enter", "enter");
             Assert.Contains("Общая громкость: 90%", GUIHost.Describe());
 
-            PlayerLoopHost.Reset(); MvpKeyboardBindings.Invalidate();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            Restart();
             Start();
             Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "downArrow", "downArrow", "enter");
             Assert.Contains("Общая громкость: 90%", GUIHost.Describe());
@@ -44,7 +43,8 @@ namespace Syvotix.Tests
         }
 
         // J8: the Workshop screen opens the map editor; its test play of an edited copy builds that copy through the
-        // player lobby, and Esc ends the test back in the editor on the same copy.
+        // player lobby, with an enemy placed on it under its placement's id and an NPC placed with the editor's NPC tool, and Esc ends
+        // the test back in the editor on the same copy.
         [Fact]
         public void WorkshopOpensTheEditorAndTestPlayReturnsToIt()
         {
@@ -61,7 +61,11 @@ namespace Syvotix.Tests
             var copy = MapEditorDocuments.CreateCopy(MapEditorDocuments.OpenOriginal("R01.01"), "Workshop test");
             var layout = copy.Layout;
             layout.Blocks[(layout.Height - 2) * layout.Width + 1] = Syvotix.World.BlockMaterial.Stone;
+            var enemy = AlphaActorRegistry.All.First(d => d.RuntimeReady && d.Kind == AlphaActorKind.Enemy && !AlphaBossFactory.Supports(d.Id) && d.Height <= 1.5f);
+            Assert.True(MapEditorAuthoring.AddActor(copy, enemy.Id, new Vector2(7.5f, 4f), out var error), error);
             editor.OpenWorkspaceDocument(copy);
+            // The NPC tool (the fourth tool icon), the list's first NPC (the courier), then a click on the map's cell (10, 4).
+            foreach (var (x, y) in new[] { (433, 125), (1096, 240), (356, 480) }) Frames(3, () => GUIHost.Click(x, y));
             Assert.True(editor.RequestTest());
             Assert.False(editor.IsOpen);
             Frames(1);
@@ -69,6 +73,8 @@ namespace Syvotix.Tests
             var world = UnityEngine.Object.FindFirstObjectByType<Syvotix.World.BlockWorld>();
             Assert.Equal(Syvotix.World.BlockMaterial.Stone, world.GetMaterial(1, layout.Height - 2));
             Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<PrototypeHeroController>());
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<PrototypeEnemy>(FindObjectsSortMode.None), e => e.EquipmentUserId == "enemy:" + copy.Placements.Last().Id);
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<CivilianPilot>(FindObjectsSortMode.None), c => c.AlphaDefinition.Id == "NPC_COURIER" && c.GetComponent<AlphaNpcActions>().Profile != null);
 
             FrameWith("escape");
             Assert.True(editor.IsOpen);
@@ -82,21 +88,20 @@ namespace Syvotix.Tests
         [Fact]
         public void GraphicsScreenResolutionAndModeSurviveARestart()
         {
-            string[] windows = { "Syvotix", "-platform", "WindowsPlayer" };
-            PlayerLoopHost.Initialize(windows, dataPath, false);
+            Restart("-platform", "WindowsPlayer");
             Start();
             Assert.Equal(1920, Screen.width);
             Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "downArrow", "enter", "enter", "downArrow", "enter");
             Assert.Contains("Разрешение: 1280 × 720", GUIHost.Describe());
             Assert.Contains("Экран: полный экран", GUIHost.Describe());
 
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.Initialize(windows, dataPath, false);
+            Restart("-platform", "WindowsPlayer");
             Start();
             Assert.Equal((1280, 720, FullScreenMode.ExclusiveFullScreen), (Screen.width, Screen.height, Screen.fullScreenMode));
         }
 
-        // A finger drags the Pause control of the touch layout in the controls menu; the moved control is there after a restart.
+        // A finger drags the Pause control of the touch layout in the controls menu; the moved control is there after a restart,
+        // on a 1920 × 1080 screen in the screen pixels that the finger test uses.
         [Fact]
         public void TouchLayoutDragSurvivesARestart()
         {
@@ -107,12 +112,11 @@ namespace Syvotix.Tests
             Frames(1, InputHost.Untouch);
             Assert.Contains("Box [649,14,102,58] Pause", GUIHost.Describe());
 
-            PlayerLoopHost.Reset(); MvpTouchLayout.Invalidate();
-            PlayerLoopHost.Initialize(new[] { "Syvotix" }, dataPath, false);
+            Restart("-platform", "WindowsPlayer");
             Start();
             Keys("downArrow", "downArrow", "downArrow", "enter", "downArrow", "enter");
             Frames(2, () => InputHost.Touch(640, 300));
-            Assert.Contains("Box [649,14,102,58] Pause", GUIHost.Describe());
+            Assert.Contains("Box [973,21,154,86] Pause", GUIHost.Describe());
         }
     }
 }
