@@ -136,6 +136,19 @@ namespace Syvotix
             for (int i = seat; i < 3; i++) campaignLobbyHeroIds[i] = campaignLobbyHeroIds[i + 1];
             campaignLobbyHeroIds[3] = null;
         }
+        /// <summary>The run slots that a continue's lobby seats confirm, in seat order (a campaign's or a conquest's).</summary>
+        private static int[] LobbyHumanSlots(MvpRunState saved)
+        {
+            // The lobby is sized by humans currently being asked to confirm.
+            int[] humans = Enumerable.Range(0, saved.PlayerCount).Where(i => !saved.IsPlayerDetached(i) && !saved.IsCompanion(i)).ToArray();
+            if (humans.Length == 0)
+            {
+                // If every human is detached, the first non-companion slot is still offered so the
+                // lobby has a seat to confirm.
+                humans = Enumerable.Range(0, saved.PlayerCount).Where(i => !saved.IsCompanion(i)).Take(1).ToArray();
+            }
+            return humans;
+        }
         public bool OpenSavedCampaignPlayerLobby(int slot)
         {
             EnsureInitialized();
@@ -150,21 +163,13 @@ namespace Syvotix
                 Notify(Text("В этом слоте нет незавершённой кампании", "This slot has no unfinished campaign"));
                 return false;
             }
-            // The lobby is sized by humans currently being asked to confirm.
-            int[] humans = Enumerable.Range(0, saved.PlayerCount).Where(i => !saved.IsPlayerDetached(i) && !saved.IsCompanion(i)).ToArray();
-            if (humans.Length == 0)
-            {
-                // If every human is detached, the first non-companion slot is still offered so the
-                // lobby has a seat to confirm.
-                humans = Enumerable.Range(0, saved.PlayerCount).Where(i => !saved.IsCompanion(i)).Take(1).ToArray();
-            }
             OpenPlayerLobby(slot);
             // The settings before loading are kept so ResetCampaignHeroLobby(true) can restore
             // them when the lobby is cancelled.
             campaignLobbyPreviousDifficulty = selectedDifficulty;
             campaignLobbyPreviousMode = selectedMode;
             campaignLobbyRun = saved;
-            campaignLobbyHumanSlots = humans;
+            campaignLobbyHumanSlots = LobbyHumanSlots(saved);
             campaignLobbyBotSlots = Enumerable.Range(0, saved.PlayerCount).Where(saved.IsCompanion).ToArray();
             selectedDifficulty = saved.Difficulty;
             selectedMode = saved.Mode;
@@ -217,9 +222,17 @@ namespace Syvotix
             MvpRunState clean = JsonUtility.FromJson<MvpRunState>(JsonUtility.ToJson(campaignLobbyRun));
             // Unconfirmed saved humans remain in the run as inactive seats; confirmed
             // reserves are returned to active duty by explicit consent.
-            foreach (int slot in campaignLobbyHumanSlots)
-                if (clean.IsPlayerDetached(slot) && !clean.ReattachPlayer(slot)) return false;
-            if (!ApplyCampaignHeroChoices(clean)) return false;
+            if (!ReattachLobbyHumans(clean) || !ApplyCampaignHeroChoices(clean)) return false;
+            ClearMission(); assistance.Reset(); RuntimeBotQuip.ResetSession();
+            BindLobbySeatsToRunSlots();
+            // Run is replaced only after every check above has passed. The final save persists the
+            // reattachments and hero changes.
+            Run = clean; IsPlayerLobby = false; ResetCampaignHeroLobby(); OpenMissionSelection(); SaveRun(false);
+            return true;
+        }
+        private bool ReattachLobbyHumans(MvpRunState run) => campaignLobbyHumanSlots.All(slot => !run.IsPlayerDetached(slot) || run.ReattachPlayer(slot));
+        private void BindLobbySeatsToRunSlots()
+        {
             // Device roles are read before explicit device assignment begins and are indexed by
             // lobby seat. Each device is then bound to the seat's saved run slot.
             int keyboardA = MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Primary),
@@ -228,7 +241,6 @@ namespace Syvotix
             // Save slots, not current device indices, identify human players. Joining in
             // shuffled hardware order therefore cannot swap identities within a resumed run.
             var gamepads = Enumerable.Range(0, LobbyPlayerCount).Select(MvpInput.GamepadForSlot).ToArray();
-            ClearMission(); assistance.Reset(); RuntimeBotQuip.ResetSession();
             MvpInput.BeginExplicitPlayerDevices();
             for (int seat = 0; seat < LobbyPlayerCount; seat++)
             {
@@ -238,10 +250,6 @@ namespace Syvotix
                 else if (seat == keyboardB) MvpInput.AssignKeyboard(runSlot, LocalKeyboardRole.Secondary);
                 else MvpInput.AssignGamepad(runSlot, gamepads[seat]);
             }
-            // Run is replaced only after every check above has passed. The final save persists the
-            // reattachments and hero changes.
-            Run = clean; IsPlayerLobby = false; ResetCampaignHeroLobby(); OpenMissionSelection(); SaveRun(false);
-            return true;
         }
         public Func<string, string, string, bool> CampaignUpgradeCoinAuthority { get; set; }
 

@@ -66,15 +66,15 @@ namespace Syvotix
         private LocalAnnouncerCue waitingAnnouncerCue;
 
         /// <summary>
-        /// A cue that comes while the announcer speaks waits, a higher priority replacing a lower one, and plays
+        /// A cue that comes while the announcer or a speaker talks waits, a higher priority replacing a lower one, and plays
         /// when the announcer is free unless it has expired; a null cue plays only the waiting one.
         /// </summary>
         private void PlayAnnouncerCue(LocalAnnouncerCue cue)
         {
-            if (cue == null || waitingAnnouncerCue != null && Time.time < waitingAnnouncerCue.Expires && waitingAnnouncerCue.Priority >= cue.Priority) cue = waitingAnnouncerCue;
-            waitingAnnouncerCue = null;
+            if (waitingAnnouncerCue != null && Time.time < waitingAnnouncerCue.Expires && (cue == null || waitingAnnouncerCue.Priority >= cue.Priority)) (cue, waitingAnnouncerCue) = (waitingAnnouncerCue, cue);
+            else waitingAnnouncerCue = null;
             if (cue == null || Time.time >= cue.Expires || !audio) return;
-            if (audio.AnnouncerBusy) waitingAnnouncerCue = cue;
+            if (!audio.SpeechAvailable) waitingAnnouncerCue = cue;
             else if (audio.TryPlayAnnouncer(cue.Event, Russian, out _)) lastAnnouncerLine[cue.Event] = Time.frameCount;
         }
 

@@ -19,6 +19,7 @@ namespace Syvotix
             menu = false; Playing = false; SetGameplayTimeScale(0f);
             deployment = new HelicopterMapView(Run.LevelIndex);
             deployment.SetCampaignFaction(IsConquestActive);
+            deployment.SetConquestRegionFlags(ConquestState?.CapturedMaps.Select(map => map / HelicopterDeployment.EpisodeCount));
             menuFocus = 0;
         }
 

@@ -135,7 +135,7 @@ namespace Syvotix
         /// </summary>
         private void TickLocalMatch()
         {
-            PlayAnnouncerCue(null);
+            if (Playing || localEnded) PlayAnnouncerCue(null);
             if (localEnded)
             {
                 if (MvpInput.MenuBackPressed) ExitLocalMatch(true);
@@ -356,7 +356,7 @@ namespace Syvotix
         private string conquestRuntimeJson, conquestEntryStateJson, conquestEntryRuntimeJson;
         public Vector2 ConquestPortalPosition => conquestPortal ? (Vector2)conquestPortal.transform.position : Layout?.Spawn ?? Vector2.zero;
         // A continued run is confirmed by its attached humans, as the campaign continue is.
-        private int ConquestLobbyCapacity => conquestLobbyResume is { Campaign: var saved } ? Mathf.Max(1, Enumerable.Range(0, saved.PlayerCount).Count(i => !saved.IsPlayerDetached(i) && !saved.IsCompanion(i))) : 4;
+        private int ConquestLobbyCapacity => conquestLobbyResume != null ? campaignLobbyHumanSlots.Length : 4;
         private bool ConquestLobbyReady => LobbyPlayerCount > 0 && (conquestLobbyResume == null || LobbyPlayerCount == ConquestLobbyCapacity);
 
         /// <summary>
@@ -371,7 +371,8 @@ namespace Syvotix
             conquestSlot = slot;
             conquestLobbyResume = resume;
             if (resume == null) return;
-            for (int i = 0; i < 4 && i < resume.NativeCharacters.Length; i++) conquestLobbyIds[i] = resume.NativeCharacters[i];
+            campaignLobbyHumanSlots = LobbyHumanSlots(resume.Campaign);
+            for (int seat = 0; seat < campaignLobbyHumanSlots.Length; seat++) conquestLobbyIds[seat] = resume.NativeCharacters[campaignLobbyHumanSlots[seat]];
             campaignLobbyPreviousDifficulty = selectedDifficulty;
             selectedDifficulty = resume.Campaign.Difficulty;
             LobbyCompanionCount = resume.CompanionCharacters.Length;
@@ -386,9 +387,10 @@ namespace Syvotix
                 NativeCharacters = conquestLobbyIds.Take(LobbyPlayerCount).ToArray(),
                 CompanionCharacters = conquestLobbyIds.Skip(LobbyPlayerCount).Take(LobbyCompanionCount).ToArray()
             };
+            if (!ReattachLobbyHumans(state.Campaign)) return false;
             state.MapContentVersion ??= state.Campaign.MapGeometryVersion;
             conquestRuntimeJson = null;
-            if (conquestLobbyResume != null) ConquestStore.Load(conquestSlot, out conquestRuntimeJson);
+            if (conquestLobbyResume != null) { ConquestStore.Load(conquestSlot, out conquestRuntimeJson); BindLobbySeatsToRunSlots(); }
             ClearMission();
             ConquestState = state;
             Run = state.Campaign;
@@ -434,8 +436,9 @@ namespace Syvotix
                 : saved.Actors.Where(a => !a.Hero && a.Slot < 0).Select(a => (a.CatalogId, a.StableId))) SpawnConquestInvader(-1, companion, stableId);
             for (int defender = 0; defender < Run.PlayerCount; defender++)
             {
-                string id = Run.AssignPlayer(defender, null);
-                if (id == null || saved != null && saved.Actors.All(a => a.StableId != "hero:" + id)) continue;
+                // A saved map brings back its standing defenders, whichever slots are attached now.
+                string id = saved == null ? Run.AssignPlayer(defender, null) : saved.Actors.FirstOrDefault(a => a.Hero && a.OwnerId == "player:" + defender)?.StableId.Substring("hero:".Length);
+                if (id == null) continue;
                 var hero = SpawnHero(defender, id);
                 var role = hero.gameObject.AddComponent<RuntimeConquestRole>();
                 role.Session = this; role.Faction = ConquestFaction.Hero; role.Slot = -1; role.StableId = "hero:" + id;

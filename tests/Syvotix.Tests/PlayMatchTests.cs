@@ -47,22 +47,25 @@ namespace Syvotix.Tests
             Frames(3);
             Click("Следующая миссия");
             Assert.Contains("ЗАХВАТИТЬ МИР", GUIHost.Describe());
+            Assert.Equal(new Color(.77f, .29f, .31f), GameObject.Find("Faction flag 0 / 1").GetComponent<Renderer>().sharedMaterial.color);
         }
 
-        // J6: a conquest whose drop-in has left and whose map is captured continues after a restart with its one attached
-        // keyboard, at its saved difficulty (the lobby offers no other) and with its AI companion. Left mid-map, it is saved
-        // as the complete checkpoint (the map's runtime with its entry) that the account upload validates; Continue puts
-        // the invader back where it stood, and the companion too.
+        // J6: a conquest whose first player has left, whose drop-in stays and whose map is captured continues after a restart
+        // with one keyboard, which drives the drop-in's invader, at its saved difficulty (the lobby offers no other) and with
+        // its AI companion. Left mid-map, it is saved as the complete checkpoint (the map's runtime with its entry) that the
+        // account upload validates; Continue puts the invader back where it stood, and the companion too. Once every player
+        // has left, the one keyboard of a continue takes the first player's invader again, and the map's defenders still stand.
         [Fact]
         public void ConquestContinueRestoresTheMapAsSavedWithItsCompanion()
         {
             Start();
             foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "AI-напарники: 0", "Сложность: высокая", "P1 · Готов?", "Начать" }) Click(button);
             Press("gamepad/start");
-            Press("gamepad/select");
-            var first = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).GetComponent<PrototypeEnemy>();
+            Press("f10");
+            var second = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 1).GetComponent<PrototypeEnemy>();
+            Frames(60); // the defenders' spawn protection runs out
             foreach (var defender in UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None))
-                defender.GetComponent<PrototypeHeroController>().ApplySourcedWorldDamage(100000f, Vector2.zero, first);
+                defender.GetComponent<PrototypeHeroController>().ApplySourcedWorldDamage(100000f, Vector2.zero, second);
             Frames(3);
             Restart();
             var session = Start();
@@ -72,7 +75,7 @@ namespace Syvotix.Tests
             Click("Начать");
             Frames(30);
             Assert.Single(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None), i => i.Companion && i.Slot == -1);
-            var player = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0).transform;
+            var player = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 1).transform;
             Vector2 spawned = player.position;
             Frames(40, () => InputHost.Press("leftArrow"));
             Frames(1, () => InputHost.Release("leftArrow"));
@@ -84,8 +87,13 @@ namespace Syvotix.Tests
 
             foreach (string button in new[] { "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
             var invaders = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None);
-            Assert.True(Vector2.Distance(standing, invaders.Single(i => i.Slot == 0).transform.position) < 0.5f);
+            Assert.True(Vector2.Distance(standing, invaders.Single(i => i.Slot == 1).transform.position) < 0.5f);
             Assert.Single(invaders, i => i.Companion);
+            Press("f10");
+            Press("escape");
+            foreach (string button in new[] { "Главное меню", "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
+            Assert.Contains(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None), i => i.Slot == 0);
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None));
         }
 
         // J6: the conquest HUD: a fallen invader's line and a departed one's read down, never a defender's health, and
