@@ -1,6 +1,4 @@
 using System.Linq;
-using Syvotix.Campaign;
-using Syvotix.Progression;
 using UnityEngine;
 
 namespace Syvotix

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Syvotix.Campaign;
-using Syvotix.Progression;
 using UnityEngine;
 
 namespace Syvotix

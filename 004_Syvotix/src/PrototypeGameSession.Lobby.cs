@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Syvotix.Progression;
 using UnityEngine;
-using UnityEngine.InputSystem;
 
 namespace Syvotix
 {

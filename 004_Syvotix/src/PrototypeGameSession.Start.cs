@@ -1,4 +1,3 @@
-using System.Linq;
 using Syvotix.Audio;
 using Syvotix.Progression;
 using Syvotix.World;

@@ -1,5 +1,4 @@
 using Syvotix.Audio;
-using UnityEngine;
 
 namespace Syvotix
 {

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes; this.name = name; }
         public string text { get { var s = Encoding.UTF8.GetString(m_Bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; } }
         public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 
@@ -70,24 +69,9 @@ namespace UnityEngine
             }
             return null; // fonts, shaders, prefabs and scriptable assets are not shipped
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var found = new List<T>();
-            foreach (string root in Roots)
-            {
-                string dir = Path.Combine(root, path);
-                if (!Directory.Exists(dir)) continue;
-                foreach (string f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
-                    if (Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), typeof(T)) is T t) found.Add(t);
-            }
-            return found.ToArray();
-        }
         public static void UnloadAsset(Object assetToUnload) { if (assetToUnload) PlayerLoopHost.DestroyNow(assetToUnload); }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => PlayerLoopHost.FindAll<T>(true).ToArray();
     }
-
-    public partial class AsyncOperation : YieldInstruction { public bool isDone => true; public float progress => 1f; }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, R8 = 63 }
     public enum FilterMode { Point, Bilinear, Trilinear }
@@ -99,15 +83,12 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public partial class Texture2D : Texture
     {
         Color32[] m_Pixels;
         public TextureFormat format { get; private set; }
-        public bool isReadable => true;
-        public int mipmapCount => 1;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { Reinitialize(width, height, textureFormat, mipChain); }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
@@ -120,42 +101,13 @@ namespace UnityEngine
         }
         static Texture2D s_White;
         public static Texture2D whiteTexture { get { if (!s_White) { s_White = new Texture2D(4, 4) { name = "White" }; s_White.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); } return s_White; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 0, 255), 16).ToArray()); return t; } }
 
         // Rows run bottom to top, as the game writes them.
-        public Color GetPixel(int x, int y) => m_Pixels[Clamp(y, height) * width + Clamp(x, width)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
-        static int Clamp(int v, int size) => v < 0 ? 0 : v >= size ? size - 1 : v;
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-        public Color[] GetPixels() => m_Pixels.Select(p => (Color)p).ToArray();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = m_Pixels[(y + j) * width + x + i];
-            return result;
-        }
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
-        public void SetPixels(Color[] colors) { for (int i = 0; i < m_Pixels.Length && i < colors.Length; i++) m_Pixels[i] = colors[i]; }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) m_Pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
-        }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
         {
             for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) m_Pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
-        }
-        public void SetPixelData(byte[] data, int mipLevel) => LoadRawTextureData(data);
-        public void LoadRawTextureData(byte[] data)
-        {
-            int n = Math.Min(m_Pixels.Length, data.Length / 4);
-            for (int i = 0; i < n; i++) m_Pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
-        }
-        public byte[] GetRawTextureData()
-        {
-            var data = new byte[m_Pixels.Length * 4];
-            for (int i = 0; i < m_Pixels.Length; i++) { data[i * 4] = m_Pixels[i].r; data[i * 4 + 1] = m_Pixels[i].g; data[i * 4 + 2] = m_Pixels[i].b; data[i * 4 + 3] = m_Pixels[i].a; }
-            return data;
         }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -222,15 +174,12 @@ namespace UnityEngine
         public Font() { }
         public Font(string name) { this.name = name; }
         public int fontSize { get; set; } = 14;
-        public static string[] GetOSInstalledFontNames() => Array.Empty<string>();
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
     }
 
     public partial class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
         public bool isSupported => false;
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public partial class Material : Object
@@ -241,18 +190,11 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; }
-        public void SetColor(string name, Color value) => m_Values[name] = value;
-        public Color GetColor(string name) => m_Values.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
         public void SetFloat(string name, float value) => m_Values[name] = value;
         public float GetFloat(string name) => m_Values.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetInt(string name, int value) => m_Values[name] = value;
         public void SetVector(string name, Vector4 value) => m_Values[name] = value;
         public void SetTexture(string name, Texture value) => m_Values[name] = value;
-        public Texture GetTexture(string name) => m_Values.TryGetValue(name, out object v) ? v as Texture : null;
-        public bool HasProperty(string name) => m_Values.ContainsKey(name);
-        public void EnableKeyword(string keyword) => m_Values["keyword:" + keyword] = true;
-        public void DisableKeyword(string keyword) => m_Values.Remove("keyword:" + keyword);
     }
 
     public partial class Mesh : Object
@@ -264,7 +206,6 @@ namespace UnityEngine
         public Color32[] colors32 { get; set; } = Array.Empty<Color32>();
         public Rendering.IndexFormat indexFormat { get; set; }
         public Bounds bounds { get; set; }
-        public int vertexCount => vertices.Length;
         public int subMeshCount { get; set; } = 1;
         public void Clear() { vertices = Array.Empty<Vector3>(); triangles = Array.Empty<int>(); uv = Array.Empty<Vector2>(); colors = Array.Empty<Color>(); colors32 = Array.Empty<Color32>(); }
         public void MarkDynamic() { }
@@ -279,7 +220,6 @@ namespace UnityEngine
             if (vertices.Length == 0) { bounds = default; return; }
             var b = new Bounds(vertices[0], Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); bounds = b;
         }
-        public void RecalculateNormals() { }
     }
 }
 

@@ -5,8 +5,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
     public partial class AudioClip : Object
     {
@@ -15,21 +13,10 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public AudioDataLoadState loadState => m_Destroyed ? AudioDataLoadState.Unloaded : AudioDataLoadState.Loaded;
-        public bool preloadAudioData => true;
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             if (lengthSamples <= 0 || channels <= 0 || frequency <= 0) throw new ArgumentException("Length, channels and frequency must be greater than zero.");
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, m_Data = new float[lengthSamples * channels] };
-        }
-        // Interleaved samples from offsetSamples on; the read wraps around the clip.
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            if (m_Data.Length == 0) return false;
-            for (int i = 0; i < data.Length; i++) data[i] = m_Data[(offsetSamples * channels + i) % m_Data.Length];
-            return true;
         }
         public bool SetData(float[] data, int offsetSamples)
         {
@@ -63,7 +50,6 @@ namespace UnityEngine
     public static partial class AudioSettings
     {
         public static double dspTime => Time.realtimeSinceStartupAsDouble;
-        public static int outputSampleRate => 48000;
     }
 
     public partial class AudioListener : Behaviour
@@ -84,14 +70,6 @@ namespace UnityEngine
         public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
         public float dopplerLevel { get; set; } = 1f;
-        public float panStereo { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         // Seconds into the clip at the current DSP time; a looping clip wraps.
         float Position
@@ -110,22 +88,13 @@ namespace UnityEngine
         public int timeSamples { get => clip ? (int)(Position * clip.frequency) : 0; set { if (clip) time = (float)value / clip.frequency; } }
         public void Play() { m_PausedAt = -1; m_StartDsp = AudioSettings.dspTime; }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) { m_PausedAt = -1; m_StartDsp = AudioSettings.dspTime + delay; }
         public void PlayScheduled(double time) { m_PausedAt = -1; m_StartDsp = time; }
-        public void SetScheduledStartTime(double time) { m_StartDsp = time; }
-        public void SetScheduledEndTime(double time) { }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_StartDsp = -1; m_PausedAt = -1; }
         public void Pause() { if (isPlaying) m_PausedAt = Position; }
-        public void UnPause() { if (m_PausedAt >= 0) { m_StartDsp = AudioSettings.dspTime - m_PausedAt / Math.Max(pitch, 0.0001f); m_PausedAt = -1; } }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 }
 
 namespace UnityEngine.Audio
 {
     public partial class AudioMixer : Object { }
-    public partial class AudioMixerGroup : Object { }
 }

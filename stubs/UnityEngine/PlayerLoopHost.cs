@@ -66,13 +66,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs frames until Application.Quit (or maxFrames when it is not negative). Returns the frames run.</summary>
-        public static int RunUntilQuit(int maxFrames = -1)
-        {
-            int n = 0;
-            while (!Application.s_QuitRequested && (maxFrames < 0 || n < maxFrames)) { RunFrame(); n++; }
-            return n;
-        }
         public static void RunFrames(int count) { for (int i = 0; i < count && !Application.s_QuitRequested; i++) RunFrame(); }
         public static void RunFrame() => RunFrame(-1f);
 
@@ -148,14 +141,6 @@ namespace UnityEngine
             HostHooks.Reset();
         }
 
-        /// <summary>Sends a message (e.g. a collision or trigger message) to every MonoBehaviour of the GameObject that declares it,
-        /// with the argument when the method takes one. Disabled behaviours receive it too, as in Unity.</summary>
-        public static void SendMessageTo(GameObject go, string message, object arg)
-        {
-            if (!go || !go.activeInHierarchy) return;
-            foreach (Component c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) Send(mb, message, arg);
-        }
 
         // ---- registry ----
         internal static void Register(GameObject go)
@@ -270,8 +255,6 @@ namespace UnityEngine
             s_GameObjects.RemoveAll(g => g.m_Destroyed);
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
         }
-        /// <summary>Destroys now what Object.Destroy queued for the end of the frame (for tests that run no frame).</summary>
-        public static void FlushDestroyed() { var all = s_DestroyQueue.ToArray(); s_DestroyQueue.Clear(); s_Queued.Clear(); foreach (var (target, _) in all) if (target) DestroyNow(target); }
 
         internal static void DestroyNow(Object obj)
         {

@@ -8,13 +8,11 @@ namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum SpriteDrawMode { Simple, Sliced, Tiled }
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
 
     public partial struct Ray
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public partial class Camera : Behaviour
@@ -24,7 +22,6 @@ namespace UnityEngine
         public static event Action<Camera> onPreCull;
         public static Camera main => s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.CompareTag("MainCamera")) ?? s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled);
         public static Camera current { get; private set; }
-        public static Camera[] allCameras => s_Cameras.Where(c => c && c.isActiveAndEnabled).ToArray();
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
@@ -41,7 +38,6 @@ namespace UnityEngine
         public int pixelHeight => (int)(rect.height * TargetHeight);
         float m_Aspect = -1f;
         public float aspect { get => m_Aspect > 0f ? m_Aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; set => m_Aspect = value; }
-        public void ResetAspect() => m_Aspect = -1f;
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
 
@@ -58,10 +54,7 @@ namespace UnityEngine
         }
         public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 s) { Rect r = pixelRect; return ViewportToWorldPoint(new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z)); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
         public Ray ViewportPointToRay(Vector3 v) => new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
-        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
         public bool allowHDR { get; set; } = true;
         public bool allowMSAA { get; set; } = true;
         public void Render() { }
@@ -90,7 +83,6 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
@@ -111,7 +103,6 @@ namespace UnityEngine
         public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteMaskInteraction maskInteraction { get; set; }
         public override Bounds bounds
         {
             get
@@ -137,16 +128,13 @@ namespace UnityEngine.SceneManagement
     public partial struct Scene
     {
         public string name => "Main";
-        public bool isLoaded => true;
         public bool IsValid() => true;
-        public int buildIndex => 0;
         public GameObject[] GetRootGameObjects() => PlayerLoopHost.RootGameObjects();
         public void GetRootGameObjects(System.Collections.Generic.List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(PlayerLoopHost.RootGameObjects()); }
     }
     public static partial class SceneManager
     {
         public static Scene GetActiveScene() => default;
-        public static int sceneCount => 1;
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseSceneLoaded() => sceneLoaded?.Invoke(default, LoadSceneMode.Single);
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Time, Random (seedable xorshift), Debug, Application, PlayerPrefs (kept in a file under
-// persistentDataPath), Screen, SystemInfo and the attributes the project puts on its types.
+// persistentDataPath), Screen and the attributes the project puts on its types.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,14 +22,12 @@ namespace UnityEngine
         public static double unscaledTimeAsDouble { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = Math.Max(0.0001f, value); }
-        public static float fixedTime => (float)fixedTimeAsDouble;
         public static double fixedTimeAsDouble { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep { get; internal set; }
         public static float realtimeSinceStartup => (float)s_Realtime;
         public static double realtimeSinceStartupAsDouble => s_Realtime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         internal static void ResetClock()
         {
             timeAsDouble = unscaledTimeAsDouble = fixedTimeAsDouble = s_Realtime = s_LastFrameClock = 0;
@@ -66,7 +64,6 @@ namespace UnityEngine
             return minInclusive + (int)(Next() % (uint)(maxExclusive - minInclusive));
         }
         public static Vector2 insideUnitCircle { get { float a = Range(0f, 2f * Mathf.PI), r = (float)Math.Sqrt(value); return new Vector2((float)Math.Cos(a) * r, (float)Math.Sin(a) * r); } }
-        public static Vector2 onUnitCircle { get { float a = Range(0f, 2f * Mathf.PI); return new Vector2((float)Math.Cos(a), (float)Math.Sin(a)); } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -82,13 +79,8 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Sink(LogType.Exception, exception?.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void Assert(bool condition) { if (!condition) Sink(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Sink(LogType.Assert, message?.ToString()); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static bool isDebugBuild => false;
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, LinuxServer = 50 }
@@ -101,7 +93,6 @@ namespace UnityEngine
         public static bool isPlaying { get; internal set; }
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
         /// <summary>The command line's "-platform NAME" (the Player's flag: -platform WindowsPlayer stands in for the Windows player the
         /// game is built for); LinuxPlayer without it.</summary>
         public static RuntimePlatform platform
@@ -111,12 +102,8 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0";
         public static string productName { get; set; } = "Syvotix";
         public static string companyName { get; set; } = "Syvotix";
-        public static string unityVersion => "6000.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
         public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), productName);
         /// <summary>Set by the Player (-dataPath) and by tests; defaults to ~/.config/unity3d/&lt;company&gt;/&lt;product&gt; as a Linux player.</summary>
         public static string persistentDataPath
         {
@@ -180,7 +167,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             var b = new StringBuilder();
@@ -220,7 +206,6 @@ namespace UnityEngine
         internal static void Reset() { width = 1280; height = 720; fullScreen = false; fullScreenMode = FullScreenMode.Windowed; orientation = ScreenOrientation.LandscapeLeft; }
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
@@ -229,17 +214,6 @@ namespace UnityEngine
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } }, new Resolution { width = 1920, height = 1080, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } } };
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
         public static void SetResolution(int width, int height, FullScreenMode mode) { Screen.width = width; Screen.height = height; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
-    }
-
-    public static partial class SystemInfo
-    {
-        public static string deviceUniqueIdentifier => Environment.MachineName;
-        public static string deviceName => Environment.MachineName;
-        public static string deviceModel => "PC";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int processorCount => Environment.ProcessorCount;
-        public static int systemMemorySize => 8192;
-        public static string graphicsDeviceName => "Null Device";
     }
 
     // Attributes the project puts on its types and fields (kept, read by nothing but the host where it says so).

@@ -15,7 +15,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = value; hasChanged = true; } }
         public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public bool hasChanged { get; set; }
 
         public Vector3 position
@@ -42,9 +41,7 @@ namespace UnityEngine
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 position, Quaternion rotation) { localPosition = position; localRotation = rotation; }
         public void LookAt(Vector3 worldPosition) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0f) rotation = FromTo(Vector3.forward, d); }
-        public void Translate(Vector3 translation) => position += translation;
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 
         public Vector3 TransformPoint(Vector3 p)
@@ -59,19 +56,11 @@ namespace UnityEngine
         }
         public Vector3 TransformVector(Vector3 v) { Vector3 local = m_LocalRotation * Vector3.Scale(m_LocalScale, v); return m_Parent == null ? local : m_Parent.TransformVector(local); }
         public Vector3 InverseTransformVector(Vector3 v) { Vector3 inParent = m_Parent == null ? v : m_Parent.InverseTransformVector(v); return Divide(Quaternion.Inverse(m_LocalRotation) * inParent, m_LocalScale); }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
         public Matrix4x4 localToWorldMatrix => m_Parent == null ? Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale) : m_Parent.localToWorldMatrix * Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        public void SetSiblingIndex(int index) { if (m_Parent == null) return; m_Parent.m_Children.Remove(this); m_Parent.m_Children.Insert(System.Math.Max(0, System.Math.Min(index, m_Parent.m_Children.Count)), this); }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
         public Transform Find(string n)
         {
@@ -85,7 +74,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null); }
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Syvotix.Audio;
 using Syvotix.Campaign;
-using Syvotix.Progression;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;

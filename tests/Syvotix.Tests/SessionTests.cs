@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using Xunit;
 
 namespace Syvotix.Tests

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using Syvotix.Contracts060;
 
 namespace Syvotix.Client060

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using Syvotix.Client060;
 using Syvotix.Contracts060;
 using Syvotix.Online;
 

@@ -120,9 +120,8 @@ namespace UnityEngine.InputSystem
         public StickControl rightStick { get; } = new StickControl { name = "rightStick" };
         public DpadControl dpad { get; } = new DpadControl { name = "dpad" };
         internal InputControl[] Controls() => new InputControl[] { buttonSouth, buttonEast, buttonWest, buttonNorth, leftShoulder, rightShoulder, leftTrigger, rightTrigger, startButton, selectButton, leftStickButton, rightStickButton, leftStick, rightStick, dpad };
-        float m_LowMotor, m_HighMotor;
-        /// <summary>Rumble is kept as values; nothing shakes.</summary>
-        public void SetMotorSpeeds(float lowFrequency, float highFrequency) { m_LowMotor = lowFrequency; m_HighMotor = highFrequency; }
+        /// <summary>Rumble: nothing shakes.</summary>
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency) { }
     }
 
     public partial class Touchscreen : InputDevice
