@@ -220,7 +220,7 @@ namespace Syvotix
             var pad = MvpInput.GamepadForSlot(slot);
             if (pad != null) return MvpGamepadBindings.Label(MvpGamepadBindings.Binding(action));
             var role = MvpKeyboardBindings.EditingRole;
-            MvpKeyboardBindings.EditingRole = slot == MvpInput.KeyboardSlotForRole(LocalKeyboardRole.Secondary) ? LocalKeyboardRole.Secondary : LocalKeyboardRole.Primary;
+            SetPersonalEditingDevice(slot);
             try { return MvpKeyboardBindings.BindingLabel(action); } finally { MvpKeyboardBindings.EditingRole = role; }
         }
 

@@ -203,10 +203,7 @@ namespace Syvotix.Tests
         {
             StartRoomWhoseFirstClientLeft();
             PlayerLoopHost.RunFrame(31f); // the room's frame clock passes the seat's 30 s reservation
-            var second = Admit();
-            byte[] welcome = Pump(Receive(second));
-            Assert.True(welcome != null && welcome[0] == (byte)NetworkProtocol.Packet.Welcome, "the freed seat was refused");
-            Assert.Equal(0, Assert.Single(JsonUtility.FromJson<OnlineWelcome>(Encoding.UTF8.GetString(welcome, 1, welcome.Length - 1)).seats));
+            Assert.Equal(0, Assert.Single(Join().Welcome.seats));
         }
 
         // A dedicated co-op room holds extraction until every connected seat's hero stands in the exit.
@@ -214,12 +211,7 @@ namespace Syvotix.Tests
         public void Room_HoldsCoopExtraction_UntilEverySeatArrives()
         {
             var session = StartRoom();
-            for (int client = 0; client < 2; client++)
-            {
-                var socket = Admit();
-                Assert.Equal((byte)NetworkProtocol.Packet.Welcome, Pump(Receive(socket))[0]);
-                _ = Task.Run(async () => { while (await Receive(socket) != null) { } });
-            }
+            Join(); Join();
             PlayerLoopHost.RunFrames(3);
             // The level's story, rescues and enemies are settled directly; then seat 0 waits in the exit alone.
             var heroes = PrototypeActor.All.OfType<PrototypeHeroController>().OrderBy(h => h.PlayerIndex).ToArray();
