@@ -325,8 +325,10 @@ namespace Syvotix
                     // Equipment drops cycle Exosuit, Jetpack, Glider by sequence.
                     SharedEquipmentKind kind = pending.Kind == 3 ? pending.Sequence % 4 == 0 ? SharedEquipmentKind.Tank : SharedEquipmentKind.Exosuit :
                         new[] { SharedEquipmentKind.Exosuit, SharedEquipmentKind.Jetpack, SharedEquipmentKind.Glider }[pending.Sequence % 3];
+                    // The model of that kind is chosen like the weapon above, so a reload gives the same drop.
+                    var models = CatalogEquipmentProfiles.All.Where(profile => profile.Kind == kind).ToArray();
                     drop = RuntimeSharedEquipment.Create(World, transform, new SharedEquipmentDefinition
-                    { Id = id, Kind = kind, Position = pending.Position, Style = (int)(ResourceLootLedger.Hash(campaignFall.MapKey) % 6u) }).gameObject;
+                    { Id = id, Kind = kind, CatalogId = models[((Run.EncounterSeed ^ pending.Sequence) & int.MaxValue) % models.Length].Id, Position = pending.Position, Style = (int)(ResourceLootLedger.Hash(campaignFall.MapKey) % 6u) }).gameObject;
                 }
                 drop.AddComponent<RuntimeSupplyParachute>().Initialize(World);
             }

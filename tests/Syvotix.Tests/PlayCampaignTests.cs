@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Syvotix.Audio;
 using Syvotix.Campaign;
+using Syvotix.Progression;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -215,6 +216,23 @@ namespace Syvotix.Tests
             Click("Играть"); Click("Кампания"); Click("Новая кампания"); Click("Слот 2"); Frames(10);
             Click("Подключить клавиатуру 1"); Click("P1 · Готов?"); Click("Начать"); Deploy();
             Assert.Equal(PickupWeaponKind.Pistol, RuntimeWeaponPickup.HeldBy(Hero(0)).State.Kind);
+        }
+
+        // A campaign's pending equipment fall of sequence 1 (a jetpack), as a saved run holds it, lands as a catalogue jetpack
+        // (its warning is cut short, as a lone 1-HP hero may fall to the map's enemies before the full 3 s).
+        [Fact]
+        public void APendingCampaignJetpackFallLandsAsACatalogueModel()
+        {
+            Start();
+            NewCampaignLobby(false);
+            Click("P1 · Готов?"); Click("Начать"); Deploy();
+            var fall = session.Run.Resources.CampaignFalls.Single(f => f.MapKey == session.Layout.LevelId);
+            fall.Pending = new MvpCampaignPendingFall { Kind = 2, Sequence = 1, Position = Hero(0).Body.position + Vector2.up * 5, Remaining = .2f };
+            Frames(30);
+            Assert.Null(fall.Pending);
+            var drop = RuntimeSharedEquipment.All.Single(e => e.Definition.Id == "campaign-fall:" + session.Layout.LevelId + ":1");
+            Assert.Equal(SharedEquipmentKind.Jetpack, drop.Profile.Kind);
+            Assert.Same(CatalogEquipmentProfiles.Get(drop.Definition.CatalogId), drop.Profile);
         }
 
         // A finger on the screen joins the campaign lobby as a touch player, who then deploys.
