@@ -318,17 +318,18 @@ namespace Syvotix
                 GameObject drop;
                 // Masking with int.MaxValue keeps the XOR non-negative, so % 6 gives a weapon
                 // index from 0 to 5.
-                if (pending.Kind == 1) drop = RuntimeWeaponPickup.Create(World, transform, (PickupWeaponKind)(((Run.EncounterSeed ^ pending.Sequence) & int.MaxValue) % 6), pending.Position, id).gameObject;
+                int pick = (Run.EncounterSeed ^ pending.Sequence) & int.MaxValue;
+                if (pending.Kind == 1) drop = RuntimeWeaponPickup.Create(World, transform, (PickupWeaponKind)(pick % 6), pending.Position, id).gameObject;
                 else
                 {
                     // Castle drops give a tank on every fourth sequence and an exosuit otherwise.
                     // Equipment drops cycle Exosuit, Jetpack, Glider by sequence.
                     SharedEquipmentKind kind = pending.Kind == 3 ? pending.Sequence % 4 == 0 ? SharedEquipmentKind.Tank : SharedEquipmentKind.Exosuit :
                         new[] { SharedEquipmentKind.Exosuit, SharedEquipmentKind.Jetpack, SharedEquipmentKind.Glider }[pending.Sequence % 3];
-                    // The model of that kind is chosen like the weapon above, so a reload gives the same drop.
+                    // The model of that kind is chosen by the weapon's pick, so a reload gives the same drop.
                     var models = CatalogEquipmentProfiles.All.Where(profile => profile.Kind == kind).ToArray();
                     drop = RuntimeSharedEquipment.Create(World, transform, new SharedEquipmentDefinition
-                    { Id = id, Kind = kind, CatalogId = models[((Run.EncounterSeed ^ pending.Sequence) & int.MaxValue) % models.Length].Id, Position = pending.Position, Style = (int)(ResourceLootLedger.Hash(campaignFall.MapKey) % 6u) }).gameObject;
+                    { Id = id, Kind = kind, CatalogId = models[pick % models.Length].Id, Position = pending.Position, Style = (int)(ResourceLootLedger.Hash(campaignFall.MapKey) % 6u) }).gameObject;
                 }
                 drop.AddComponent<RuntimeSupplyParachute>().Initialize(World);
             }
