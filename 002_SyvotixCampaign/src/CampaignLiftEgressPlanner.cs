@@ -45,7 +45,7 @@ namespace Syvotix.Campaign
                 // While the jump is held and the body still rises, vertical speed is held at
                 // jumpSpeed.
                 if (held < sustain && vy > 0f) vy = jumpSpeed;
-                bool sustainedAscent = vy < 0f && y + bodySize.y + 0.04f < ceiling;
+                bool sustainedAscent = vy > 0f && y + bodySize.y + 0.04f < ceiling;
                 if (sustainedAscent)
                 {
                     moved = true;
