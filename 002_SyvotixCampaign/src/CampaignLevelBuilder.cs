@@ -157,7 +157,7 @@ public static class CampaignLevelBuilder {
     /// Example: knots 0,8,12,8,23,15 at x=17 give t=5/11 and height 8+7*0.45≈11. Mathf.Lerp clamps
     /// t, so columns past the last knot keep its height.
     /// </summary>
-    static int[] Profile(int width,int[] knots){var f=new int[width];int s=0;for(int x=0;x<width;x++){while(s+3<knots.Length&&x>knots[s+2])s+=2;float t=(x-knots[s])/(float)(knots[s+2]-knots[s]);f[x]=Mathf.RoundToInt(Mathf.Lerp(knots[s+1],knots[s+3],t));}return f;}
+    static int[] Profile(int width,int[] knots){var f=new int[width];int s=0;for(int x=0;x<width;x++){while(s+5<knots.Length&&x>knots[s+2])s+=2;float t=(x-knots[s])/(float)(knots[s+2]-knots[s]);f[x]=Mathf.RoundToInt(Mathf.Lerp(knots[s+1],knots[s+3],t));}return f;}
     /// <summary>
     /// Lays a seven-wide bedrock pad and clears three rows above it, so the anchor cannot be dug
     /// out or buried.

@@ -396,7 +396,7 @@ namespace Syvotix.Campaign
             int[] result = new int[width]; int segment = 0;
             for (int x = 0; x < width; x++)
             {
-                while (segment + 3 < knots.Length && x > knots[segment + 2]) segment += 2;
+                while (segment + 5 < knots.Length && x > knots[segment + 2]) segment += 2;
                 float t = (x - knots[segment]) / (float)(knots[segment + 2] - knots[segment]);
                 result[x] = Mathf.RoundToInt(Mathf.Lerp(knots[segment + 1], knots[segment + 3], t));
             }
