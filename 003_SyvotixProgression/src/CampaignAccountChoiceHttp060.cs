@@ -73,7 +73,8 @@ namespace Syvotix.Progression
                 null, 16 * 1024, null), delegate (CampaignSaveHttpResponse060 res)
             {
                 // Stale callbacks leave busy untouched; the newer probe or cancel already owns it.
-                if (!Current(key, epoch, serial)) return;
+                // A probe whose owner or epoch changed is released without a result.
+                if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
                 // A 404 is a valid observation (no receipt recorded), not a failure; any other
                 // status or an encoded body keeps the pending save.
                 try { if (res == null || !string.IsNullOrEmpty(res.ContentEncoding)
@@ -99,7 +100,7 @@ namespace Syvotix.Progression
                         ? 32 : 64) * 1024 * 1024;
                     if (!http.TryBegin(new CampaignSaveHttpRequest060("GET", path, null,
                         limit, null), delegate (CampaignSaveHttpResponse060 raw) {
-                        if (!Current(key, epoch, serial)) return;
+                        if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
                         try
                         {
                             CampaignSaveMetadata060 m = raw != null
@@ -164,7 +165,7 @@ namespace Syvotix.Progression
 
         void Fail(CampaignSaveKey key, long epoch, long serial, Action<string> failed, string reason)
         {
-            if (!Current(key, epoch, serial)) return;
+            if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
             busy = false; failed(reason);
         }
 
