@@ -20,7 +20,7 @@ namespace Syvotix.Progression
             // the slot rather than silently using the backup. Observing the primary here is what
             // later saves compare against.
             try { var primary = backend.Read(key); var backup = backend.Read(key + ".bak"); observed[slot] = primary; loaded[slot] = true; blocked[slot] = false; if (string.IsNullOrEmpty(primary) && string.IsNullOrEmpty(backup)) return null;
-                var main = string.IsNullOrEmpty(primary) ? null : Parse(primary); var alt = string.IsNullOrEmpty(backup) ? null : Parse(backup); var chosen = main ?? alt; runtimeJson = chosen.RuntimeJson; return chosen.State; }
+                var main = string.IsNullOrEmpty(primary) ? null : Parse(primary); var alt = main != null || string.IsNullOrEmpty(backup) ? null : Parse(backup); var chosen = main ?? alt; runtimeJson = chosen.RuntimeJson; return chosen.State; }
             catch (Exception exception) { blocked[slot] = true; Error = exception.Message; return null; } }
         /// <summary>
         /// A slot that has never been loaded is loaded first, so the conflict check in Save always

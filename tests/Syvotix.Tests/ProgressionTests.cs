@@ -65,6 +65,11 @@ namespace Syvotix.Tests
             state.Revision = 5;
             Assert.False(store.Save(1, state));
             Assert.Equal(4, new ConquestSaveStore(backend).Load(1, out _).Revision);
+            // A damaged backup beside a good primary neither hides the slot nor blocks its next save.
+            File.WriteAllText(Path.Combine(folder, ConquestSaveStore.Key(1) + ".bak"), "{");
+            var reader = new ConquestSaveStore(backend);
+            Assert.Equal(4, reader.Load(1, out _)?.Revision);
+            Assert.True(reader.Save(1, state), reader.Error);
         }
 
         [Fact]
