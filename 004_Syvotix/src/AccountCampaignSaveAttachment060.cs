@@ -24,7 +24,7 @@ namespace Syvotix{public sealed class AccountCampaignSaveAttachment060:MonoBehav
  /// Unsubscribes from the previous identity and revokes its owned state before switching, so events
  /// from the old identity cannot drive this attachment.
  /// </summary>
- void Initialize(OnlineClientIdentity current){if(identity==current)return;if(identity)identity.Changed-=IdentityChanged;StopOwned();identity=current;service=identity.GetComponent<OnlineCampaignSaveUi060>()??identity.gameObject.AddComponent<OnlineCampaignSaveUi060>();
+ void Initialize(OnlineClientIdentity current){if(identity==current)return;if(identity)identity.Changed-=IdentityChanged;StopOwned();identity=current;service=identity.GetComponent<OnlineCampaignSaveUi060>();if(!service)service=identity.gameObject.AddComponent<OnlineCampaignSaveUi060>();
   // A packaged content mismatch leaves content null; IdentityChanged then reports Failed instead
   // of preparing saves.
   try{content=PackagedContent();}catch{content=null;service.SetUiState060(AccountSaveUiState060.Failed);}
