@@ -30,7 +30,7 @@ public sealed class AlphaEnemyMotor:MonoBehaviour {
             Vector2 target=new Vector2(goal.x-body.position.x,heightGoal-body.position.y);if(Mathf.Abs(target.x)<3)target.x=0;Vector2 velocity=Vector2.ClampMagnitude(target*2,speed);
             // When blocked, it slides along the surface at 60% speed, up or down matching the
             // wanted vertical direction.
-            if(Hit(body.position,velocity.normalized,0.5f,out RaycastHit2D blocked))velocity=Vector2.Perpendicular(blocked.normal)*Mathf.Sign(target.y==0?1:target.y)*speed*0.6f;
+            if(Hit(body.position,velocity.normalized,0.5f,out RaycastHit2D blocked)){Vector2 slide=Vector2.Perpendicular(blocked.normal);velocity=slide*Mathf.Sign(slide.y)*Mathf.Sign(target.y==0?1:target.y)*speed*0.6f;}
             body.linearVelocity=Vector2.MoveTowards(body.linearVelocity,velocity,12*Time.fixedDeltaTime*actor.ActionTimeScale);return true;
         }
         if(definition.MovementRole==AlphaMovementRole.Crawler){

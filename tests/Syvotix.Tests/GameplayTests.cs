@@ -80,6 +80,18 @@ namespace Syvotix.Tests
             Assert.DoesNotContain(warnings, w => w.Contains("Unknown MVP audio event"));
         }
 
+        // A hovering enemy blocked by a wall on its right slides up the wall when it wants to rise.
+        [Fact]
+        public void AHoveringEnemyBlockedByAWallSlidesTheWayItWantsToGo()
+        {
+            var session = DeployFirstMission();
+            Vector2 at = new Vector2(500f, 500f);
+            Assert.True(EndlessCastleWorldActors.TrySpawn(session, session.transform, new EndlessCastleWorldSpawn(0, 0, EndlessCastleEnemyKind.Ghost, at), out var ghost));
+            new GameObject("wall") { transform = { position = at + new Vector2(1.2f, 0f) } }.AddComponent<BoxCollider2D>().size = new Vector2(1f, 6f);
+            Assert.True(ghost.GetComponent<AlphaEnemyMotor>().Navigate(at + new Vector2(6f, 3f), 2.6f));
+            Assert.True(ghost.Body.linearVelocity.y > 0f, ghost.Body.linearVelocity.ToString());
+        }
+
         // ---- Damage and teams ----
 
         [Fact]
