@@ -337,8 +337,8 @@ public sealed class AlphaHeroAbilities : MonoBehaviour
         {
             case PrototypeHero.Duke:
                 PrototypeActor enemy = Nearest(8f, 180f); if (enemy == null) return false;
-                AlphaShrunkActor shrunk = enemy.gameObject.GetComponent<AlphaShrunkActor>() ??
-                    enemy.gameObject.AddComponent<AlphaShrunkActor>(); shrunk.Begin(hero, 4f);
+                AlphaShrunkActor shrunk = enemy.gameObject.GetComponent<AlphaShrunkActor>();
+                if (shrunk == null) shrunk = enemy.gameObject.AddComponent<AlphaShrunkActor>(); shrunk.Begin(hero, 4f);
                 hero.PlayNativeAction("shrinker_equip");
                 break;
             case PrototypeHero.Sam:
