@@ -122,9 +122,9 @@ namespace Syvotix.Art
             {
                 if (weapon == null || weapon.sprite == null) return transform.position;
                 var b = weapon.sprite.bounds;
-                // Muzzle is the right edge of the weapon sprite at mid-height, so it follows the
-                // renderer's rotation and position.
-                var local = new Vector3(b.max.x, (b.min.y + b.max.y) * 0.5f, 0);
+                // Muzzle is the right edge of the weapon sprite at mid-height, mirrored about the
+                // pivot when flipped, so it follows the renderer's rotation and position.
+                var local = new Vector3(weapon.flipX ? -b.max.x : b.max.x, (b.min.y + b.max.y) * 0.5f, 0);
                 return weapon.transform.TransformPoint(local);
             }
         }
@@ -137,7 +137,7 @@ namespace Syvotix.Art
         {
             var collider = transform.parent.GetComponent<BoxCollider2D>();
             float footY = collider != null ? collider.offset.y - collider.size.y * 0.5f : -0.59375f;
-            int renderedFrame = clip == null ? 0 : Mathf.Clamp(FrameIndex(clip, elapsed), 0, clip.Frames.Length - 1);
+            int renderedFrame = clip == null ? 0 : Mathf.Clamp(clip.Loop ? FrameIndex(clip, elapsed) % clip.Frames.Length : FrameIndex(clip, elapsed), 0, clip.Frames.Length - 1);
             // Per-frame sockets are used only when there is exactly one per frame. Otherwise the
             // pack-wide weapon socket applies.
             var sockets = clip != null && clip.Sockets.Length == clip.Frames.Length ? clip.Sockets[renderedFrame] : null;
