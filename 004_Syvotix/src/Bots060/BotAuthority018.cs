@@ -29,7 +29,7 @@ public sealed class BotOriginalActions060 {
  /// Commits durably before updating memory, so a failed commit leaves the in-memory outcome
  /// unchanged.
  /// </summary>
- public void Record(BotOriginalAction060 original,BotOutcome060 outcome){run.CommitOutcome(original,outcome);original.Record(outcome);}
+ public void Record(BotOriginalAction060 original,BotOutcome060 outcome){if(outcome.ActionId!=original.ActionId)throw new InvalidOperationException("Outcome action mismatch");if(original.Outcome.HasValue&&original.Outcome.Value.Terminal)throw new InvalidOperationException("Original terminal outcome immutable");run.CommitOutcome(original,outcome);original.Record(outcome);}
  /// <summary>
  /// The action must already be prepared; the edge is keyed by the hash of its bytes, and an empty
  /// edge body is accepted.
