@@ -253,10 +253,10 @@ public sealed class DedicatedFiniteWalletAdapter {
                 // Cost by current rank: damage rank 2 buys rank 3 for 80; armour goes 30, 90, 270
                 // and stops at rank 3.
                 int[] cost = kind == "damage" ? new[] { 20, 40, 80, 160, 320 } : new[] { 30, 90, 270 };
-                // Rank at or above the table length means maxed out; both a low balance and a full
-                // journal refuse without writing anything.
+                // Rank at or above the table length means maxed out; both a low balance and a
+                // journal full of unacknowledged entries refuse without writing anything.
                 if (rank < 0 || rank >= cost.Length || snapshot.balance < cost[rank]
-                    || spendState.entries.Count >= 128) return false;
+                    || spendState.entries.Count(e => !e.acknowledged) >= 128) return false;
                 entry = new SpendEntry { id = operationId, owner = c.admittedProfileId, kind = kind, target = target,
                     expectedRank = rank, cost = cost[rank], expectedRevision = snapshot.revision,
                     body = "{\"operationId\":" + Q(operationId) + ",\"expectedRevision\":" + snapshot.revision +
@@ -268,6 +268,7 @@ public sealed class DedicatedFiniteWalletAdapter {
                 // Works on a deep copy made by a JSON round trip, so spendState changes only after
                 // the write succeeds in SaveSpend.
                 SpendState next = JsonUtility.FromJson<SpendState>(JsonUtility.ToJson(spendState));
+                while (next.entries.Count >= 128) next.entries.RemoveAt(next.entries.FindIndex(e => e.acknowledged));
                 next.entries.Add(entry);
                 // The entry is written to the durable journal before the first send, so after a
                 // restart the same operation id resends the same body instead of buying twice.
