@@ -43,7 +43,7 @@ namespace Syvotix
             // controller cannot be restarted.
             if (session || OwnedRoot) throw new InvalidOperationException("Castle controller is already initialized");
             if (!game || !terrain || string.IsNullOrWhiteSpace(stableRunId) || shiftWorldObjects == null) throw new ArgumentException("Castle needs a session, terrain, run id and origin-shift callback");
-            session = game; world = terrain; seed = runSeed; runId = stableRunId; shiftActorsAndCamera = shiftWorldObjects; enemyDeath = rewardEnemyDeath; floorProgress = reportFloor; disposed = false;
+            session = game; world = terrain; seed = runSeed; runId = stableRunId; shiftActorsAndCamera = shiftWorldObjects; enemyDeath = rewardEnemyDeath; floorProgress = reportFloor; disposed = false; OriginHeight = 0;
             OwnedRoot = new GameObject("Endless castle owned world props and enemies").transform; OwnedRoot.SetParent(propParent, false);
             var plan = EndlessCastleWorldGenerator.CreateWindow(seed, 0); Layout = plan.Layout;
             world.RestoreSnapshot(EndlessCastleWorldGenerator.InitialSnapshot(plan));
