@@ -51,6 +51,7 @@ namespace Syvotix
             // the throw stays live for another target.
             if (livingTarget && !CombatTeams.CanDamage(owner, livingTarget)) return;
             spent = true;
+            if (livingTarget) { CombatTeams.RegisterAttack(owner); livingTarget.TakeHit(60f, new Vector2(direction * 12f, 5f), owner, false); Destroy(this); return; }
             var barrel = collision.collider.GetComponentInParent<ExplosiveBarrel>();
             if (barrel != null) PrototypeCombatDamage.ApplyWorldDamage(barrel, 60f, Vector2.zero, owner);
             else if (collision.collider.GetComponentInParent<BlockWorld>() == world) world.DamageAt(collision.GetContact(0).point, 60f);
