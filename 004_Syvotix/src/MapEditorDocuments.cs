@@ -169,7 +169,7 @@ namespace Syvotix {
                 Layout = copy.Layout, Story = copy.Story, Placements = copy.Placements,
                 CellProperties = copy.CellProperties, ObjectProperties = copy.ObjectProperties,
                 EnemyPortals = copy.EnemyPortals, SourceMapId = copy.SourceMapId,
-                CustomMapId = copy.MapId ?? "original-preview-" + copy.SourceMapId
+                CustomMapId = string.IsNullOrEmpty(copy.MapId) ? "original-preview-" + copy.SourceMapId : copy.MapId
             };
         }
 
