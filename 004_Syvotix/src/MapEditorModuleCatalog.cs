@@ -91,12 +91,12 @@ namespace Syvotix
                     for (int x = 1; x < 8; x++)
                         if (x != ((y / 4 % 2 == 0) ? 2 : 6)) Put(x, y, BlockMaterial.Wood);
                 // Flights start at floors 0, 4 and 8. Flights at 0 and 8 climb rightwards from x
-                // 2, and the flight at 4 climbs leftwards from x 6, so each flight ends below its
+                // 4, and the flight at 4 climbs leftwards from x 4, so each flight ends below its
                 // floor's gap.
                 for (int floor = 0; floor <= 8; floor += 4)
                     for (int step = 1; step <= 3; step++)
                         for (int rise = 1; rise <= step; rise++)
-                            Put(floor % 8 == 0 ? step + 1 : 7 - step, floor + rise, BlockMaterial.Wood);
+                            Put(floor % 8 == 0 ? step + 3 : 5 - step, floor + rise, BlockMaterial.Wood);
             });
             Author(Make("tunnel", "Тоннель с укреплёнными стенками", "tunnel", 12, 7), Put =>
             { for (int x = 0; x < 12; x++) { Put(x, 0, BlockMaterial.ReinforcedConcrete); Put(x, 6, BlockMaterial.ReinforcedConcrete); }

@@ -76,6 +76,19 @@ namespace Syvotix.Tests
             Assert.Equal("user", Assert.Single(list).Origin);
         }
 
+        // The built-in tower: under each floor's gap stands the top step of a flight, and the cell above the gap is open.
+        [Fact]
+        public void TowerStairsEndUnderEachFloorGap()
+        {
+            var cells = MapEditorModuleCatalog.Builtins.First(m => m.ModuleId == "builtin.tower").Cells.Select(c => new Vector2Int(c.X, c.Y)).ToList();
+            foreach (int y in new[] { 4, 8, 12 })
+            {
+                int gap = Enumerable.Range(1, 7).Single(x => !cells.Contains(new Vector2Int(x, y)));
+                Assert.Contains(new Vector2Int(gap, y - 1), cells);
+                Assert.DoesNotContain(new Vector2Int(gap, y + 1), cells);
+            }
+        }
+
         // The eraser: an erased cell has no palette, so the overview draws it clear instead of refusing its tint; painted cells keep their colour.
         [Fact]
         public void ErasedCellsDrawClearAndPaintedCellsKeepTheirTint()
