@@ -24,6 +24,9 @@ namespace Syvotix
             SpriteRenderer[] renderers=GetComponentsInChildren<SpriteRenderer>();
             for(int i=0;i<renderers.Length;i++)
             {
+                Color prior;
+                // A sprite still showing this component's last write keeps its stored base.
+                if(applied.TryGetValue(renderers[i], out prior)&&renderers[i].color==prior)continue;
                 bases[renderers[i]]=renderers[i].color;
                 // Forgetting the last write makes the current colour count as the new base.
                 applied.Remove(renderers[i]);
