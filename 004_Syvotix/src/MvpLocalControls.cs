@@ -155,11 +155,11 @@ namespace Syvotix
         }
 
         /// <summary>
-        /// Under Classic, Space also triggers Jump as long as no action has Space bound.
+        /// Under Classic, for the primary role, Space also triggers Jump as long as no action has Space bound.
         /// </summary>
         static bool ExtraJump(MvpInputAction action)
         {
-            if (action != MvpInputAction.Jump || !IsClassic || Keyboard.current == null) return false;
+            if (action != MvpInputAction.Jump || role != LocalKeyboardRole.Primary || !IsClassic || Keyboard.current == null) return false;
             for (int i = 0; i < ActionCount; i++) if (keys[i] == Key.Space) return false;
             return true;
         }

@@ -99,6 +99,17 @@ namespace Syvotix.Tests
             Assert.Equal((1280, 720, FullScreenMode.ExclusiveFullScreen), (Screen.width, Screen.height, Screen.fullScreenMode));
         }
 
+        // Two players share the keyboard on its default keys: Space jumps the first player, not also the second.
+        [Fact]
+        public void SpaceJumpsOnlyTheFirstOfTwoKeyboardPlayers()
+        {
+            Start();
+            MvpInput.AssignKeyboard(0); MvpInput.AssignKeyboard(1, LocalKeyboardRole.Secondary);
+            Frames(1, () => InputHost.Press("space"));
+            Assert.True(MvpInput.Read(0).JumpHeld);
+            Assert.False(MvpInput.Read(1).JumpHeld);
+        }
+
         // A finger drags the Pause control of the touch layout in the controls menu; the moved control is there after a restart,
         // on a 1920 × 1080 screen in the screen pixels that the finger test uses.
         [Fact]
