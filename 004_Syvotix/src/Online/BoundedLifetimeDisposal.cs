@@ -33,8 +33,14 @@ namespace Syvotix.Online {
         {
             // Publish a retryable closure state now; dictionary disposal resumes
             // after the stale task has actually drained.
-            await pending.ConfigureAwait(false);
-            dispose();
+            try
+            {
+                await pending.ConfigureAwait(false);
+            }
+            finally
+            {
+                dispose();
+            }
         }
     }
 }
