@@ -96,7 +96,7 @@ namespace Syvotix.Online.Client
                 // Raw configurations are extracted in body order and must line up one to one with
                 // the parsed rooms.
                 var value = Read<HumanJoinableRooms056>(body); var raw=OnlineConfigurationRaw055.Extract(body);
-                if (http != 200) { Rooms = Array.Empty<HumanRoomAvailability056>(); Fail(http); return; }
+                if (http != 200) { Rooms = Array.Empty<HumanRoomAvailability056>(); quick = false; Fail(http); return; }
                 if (value?.rooms == null || value.rooms.Length > 128 || raw.Length != value.rooms.Length) { Invalid(); return; }
                 for(int i=0;i<value.rooms.Length;i++) if(value.rooms[i]?.room==null||raw[i]!=value.rooms[i].room.canonicalJson||!OnlineHumanRoomsWire056.Availability(value.rooms[i],content,value.rooms[i].room.configuration?.Mode)){Invalid();return;}
                 // Only rooms of the same mode with enough online slots for the whole local group
@@ -106,7 +106,7 @@ namespace Syvotix.Online.Client
                 if (quick) { candidate = 0; TryNextQuick(); }
             });
         }
-        public bool QuickPlay(string displayName) { if (!CanOperate()) return false; quick = true; quickName = displayName; return RefreshRooms(); }
+        public bool QuickPlay(string displayName) { if (!CanOperate()) return false; quick = true; quickName = displayName; if (RefreshRooms()) return true; quick = false; return false; }
         /// <summary>
         /// Tries at most the first 16 listed rooms in order, then creates a room once all have
         /// failed.
