@@ -4,7 +4,8 @@ namespace Syvotix.Online
 
     /// <summary>
     /// Forces scale 0 while a result is held, or while there are no owners and activity is allowed.
-    /// Release restores the pre-hold scale unless a native pause intervened.
+    /// Release restores the pre-hold scale, or the last one written while held, unless a native
+    /// pause intervened.
     /// </summary>
     public sealed class DedicatedScalePolicy
     {
@@ -15,9 +16,9 @@ namespace Syvotix.Online
         public float NativeWrite(float requested, float current)
         {
             Validate(requested);
-            // While held the native write is swallowed, but a requested 0 is remembered so the
-            // game stays paused after release.
-            if (Held) { if (requested == 0) nativePaused = true; return 0; }
+            // While held the native write is swallowed, but the requested scale is remembered so
+            // release applies it (a requested 0 keeps the game paused).
+            if (Held) { nativePaused = requested == 0; beforeHold = requested; return 0; }
             nativePaused = requested == 0;
             return requested;
         }
