@@ -356,6 +356,7 @@ namespace Syvotix.Online
             if (place.Life < floor)
             {
                 place.Life = floor;
+                ClearReplay060(seat); InvalidateTransportEdges060(place, "ContextRetired");
                 place.HasInput = false;
                 place.Input = default;
                 place.Sequence = place.Tick = 0;
