@@ -837,7 +837,8 @@ public sealed class OnlineClientMenu : MonoBehaviour {
         for (int i = 0; i < humanParticipants056.Length; i++) {
             HumanHeroProgress056 hero = humanFlow056.Profile?.heroes.FirstOrDefault(h => h.characterId == humanParticipants056[i].characterId);
             // If a participant index has no mapped slot, the i-th occupied seat is used instead.
-            int slot = seats.LocalSlotForWireIndex(i); if (slot < 0) slot = Enumerable.Range(0, 4).Where(c => seats.Device(c) != null).ElementAt(i);
+            int slot = seats.LocalSlotForWireIndex(i); if (slot < 0) slot = Enumerable.Range(0, 4).Where(c => seats.Device(c) != null).Select(c => (int?)c).ElementAtOrDefault(i) ?? -1;
+            if (slot < 0) { GUI.Label(new Rect(x + 18, row, w - 36, 24), humanParticipants056[i].characterId + " · устройство изменилось", body); row += 28; continue; }
             GUI.Label(new Rect(x + 18, row, w - 36, 24), "P" + (slot + 1) + " · " + humanParticipants056[i].characterId + (hero == null ? "" : " · урон " + hero.damageRank + "/5 · броня " + hero.armorRank + "/3") + " · " + (seats.Ready(slot, ActualDevice(slot)) ? "готов" : "устройство изменилось"), body); row += 28;
         }
         if (humanFlow056.Profile != null) {
