@@ -539,6 +539,7 @@ namespace Syvotix
             // Every per-connection counter is cleared before connecting, so sequences restart at 1
             // for the new room.
             welcome = null;
+            cleanClientMode060 = false;
             assembler.Reset();
             ResetOnlineDynamicFeed();
             onlineReceiveBarrier.Reset();
