@@ -77,7 +77,7 @@ namespace Syvotix
         /// </summary>
         public void ApplySourcedWorldDamage(float damage, Vector2 impulse, IWorldDamageable source)
         {
-            if (!AcceptsWorldDamage(source)) return;
+            if (!AcceptsWorldDamage(source) || Time.time < invulnerableUntil) return;
             lastDamageSource = source as PrototypeActor;
             lastSourcedDamageAt = Time.time;
             ApplyWorldDamage(damage, impulse);

@@ -112,6 +112,17 @@ namespace Syvotix.Tests
             Assert.True(CombatTeams.IsEnemy(enemy, hero));
         }
 
+        // World damage refused in the post-hit invulnerability window credits no one with a later kill.
+        [Fact]
+        public void AWorldHitRefusedWhileInvulnerableCreditsNoOne()
+        {
+            var hero = Actor<PrototypeHeroController>("hero");
+            var enemy = Actor<PrototypeEnemy>("enemy");
+            enemy.GrantParticipantProtection(5f);
+            enemy.ApplySourcedWorldDamage(10f, Vector2.zero, hero);
+            Assert.Null(enemy.LastDamageSource);
+        }
+
         // ---- Weapon cadence ----
 
         [Fact]
