@@ -165,7 +165,11 @@ namespace Syvotix
             ResetPersonalPauseSettings(slot);
             var actor = CampaignParticipantActor(slot);
             if (actor && actor.Alive)
-                (actor.GetComponent<RuntimePersonalPauseShield>() ?? actor.gameObject.AddComponent<RuntimePersonalPauseShield>()).GrantOnce();
+            {
+                var shield = actor.GetComponent<RuntimePersonalPauseShield>();
+                if (!shield) shield = actor.gameObject.AddComponent<RuntimePersonalPauseShield>();
+                shield.GrantOnce();
+            }
         }
 
         /// <summary>

@@ -82,7 +82,8 @@ namespace Syvotix
             // An actor is gated out only when some camera exists and none sees it; with no camera
             // it may speak.
             if (inspectable && !visible) return false;
-            bubble = actor.GetComponent<RuntimeBotQuip>() ?? actor.gameObject.AddComponent<RuntimeBotQuip>();
+            bubble = actor.GetComponent<RuntimeBotQuip>();
+            if (!bubble) bubble = actor.gameObject.AddComponent<RuntimeBotQuip>();
             // Components left from an old epoch start fresh, as static state was reset.
             if (bubble.epoch != sessionEpoch)
             {
