@@ -24,8 +24,8 @@ namespace Syvotix
         public static RuntimeBotVoiceActivity Attach(PrototypeGameSession game, PrototypeActor controlled)
         {
             if (!game || !controlled) return null;
-            var activity = controlled.GetComponent<RuntimeBotVoiceActivity>()
-                           ?? controlled.gameObject.AddComponent<RuntimeBotVoiceActivity>();
+            var activity = controlled.GetComponent<RuntimeBotVoiceActivity>();
+            if (!activity) activity = controlled.gameObject.AddComponent<RuntimeBotVoiceActivity>();
             activity.session = game; activity.actor = controlled;
             activity.companion = controlled.GetComponent<RuntimeHeroCompanion>();
             activity.nextObserve = Time.time + 0.7f;
