@@ -1626,7 +1626,7 @@ namespace Syvotix
             {
                 var candidates = new List<BotCandidate060>(3);
                 var visible = owner.VisibleTarget;
-                if (visible && tactics.FireHeld)
+                if (visible && (tactics.FireHeld || tactics.SecondaryFireHeld))
                 {
                     var targetBinding = owner.session.RequireNativeBotBinding060(visible);
                     var position = visible.Body.position;
@@ -1650,7 +1650,11 @@ namespace Syvotix
                 if (!action.Stamp.Equals(CurrentBinding) || MotorLocked) return default;
                 var input = new HeroInput { AimDirection = tactics.AimDirection };
                 if (action.Candidate.Action == BotActionKind060.Walk) { input.Move = tactics.Move; input.JumpHeld = tactics.JumpHeld; }
-                else if (action.Candidate.Action == BotActionKind060.FireNative || action.Candidate.Action == BotActionKind060.FireHeldWeapon) input.FireHeld = tactics.FireHeld && owner.VisibleTarget;
+                else if (action.Candidate.Action == BotActionKind060.FireNative || action.Candidate.Action == BotActionKind060.FireHeldWeapon)
+                {
+                    input.FireHeld = tactics.FireHeld && owner.VisibleTarget;
+                    input.SecondaryFireHeld = action.Candidate.Action == BotActionKind060.FireHeldWeapon && tactics.SecondaryFireHeld && owner.VisibleTarget;
+                }
                 return input;
             }
 
