@@ -33,7 +33,7 @@ public static class OnlineClientSnapshotGuard {
    if(a!=null&&PortalMonsterCatalog060.TryKind(a.contentId,out monster)&&state.snapshotSerialization!=2)throw new InvalidDataException("PM requires negotiated readonly successor");
    // Actor ids must be nonzero and unique. Seat -1 means unseated; seats 0 to 3 must be unique
    // only among actors whose life is nonzero.
-   if(a!=null&&a.id!=0&&ids.Add(a.id)&&a.seat>=-1&&a.seat<4&&(a.seat<0||a.life!=0&&seats.Add(a.seat))&&Point(a.position)&&Point(a.velocity)&&Point(a.aim)&&Number(a.health,-100000,100000)&&a.superCharges>=0&&a.superCharges<=1000&&(a.contentId?.Length??0)<=128&&(a.type?.Length??0)<=128)continue;
+   if(a!=null&&a.id!=0&&ids.Add(a.id)&&a.seat>=-1&&a.seat<4&&(a.seat<0||a.life==0||seats.Add(a.seat))&&Point(a.position)&&Point(a.velocity)&&Point(a.aim)&&Number(a.health,-100000,100000)&&a.superCharges>=0&&a.superCharges<=1000&&(a.contentId?.Length??0)<=128&&(a.type?.Length??0)<=128)continue;
    throw new InvalidDataException("Replica actor");
   }
   var visualIds=new HashSet<uint>();
