@@ -63,13 +63,13 @@ namespace Syvotix
             OwnerId = owner; return true;
         }
         public bool Release(string owner) { if (OwnerId != owner) return false; OwnerId = null; return true; }
-        public bool TryAddAmmunition(int amount)
+        public bool TryAddAmmunition(int amount, float now)
         {
             if (amount <= 0 || Reserve >= Capacity * 3) return false;
             Reserve = Math.Min(Capacity * 3, Reserve + amount);
             // Picking up ammo with an empty magazine and no reload pending starts a reload.
             // Otherwise, an emptied magazine with no reserve would never refill.
-            if (Magazine == 0 && ReloadUntil <= 0f) ReloadUntil = UnityEngine.Time.time + ReloadSeconds;
+            if (Magazine == 0 && ReloadUntil <= 0f) ReloadUntil = now + ReloadSeconds;
             return true;
         }
         public void Tick(float now)
