@@ -68,7 +68,7 @@ namespace Syvotix.World
         public void SetAuthoredCellProperties(int x,int y,float maximumHealth,Color tint) {
             // A maximum health of 0 means use the material default. Nonzero values must lie in
             // [1,10000].
-            if(!Contains(x,y)||!Finite(maximumHealth)||(maximumHealth!=0f&&(maximumHealth<1f||maximumHealth>10000f))||!(Finite(tint.r)&&Finite(tint.g)&&Finite(tint.b))||!Finite(tint.a)) throw new ArgumentException("Invalid authored cell properties.");
+            if(!Contains(x,y)||!Finite(maximumHealth)||(maximumHealth!=0f&&(maximumHealth<1f||maximumHealth>10000f))||!SnapshotTint(tint)) throw new ArgumentException("Invalid authored cell properties.");
             int index=Index(x,y); CellState c=cells[index]; if(c.material==BlockMaterial.Empty) throw new ArgumentException("Empty cells do not have authored physical properties."); if(c.material==BlockMaterial.Bedrock&&maximumHealth>0f) throw new ArgumentException("Bedrock remains indestructible.");
             // Setting authored properties also restores the cell to full health.
             c.authoredMaxHealth=maximumHealth; c.health=maximumHealth>0f?maximumHealth:BlockMaterials.Health(c.material); c.authoredTint=tint; c.hasAuthoredTint=true; cells[index]=c; UpdateView(index);
