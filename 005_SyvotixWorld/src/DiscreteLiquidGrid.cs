@@ -27,6 +27,7 @@ namespace Syvotix.World
         private readonly int[] flowX;
         private readonly int[] flowY;
         private readonly SortedSet<int> active = new SortedSet<int>();
+        private readonly List<int> flowed = new List<int>();
         private readonly LiquidSourceDefinition[] sources;
         private readonly LiquidDrainDefinition[] drains;
         private readonly LiquidSimulationBudget budget;
@@ -107,14 +108,18 @@ namespace Syvotix.World
             int move = Math.Max(0, Math.Min(Math.Min(units[from], wanted), Capacity(to) - units[to])); if (units[to] == 0 && active.Count >= budget.MaxActiveCells && move != units[from]) return; if (move == 0) return;
             SetUnits(from, units[from] - move); SetUnits(to, units[to] + move);
             int vx = to % width - from % width, vy = to / width - from / width; flowX[from] += vx * move; flowY[from] += vy * move; flowX[to] += vx * move; flowY[to] += vy * move; LastMovedUnits += move;
+            flowed.Add(from); flowed.Add(to);
         }
         /// <summary>One fair bounded step: drains, sources, down, alternating lateral, diagonal-free arrays.</summary>
         public void Step()
         {
             LastWork = 0; LastMovedUnits = 0; step++;
-            // Flow is reported per step, so it is cleared only for active cells. A cell that
-            // drains empty keeps its old flow until it becomes active again.
+            // Flow is reported per step, so it is cleared for active cells and for every cell
+            // that moved water in the previous step. A cell that drains empty keeps its old flow
+            // until the next step.
             foreach (int at in active) { flowX[at] = 0; flowY[at] = 0; }
+            foreach (int at in flowed) { flowX[at] = 0; flowY[at] = 0; }
+            flowed.Clear();
             foreach (LiquidDrainDefinition drain in drains)
             {
                 if (LastWork >= budget.MaxWorkPerStep) break; LastWork++;
