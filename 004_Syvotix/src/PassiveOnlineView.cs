@@ -2177,7 +2177,7 @@ namespace Syvotix
             {
                 var oldColor = GUI.color;
                 GUI.color = new Color(.035f, .05f, .075f);
-                GUI.DrawTexture(new Rect(Screen.width*.5f,0,
+                GUI.DrawTexture(new Rect(Screen.width*.5f,Screen.height*.5f,
                     Screen.width*.5f,Screen.height*.5f), Texture2D.whiteTexture);
                 GUI.color = oldColor;
             }

@@ -520,5 +520,17 @@ namespace Syvotix.Tests
             PlayerLoopHost.RunFrames(3);
             Assert.NotNull(Hero(1));
         }
+
+        // Three local seats on one online client: each seat's HUD pane lies over its own view as the pixel camera draws it.
+        [Fact]
+        public void ThreeOnlineSeatsDrawEachHudOverItsOwnView()
+        {
+            for (int seat = 0; seat < 3; seat++)
+            {
+                var view = Syvotix.Online.Client.OnlineClientViewports.Camera(seat, 3);
+                var drawn = MvpPixelCamera.FitOutput(view, 1280, 720, 284, 160);
+                Assert.True(Syvotix.Online.Client.OnlineClientViewports.GuiPane(view, 1280, 720).Contains(drawn.center), "seat " + seat);
+            }
+        }
     }
 }

@@ -146,9 +146,9 @@ namespace Syvotix.Online.Client
         public static Rect GuiPane(Rect camera, float width, float height)
         {
             if (width <= 0 || height <= 0) throw new ArgumentOutOfRangeException();
-            // Camera rects use a bottom-left origin and GUI uses top-left, so y is flipped, e.g.
-            // camera y 0, height 0.5 on a 1080 screen gives GUI y 540.
-            return new Rect(camera.x * width, (1f - camera.y - camera.height) * height, camera.width * width, camera.height * height);
+            // MvpPixelCamera draws its viewport in GUI space, top-left origin, so the pane keeps
+            // the viewport's y, e.g. camera y 0.5, height 0.5 on a 1080 screen gives GUI y 540.
+            return new Rect(camera.x * width, camera.y * height, camera.width * width, camera.height * height);
         }
     }
 }
