@@ -47,7 +47,7 @@ namespace Syvotix.Audio
         public static float DefaultVolume(MvpAudioBus bus)
         {
             Check(bus);
-            return (int)bus == 0 ? 0.8f : 1f;
+            return bus == MvpAudioBus.Master ? 0.8f : 1f;
         }
 
         public static string VolumeKey(MvpAudioBus bus)
@@ -55,7 +55,7 @@ namespace Syvotix.Audio
             Check(bus);
             // Master keeps the legacy key. Other buses use "audio.mix.v1." plus the lowercased
             // enum name plus ".volume".
-            return (int)bus == 0 ? LegacyMasterVolumeKey :
+            return bus == MvpAudioBus.Master ? LegacyMasterVolumeKey :
                 Prefix + bus.ToString().ToLowerInvariant() + ".volume";
         }
 
@@ -84,7 +84,7 @@ namespace Syvotix.Audio
             Check(bus);
             // Example: Master at 0.8 and a bus at 0.5 give 0.4. Muting Master silences every bus
             // without touching stored volumes.
-            return (int)bus == 0 ?
+            return bus == MvpAudioBus.Master ?
                    (muted[0] ? 0f : volumes[0]) :
                    (muted[0] ? 0f : volumes[0]) *
                    (muted[(int)bus] ? 0f : volumes[(int)bus]);

@@ -9,8 +9,8 @@ namespace Syvotix.Progression
         public const float MaximumZoom = 4f;
         public float Zoom { get; private set; } = 1f;
         public Vector2 Center { get; private set; } = new Vector2(.5f,.5f);
-        public void Overview() { Zoom = 1f; Center = new Vector2(.5f,.5f); }
-        public void Focus(Vector2 anchor) { Validate(anchor); Zoom = 4f; Center = Bound(anchor); }
+        public void Overview() { Zoom = MinimumZoom; Center = new Vector2(.5f,.5f); }
+        public void Focus(Vector2 anchor) { Validate(anchor); Zoom = MaximumZoom; Center = Bound(anchor); }
         public void ZoomAt(float multiplier, Vector2 anchor) {
             Validate(anchor); if (float.IsNaN(multiplier)||float.IsInfinity(multiplier)||multiplier<=0f) throw new ArgumentOutOfRangeException(nameof(multiplier));
             // The anchor stays fixed on screen as the zoom changes. For example, zooming from 1 to

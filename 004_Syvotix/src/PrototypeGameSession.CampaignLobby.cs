@@ -275,7 +275,7 @@ namespace Syvotix
         {
             // Budgets are kept per slot (0–3) for each of the 26 prototype heroes, refilled from
             // the upgrade charges.
-            for (int s = 0; s < 4; s++) for (int h = 0; h < 26; h++) mapArmorBudget[s,h] = UpgradeProgression.GetArmorCharges(HeroCatalog.Prototype[h].Id);
+            for (int s = 0; s < 4; s++) for (int h = 0; h < HeroCatalog.Count; h++) mapArmorBudget[s,h] = UpgradeProgression.GetArmorCharges(HeroCatalog.Prototype[h].Id);
             armorBudgetReady = true;
         }
         public int UpgradeArmorBudget(int slot, PrototypeHero hero)
@@ -310,7 +310,7 @@ namespace Syvotix
         {
             EnsureInitialized();
             if (IsCustomMapPreview || MapEditorOpen || MapEditorLobbyRequested) return false;
-            if ((int)hero < 0 || (int)hero >= 26 || (!randomTestHeroes && !profile.Contains(HeroCatalog.Get(hero).Id)))
+            if ((int)hero < 0 || (int)hero >= HeroCatalog.Count || (!randomTestHeroes && !profile.Contains(HeroCatalog.Get(hero).Id)))
             { Notify(Text("Сначала откройте этого героя в кампании", "Unlock this hero in the campaign first")); return false; }
             if (!CampaignParticipantPolicy.CanConfirmLobby(humanCount, companions, GameplayRules.AllowBotOnlyTests)) return false;
             if (humanCount > 0 && !Enumerable.Range(0, humanCount).All(HasPhysicalDevice))

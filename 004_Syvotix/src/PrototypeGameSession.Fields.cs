@@ -296,7 +296,7 @@ namespace Syvotix {
         /// <summary>
         /// Armor budget per player slot, 26 entries each.
         /// </summary>
-        private readonly int[,] mapArmorBudget = new int[4, 26];
+        private readonly int[,] mapArmorBudget = new int[4, HeroCatalog.Count];
         private readonly Dictionary<int, CastleBarrelPresentation> castleBarrelPresentations = new();
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Syvotix
             heroes = MvpRunState.ImplementedHeroIds.OrderBy(id => id, StringComparer.Ordinal).ToArray();
             // Exactly 26 distinct ids are required; a duplicate could put one hero twice in a
             // party.
-            if (heroes.Length != 26 || heroes.Distinct(StringComparer.Ordinal).Count() != heroes.Length)
+            if (heroes.Length != HeroCatalog.Count || heroes.Distinct(StringComparer.Ordinal).Count() != heroes.Length)
                 throw new InvalidOperationException("Test hero selection requires the complete 26-hero catalog.");
         }
 

@@ -68,11 +68,11 @@ P(BlockMaterial.Leaves,12,.12f,.94f,.4f,.03f,MaterialSurface.Organic,0x4d884d,tr
  /// <summary>
  /// Id 0 is Empty and draws fully transparent instead of its profile colour.
  /// </summary>
- public static Color Color(BlockMaterial m)=>(int)m==0?UnityEngine.Color.clear:Profile(m).Pigment;
+ public static Color Color(BlockMaterial m)=>m==BlockMaterial.Empty?UnityEngine.Color.clear:Profile(m).Pigment;
  /// <summary>
  /// Only palettes 0 to 2 exist, Empty has none, and Snow and Ice are excluded from palette 1.
  /// </summary>
- public static bool AllowedPalette(BlockMaterial material,int palette)=>IsKnown(material)&&(int)material!=0&&palette>=0&&palette<3
+ public static bool AllowedPalette(BlockMaterial material,int palette)=>IsKnown(material)&&material!=BlockMaterial.Empty&&palette>=0&&palette<3
   &&!(material is BlockMaterial.Snow or BlockMaterial.Ice&&palette==1);
  public static Color PaletteTint(BlockMaterial material,int palette){
   // Callers must check AllowedPalette first; a rejected pair throws rather than falling back to

@@ -100,7 +100,7 @@ namespace Syvotix.World
                     EarthBiome,SourceGroup,sceneBiome,sceneSeason,sceneWeather,
                     regionalPalette,layer,Width,textureHeight,GroundPad));
                 texture.Apply(false,false);
-                var sprite=Sprite.Create(texture,new Rect(0,0,Width,textureHeight),Vector2.zero,16f);
+                var sprite=Sprite.Create(texture,new Rect(0,0,Width,textureHeight),Vector2.zero,WorldParallaxViewport.TexelsPerUnit);
                 sprite.name=texture.name;
                 foreach(var tile in tiles[layer])tile.sprite=sprite;
                 // Old assets are destroyed only after the tiles point at the new sprite.

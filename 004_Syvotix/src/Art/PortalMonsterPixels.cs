@@ -59,7 +59,7 @@ namespace Syvotix.Art
         /// <summary>
         /// Indexed by kind, pose and frame. The size 2 assumes there are only two monster kinds.
         /// </summary>
-        static readonly Sprite[,,] Cache=new Sprite[2,6,4];
+        static readonly Sprite[,,] Cache=new Sprite[2,PortalMonsterPixels060.PoseCount,PortalMonsterPixels060.FramesPerPose];
         static readonly Sprite[] Pieces=new Sprite[2];
         public static Sprite TetherPiece(bool pedestal)
         {
@@ -71,17 +71,17 @@ namespace Syvotix.Art
                 pixels[y*size+x]=x==0||y==0||x==size-1||y==size-1?new Color32(25,23,36,255):pedestal?new Color32(76,49,66,255):new Color32(221,211,165,255);
             Texture2D texture=new Texture2D(size,size,TextureFormat.RGBA32,false){filterMode=FilterMode.Point,wrapMode=TextureWrapMode.Clamp};
             texture.SetPixels32(pixels);texture.Apply(false,false);
-            return Pieces[key]=Sprite.Create(texture,new Rect(0,0,size,size),Vector2.one*.5f,16);
+            return Pieces[key]=Sprite.Create(texture,new Rect(0,0,size,size),Vector2.one*.5f,PortalMonsterPixels060.PixelsPerUnit);
         }
         public static Sprite Body(PortalMonsterKind060 kind,int pose,int frame)
         {
             if(!Enum.IsDefined(typeof(PortalMonsterKind060),kind)||pose<0||pose>=PortalMonsterPixels060.PoseCount||frame<0||frame>=PortalMonsterPixels060.FramesPerPose)throw new ArgumentOutOfRangeException();
             Sprite cached=Cache[(int)kind,pose,frame];if(cached)return cached;
-            byte[] data=PortalMonsterPixels060.Frame(kind,pose,frame);Color32[] pixels=new Color32[32*32];
+            byte[] data=PortalMonsterPixels060.Frame(kind,pose,frame);Color32[] pixels=new Color32[PortalMonsterPixels060.Canvas*PortalMonsterPixels060.Canvas];
             for(int i=0;i<pixels.Length;i++)pixels[i]=new Color32(data[i*4],data[i*4+1],data[i*4+2],data[i*4+3]);
-            Texture2D texture=new Texture2D(32,32,TextureFormat.RGBA32,false){filterMode=FilterMode.Point,wrapMode=TextureWrapMode.Clamp};
+            Texture2D texture=new Texture2D(PortalMonsterPixels060.Canvas,PortalMonsterPixels060.Canvas,TextureFormat.RGBA32,false){filterMode=FilterMode.Point,wrapMode=TextureWrapMode.Clamp};
             texture.SetPixels32(pixels);texture.Apply(false,false);
-            return Cache[(int)kind,pose,frame]=Sprite.Create(texture,new Rect(0,0,32,32),Vector2.one*.5f,16);
+            return Cache[(int)kind,pose,frame]=Sprite.Create(texture,new Rect(0,0,PortalMonsterPixels060.Canvas,PortalMonsterPixels060.Canvas),Vector2.one*.5f,PortalMonsterPixels060.PixelsPerUnit);
         }
         /// <summary>
         /// Runs before scenes load, so cached sprites are cleared when play mode is entered again
