@@ -215,7 +215,7 @@ namespace Syvotix.Audio
         public bool SetRegionMusic(string calm, string intense)
         {
             if (string.IsNullOrWhiteSpace(calm) || string.IsNullOrWhiteSpace(intense)) return false;
-            calm = k(calm); intense = k(intense);
+            calm = NormalizedMusicKey(calm); intense = NormalizedMusicKey(intense);
             if (calm == calmKey && intense == combatKey) return true;
             AudioClip calmClip = Load(calm), combatClip = Load(intense);
             // Clips loaded for a rejected pair are released again right away.
@@ -868,6 +868,6 @@ namespace Syvotix.Audio
         /// This does the same normalisation as OnlineMusicKey but throws on null. Callers check for
         /// blank keys before calling it.
         /// </summary>
-        internal static string k(string key) { return key.StartsWith("music.", StringComparison.OrdinalIgnoreCase) ? key.Substring(6).ToLowerInvariant().Replace('.', '_') : key.ToLowerInvariant(); }
+        internal static string NormalizedMusicKey(string key) { return key.StartsWith("music.", StringComparison.OrdinalIgnoreCase) ? key.Substring(6).ToLowerInvariant().Replace('.', '_') : key.ToLowerInvariant(); }
     }
 }
