@@ -697,9 +697,9 @@ namespace Syvotix.Audio
             double sample = Math.Floor(elapsed * frequency);
             if (double.IsInfinity(sample)) throw new ArgumentOutOfRangeException("clock");
             // The offset is wrapped twice so that a negative offset still lands in 0..samples-1.
-            // Example: offset -10 with samples 96000 becomes 95990. The long casts keep the
+            // Example: offset -10 with samples 96000 becomes 95990. The long cast keeps the
             // addition from overflowing int.
-            sample %= samples; long nativeOffset = ((long)offset % (long)samples + samples) % samples;
+            sample %= samples; long nativeOffset = ((long)offset % samples + samples) % samples;
             return (int)((sample + nativeOffset) % samples);
         }
         static bool IsRegionalMusicKey(string key) { return key != null && key.Length > 4 && key[0] == 'r' && char.IsDigit(key[1]) && char.IsDigit(key[2]) && key[3] == '_'; }

@@ -53,9 +53,9 @@ namespace Syvotix.Progression
         }
         void Observe(string key, string raw)
         {
-            long next = raw == null ? 0 : (long)Encoding.UTF8.GetByteCount(raw);
+            long next = raw == null ? 0 : Encoding.UTF8.GetByteCount(raw);
             string old; observed.TryGetValue(key, out old);
-            long prior = old == null ? 0 : (long)Encoding.UTF8.GetByteCount(old);
+            long prior = old == null ? 0 : Encoding.UTF8.GetByteCount(old);
             // The observed-value cache is capped at 512 keys and 16 MiB of UTF-8. Replacing an
             // existing key only counts the size change. A full cache throws rather than evicting,
             // so no compare baseline is silently lost.

@@ -47,7 +47,7 @@ namespace Syvotix.Progression
         {
             if (text == null) return false;
             var formats = Enumerable.Range(0, 8).SelectMany(n => new[] { "yyyy-MM-dd'T'HH:mm:ss" + (n == 0 ? "" : "." + new string('f', n)) + "'Z'", "yyyy-MM-dd'T'HH:mm:ss" + (n == 0 ? "" : "." + new string('f', n)) + "'+00:00'" }).ToArray();
-            DateTimeOffset parsed; return DateTimeOffset.TryParseExact(text, formats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out parsed);
+            return DateTimeOffset.TryParseExact(text, formats, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out _);
         }
         private void Guard(CampaignAccountExchange request)
         {
@@ -63,7 +63,7 @@ namespace Syvotix.Progression
             // POST, so a retried operation that already landed is recognised instead of being
             // posted twice.
             active = request; complete = completed; long serial = ++generation; var path = request.Pending == null ? Path(request.Key) : "/api/campaign-saves060/receipts/" + request.Pending.Operation.ToString("D");
-            if (!Start(new CampaignSaveHttpRequest060("GET", path, null, request.Pending == null ? Limit(request.Key) : 16384), serial, request.Pending == null ? (Action<CampaignSaveHttpResponse060,long>)ReadReply : ReceiptReply)) { active = null; complete = null; return false; }
+            if (!Start(new CampaignSaveHttpRequest060("GET", path, null, request.Pending == null ? Limit(request.Key) : 16384), serial, request.Pending == null ? ReadReply : ReceiptReply)) { active = null; complete = null; return false; }
             return true;
         }
         public bool TryReadSlotList(Action<CampaignSaveSlotList060> completed, Action<CampaignAccountExchangeOutcome> failed)

@@ -165,9 +165,8 @@ namespace Syvotix.Progression
         internal static bool TryBegin(string exactRunId, ulong generation, out OwnedBrowserNamespaceLease060 lease)
         {
             lease = null;
-            Guid parsed;
             // Always returns false and never issues a lease, whatever the arguments.
-            if (generation == 0UL || nextHandle == int.MaxValue || !Guid.TryParseExact(exactRunId, "N", out parsed) || exactRunId != exactRunId.ToLowerInvariant()) return false;
+            if (generation == 0UL || nextHandle == int.MaxValue || !Guid.TryParseExact(exactRunId, "N", out _) || exactRunId != exactRunId.ToLowerInvariant()) return false;
             return false;
         }
         internal int Poll()

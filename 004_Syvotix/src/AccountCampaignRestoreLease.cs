@@ -220,10 +220,10 @@ namespace Syvotix
             }
             else
             {
-                string lineage,wire;
-                if(!CampaignSaveFormatSuccessor060.TryGetWireFormat(explicitChosenRemote.Key.Campaign,explicitChosenRemote.Payload,out lineage,out wire)
+                string lineage;
+                if(!CampaignSaveFormatSuccessor060.TryGetWireFormat(explicitChosenRemote.Key.Campaign,explicitChosenRemote.Payload,out lineage,out _)
                     || !CampaignCompleteSaveSuccessor060.TryValidateExact(explicitChosenRemote.Key.Campaign,lineage,explicitChosenRemote.Payload,
-                    explicitChosenRemote.ContentId,null,authority.TrustedHeroesCurrent,authority.TrustedInvadersCurrent,out wire))
+                    explicitChosenRemote.ContentId,null,authority.TrustedHeroesCurrent,authority.TrustedInvadersCurrent,out _))
                     throw new System.IO.InvalidDataException("Strict legacy native restore validation refused.");
             }
             // Applying a remote over unsynced local edits would lose them, so any pending journal
@@ -304,7 +304,7 @@ namespace Syvotix
                 if(!Session.AccountRestoreComplete()) return false;
                 // A match between hashes is only a candidate. Revalidate the exact local actor/run/record envelope before the generate-and-compare witness can pass.
                 var initialSession=Session; var initialRun=Session.Run; var initialWorld=Session.World; var initialLayout=Session.Layout; int initialLevel=initialRun.LevelIndex; string initialRunId=initialRun.CampaignRunId;
-                bool initialSessionActive=initialSession.gameObject.activeSelf,initialSessionEnabled=((Behaviour)initialSession).enabled;
+                bool initialSessionActive=initialSession.gameObject.activeSelf,initialSessionEnabled=initialSession.enabled;
                 var lifecycle=new NativeLifecycle060(initialSession);
                 RequireCurrentNativeAcceptance060(authority,Remote);
                 Guard();
@@ -330,7 +330,7 @@ namespace Syvotix
             // id. A reloaded or reparented run fails here.
             if(disposed || active!=this || MvpSaveStore.Backend!=Backend || !Session || Session!=expectedSession || Session.Run!=expectedRun ||
                Session.World!=expectedWorld || Session.Layout!=expectedLayout || Session.Run==null || Session.Run.LevelIndex!=level || Session.Run.CampaignRunId!=runId ||
-               Session.gameObject.activeSelf!=sessionActive || ((Behaviour)Session).enabled!=sessionEnabled)
+               Session.gameObject.activeSelf!=sessionActive || Session.enabled!=sessionEnabled)
                 throw new System.IO.InvalidDataException("Native candidate context changed during terminal acceptance.");
             RequireNoOnlineContext(Session);
         }

@@ -32,7 +32,7 @@ namespace Syvotix
             // The art is offset by the sprite's bounds center so the sprite sits centered on the
             // collider. Continuous detection keeps the fast limb from passing through thin
             // terrain.
-            var artObject=new GameObject("Appendage pixel art");artObject.transform.SetParent(root.transform,false);limb.torso=artObject.AddComponent<SpriteRenderer>();limb.torso.sprite=sprite;limb.torso.sortingOrder=7;artObject.transform.localPosition=-(Vector3)sprite.bounds.center;var collider=root.AddComponent<BoxCollider2D>();collider.size=state.Size;limb.Body=root.AddComponent<Rigidbody2D>();limb.Body.gravityScale=0f;limb.Body.mass=3f;limb.Body.freezeRotation=true;limb.Body.collisionDetectionMode=CollisionDetectionMode2D.Continuous;limb.Body.linearVelocity=state.Velocity;
+            var artObject=new GameObject("Appendage pixel art");artObject.transform.SetParent(root.transform,false);limb.torso=artObject.AddComponent<SpriteRenderer>();limb.torso.sprite=sprite;limb.torso.sortingOrder=7;artObject.transform.localPosition=-sprite.bounds.center;var collider=root.AddComponent<BoxCollider2D>();collider.size=state.Size;limb.Body=root.AddComponent<Rigidbody2D>();limb.Body.gravityScale=0f;limb.Body.mass=3f;limb.Body.freezeRotation=true;limb.Body.collisionDetectionMode=CollisionDetectionMode2D.Continuous;limb.Body.linearVelocity=state.Velocity;
             // The limb never collides with the boss's own colliders.
             foreach(var other in owner.GetComponentsInChildren<Collider2D>())Physics2D.IgnoreCollision(collider,other);return limb;
         }

@@ -122,7 +122,7 @@ namespace Syvotix
 
         bool Visible(Vector2 point,bool surface=false,bool conversation=false)
         {
-            Vector2 delta=point-(Vector2)actor.Body.position;
+            Vector2 delta=point-actor.Body.position;
             foreach(RaycastHit2D hit in Physics2D.RaycastAll(actor.Body.position,delta.normalized,delta.magnitude))
             {
                 if(conversation&&hit.collider.GetComponentInParent<RuntimeWeaponPickup>())continue;
@@ -146,7 +146,7 @@ namespace Syvotix
 
         bool VisibleEquipment(RuntimeSharedEquipment equipment)
         {
-            Vector2 delta=equipment.Body.position-(Vector2)actor.Body.position;
+            Vector2 delta=equipment.Body.position-actor.Body.position;
             foreach(RaycastHit2D hit in Physics2D.RaycastAll(actor.Body.position,delta.normalized,delta.magnitude))
                 if(!hit.collider.isTrigger&&hit.rigidbody!=actor.Body&&!hit.collider.GetComponentInParent<PrototypeActor>()
                    &&hit.collider.GetComponentInParent<RuntimeSharedEquipment>()!=equipment)return false;

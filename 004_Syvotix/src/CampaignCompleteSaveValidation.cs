@@ -170,7 +170,7 @@ namespace Syvotix
             CampaignSaveJsonGuard.Check(bytes,32<<20,"schemaVersion","kind","run");
             var v=UnityEngine.JsonUtility.FromJson<HeroesFile>(bytes);
             if(v==null||v.schemaVersion!=5||v.kind!="run"||!CampaignAccountJournalCodec.ValidRun(v.run)||v.run.MissionSnapshot==null)throw new InvalidDataException("Complete heroes schema5 checkpoint required.");
-            var env=v.run.MissionSnapshot;string json;string id;if(!env.Valid(v.run.LevelIndex,v.run.CampaignRunId)||!env.TryDecode(out json,out id))throw new InvalidDataException("Invalid hero mission envelope.");
+            var env=v.run.MissionSnapshot;string json;if(!env.Valid(v.run.LevelIndex,v.run.CampaignRunId)||!env.TryDecode(out json,out _))throw new InvalidDataException("Invalid hero mission envelope.");
             CampaignSaveJsonGuard.Check(json,24<<20,"Version","MapIndex","MapKey","RunId","World","Heroes","DeadSlots","ReviveRemaining","Enemies","Npcs","Weapons","Equipment","Hazards","Bushes","Underground","Cables","Lifts","Transports","Platforms");
             var snap=UnityEngine.JsonUtility.FromJson<HeroMissionRuntimeSnapshot>(json);
             if(snap==null||snap.World==null||!snap.Valid(v.run,snap.World.width,snap.World.height))throw new InvalidDataException("Invalid complete hero physics snapshot.");

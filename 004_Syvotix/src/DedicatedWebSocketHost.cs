@@ -161,7 +161,7 @@ namespace Syvotix
         {
             // Monotonic seconds from Stopwatch are used for evidence deadlines, so wall-clock
             // adjustments do not shift them.
-            get { return (double)Stopwatch.GetTimestamp() / (double)Stopwatch.Frequency; }
+            get { return Stopwatch.GetTimestamp() / (double)Stopwatch.Frequency; }
         }
         private CampaignEvidenceFighter060[] CurrentEvidenceGroup060(Peer peer, out Guid owner, out Guid lease)
         {
@@ -343,7 +343,7 @@ namespace Syvotix
             if(campaignStartRequest060!=null||EvidenceClock060<campaignStartNext060)return;
             CampaignDecisionContext060 context=session.ReadCurrentCampaignDecisionContext060();
             string[] roles=session.ReadCurrentCampaignRoles060();
-            if(context==null||!TryCollectCampaignWitnesses060(context,roles,out CampaignCurrentWitness060[] witnesses))return;
+            if(context==null||!TryCollectCampaignWitnesses060(context,roles,out _))return;
             // Each start-check is limited to 2 seconds and is also cancelled at host shutdown. The
             // token source is disposed by ReadCampaignStartDecision060's finally block.
             CancellationTokenSource cancel=CancellationTokenSource.CreateLinkedTokenSource(shutdown.Token);cancel.CancelAfter(TimeSpan.FromSeconds(2));
@@ -511,7 +511,7 @@ namespace Syvotix
                 DateTimeOffset expiry=DateTimeOffset.FromUnixTimeMilliseconds(r.leaseExpiresAtUnixMilliseconds);
                 // An expiry already past, or a value outside the DateTimeOffset range, yields
                 // null. Callers treat null as "no live lease".
-                return expiry>DateTimeOffset.UtcNow?expiry:(DateTimeOffset?)null;
+                return expiry>DateTimeOffset.UtcNow?expiry:null;
             }
             catch (ArgumentOutOfRangeException) { return null; }
         }

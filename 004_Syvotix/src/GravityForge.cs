@@ -87,7 +87,7 @@ namespace Syvotix
         // Authority epoch of the current owner; zero for owners that are not hero controllers.
         public ulong CapturedOwnerAuthorityEpoch056 { get; private set; }
         public float CapturedDamage => damage;
-        void CaptureOwnerEpoch056(PrototypeActor source) => CapturedOwnerAuthorityEpoch056 = source is PrototypeHeroController controller ? (ulong)controller.OwnerAuthorityEpoch056 : 0UL;
+        void CaptureOwnerEpoch056(PrototypeActor source) => CapturedOwnerAuthorityEpoch056 = source is PrototypeHeroController controller ? controller.OwnerAuthorityEpoch056 : 0UL;
 
         readonly System.Collections.Generic.HashSet<IWorldTriggerDamageable> piercedFoliage = new System.Collections.Generic.HashSet<IWorldTriggerDamageable>();
         float heroDamage = 1f;

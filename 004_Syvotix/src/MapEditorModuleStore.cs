@@ -66,7 +66,7 @@ namespace Syvotix
         /// as a warning rather than a failure.
         /// </summary>
         public bool TryList(out IReadOnlyList<MapEditorModuleSnapshot> modules)
-        { modules = Array.Empty<MapEditorModuleSnapshot>(); LastError = null; try { bool rec; string p; var r = Read(out p, out rec); modules = r.Modules.Select(x => JsonUtility.FromJson<MapEditorModuleSnapshot>(x.Json)).ToArray(); if (rec) LastError = "Показана резервная библиотека. Повреждённый оригинал не перезаписан."; return true; } catch (Exception ex){LastError=ex.Message;return false;}}
+        { modules = Array.Empty<MapEditorModuleSnapshot>(); LastError = null; try { bool rec; var r = Read(out _, out rec); modules = r.Modules.Select(x => JsonUtility.FromJson<MapEditorModuleSnapshot>(x.Json)).ToArray(); if (rec) LastError = "Показана резервная библиотека. Повреждённый оригинал не перезаписан."; return true; } catch (Exception ex){LastError=ex.Message;return false;}}
         public bool TryLoad(string id, out MapEditorModuleSnapshot module) { module=null; if(!TryList(out var all))return false; module=all.FirstOrDefault(m=>m.ModuleId==id); if(module==null)LastError="Модуль не найден."; return module!=null; }
         public bool TrySaveNew(MapEditorModuleSnapshot source)
         {

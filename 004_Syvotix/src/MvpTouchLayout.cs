@@ -26,7 +26,7 @@ namespace Syvotix
         /// Defaults are installed before decoding, so a missing, corrupt or invalid saved string
         /// still leaves a usable layout.
         /// </summary>
-        static void Ensure() { if (layout != null) return; layout = CaptureDefaults(); MvpTouchLayoutState saved = null; if (TryDecodeLayout(PlayerPrefs.GetString(PreferenceKey, ""), out saved)) layout = saved; }
+        static void Ensure() { if (layout != null) return; layout = CaptureDefaults(); MvpTouchLayoutState saved; if (TryDecodeLayout(PlayerPrefs.GetString(PreferenceKey, ""), out saved)) layout = saved; }
         public static MvpTouchLayoutState CaptureLayout() { Ensure(); return Copy(layout); }
 
         static bool Finite(float f) { return !float.IsNaN(f) && !float.IsInfinity(f); }

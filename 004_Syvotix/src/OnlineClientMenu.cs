@@ -235,7 +235,7 @@ public sealed class OnlineClientMenu : MonoBehaviour {
             // equal what the server sent. The raw extractor must also yield exactly one
             // configuration text, identical to the canonical JSON.
             if (http != 200 || response == null || response.generation != generation || configuration == null ||
-                !configuration.RuntimeSupported(out string lacking) || configuration.contentVersion != content ||
+                !configuration.RuntimeSupported(out _) || configuration.contentVersion != content ||
                 configuration.mode != room.mode || (partyKind != null && configuration.gameKind != partyKind) ||
                 configuration.humanSeats != room.capacity ||
                 queuedConfigurationHash != null && response.configurationHash != queuedConfigurationHash ||
@@ -253,7 +253,7 @@ public sealed class OnlineClientMenu : MonoBehaviour {
     }
     public static bool IsOpen => instance;
     public static void CloseFromBrowser() { if (instance) instance.Close(); }
-    public static void Open() => OpenForParty((string)null);
+    public static void Open() => OpenForParty(null);
     public static void OpenForParty(string mode) => OpenForParty(mode, null);
     public static void OpenForParty(string mode, string gameKind) {
         if (!Release055OnlineFeatures.Schema2Rooms && gameKind != null && gameKind != "campaign_heroes" && gameKind != "arena_ffa")

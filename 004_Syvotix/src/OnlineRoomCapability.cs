@@ -3,7 +3,7 @@ using System;using System.Linq;using UnityEngine;using Syvotix.Online;namespace 
 /// Every check must pass, and the raw text must also equal the canonical JSON. A null mode skips
 /// the mode check; presetId is limited to 1–80 ASCII letters, digits, '-', '_' or '.'.
 /// </summary>
-public bool Accept(string content,string mode){if(configuration==null)return false;configuration.NormalizeExpectedOptionalNulls();if(!(!string.IsNullOrEmpty(presetId)&&presetId.Length<=80&&presetId.All(c=>(c>='A'&&c<='Z')||(c>='a'&&c<='z')||(c>='0'&&c<='9')||c=='-'||c=='_'||c=='.')&&configuration.RuntimeSupported(out var ignored)&&configuration.contentVersion==content&&(mode==null||configuration.mode==mode)&&configuration.ConfigurationHash()==configurationHash&&configuration.Canonical()==canonicalJson))return false;return rawConfiguration==canonicalJson;}
+public bool Accept(string content,string mode){if(configuration==null)return false;configuration.NormalizeExpectedOptionalNulls();if(!(!string.IsNullOrEmpty(presetId)&&presetId.Length<=80&&presetId.All(c=>(c>='A'&&c<='Z')||(c>='a'&&c<='z')||(c>='0'&&c<='9')||c=='-'||c=='_'||c=='.')&&configuration.RuntimeSupported(out _)&&configuration.contentVersion==content&&(mode==null||configuration.mode==mode)&&configuration.ConfigurationHash()==configurationHash&&configuration.Canonical()==canonicalJson))return false;return rawConfiguration==canonicalJson;}
 /// <summary>
 /// Only "campaign_invaders" is restricted to map "R23.03"; other kinds are allowed whenever a
 /// configuration exists.

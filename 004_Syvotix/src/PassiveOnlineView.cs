@@ -1305,7 +1305,7 @@ namespace Syvotix
             if (!string.IsNullOrEmpty(state.contentId) &&
                 state.contentId.StartsWith("H", StringComparison.Ordinal))
                 view.hero = HeroSpritePresenter.TryAttach(root.transform,
-                    state.contentId, out var status);
+                    state.contentId, out _);
             else if (PortalMonsterCatalog060.TryKind(state.contentId,
                 out var kind))
             {

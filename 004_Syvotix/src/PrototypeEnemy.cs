@@ -481,10 +481,9 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
     public bool IsPortalMonster060=>portalCycle060!=null;
     public string PortalPose060=>portalCycle060==null?"":portalCycle060.Phase==PortalMonsterPhase060.Telegraph?"telegraph":portalCycle060.Phase==PortalMonsterPhase060.Attack?"attack":portalCycle060.Phase==PortalMonsterPhase060.Recover?"recover":"idle";
     public void InitializePortal060(PrototypeGameSession game,PortalMonsterKind060 kind){
-        Syvotix.Progression.PortalSaveCatalog060 authority;
         // Throws rather than returning, so a portal monster never exists without a save capability
         // to checkpoint it.
-        if(!game||!game.TryReadPortalSaveCapability060(out authority))throw new System.InvalidOperationException("PM actor requires current source-bound successor persistence");
+        if(!game||!game.TryReadPortalSaveCapability060(out _))throw new System.InvalidOperationException("PM actor requires current source-bound successor persistence");
         // Initialize calls CreateBody, so this must run on an actor that has no Body yet. A second
         // call throws instead of building a second body.
         if(portalCycle060!=null||Body)throw new System.InvalidOperationException("Portal body already initialized");
@@ -557,8 +556,7 @@ public sealed class PrototypeEnemy:PrototypeActor, IWorldDamageSource {
     }
     public PortalMonsterActionState060 CapturePortalAction060(){return portalCycle060==null?null:new PortalMonsterActionState060{CatalogId=CatalogId,Phase=(int)portalCycle060.Phase,Ammunition=portalCycle060.Ammunition,Remaining=portalCycle060.Remaining,HitSpent=portalCycle060.HitSpent,Anchor=portalAnchor060,LockedAim=portalAim060};}
     public void RestorePortalAction060(PortalMonsterActionState060 state){
-        Syvotix.Progression.PortalSaveCatalog060 authority;
-        if(!session.TryReadPortalSaveCapability060(out authority))throw new System.InvalidOperationException("PM restore capability revoked");
+        if(!session.TryReadPortalSaveCapability060(out _))throw new System.InvalidOperationException("PM restore capability revoked");
         // Restore throws on a catalog mismatch or an invalid position, instead of loading partial
         // state.
         if(portalCycle060==null||state==null||state.CatalogId!=CatalogId||!state.ValidForPosition(Body.position,session.World.Width,session.World.Height))throw new System.ArgumentException("Missing or invalid portal monster checkpoint state");

@@ -354,7 +354,7 @@ namespace Syvotix
                 }
             PrototypeCombatVisuals.ClearBodies();
             foreach (var actor in PrototypeActor.All.ToArray())
-                if ((UnityEngine.Object)actor != null) { actor.gameObject.SetActive(false); Destroy(actor.gameObject); }
+                if (actor != null) { actor.gameObject.SetActive(false); Destroy(actor.gameObject); }
             foreach (var projectile in FindObjectsByType<PrototypeProjectile>(FindObjectsSortMode.None))
                 { var c = (Component)projectile; c.gameObject.SetActive(false); Destroy(c.gameObject); }
         }

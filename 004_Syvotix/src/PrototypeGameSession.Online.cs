@@ -74,7 +74,7 @@ namespace Syvotix
             if (onlineMode == "coop") return BeginOnlineRoom(room, generation, 4, MvpDifficulty.Normal, null);
             onlineArena = true; onlineGameKind = "arena_ffa";
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(onlineArenaRules.MapKey);
-            return BeginOnlineRoom(room, generation, 4, onlineArenaRules.Difficulty, level >= 0 ? level : (int?)null);
+            return BeginOnlineRoom(room, generation, 4, onlineArenaRules.Difficulty, level >= 0 ? level : null);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Syvotix
             TrustedRoomConfigurationHash = configurationHash;
             UserCreatedHumanRoom055 = true; UserHumanAdmissionCapacity055 = configuration.humanSeats;
             int level = CampaignCatalog.PlayableLevelIds.ToList().IndexOf(configuration.mapKey);
-            return BeginOnlineRoom(room, generation, configuration.humanSeats, (MvpDifficulty)configuration.difficulty, level >= 0 ? level : (int?)null);
+            return BeginOnlineRoom(room, generation, configuration.humanSeats, (MvpDifficulty)configuration.difficulty, level >= 0 ? level : null);
         }
 
         private bool BeginOnlineRoom(Guid room, uint generation, int seats, MvpDifficulty difficulty, int? level)

@@ -37,7 +37,7 @@ public sealed class PrototypeHeroController : PrototypeActor, IWorldDamageSource
         public float NavigationJumpSustainSeconds => jumpSustainSeconds;
         public Vector2 NavigationBodySize => BodySize();
         public bool SuperActive => gravityHeld != null || Time.time < poweredUntil || (alpha != null && alpha.Active);
-        public Vector2? ActiveSuperPosition => alpha == null ? (Vector2?)null : alpha.ActiveSuperPosition;
+        public Vector2? ActiveSuperPosition => alpha == null ? null : alpha.ActiveSuperPosition;
         public Vector2 NativeMuzzle => art == null ? FreeAim.Muzzle(Body.position, AimDirection, 0.6f)
             : art.ResolveMuzzlePosition(Body.position, AimDirection, Facing);
         public float PrimaryChargeRatio => alpha == null ? 0f : alpha.PrimaryChargeRatio;

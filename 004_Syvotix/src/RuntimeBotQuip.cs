@@ -104,7 +104,7 @@ namespace Syvotix
             // Both histories remember the pick so the catalogue can avoid recent repeats per actor
             // and across actors.
             bubble.actorHistory.Remember(selected.Id); globalHistory.Remember(selected.Id);
-            float duration = 0f;
+            float duration;
             string spoken = null, eventId = null;
             ActorVoiceRecord voice;
             // The previous voice id is passed so the same recorded cue is not played twice
@@ -123,8 +123,7 @@ namespace Syvotix
 
         public static bool CanSay(PrototypeActor actor)
         {
-            RuntimeBotQuip bubble;
-            return Ready(actor, out bubble);
+            return Ready(actor, out _);
         }
 
         /// <summary>Single-gated authored/boss text; returns false without changing the cadence.</summary>

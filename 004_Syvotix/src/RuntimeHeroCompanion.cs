@@ -150,7 +150,7 @@ namespace Syvotix
         /// </summary>
         private bool ClearLine(Vector2 point, PrototypeActor intended = null, Rigidbody2D intendedBody = null, Collider2D intendedCollider = null)
         {
-            var origin = (Vector2)hero.Body.position; var delta = point - origin;
+            var origin = hero.Body.position; var delta = point - origin;
             foreach (var hit in Physics2D.RaycastAll(origin, delta.normalized, delta.magnitude))
             {
                 if (hit.collider.isTrigger || hit.collider.attachedRigidbody == hero.Body || hit.collider == intendedCollider) continue;
@@ -167,7 +167,7 @@ namespace Syvotix
         /// squared distance) and reachable by an unobstructed ray. The ray skips the target itself
         /// and any other actor.
         /// </summary>
-        private bool CanSee(PrototypeActor actor) => Hostile(actor) && ((Vector2)actor.Body.position - (Vector2)hero.Body.position).sqrMagnitude < 144f && ClearLine(actor.Body.position, actor);
+        private bool CanSee(PrototypeActor actor) => Hostile(actor) && (actor.Body.position - hero.Body.position).sqrMagnitude < 144f && ClearLine(actor.Body.position, actor);
         private void Plan()
         {
             profile = new RuntimeBotProfile((int)session.Difficulty, BotGoal.Guard, 0, session.EffectiveDifficultyProfile);
@@ -192,7 +192,7 @@ namespace Syvotix
             foreach (var actor in PrototypeActor.All)
             {
                 if (!CanSee(actor)) continue;
-                var d = ((Vector2)actor.Body.position - (Vector2)hero.Body.position).sqrMagnitude;
+                var d = (actor.Body.position - hero.Body.position).sqrMagnitude;
                 if (d < best) { target = actor; best = d; }
             }
             if (target)
@@ -222,7 +222,7 @@ namespace Syvotix
         }
         private bool GearCanAdvance(RuntimeSharedEquipment candidate)
         {
-            var goal = objective.Kind != CompanionObjectiveKind.None ? objective.Position : leader ? leader.Body.position : (Vector2)hero.Body.position;
+            var goal = objective.Kind != CompanionObjectiveKind.None ? objective.Position : leader ? leader.Body.position : hero.Body.position;
             // An airborne glider is only useful when the goal is no more than 1.2 above it. Other
             // airborne gear always counts as able to advance.
             if (candidate.Airborne) return candidate.Definition.Kind != SharedEquipmentKind.Glider || goal.y <= candidate.Body.position.y + 1.2f;
@@ -243,7 +243,7 @@ namespace Syvotix
         }
         private bool SafeRetreat(int side)
         {
-            var p = (Vector2)hero.Body.position; var feet = p.y - hero.GetComponent<BoxCollider2D>().size.y * 0.5f;
+            var p = hero.Body.position; var feet = p.y - hero.GetComponent<BoxCollider2D>().size.y * 0.5f;
             // Retreat is safe when there is ground 1.5 to the side just under the feet, and open
             // space at 1 to the side at half a unit above the feet.
             return GroundAt(p.x + side * 1.5f, feet - 0.12f) && !GroundAt(p.x + side, feet + 0.5f);
@@ -365,7 +365,7 @@ namespace Syvotix
         private void Breach(Vector2 obstacle, ref HeroInput input)
         {
             if (Time.time < breachRetreatUntil) { RetreatAfterSupportCut(ref input); return; }
-            var origin = (Vector2)hero.Body.position; var aiming = AimNative(obstacle, ref input);
+            var origin = hero.Body.position; var aiming = AimNative(obstacle, ref input);
             var distance = Vector2.Distance(origin, obstacle); var side = obstacle.x >= origin.x ? 1 : -1;
             var blockX = Mathf.FloorToInt(obstacle.x); var blockY = Mathf.FloorToInt(obstacle.y);
             var nativeInfo = HeroCatalog.Get(hero.Hero);
@@ -412,7 +412,7 @@ namespace Syvotix
         }
         private bool DodgeFallingSection(ref HeroInput input)
         {
-            var p = (Vector2)hero.NavigationCollisionCenter; var size = hero.NavigationBodySize;
+            var p = hero.NavigationCollisionCenter; var size = hero.NavigationBodySize;
             // One 24x28 box centred 5 units above the hero collects candidate debris. The list is
             // reused to avoid per-frame allocation.
             fallingCandidates.Clear(); Physics2D.OverlapBox(p + Vector2.up * (hero.Grounded ? 5f : 5f), new Vector2(hero.Grounded ? 24f : 24f, hero.Grounded ? 28f : 28f), 0f, ContactFilter2D.noFilter, fallingCandidates); var pieces = fallingCandidates;
@@ -486,7 +486,7 @@ namespace Syvotix
         }
         private void LocalRecovery(Vector2 goal, ref HeroInput input)
         {
-            var side = goal.x >= hero.Body.position.x ? 1 : -1; var origin = (Vector2)hero.Body.position; var body = hero.NavigationBodySize;
+            var side = goal.x >= hero.Body.position.x ? 1 : -1; var origin = hero.Body.position; var body = hero.NavigationBodySize;
             var frontX = Mathf.FloorToInt(origin.x + side * (body.x * 0.5f + 0.2f)); var bottomY = Mathf.FloorToInt(origin.y - body.y * 0.5f + 0.06f);
             // The two cells ahead at foot and knee height are checked. Bedrock cannot be
             // breached, so the route is rebuilt instead.
@@ -503,7 +503,7 @@ namespace Syvotix
         {
             // The box is shrunk by 0.08 so it does not catch floor and walls the hero is only
             // touching.
-            var origin = (Vector2)hero.Body.position; var size = hero.NavigationBodySize - Vector2.one * 0.08f;
+            var origin = hero.Body.position; var size = hero.NavigationBodySize - Vector2.one * 0.08f;
             foreach (var hit in Physics2D.BoxCastAll(origin, size, 0f, Vector2.right * side, 1.45f))
             {
                 if (!hit.collider || HeroPlatformNavigator.IsTerrainCollider(hit.collider, session.World) || !HeroPlatformNavigator.CanBreachCollider(hit.collider)) continue;
@@ -687,7 +687,7 @@ namespace Syvotix
             {
                 ClearJumpStrike();
                 Intent = previousIntent = "pilot";
-                var gear = hero.MountedEquipment; var goal = objective.Kind != CompanionObjectiveKind.None ? objective.Position : leader ? leader.Body.position : (Vector2)hero.Body.position;
+                var gear = hero.MountedEquipment; var goal = objective.Kind != CompanionObjectiveKind.None ? objective.Position : leader ? leader.Body.position : hero.Body.position;
                 var side = Mathf.Sign(goal.x - gear.Body.position.x); var horizontal = Mathf.Abs(goal.x - gear.Body.position.x);
                 var canDrive = GroundAt(gear.Body.position.x + side * (gear.Size.x * 0.5f + 0.7f), gear.Body.position.y - gear.Size.y * 0.5f - 0.1f);
                 // Inside the objective radius, the hero dismounts to interact. For ground gear,
@@ -718,13 +718,13 @@ namespace Syvotix
                 previousIntent = Intent;
                 // During the self-fuse retreat the hero backs off 3 units, but only while that
                 // side stays safe. Otherwise it holds position.
-                if (SafeRetreat(retreatDirection)) Navigate((Vector2)hero.Body.position + Vector2.right * retreatDirection * 3f, ref sampled);
+                if (SafeRetreat(retreatDirection)) Navigate(hero.Body.position + Vector2.right * retreatDirection * 3f, ref sampled);
                 return sampled;
             }
             var heldParallel = RuntimeWeaponPickup.HeldBy(hero);
             // An empty held weapon is dropped so native attacks and new pickups resume.
             if (heldParallel && !RuntimeAIItemDecisions.HasAmmo(heldParallel)) sampled.DropPressed = true;
-            var approachGoal = objective.Kind != CompanionObjectiveKind.None ? FormationGoal(objective.Position) : leader ? FormationGoal(leader.Body.position) : (Vector2)hero.Body.position;
+            var approachGoal = objective.Kind != CompanionObjectiveKind.None ? FormationGoal(objective.Position) : leader ? FormationGoal(leader.Body.position) : hero.Body.position;
             Intent = objective.Kind switch { CompanionObjectiveKind.Rally => "follow", CompanionObjectiveKind.Rescue => "rescue", CompanionObjectiveKind.Portal => "close-portal", CompanionObjectiveKind.Extract => "extract", CompanionObjectiveKind.StoryUse => "use-story-target", _ => "follow" };
             var peeking = Time.time < coverPeekUntil;
             if (peeking && !sees) { Intent = "peek-paid-cover"; TryCombatCover(float.PositiveInfinity, ref sampled); approachGoal = hero.Body.position; }
@@ -1234,7 +1234,7 @@ namespace Syvotix
 
         private bool AimNative(Vector2 point, ref HeroInput input)
         {
-            input.AimDirection = FreeAim.Normalize(point - ((Vector2)hero.Body.position + Vector2.up * 0.1f), hero.Facing);
+            input.AimDirection = FreeAim.Normalize(point - (hero.Body.position + Vector2.up * 0.1f), hero.Facing);
             if (hero.Hero != PrototypeHero.Mario) return true;
             // This hero's attack uses a low ballistic arc. If no arc reaches the point, the hero
             // is reported as not aiming.
@@ -1247,7 +1247,7 @@ namespace Syvotix
             if (objective.Kind != CompanionObjectiveKind.Rally && objective.Kind != CompanionObjectiveKind.Rescue && objective.Kind != CompanionObjectiveKind.Extract && objective.Kind != CompanionObjectiveKind.StoryUse || Vector2.Distance(hero.Body.position, mission) < 5f) return mission;
             var side = mission.x >= hero.Body.position.x ? 1 : -1;
             var formation = mission + Vector2.right * side * CompanionTactics.FormationOffset(TacticalRole);
-            var body = (Vector2)hero.NavigationBodySize;
+            var body = hero.NavigationBodySize;
             // The formation slot is used only inside the world margins, with a clear body and
             // ground beneath. Otherwise the hero goes to the mission point itself.
             return formation.x < body.x || formation.x > session.World.Width - body.x || !navigator.ClearBody(formation) ||
@@ -1257,7 +1257,7 @@ namespace Syvotix
         private bool NeedsBridge(Vector2 goal)
         {
             if (!hero.Grounded || goal.x == hero.Body.position.x || goal.y > hero.Body.position.y + 3f) return false;
-            var standing = (Vector2)hero.Body.position; var side = goal.x >= standing.x ? 1 : -1;
+            var standing = hero.Body.position; var side = goal.x >= standing.x ? 1 : -1;
             var x = Mathf.FloorToInt(standing.x) + side;
             var y = Mathf.FloorToInt(standing.y - hero.NavigationBodySize.y * 0.5f - 0.25f);
             // A bridge is needed when the next column at foot level and the two cells above it are
@@ -1272,7 +1272,7 @@ namespace Syvotix
             if (inventory != null && inventory.Materials >= ResourceLootLedger.ConstructionCost(BlockMaterial.Stone))
             {
                 if (session.TryBuildResourceBridge(hero, goal)) { Intent = ConstructionIntent = "paid-bridge"; navigator.Invalidate(); input.Move = 0f; return true; }
-                var origin = (Vector2)hero.Body.position;
+                var origin = hero.Body.position;
                 var center = new Vector2(Mathf.FloorToInt(origin.x) + 0.5f, origin.y);
                 var footY = origin.y - hero.NavigationBodySize.y * 0.5f;
                 var toward = center.x - origin.x;
@@ -1330,7 +1330,7 @@ namespace Syvotix
                 // of the hero) counts even when it is not visible.
                 var claimedStrike = materialJob && Time.time < ownMaterialStrikeUntil &&
                     ((Vector2)drop.transform.position - ownMaterialStrike).sqrMagnitude <= 2.25f &&
-                    ((Vector2)drop.transform.position - (Vector2)hero.Body.position).sqrMagnitude <= 12.25f;
+                    ((Vector2)drop.transform.position - hero.Body.position).sqrMagnitude <= 12.25f;
                 if (!drop.VisibleTo(hero) && !claimedStrike) continue;
                 var distance = (drop.transform.position - hero.transform.position).sqrMagnitude;
                 if (distance >= bestDistance) continue;
@@ -1353,7 +1353,7 @@ namespace Syvotix
         private bool TryKnownMaterialReturn(out Vector2 point)
         {
             point = default;
-            if (Time.time >= knownMaterialUntil || (knownMaterialArea - (Vector2)hero.Body.position).sqrMagnitude > 400f) return false;
+            if (Time.time >= knownMaterialUntil || (knownMaterialArea - hero.Body.position).sqrMagnitude > 400f) return false;
             if (Time.time >= materialReturnAt)
             {
                 materialReturnAt = Time.time + 0.8f; hasMaterialReturn = false;
@@ -1388,7 +1388,7 @@ namespace Syvotix
             var inventory = session.ResourceInventory(hero); var full = inventory != null && inventory.Materials >= 4;
             if (inventory == null || full || Time.time >= materialJobUntil || target && CanSee(target) && Vector2.Distance(target.Body.position, hero.Body.position) < 4f)
             { materialJob = false; ownMaterialStrikeUntil = 0f; ConstructionIntent = "none"; navigator.Invalidate(); return false; }
-            var motion = (Vector2)hero.Body.position - materialProgressPosition;
+            var motion = hero.Body.position - materialProgressPosition;
             if (motion.sqrMagnitude > 0.16f || inventory.Materials > materialProgressInventory) { materialProgressPosition = hero.Body.position; materialProgressInventory = inventory.Materials; materialProgressAt = Time.time; }
             var drop = MaterialDrop(); if (drop) { Intent = "collect-materials"; goal = drop.transform.position; return false; }
             if (!TryMaterialTarget(out var standing, out var strike))
@@ -1402,7 +1402,7 @@ namespace Syvotix
             if (Vector2.Distance(hero.Body.position, standing) > 12f || Time.time - materialProgressAt > 5f)
             { materialJob = false; ownMaterialStrikeUntil = 0f; ConstructionIntent = "none"; navigator.Invalidate(); return false; }
             goal = standing; Intent = "mine-materials";
-            var position = (Vector2)hero.Body.position;
+            var position = hero.Body.position;
             if (Vector2.Distance(position, standing) > 1.6f) return false;
             var horizontal = standing.x - position.x;
             if (hero.Grounded && Mathf.Abs(standing.y - position.y) < 0.25f && Mathf.Abs(horizontal) > 0.06f && navigator.ClearBody(standing) && GroundAt(standing.x, standing.y - hero.NavigationBodySize.y * 0.5f - 0.12f))
@@ -1435,7 +1435,7 @@ namespace Syvotix
             // reach (4 or more). The enemy must be between the minimum cover distance and 9, and
             // not near the objective.
             if (Time.time < nextCover || !hero.Grounded || hero.MountedEquipment || CharacterProfile.CoverInterest < 0.4f || TacticalRole != CompanionTacticalRole.Engineer && TacticalRole != CompanionTacticalRole.Support || enemyDistance < CompanionTactics.MinimumCoverDistance(CharacterProfile.Risk, CombatSpacing) || enemyDistance > 9f || capabilities.NativeAttack.Range < 4f || objective.InteractionRadius > 0f && Vector2.Distance(hero.Body.position, objective.Position) < 4f) return false;
-            var toward = target.Body.position.x >= hero.Body.position.x ? 1 : -1; var body = (Vector2)hero.NavigationBodySize;
+            var toward = target.Body.position.x >= hero.Body.position.x ? 1 : -1; var body = hero.NavigationBodySize;
             var frontierX = toward > 0 ? Mathf.CeilToInt(hero.Body.position.x + body.x * 0.5f + 0.01f) : Mathf.FloorToInt(hero.Body.position.x - body.x * 0.5f - 0.01f) - 1;
             var footY = Mathf.FloorToInt(hero.Body.position.y - body.y * 0.5f + 0.08f);
             if (!session.TryPlaceConstruction(hero, frontierX, footY, BlockMaterial.Stone)) { nextCover = Time.time + 0.35f; return false; }
@@ -1463,8 +1463,8 @@ namespace Syvotix
             foreach (var candidate in ambushes)
             {
                 if (!candidate || !candidate.transform.IsChildOf(session.transform)) continue;
-                if (!candidate.TryVisibleRockfallWarning(out var candidateArea, out var center, out var reaction)) continue;
-                var distance = (center - (Vector2)hero.Body.position).sqrMagnitude;
+                if (!candidate.TryVisibleRockfallWarning(out var candidateArea, out var center, out _)) continue;
+                var distance = (center - hero.Body.position).sqrMagnitude;
                 // The nearest warning within 6 wins. A rockfall already being fled stays eligible
                 // without line of sight, so the escape is not dropped.
                 if (distance > nearest || candidate != warnedRockfall && !ClearLine(center)) continue;
@@ -1477,8 +1477,8 @@ namespace Syvotix
                 ResetUndergroundWarnings();
                 return false;
             }
-            var origin = (Vector2)hero.Body.position;
-            var body = (Vector2)hero.NavigationBodySize;
+            var origin = hero.Body.position;
+            var body = hero.NavigationBodySize;
             var footWorkspace = new Rect(origin.x - body.x * 0.5f, origin.y - body.y * 0.5f, body.x, 0.18f);
             // The hero counts as outside only when fully clear of the hazard span, by a 0.15
             // margin.

@@ -153,7 +153,7 @@ namespace Syvotix
             // Probes the expected mounting side first: above for ceiling drips, below for floor
             // jets and fans. It then tries left, right and the opposite side, 0.36 units from the
             // origin each, and the first solid cell wins.
-            Vector2[] candidates = { ceilingSource ? (Vector2)Vector2.up * .36f : (Vector2)Vector2.down * .36f, (Vector2)Vector2.left * .36f, (Vector2)Vector2.right * .36f, ceilingSource ? (Vector2)Vector2.down * .36f : (Vector2)Vector2.up * .36f };
+            Vector2[] candidates = { ceilingSource ? Vector2.up * .36f : Vector2.down * .36f, Vector2.left * .36f, Vector2.right * .36f, ceilingSource ? Vector2.down * .36f : Vector2.up * .36f };
             foreach (Vector2 offset in candidates)
             {
                 Vector2 position = origin + offset;
@@ -534,7 +534,7 @@ namespace Syvotix
                 else { drop.Position = next; drop.Renderer.transform.position = next; }
             }
             puddle = Mathf.Max(0f, puddle - dt);
-            cue.enabled = stain && puddle > 0f; cue.color = new Color(.5f, .75f, .18f); cue.transform.localPosition = (Vector2)(puddlePosition - (Vector2)transform.position) + Vector2.up * .06f; cue.transform.localRotation = Quaternion.identity; cue.transform.localScale = new Vector3(definition.Size.x * 2f, .3f, 1f);
+            cue.enabled = stain && puddle > 0f; cue.color = new Color(.5f, .75f, .18f); cue.transform.localPosition = puddlePosition - (Vector2)transform.position + Vector2.up * .06f; cue.transform.localRotation = Quaternion.identity; cue.transform.localScale = new Vector3(definition.Size.x * 2f, .3f, 1f);
             if (stain && puddle > 0f)
             {
                 foreach (Collider2D collider in Physics2D.OverlapBoxAll(puddlePosition + Vector2.up * .12f, new Vector2(definition.Size.x, .24f), 0f))

@@ -176,7 +176,7 @@ namespace Syvotix.World
             if (snapshot.InitialUnits > grid.budget.MaxTotalUnits || snapshot.InjectedUnits > (long)grid.budget.MaxTotalUnits * grid.budget.MaxSources || snapshot.DrainedUnits > snapshot.InitialUnits + snapshot.InjectedUnits) throw new ArgumentException("Invalid bounded liquid volume ledger.");
             foreach (LiquidCellState cell in snapshot.Cells)
             {
-                if (cell.Index < 0 || cell.Index >= grid.units.Length || cell.Units < 1 || cell.Units > UnitsPerFullCell || grid.units[cell.Index] != 0 || grid.active.Count >= grid.budget.MaxActiveCells || grid.total + (long)cell.Units > grid.budget.MaxTotalUnits) throw new ArgumentException("Invalid liquid snapshot cell.");
+                if (cell.Index < 0 || cell.Index >= grid.units.Length || cell.Units < 1 || cell.Units > UnitsPerFullCell || grid.units[cell.Index] != 0 || grid.active.Count >= grid.budget.MaxActiveCells || grid.total + cell.Units > grid.budget.MaxTotalUnits) throw new ArgumentException("Invalid liquid snapshot cell.");
                 grid.SetUnits(cell.Index, cell.Units); grid.flowX[cell.Index] = cell.FlowX; grid.flowY[cell.Index] = cell.FlowY;
             }
             grid.initial = snapshot.InitialUnits; grid.injected = snapshot.InjectedUnits; grid.drained = snapshot.DrainedUnits;

@@ -71,7 +71,7 @@ namespace Syvotix.World
             for(int i=0;i<collision.contactCount;i++)
             {
                 var candidate=collision.GetContact(i);
-                var lever=candidate.point-(Vector2)body.worldCenterOfMass;
+                var lever=candidate.point-body.worldCenterOfMass;
                 // Velocity of the contact point is the linear velocity plus ω×r, with the angular
                 // speed turned from degrees to radians.
                 var moving=prePhysicsVelocity+new Vector2(-lever.y,lever.x)*(prePhysicsAngularVelocity*Mathf.Deg2Rad);

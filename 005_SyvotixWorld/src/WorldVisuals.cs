@@ -67,7 +67,7 @@ namespace Syvotix.World
             var pixels = new Color32[256];
             for (int y = 0; y < 16; y++) for (int x = 0; x < 16; x++)
             {
-                int noise = Noise(x, y, variant); int id = 0;
+                int noise = Noise(x, y, variant); int id;
                 switch (material)
                 {
                     // Empty is fully transparent and skips the palette write below.

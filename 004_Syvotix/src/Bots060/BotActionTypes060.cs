@@ -134,7 +134,7 @@ public struct BotRandom060 {
  /// An xorshift state of zero would stay zero forever, so a zero seed is replaced with a fixed
  /// non-zero constant.
  /// </summary>
- public BotRandom060(ulong seed){state=seed==0?unchecked((ulong)0x9E3779B97F4A7C15UL):seed;}
+ public BotRandom060(ulong seed){state=seed==0?unchecked(0x9E3779B97F4A7C15UL):seed;}
  /// <summary>
  /// Xorshift step followed by a multiply scramble; state advances on every call, so copying the
  /// struct forks the sequence.

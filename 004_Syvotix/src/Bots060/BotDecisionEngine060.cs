@@ -44,8 +44,7 @@ public sealed class BotDecisionEngine060
         if(c.Risk>profile.RiskTolerance && !c.ImmediateDanger)return BotFailure060.Unsafe;
         if(c.Target.Kind==BotTargetKind060.KnownContact || c.Target.Kind==BotTargetKind060.KnownEntity)
         {
-            BotKnownContact060 contact;
-            if(!Memory.TryKnown(c.Target.KnownId,clock.Game,out contact))return BotFailure060.TargetUnavailable;
+            if(!Memory.TryKnown(c.Target.KnownId,clock.Game,out _))return BotFailure060.TargetUnavailable;
         }
         if(c.CapabilityId!=null)
         {

@@ -34,6 +34,6 @@ public sealed class BotOriginalActions060 {
  /// The action must already be prepared; the edge is keyed by the hash of its bytes, and an empty
  /// edge body is accepted.
  /// </summary>
- public bool ConsumeEdge(BotStamp060 binding,string actionId,string edgeId,byte[] exactEdgeBody){BotOriginalAction060 original;if(string.IsNullOrEmpty(edgeId)||exactEdgeBody==null||exactEdgeBody.Length>4096||!run.TryRead(binding,actionId,out original))throw new ContractException060("invalid_metadata");return run.TryConsumeEdge(binding,actionId,edgeId,ExactHash060.Sha256(exactEdgeBody));}
+ public bool ConsumeEdge(BotStamp060 binding,string actionId,string edgeId,byte[] exactEdgeBody){if(string.IsNullOrEmpty(edgeId)||exactEdgeBody==null||exactEdgeBody.Length>4096||!run.TryRead(binding,actionId,out _))throw new ContractException060("invalid_metadata");return run.TryConsumeEdge(binding,actionId,edgeId,ExactHash060.Sha256(exactEdgeBody));}
 }
 }

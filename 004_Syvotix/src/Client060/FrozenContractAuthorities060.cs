@@ -68,7 +68,7 @@ if(rules.TryGetValue("x-utf16-max",out utf16)&&text.Length>Number(utf16))throw B
 if(rules.TryGetValue("x-controls",out controls)&&controls.AsString()=="reject")foreach(char item in text)if(char.IsControl(item))throw Bad();
 // A pattern ending in seven fraction digits and Z is also checked as a real UTC date. The regex
 // alone would accept month 13.
-DateTime timestamp;if(rules.TryGetValue("pattern",out expression)&&expression.AsString().EndsWith("[0-9]{7}Z$",StringComparison.Ordinal)&&!DateTime.TryParseExact(text,"yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'",CultureInfo.InvariantCulture,DateTimeStyles.AdjustToUniversal|DateTimeStyles.AssumeUniversal,out timestamp))throw Bad();}
+if(rules.TryGetValue("pattern",out expression)&&expression.AsString().EndsWith("[0-9]{7}Z$",StringComparison.Ordinal)&&!DateTime.TryParseExact(text,"yyyy-MM-dd'T'HH:mm:ss.fffffff'Z'",CultureInfo.InvariantCulture,DateTimeStyles.AdjustToUniversal|DateTimeStyles.AssumeUniversal,out _))throw Bad();}
 // x-finite-nativeSingle needs the number to fit a float. AsSingle is called only to make it throw
 // when the value does not fit.
 if(value.Kind==JsonKind060.Number){double number=Number(value);Bounds(number,rules,"minimum","maximum");JsonValue060 finite;if(rules.TryGetValue("x-finite-nativeSingle",out finite)&&finite.AsBoolean())value.AsSingle(float.MinValue,float.MaxValue);JsonValue060 lower,upper;if(rules.TryGetValue("exclusiveMinimum",out lower)&&number<=Number(lower)||rules.TryGetValue("exclusiveMaximum",out upper)&&number>=Number(upper))throw Bad();}}

@@ -452,7 +452,7 @@ namespace Syvotix.Client060
         /// This returns null only when the JSON value is null. Otherwise the value is read as an
         /// Int32, so a value of another kind fails at access time.
         /// </summary>
-        public int? RetryAfterSeconds { get { var value = Field("retryAfterSeconds"); return value.Kind == JsonKind060.Null ? (int?)null : value.AsInt32(int.MinValue, int.MaxValue); } }
+        public int? RetryAfterSeconds { get { var value = Field("retryAfterSeconds"); return value.Kind == JsonKind060.Null ? null : value.AsInt32(int.MinValue, int.MaxValue); } }
         /// <summary>
         /// A JSON null operation id gives a C# null. Callers must not treat a missing id as an
         /// empty string.

@@ -67,7 +67,7 @@ namespace Syvotix.Client060
         /// A JSON null maps to a null int?. Any other value is read as a full-range Int32, so a
         /// negative number is passed through as is.
         /// </summary>
-        public int? RetryAfterSeconds { get { return Field("retryAfterSeconds").Kind != JsonKind060.Null ? (int?)Field("retryAfterSeconds").AsInt32(int.MinValue, int.MaxValue) : null; } }
+        public int? RetryAfterSeconds { get { return Field("retryAfterSeconds").Kind != JsonKind060.Null ? Field("retryAfterSeconds").AsInt32(int.MinValue, int.MaxValue) : null; } }
         /// <summary>
         /// A JSON null maps to a C# null. OutcomeKnowledge below has no such mapping, so a null
         /// there reaches AsString directly.

@@ -28,7 +28,7 @@ public sealed class BinaryReader060 {
  /// <summary>
  /// The low 32 bits come first, matching the little-endian order of the narrower reads.
  /// </summary>
- public ulong UInt64(){return (ulong)UInt32()|((ulong)UInt32()<<32);}
+ public ulong UInt64(){return UInt32()|((ulong)UInt32()<<32);}
  /// <summary>
  /// The raw bits are reinterpreted through BitConverter, which assumes a little-endian host. NaN,
  /// infinities and out-of-range values are left to FiniteSingle.
@@ -156,7 +156,7 @@ public sealed class CommonError060 {
  /// Index 22 is commit_outcome_unknown, and it requires Unknown outcome knowledge, the same rule
  /// Create enforces.
  /// </summary>
- public static CommonError060 Read(JsonValue060 value){JsonObjectReader060 r=new JsonObjectReader060(value);string name=r.Required("code").AsString();int index=Array.IndexOf(Codes,name);if(index<0)throw JsonValue060.Bad("invalid_metadata");bool retryable=r.Required("retryable").AsBoolean();JsonValue060 delayValue=r.Nullable("retryAfterSeconds");int? delay=delayValue==null?null:(int?)delayValue.AsInt32(0,3600);JsonValue060 operationValue=r.Nullable("operationId");Guid? operation=operationValue==null?null:(Guid?)ContractDomains060.Uuid(operationValue.AsString());string outcomeName=r.Required("outcomeKnowledge").AsString();OutcomeKnowledge060 outcome;switch(outcomeName){case "NoMutation":outcome=OutcomeKnowledge060.NoMutation;break;case "Committed":outcome=OutcomeKnowledge060.Committed;break;case "Unknown":outcome=OutcomeKnowledge060.Unknown;break;case "NotApplicable":outcome=OutcomeKnowledge060.NotApplicable;break;default:throw JsonValue060.Bad("invalid_metadata");}r.Complete();if(index==22&&outcome!=OutcomeKnowledge060.Unknown)throw JsonValue060.Bad("invalid_metadata");return new CommonError060((ErrorCode060)index,retryable,delay,operation,outcome);}
+ public static CommonError060 Read(JsonValue060 value){JsonObjectReader060 r=new JsonObjectReader060(value);string name=r.Required("code").AsString();int index=Array.IndexOf(Codes,name);if(index<0)throw JsonValue060.Bad("invalid_metadata");bool retryable=r.Required("retryable").AsBoolean();JsonValue060 delayValue=r.Nullable("retryAfterSeconds");int? delay=delayValue==null?null:delayValue.AsInt32(0,3600);JsonValue060 operationValue=r.Nullable("operationId");Guid? operation=operationValue==null?null:ContractDomains060.Uuid(operationValue.AsString());string outcomeName=r.Required("outcomeKnowledge").AsString();OutcomeKnowledge060 outcome;switch(outcomeName){case "NoMutation":outcome=OutcomeKnowledge060.NoMutation;break;case "Committed":outcome=OutcomeKnowledge060.Committed;break;case "Unknown":outcome=OutcomeKnowledge060.Unknown;break;case "NotApplicable":outcome=OutcomeKnowledge060.NotApplicable;break;default:throw JsonValue060.Bad("invalid_metadata");}r.Complete();if(index==22&&outcome!=OutcomeKnowledge060.Unknown)throw JsonValue060.Bad("invalid_metadata");return new CommonError060((ErrorCode060)index,retryable,delay,operation,outcome);}
 }
 public sealed class ProtocolError060 {
  public readonly ReceiverContext060 Context; public readonly bool Fatal; public readonly CommonError060 Error;

@@ -37,7 +37,7 @@ namespace Syvotix.Online {
         /// <summary>
         /// NumberStyles.None refuses signs, spaces and values beyond ulong.
         /// </summary>
-        static ulong N(Dictionary<string,Node> f,string name){Node n=f[name];ulong v;if(!n.Number||!ulong.TryParse(n.Text,NumberStyles.None,CultureInfo.InvariantCulture,out v))Bad();return ulong.Parse(n.Text,CultureInfo.InvariantCulture);}
+        static ulong N(Dictionary<string,Node> f,string name){Node n=f[name];if(!n.Number||!ulong.TryParse(n.Text,NumberStyles.None,CultureInfo.InvariantCulture,out _))Bad();return ulong.Parse(n.Text,CultureInfo.InvariantCulture);}
         static uint U(Dictionary<string,Node> f,string name){ulong v=N(f,name);if(v>uint.MaxValue)Bad();return (uint)v;}
         static int Seat(Dictionary<string,Node> f,string name){ulong v=N(f,name);if(v>3)Bad();return (int)v;}
         /// <summary>

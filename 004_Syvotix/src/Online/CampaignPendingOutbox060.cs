@@ -94,7 +94,7 @@ namespace Syvotix.Online
             // Repeated Stop calls return the same drain task, so the token source is disposed only
             // once.
             if(closed)return drained??active;
-            closed=true; stop.Cancel(); jobs.Clear(); CampaignPendingResult060 ignored; while(completed.TryDequeue(out ignored)){}
+            closed=true; stop.Cancel(); jobs.Clear(); while(completed.TryDequeue(out _)){}
             return drained=Drain();
         }
         private async Task Drain(){ try{ await active.ConfigureAwait(false); } finally { stop.Dispose(); } }

@@ -56,7 +56,7 @@ public static class CampaignStartDecisionCodec060 {
     /// <summary>
     /// A 20-digit value above ulong.MaxValue fails TryParse and is rejected, not wrapped.
     /// </summary>
-    static ulong N(Dictionary<string,Node> fields,string name){var n=fields[name];ulong ignored;if(!n.Number||!ulong.TryParse(n.Text,NumberStyles.None,CultureInfo.InvariantCulture,out ignored))Bad();return ulong.Parse(n.Text,CultureInfo.InvariantCulture);}
+    static ulong N(Dictionary<string,Node> fields,string name){var n=fields[name];if(!n.Number||!ulong.TryParse(n.Text,NumberStyles.None,CultureInfo.InvariantCulture,out _))Bad();return ulong.Parse(n.Text,CultureInfo.InvariantCulture);}
     static uint U(Dictionary<string,Node> fields,string name){var value=N(fields,name);if(value>uint.MaxValue)Bad();return (uint)value;}
     static int Seat(Dictionary<string,Node> fields,string name){var value=N(fields,name);if(value>3)Bad();return (int)value;}
     /// <summary>

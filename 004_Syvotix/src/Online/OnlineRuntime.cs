@@ -252,7 +252,7 @@ namespace Syvotix.Online
             for (int bit = 0; bit < 6; bit++)
             {
                 // Edge bit n uses mask 8 << n, so the six edge buttons occupy masks 8 through 256.
-                ushort mask = (ushort)((ushort)8 << bit);
+                ushort mask = (ushort)(8 << bit);
                 if (((ushort)input.Buttons & mask) == 0) continue;
                 // A press that is already pending is logged as Coalesced onto the earlier
                 // sequence. Its receipt time is not refreshed, so the timeout still runs from the
@@ -280,7 +280,7 @@ namespace Syvotix.Online
             var release = OnlineButtons.None;
             for (int bit = 0; bit < 6; bit++)
             {
-                ushort m = (ushort)((ushort)8 << bit);
+                ushort m = (ushort)(8 << bit);
                 if (((ushort)p.Input.Buttons & m) == 0) continue;
                 double age = now - p.EdgeReceived060[bit];
                 // A negative age means the caller's clock went backwards. This throws rather than
@@ -471,7 +471,7 @@ namespace Syvotix.Online
             // Ordinals start at 1 after each transport bind, because BindTransport060 resets the
             // counter to 0.
             var observation = new Syvotix.Online060.EdgeObservation060(checked(++p.EdgeOrdinal060),
-                sequence, (ushort)((ushort)8 << bit), disposition, coalesced, sampled, processed, cause);
+                sequence, (ushort)(8 << bit), disposition, coalesced, sampled, processed, cause);
             // The window holds at most 128 observations; when full, the oldest is dropped to make
             // room.
             if (p.EdgeWindow060.Count == 128) p.EdgeWindow060.Dequeue();
@@ -554,7 +554,7 @@ namespace Syvotix.Online
             p.SampledSequence060 = sample.Sequence; p.SampledServerTick060 = actualServerTick;
             for (int bit = 0; bit < 6; bit++)
             {
-                if (((ushort)sample.Buttons & ((ushort)8 << bit)) == 0) continue;
+                if (((ushort)sample.Buttons & (8 << bit)) == 0) continue;
                 uint edge = p.EdgeSequence060[bit];
                 // The edge moves from pending to sampled and is tied to the server tick that
                 // actually consumed it.

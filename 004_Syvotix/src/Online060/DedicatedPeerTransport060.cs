@@ -156,7 +156,7 @@ namespace Syvotix.Online060
                 // These checks drop the intent without error. Example: at server tick 1000, client
                 // ticks 994 to 1006 pass, while 1007 or 993 are dropped. The sequence must also
                 // grow, and intents must be at least 0.1 s apart per slot.
-                long delta=(long)actualServerTick-(long)intent.ClientTick;if(delta<-6||delta>120||intent.Sequence<=controlSequence[local]||monotonicNow<controlNext[local]) continue;
+                long delta=actualServerTick-(long)intent.ClientTick;if(delta<-6||delta>120||intent.Sequence<=controlSequence[local]||monotonicNow<controlNext[local]) continue;
                 controlSequence[local]=intent.Sequence;controlTick[local]=intent.ClientTick;controlNext[local]=monotonicNow+.1;
                 RequiredNativeIntent(nativeConnectionId,intent);
             }

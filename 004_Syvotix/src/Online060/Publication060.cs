@@ -119,9 +119,9 @@ var cause=Field(e,"cause");
 observations[i]=new EdgeObservation060(Field(e,"observationOrdinal").AsUInt64Decimal(1,ulong.MaxValue),
 Field(e,"sequence").AsUInt32(1,uint.MaxValue),(ushort)Field(e,"bit").AsInt32(int.MinValue,int.MaxValue),
 Field(e,"disposition").AsString(),
-shadow.Kind==JsonKind060.Null?(uint?)null:shadow.AsUInt32(1,uint.MaxValue),
-sample.Kind==JsonKind060.Null?(uint?)null:sample.AsUInt32(0,uint.MaxValue),
-processed.Kind==JsonKind060.Null?(uint?)null:processed.AsUInt32(0,uint.MaxValue),
+shadow.Kind==JsonKind060.Null?null:shadow.AsUInt32(1,uint.MaxValue),
+sample.Kind==JsonKind060.Null?null:sample.AsUInt32(0,uint.MaxValue),
+processed.Kind==JsonKind060.Null?null:processed.AsUInt32(0,uint.MaxValue),
 cause.Kind==JsonKind060.Null?null:cause.AsString());}
 return new ProcessedInputState060(Field(value,"acceptedSequence").AsUInt32(0,uint.MaxValue),
 Field(value,"sampledSequence").AsUInt32(0,uint.MaxValue),Field(value,"sampledServerTick").AsUInt32(0,uint.MaxValue),

@@ -33,7 +33,7 @@ public sealed class SaveData6_NpcStockHeadRecord_body:FrozenSaveDto060 { public 
  /// An absent member and an explicit JSON null both read as null. Any other value must be a valid
  /// UUID string.
  /// </summary>
- public Nullable<Guid> lastReceiptId { get {Syvotix.Contracts060.JsonValue060 f0=Field("lastReceiptId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (Nullable<Guid>) null : (Nullable<Guid>)(Syvotix.Contracts060.ContractDomains060.Uuid(f0.AsString()));}}
+ public Nullable<Guid> lastReceiptId { get {Syvotix.Contracts060.JsonValue060 f0=Field("lastReceiptId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (Nullable<Guid>) null : Syvotix.Contracts060.ContractDomains060.Uuid(f0.AsString());}}
  public long consumedWatermark { get {return Field("consumedWatermark").AsInt64Decimal(Int64.MinValue,Int64.MaxValue);}}
 }
 public sealed class SaveData0_AccountNpcEffectMarkerRecord:FrozenSaveDto060 { public SaveData0_AccountNpcEffectMarkerRecord(Syvotix.Contracts060.JsonValue060 value,SaveDtoLease060 lifetime=null):base("doc0#/$defs/AccountNpcEffectMarkerRecord",value,lifetime,false){}
@@ -48,7 +48,7 @@ public sealed class SaveData0_AccountNpcSignedReceiptDelivery:FrozenSaveDto060 {
  /// A null or absent authorization yields null. Otherwise the value is checked against the Branch0
  /// shape when the view is constructed.
  /// </summary>
- public SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0 authorization { get {Syvotix.Contracts060.JsonValue060 f0=Field("authorization"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0) null : (SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0)(new SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0(f0,Lifetime));}}
+ public SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0 authorization { get {Syvotix.Contracts060.JsonValue060 f0=Field("authorization"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : new SaveData6_NpcSignedReceiptDelivery_authorization_anyOf_Branch0(f0,Lifetime);}}
  public String deliveryOutcome { get {return Field("deliveryOutcome").AsString();}}
 }
 public sealed class SaveData0_ParticipantContinuationPart:FrozenSaveDto060 { public SaveData0_ParticipantContinuationPart(Syvotix.Contracts060.JsonValue060 value,SaveDtoLease060 lifetime=null):base("doc0#/$defs/ParticipantContinuationPart",value,lifetime,false){}
@@ -58,15 +58,15 @@ public sealed class SaveData0_ParticipantContinuationPart:FrozenSaveDto060 { pub
 public sealed class SaveData0_ParticipantContinuationPart_continuation:FrozenSaveDto060 { public SaveData0_ParticipantContinuationPart_continuation(Syvotix.Contracts060.JsonValue060 value,SaveDtoLease060 lifetime=null):base("doc0#/$defs/ParticipantContinuationPart/properties/continuation",value,lifetime,false){}
  public System.Guid participantId { get {return Syvotix.Contracts060.ContractDomains060.Uuid(Field("participantId").AsString());}}
  public String availability { get {return Field("availability").AsString();}}
- public Nullable<Guid> actualActorInstanceId { get {Syvotix.Contracts060.JsonValue060 f0=Field("actualActorInstanceId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (Nullable<Guid>) null : (Nullable<Guid>)(Syvotix.Contracts060.ContractDomains060.Uuid(f0.AsString()));}}
- public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get {Syvotix.Contracts060.JsonValue060 f0=Field("nativeState"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (SaveData0_ParticipantPart_nativeState_anyOf_Branch1) null : (SaveData0_ParticipantPart_nativeState_anyOf_Branch1)(new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(f0,Lifetime));}}
- public String inventoryOwnerId { get {Syvotix.Contracts060.JsonValue060 f0=Field("inventoryOwnerId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (String) null : (String)(f0.AsString());}}
+ public Nullable<Guid> actualActorInstanceId { get {Syvotix.Contracts060.JsonValue060 f0=Field("actualActorInstanceId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (Nullable<Guid>) null : Syvotix.Contracts060.ContractDomains060.Uuid(f0.AsString());}}
+ public SaveData0_ParticipantPart_nativeState_anyOf_Branch1 nativeState { get {Syvotix.Contracts060.JsonValue060 f0=Field("nativeState"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_nativeState_anyOf_Branch1(f0,Lifetime);}}
+ public String inventoryOwnerId { get {Syvotix.Contracts060.JsonValue060 f0=Field("inventoryOwnerId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : f0.AsString();}}
  public SaveData0_ParticipantPart_inventorySceneRef inventorySceneRef { get {return new SaveData0_ParticipantPart_inventorySceneRef(Field("inventorySceneRef"),Lifetime);}}
- public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get {Syvotix.Contracts060.JsonValue060 f0=Field("nativeContinuation"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1) null : (SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1)(new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(f0,Lifetime));}}
- public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get {Syvotix.Contracts060.JsonValue060 f0=Field("botState"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (SaveData0_ParticipantPart_botState_anyOf_Branch1) null : (SaveData0_ParticipantPart_botState_anyOf_Branch1)(new SaveData0_ParticipantPart_botState_anyOf_Branch1(f0,Lifetime));}}
- public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get {Syvotix.Contracts060.JsonValue060 f0=Field("preferenceRef"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1) null : (SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1)(new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(f0,Lifetime));}}
+ public SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1 nativeContinuation { get {Syvotix.Contracts060.JsonValue060 f0=Field("nativeContinuation"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_nativeContinuation_anyOf_Branch1(f0,Lifetime);}}
+ public SaveData0_ParticipantPart_botState_anyOf_Branch1 botState { get {Syvotix.Contracts060.JsonValue060 f0=Field("botState"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_botState_anyOf_Branch1(f0,Lifetime);}}
+ public SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1 preferenceRef { get {Syvotix.Contracts060.JsonValue060 f0=Field("preferenceRef"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : new SaveData0_ParticipantPart_preferenceRef_anyOf_Branch1(f0,Lifetime);}}
  public String controlSource { get {return Field("controlSource").AsString();}}
- public String publicActorId { get {Syvotix.Contracts060.JsonValue060 f0=Field("publicActorId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? (String) null : (String)(f0.AsString());}}
+ public String publicActorId { get {Syvotix.Contracts060.JsonValue060 f0=Field("publicActorId"); return f0==null||f0.Kind==Syvotix.Contracts060.JsonKind060.Null ? null : f0.AsString();}}
 }
 
 public sealed class SaveMappedList060<T>:System.Collections.Generic.IReadOnlyList<T> { private readonly System.Collections.Generic.IReadOnlyList<Syvotix.Contracts060.JsonValue060> source; private readonly System.Func<Syvotix.Contracts060.JsonValue060,T> convert;

@@ -53,8 +53,8 @@ namespace Syvotix.Save060
 
         static string Text(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) ? v.AsString() : null; }
         static bool Flag(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) && v.AsBoolean(); }
-        static int? Whole(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) ? v.AsInt32() : (int?)null; }
-        static double? Real(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) ? double.Parse(v.NumberLexeme, NumberStyles.Float, CultureInfo.InvariantCulture) : (double?)null; }
+        static int? Whole(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) ? v.AsInt32() : null; }
+        static double? Real(IReadOnlyDictionary<string, JsonValue060> m, string name) { JsonValue060 v; return m.TryGetValue(name, out v) ? double.Parse(v.NumberLexeme, NumberStyles.Float, CultureInfo.InvariantCulture) : null; }
 
         static string[] Texts(IReadOnlyDictionary<string, JsonValue060> m, string name)
         {

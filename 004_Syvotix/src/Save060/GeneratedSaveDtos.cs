@@ -328,7 +328,7 @@ namespace Syvotix.Save060
         /// ownerId is the one optional id. An absent field or a JSON null gives a null Guid?, and
         /// any other value goes through ContractDomains060.Uuid.
         /// </summary>
-        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
+        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? null : ContractDomains060.Uuid(f.AsString()); } }
         /// <summary>
         /// actorId stays a plain string and is null when absent or JSON null.
         /// </summary>
@@ -356,7 +356,7 @@ namespace Syvotix.Save060
         /// <summary>
         /// Same optional handling as the doc0 ownerId. Absent or null gives a null Guid?.
         /// </summary>
-        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(f.AsString()); } }
+        public Guid? ownerId { get { var f = Field("ownerId"); return f == null || f.Kind == JsonKind060.Null ? null : ContractDomains060.Uuid(f.AsString()); } }
         public string actorId => Field("actorId")?.Kind == JsonKind060.Null ? null : Field("actorId")?.AsString();
         public bool required => Field("required").AsBoolean();
         /// <summary>

@@ -325,7 +325,7 @@ public sealed class SaveData0_Completion : FrozenSaveDto060 {
     /// Returns null rather than a number when the JSON value has the default Kind; a real revision
     /// of zero still comes back as 0, so null and 0 mean different things to callers.
     /// </summary>
-    public long? resultRevision => Field("resultRevision") is { } a && a.Kind != default ? a.AsInt64Decimal(long.MinValue, long.MaxValue) : (long?)null;
+    public long? resultRevision => Field("resultRevision") is { } a && a.Kind != default ? a.AsInt64Decimal(long.MinValue, long.MaxValue) : null;
     /// <summary>
     /// The receipt view is built only when the value has a non-default Kind; otherwise the property
     /// is null. The view is bound to the anyOf branch 1 schema location, not to a neutral receipt

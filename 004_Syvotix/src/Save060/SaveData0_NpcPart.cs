@@ -344,7 +344,7 @@ namespace Syvotix.Save060
                 // while any other kind goes through AsString, so a non-string value fails there
                 // rather than being treated as absent.
                 var v = Field("npcCatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 
@@ -378,7 +378,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("lastReconciledReceiptSha256");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
     }
@@ -557,7 +557,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("npcCatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 
@@ -611,7 +611,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("escortLeaderEquipmentOwnerId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 
@@ -620,7 +620,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("deliveryRecipientEquipmentOwnerId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 
@@ -691,7 +691,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("CatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 
@@ -844,7 +844,7 @@ namespace Syvotix.Save060
             get
             {
                 var v = Field("CatalogId");
-                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : (string)null;
+                return v != null && v.Kind != Syvotix.Contracts060.JsonKind060.Null ? v.AsString() : null;
             }
         }
 

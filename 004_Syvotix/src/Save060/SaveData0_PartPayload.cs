@@ -422,7 +422,7 @@ namespace Syvotix.Save060
         /// Nullable Guid, unlike the other ids here: absent or JSON null gives null, and only a
         /// present non-null value is parsed by ContractDomains060.Uuid.
         /// </summary>
-        public System.Guid? escortGroupId { get { var value = Field("escortGroupId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public System.Guid? escortGroupId { get { var value = Field("escortGroupId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
         /// <summary>
         /// Both equipment owner ids below are optional strings: absent or JSON null returns null.
         /// </summary>
@@ -459,7 +459,7 @@ namespace Syvotix.Save060
         /// Same null rule as escortGroupId: absent or JSON null yields null, and only a present
         /// value is parsed as a UUID.
         /// </summary>
-        public System.Guid? actualActorInstanceId { get { var value = Field("actualActorInstanceId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? (System.Guid?)null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public System.Guid? actualActorInstanceId { get { var value = Field("actualActorInstanceId"); return value == null || value.Kind == Contracts060.JsonKind060.Null ? null : Contracts060.ContractDomains060.Uuid(value.AsString()); } }
         /// <summary>
         /// The four anyOf fields from here on follow one rule: absent or JSON null returns null,
         /// and anything else is wrapped as the non-null branch.

@@ -110,7 +110,7 @@ namespace Syvotix.Save060
         /// Requester participant is optional: absent or null yields a null Guid, otherwise the
         /// string must parse as a UUID or the read fails.
         /// </summary>
-        public global::System.Guid? requesterParticipantId { get { var value = Field("requesterParticipantId"); return value == null || value.Kind == JsonKind060.Null ? (global::System.Guid?)null : ContractDomains060.Uuid(value.AsString()); } }
+        public global::System.Guid? requesterParticipantId { get { var value = Field("requesterParticipantId"); return value == null || value.Kind == JsonKind060.Null ? null : ContractDomains060.Uuid(value.AsString()); } }
         public string requesterEquipmentOwnerId { get { return Field("requesterEquipmentOwnerId").AsString(); } }
         /// <summary>
         /// Recipient, target and offered item are optional strings; absent and JSON null both read
@@ -137,7 +137,7 @@ namespace Syvotix.Save060
         public global::System.Guid operationId { get { return ContractDomains060.Uuid(Field("operationId").AsString()); } }
         public string serviceKind { get { return Field("serviceKind").AsString(); } }
         public string initiatorKind { get { return Field("initiatorKind").AsString(); } }
-        public global::System.Guid? requesterParticipantId { get { var value = Field("requesterParticipantId"); return value == null || value.Kind == JsonKind060.Null ? (global::System.Guid?)null : ContractDomains060.Uuid(value.AsString()); } }
+        public global::System.Guid? requesterParticipantId { get { var value = Field("requesterParticipantId"); return value == null || value.Kind == JsonKind060.Null ? null : ContractDomains060.Uuid(value.AsString()); } }
         public string requesterEquipmentOwnerId { get { return Field("requesterEquipmentOwnerId").AsString(); } }
         public string recipientEquipmentOwnerId { get { var value = Field("recipientEquipmentOwnerId"); return value == null || value.Kind == JsonKind060.Null ? null : value.AsString(); } }
         public string targetEntityId { get { var value = Field("targetEntityId"); return value == null || value.Kind == JsonKind060.Null ? null : value.AsString(); } }

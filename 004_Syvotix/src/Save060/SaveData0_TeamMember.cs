@@ -22,7 +22,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("localSlot");
                 // JSON null gives a null localSlot instead of a number; globalSeat, by contrast,
                 // is always required.
-                return field == null || field.Kind == JsonKind060.Null ? (Int32?)null : field.AsInt32(Int32.MinValue, Int32.MaxValue);
+                return field == null || field.Kind == JsonKind060.Null ? null : field.AsInt32(Int32.MinValue, Int32.MaxValue);
             }
         }
 
@@ -35,7 +35,7 @@ namespace Syvotix.Save060
                 JsonValue060 field = Field("participantId");
                 // A null participantId yields null; any other value is converted with
                 // ContractDomains060.Uuid.
-                return field == null || field.Kind == JsonKind060.Null ? (Guid?)null : ContractDomains060.Uuid(field.AsString());
+                return field == null || field.Kind == JsonKind060.Null ? null : ContractDomains060.Uuid(field.AsString());
             }
         }
 

@@ -144,7 +144,7 @@ namespace Syvotix.Save060
         /// Null only when ownerId is present as JSON null or absent as Field reports it; a present
         /// string must parse as a UUID through ContractDomains060.Uuid or the read fails.
         /// </summary>
-        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : null; }
         public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public bool @required { get => Field("required").AsBoolean(); }
         /// <summary>
@@ -164,7 +164,7 @@ namespace Syvotix.Save060
         public string schemaSha256 { get => Field("schemaSha256").AsString(); }
         public string blobSha256 { get => Field("blobSha256").AsString(); }
         public int byteLength { get => Field("byteLength").AsInt32(int.MinValue, int.MaxValue); }
-        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public Guid? ownerId { get => Field("ownerId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : null; }
         public string? actorId { get => Field("actorId") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsString() : null; }
         public bool @required { get => Field("required").AsBoolean(); }
         public long revision { get => Field("revision").AsInt64Decimal(long.MinValue, long.MaxValue); }
@@ -324,12 +324,12 @@ namespace Syvotix.Save060
     {
         public SaveData6_GroupManifest_boundary(JsonValue060 value, SaveDtoLease060? lifetime = null) : base("doc6#/$defs/GroupManifest/properties/boundary", value, lifetime, false) {}
         public Guid captureId { get => ContractDomains060.Uuid(Field("captureId").AsString()); }
-        public Guid? runId { get => Field("runId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
-        public Guid? roomId { get => Field("roomId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : (Guid?)null; }
+        public Guid? runId { get => Field("runId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : null; }
+        public Guid? roomId { get => Field("roomId") is JsonValue060 f && f.Kind != JsonKind060.Null ? ContractDomains060.Uuid(f.AsString()) : null; }
         /// <summary>
         /// roomGeneration is null when the field is JSON null; otherwise it must fit in an Int32.
         /// </summary>
-        public int? roomGeneration { get => Field("roomGeneration") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsInt32(int.MinValue, int.MaxValue) : (int?)null; }
+        public int? roomGeneration { get => Field("roomGeneration") is JsonValue060 f && f.Kind != JsonKind060.Null ? f.AsInt32(int.MinValue, int.MaxValue) : null; }
         public Guid worldInstanceId { get => ContractDomains060.Uuid(Field("worldInstanceId").AsString()); }
         public uint levelEpoch { get => Field("levelEpoch").AsUInt32(0u, uint.MaxValue); }
         /// <summary>

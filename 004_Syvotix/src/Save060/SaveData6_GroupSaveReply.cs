@@ -126,7 +126,7 @@ namespace Syvotix.Save060 {
         /// The cast to Nullable&lt;Int64&gt; gives both branches of the conditional one type, so an
         /// absent revision comes back as null and not as zero.
         /// </summary>
-        public System.Nullable<System.Int64> observedGroupRevision { get { var q=Field("observedGroupRevision"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt64Decimal(System.Int64.MinValue,System.Int64.MaxValue) : (System.Nullable<System.Int64>)null; } }
+        public System.Nullable<System.Int64> observedGroupRevision { get { var q=Field("observedGroupRevision"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt64Decimal(System.Int64.MinValue,System.Int64.MaxValue) : null; } }
         public SaveData6_GroupSaveReply_error_anyOf_Branch0 error { get { var q=Field("error"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData6_GroupSaveReply_error_anyOf_Branch0(q,Lifetime) : null; } }
     }
     public sealed class SaveData6_GroupSaveReply:FrozenSaveDto060 {
@@ -137,7 +137,7 @@ namespace Syvotix.Save060 {
         public SaveData6_GroupSaveReply(Syvotix.Contracts060.JsonValue060 value,SaveDtoLease060 lifetime=null):base("doc6#/$defs/GroupSaveReply",value,lifetime) {}
         public string outcome { get { return Field("outcome").AsString(); } }
         public SaveData6_GroupSaveReply_originalReceipt_anyOf_Branch0 originalReceipt { get { var q=Field("originalReceipt"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData6_GroupSaveReply_originalReceipt_anyOf_Branch0(q,Lifetime) : null; } }
-        public System.Nullable<System.Int64> observedGroupRevision { get { var q=Field("observedGroupRevision"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt64Decimal(System.Int64.MinValue,System.Int64.MaxValue) : (System.Nullable<System.Int64>)null; } }
+        public System.Nullable<System.Int64> observedGroupRevision { get { var q=Field("observedGroupRevision"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt64Decimal(System.Int64.MinValue,System.Int64.MaxValue) : null; } }
         public SaveData6_GroupSaveReply_error_anyOf_Branch0 error { get { var q=Field("error"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? new SaveData6_GroupSaveReply_error_anyOf_Branch0(q,Lifetime) : null; } }
     }
     public sealed class SaveData6_GroupSaveReply_originalReceipt_anyOf_Branch0:FrozenSaveDto060 {
@@ -240,9 +240,9 @@ namespace Syvotix.Save060 {
         /// </summary>
         public SaveData6_RestorePrepareRequest_newBoundary(Syvotix.Contracts060.JsonValue060 value,SaveDtoLease060 lifetime=null):base("doc6#/$defs/RestorePrepareRequest/properties/newBoundary",value,lifetime) {}
         public System.Guid captureId { get { return Syvotix.Contracts060.ContractDomains060.Uuid(Field("captureId").AsString()); } }
-        public System.Nullable<System.Guid> runId { get { var q=Field("runId"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? Syvotix.Contracts060.ContractDomains060.Uuid(q.AsString()) : (System.Nullable<System.Guid>)null; } }
-        public System.Nullable<System.Guid> roomId { get { var q=Field("roomId"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? Syvotix.Contracts060.ContractDomains060.Uuid(q.AsString()) : (System.Nullable<System.Guid>)null; } }
-        public System.Nullable<System.Int32> roomGeneration { get { var q=Field("roomGeneration"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : (System.Nullable<System.Int32>)null; } }
+        public System.Nullable<System.Guid> runId { get { var q=Field("runId"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? Syvotix.Contracts060.ContractDomains060.Uuid(q.AsString()) : null; } }
+        public System.Nullable<System.Guid> roomId { get { var q=Field("roomId"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? Syvotix.Contracts060.ContractDomains060.Uuid(q.AsString()) : null; } }
+        public System.Nullable<System.Int32> roomGeneration { get { var q=Field("roomGeneration"); return q!=null && q.Kind != Syvotix.Contracts060.JsonKind060.Null ? q.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
         public System.Guid worldInstanceId { get { return Syvotix.Contracts060.ContractDomains060.Uuid(Field("worldInstanceId").AsString()); } }
         /// <summary>
         /// Unsigned fields use a lower bound of zero. A negative JSON number is rejected when read

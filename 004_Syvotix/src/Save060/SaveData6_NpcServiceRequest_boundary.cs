@@ -13,9 +13,9 @@ namespace Syvotix.Save060
         /// <summary>
         /// Optional, reading as null when absent or JSON null.
         /// </summary>
-        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
-        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
-        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<int>)x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
+        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
         public Guid worldInstanceId { get { return ContractDomains060.Uuid(Field("worldInstanceId").AsString()); } }
         /// <summary>
         /// Unsigned reads reject negative values.

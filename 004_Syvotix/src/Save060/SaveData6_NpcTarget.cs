@@ -17,12 +17,12 @@ namespace Syvotix.Save060
         /// <summary>
         /// Each coordinate may be null independently of the other.
         /// </summary>
-        public Nullable<int> cellX { get { JsonValue060 x=Field("cellX"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<int>)x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
-        public Nullable<int> cellY { get { JsonValue060 x=Field("cellY"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<int>)x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
+        public Nullable<int> cellX { get { JsonValue060 x=Field("cellX"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
+        public Nullable<int> cellY { get { JsonValue060 x=Field("cellY"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
         public String targetSourceSha256 { get { JsonValue060 x=Field("targetSourceSha256"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsString() : null; } }
         /// <summary>
         /// Null when absent or JSON null.
         /// </summary>
-        public Nullable<Guid> recipientOwnerId { get { JsonValue060 x=Field("recipientOwnerId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> recipientOwnerId { get { JsonValue060 x=Field("recipientOwnerId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
     }
 }

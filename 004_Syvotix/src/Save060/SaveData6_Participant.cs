@@ -20,13 +20,13 @@ namespace Syvotix.Save060
         /// Both an absent field and an explicit JSON null give null here, so callers cannot tell
         /// the two apart.
         /// </summary>
-        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
+        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         /// <summary>
         /// The bounds are the full int range, so the only thing this check can reject is a number
         /// that does not fit in 32 bits.
         /// </summary>
-        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : null; } }
         public System.Guid worldInstanceId => ContractDomains060.Uuid(Field(@"worldInstanceId").AsString());
         public uint levelEpoch => Field(@"levelEpoch").AsUInt32(0, 4294967295U);
         /// <summary>
@@ -65,9 +65,9 @@ namespace Syvotix.Save060
         public SaveData6_CaptureBoundary(JsonValue060 value, SaveDtoLease060 lifetime = null) : base(@"doc6#/$defs/CaptureBoundary", value, lifetime, false) { }
 
         public System.Guid captureId => ContractDomains060.Uuid(Field(@"captureId").AsString());
-        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
-        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public System.Guid? runId { get { var _jsonV = Field(@"runId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
+        public System.Guid? roomId { get { var _jsonV = Field(@"roomId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
+        public int? roomGeneration { get { var _jsonV = Field(@"roomGeneration"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : null; } }
         public System.Guid worldInstanceId => ContractDomains060.Uuid(Field(@"worldInstanceId").AsString());
         public uint levelEpoch => Field(@"levelEpoch").AsUInt32(0, 4294967295U);
         public ulong nativeTickEpoch => Field(@"nativeTickEpoch").AsUInt64Decimal(0UL, 18446744073709551615UL);
@@ -154,7 +154,7 @@ namespace Syvotix.Save060
         /// reader.
         /// </summary>
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         /// <summary>
         /// Absent and JSON null both read as null, so null does not show which of the two was
         /// stored.
@@ -179,10 +179,10 @@ namespace Syvotix.Save060
         /// <summary>
         /// localSlot is the only seat number that may be absent; globalSeat and team are required.
         /// </summary>
-        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : null; } }
         public int globalSeat => Field(@"globalSeat").AsInt32(-2147483648, 2147483647);
         public int team => Field(@"team").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         /// <summary>
@@ -214,10 +214,10 @@ namespace Syvotix.Save060
         public System.Guid participantId => ContractDomains060.Uuid(Field(@"participantId").AsString());
         public string memberKind => Field(@"memberKind").AsString();
         public string presence => Field(@"presence").AsString();
-        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : (int?)null; } }
+        public int? localSlot { get { var _jsonV = Field(@"localSlot"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsInt32(-2147483648, 2147483647) : null; } }
         public int globalSeat => Field(@"globalSeat").AsInt32(-2147483648, 2147483647);
         public int team => Field(@"team").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         public string publicActorId { get { var _jsonV = Field(@"publicActorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public string equipmentUserId { get { var _jsonV = Field(@"equipmentUserId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public uint life => Field(@"life").AsUInt32(0, 4294967295U);
@@ -251,7 +251,7 @@ namespace Syvotix.Save060
         /// When ownerId is absent this returns default(Guid) instead of null, so a missing owner
         /// cannot be told apart from that stored value.
         /// </summary>
-        public System.Guid ownerId { get { var _jsonV = OptionalField(@"ownerId"); return _jsonV != null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid)default; } }
+        public System.Guid ownerId { get { var _jsonV = OptionalField(@"ownerId"); return _jsonV != null ? ContractDomains060.Uuid(_jsonV.AsString()) : default; } }
         /// <summary>
         /// The humanPreferences type here has the same members as SaveData6_PreferenceOwnerRef, but
         /// it is a separate class, so the two are not interchangeable.
@@ -308,7 +308,7 @@ namespace Syvotix.Save060
         public string schemaSha256 => Field(@"schemaSha256").AsString();
         public string blobSha256 => Field(@"blobSha256").AsString();
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public bool required => Field(@"required").AsBoolean();
         public long revision => Field(@"revision").AsInt64Decimal(-9223372036854775807L - 1L, 9223372036854775807L);
@@ -355,7 +355,7 @@ namespace Syvotix.Save060
         public string schemaSha256 => Field(@"schemaSha256").AsString();
         public string blobSha256 => Field(@"blobSha256").AsString();
         public int byteLength => Field(@"byteLength").AsInt32(-2147483648, 2147483647);
-        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : (System.Guid?)null; } }
+        public System.Guid? ownerId { get { var _jsonV = Field(@"ownerId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? ContractDomains060.Uuid(_jsonV.AsString()) : null; } }
         public string actorId { get { var _jsonV = Field(@"actorId"); return _jsonV != null && _jsonV.Kind != JsonKind060.Null ? _jsonV.AsString() : null; } }
         public bool required => Field(@"required").AsBoolean();
         public long revision => Field(@"revision").AsInt64Decimal(-9223372036854775807L - 1L, 9223372036854775807L);

@@ -13,12 +13,12 @@ namespace Syvotix.Save060
         /// <summary>
         /// Optional: absent or JSON null gives null, and any other value must be a UUID string.
         /// </summary>
-        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
-        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
         /// <summary>
         /// Optional, and any Int32 is accepted, so negative values pass.
         /// </summary>
-        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<int>)x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
+        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
         public Guid worldInstanceId { get { return ContractDomains060.Uuid(Field("worldInstanceId").AsString()); } }
         /// <summary>
         /// A lower bound of 0 rejects negative epochs instead of letting them wrap to large

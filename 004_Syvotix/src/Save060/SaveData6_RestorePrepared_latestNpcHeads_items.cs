@@ -26,7 +26,7 @@ namespace Syvotix.Save060
         /// <summary>
         /// Null when absent or JSON null. Otherwise it must parse as a UUID.
         /// </summary>
-        public Nullable<Guid> lastReceiptId { get { JsonValue060 x=Field("lastReceiptId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> lastReceiptId { get { JsonValue060 x=Field("lastReceiptId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
         public Int64 consumedWatermark { get { return Field("consumedWatermark").AsInt64Decimal(System.Int64.MinValue,System.Int64.MaxValue); } }
     }
 }

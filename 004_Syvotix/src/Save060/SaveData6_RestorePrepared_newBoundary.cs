@@ -14,12 +14,12 @@ namespace Syvotix.Save060
         /// Absent and explicit JSON null both give null. Any other value must be a string that
         /// parses as a UUID.
         /// </summary>
-        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
-        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<Guid>)ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> runId { get { JsonValue060 x=Field("runId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
+        public Nullable<Guid> roomId { get { JsonValue060 x=Field("roomId"); return x!=null && x.Kind!=JsonKind060.Null ? ContractDomains060.Uuid(x.AsString()) : null; } }
         /// <summary>
         /// Optional, and any Int32 is accepted, so a negative generation passes this read.
         /// </summary>
-        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? (Nullable<int>)x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
+        public Nullable<int> roomGeneration { get { JsonValue060 x=Field("roomGeneration"); return x!=null && x.Kind!=JsonKind060.Null ? x.AsInt32(System.Int32.MinValue,System.Int32.MaxValue) : null; } }
         public Guid worldInstanceId { get { return ContractDomains060.Uuid(Field("worldInstanceId").AsString()); } }
         /// <summary>
         /// Unsigned fields use a lower bound of 0, so a negative value in the document is rejected

@@ -60,9 +60,9 @@ namespace Syvotix.Save060
         /// An absent field and an explicit JSON null both read as null; any other value must parse
         /// as a uuid.
         /// </summary>
-        public Guid? roomId { get { var value = Field("roomId"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? (Guid?)null : Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); } }
-        public int? generation { get { var value = Field("generation"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? (int?)null : value.AsInt32(int.MinValue, int.MaxValue); } }
-        public Guid? runId { get { var value = Field("runId"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? (Guid?)null : Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public Guid? roomId { get { var value = Field("roomId"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? null : Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); } }
+        public int? generation { get { var value = Field("generation"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? null : value.AsInt32(int.MinValue, int.MaxValue); } }
+        public Guid? runId { get { var value = Field("runId"); return value == null || value.Kind == Syvotix.Contracts060.JsonKind060.Null ? null : Syvotix.Contracts060.ContractDomains060.Uuid(value.AsString()); } }
         public Guid worldInstanceId => Syvotix.Contracts060.ContractDomains060.Uuid(Field("worldInstanceId").AsString());
         /// <summary>
         /// Range 0..uint.MaxValue, which is the whole unsigned range.

@@ -154,7 +154,7 @@ namespace Syvotix.Save060 {
         /// localSlot is read as a nullable int. An absent field or JSON null gives null, and only a
         /// present number is converted. globalSeat, just below, has no such guard.
         /// </summary>
-        public int? localSlot { get { var f = Field("localSlot"); return f == null || f.Kind == JsonKind060.Null ? (int?)null : f.AsInt32(); } }
+        public int? localSlot { get { var f = Field("localSlot"); return f == null || f.Kind == JsonKind060.Null ? null : f.AsInt32(); } }
         public int globalSeat { get { return Field("globalSeat").AsInt32(); } }
         /// <summary>
         /// participantId is stored as text and converted on every read through
@@ -178,7 +178,7 @@ namespace Syvotix.Save060 {
         public IReadOnlyList<int> Armor { get { return new SaveMappedList060<int>(Field("Armor").Items, x => x.AsInt32()); } }
         public SaveData0_NoncampaignHeroActor_Native Native { get { return new SaveData0_NoncampaignHeroActor_Native(Field("Native"), Lifetime); } }
         public string EquipmentUserId { get { return Field("EquipmentUserId").AsString(); } }
-        public int? localSlot { get { var f = Field("localSlot"); return f == null || f.Kind == JsonKind060.Null ? (int?)null : f.AsInt32(); } }
+        public int? localSlot { get { var f = Field("localSlot"); return f == null || f.Kind == JsonKind060.Null ? null : f.AsInt32(); } }
         public int globalSeat { get { return Field("globalSeat").AsInt32(); } }
         public Guid participantId { get { return ContractDomains060.Uuid(Field("participantId").AsString()); } }
         public string publicActorId { get { return Field("publicActorId").AsString(); } }

@@ -167,7 +167,7 @@ public sealed class SaveData0_NoncampaignScene_Invaders_items : FrozenSaveDto060
         /// <summary>
         /// localSlot can be absent or null and reads as null, while globalSeat below is required.
         /// </summary>
-        public int? localSlot { get { JsonValue060 v = Field("localSlot"); return v != null && v.Kind != JsonKind060.Null ? (int?)v.AsInt32(int.MinValue, int.MaxValue) : null; } }
+        public int? localSlot { get { JsonValue060 v = Field("localSlot"); return v != null && v.Kind != JsonKind060.Null ? v.AsInt32(int.MinValue, int.MaxValue) : null; } }
         public int globalSeat { get { return Field("globalSeat").AsInt32(int.MinValue, int.MaxValue); } }
         public Guid participantId { get { return ContractDomains060.Uuid(Field("participantId").AsString()); } }
         public string publicActorId { get { return Field("publicActorId").AsString(); } }
@@ -195,7 +195,7 @@ public sealed class SaveData0_NoncampaignInvaderActor : FrozenSaveDto060 {
         public SaveData0_NoncampaignInvaderActor_Native_anyOf_Branch0 Native { get { JsonValue060 v = Field("Native"); return v != null && v.Kind != JsonKind060.Null ? new SaveData0_NoncampaignInvaderActor_Native_anyOf_Branch0(v, Lifetime) : null; } }
         public IReadOnlyList<int> HeroCharges { get { return new SaveMappedList060<int>(Field("HeroCharges").Items, x => x.AsInt32(int.MinValue, int.MaxValue)); } }
         public IReadOnlyList<int> HeroArmor { get { return new SaveMappedList060<int>(Field("HeroArmor").Items, x => x.AsInt32(int.MinValue, int.MaxValue)); } }
-        public int? localSlot { get { JsonValue060 v = Field("localSlot"); return v != null && v.Kind != JsonKind060.Null ? (int?)v.AsInt32(int.MinValue, int.MaxValue) : null; } }
+        public int? localSlot { get { JsonValue060 v = Field("localSlot"); return v != null && v.Kind != JsonKind060.Null ? v.AsInt32(int.MinValue, int.MaxValue) : null; } }
         public int globalSeat { get { return Field("globalSeat").AsInt32(int.MinValue, int.MaxValue); } }
         public Guid participantId { get { return ContractDomains060.Uuid(Field("participantId").AsString()); } }
         public string publicActorId { get { return Field("publicActorId").AsString(); } }

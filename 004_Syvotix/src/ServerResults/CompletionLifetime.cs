@@ -20,9 +20,8 @@ namespace Syvotix.ServerResults
         public string PayloadHash { get; private set; }
         public CompletionCapture(RoomResult result, string campaignRunId, uint epoch, int levelIndex)
         {
-            Guid ignored;
             if (result == null || result.Mode != "coop" || result.Outcome != "completed" || result.Participants.Count > 4 ||
-                !Guid.TryParseExact(campaignRunId, "N", out ignored) || epoch == 0 || levelIndex < 0)
+                !Guid.TryParseExact(campaignRunId, "N", out _) || epoch == 0 || levelIndex < 0)
                 throw new ArgumentException("Invalid dedicated cooperative completion context.");
             Result = result; CampaignRunId = campaignRunId; OnlineEpoch = epoch; LevelIndex = levelIndex;
             PayloadHash = Hash(result.Json);
@@ -206,11 +205,10 @@ namespace Syvotix.ServerResults
                 Stage = (CompletionStage)reader.ReadInt32();
                 // A receipt is rebuilt from stored identity. Only the progress count is persisted.
                 if (reader.ReadBoolean()) receipt = new ResultReceipt(resultId, roomId, generation, "coop", "completed", reader.ReadInt32());
-                Guid ignored;
                 // Held must have no receipt and every later stage must have one. The position
                 // check rejects trailing bytes inside the hashed body.
                 if (memory.Position != bodyLength || resultId == Guid.Empty || roomId == Guid.Empty || generation < 1 || epoch == 0 || levelIndex < 0 ||
-                    !Guid.TryParseExact(campaignId, "N", out ignored) || !RoomResult.ValidKey(levelId, 64) || payloadHash.Length != 64 || !System.Linq.Enumerable.All(payloadHash, delegate(char c) { return (c >= '0' && c <= '9') || (c >= 'A' && c <= 'F'); }) || (int)Stage < 0 || (int)Stage > 3 || ((Stage == CompletionStage.Held) == (receipt != null)) || (receipt != null && (receipt.ProgressUpdatedUsers < 0 || receipt.ProgressUpdatedUsers > 4))) throw new IOException("Invalid completion journal state.");
+                    !Guid.TryParseExact(campaignId, "N", out _) || !RoomResult.ValidKey(levelId, 64) || payloadHash.Length != 64 || !System.Linq.Enumerable.All(payloadHash, delegate(char c) { return (c >= '0' && c <= '9') || (c >= 'A' && c <= 'F'); }) || (int)Stage < 0 || (int)Stage > 3 || ((Stage == CompletionStage.Held) == (receipt != null)) || (receipt != null && (receipt.ProgressUpdatedUsers < 0 || receipt.ProgressUpdatedUsers > 4))) throw new IOException("Invalid completion journal state.");
                 exists = true;
             }
         }

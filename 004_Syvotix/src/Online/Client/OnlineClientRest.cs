@@ -377,7 +377,7 @@ public sealed class OnlineClientRest : MonoBehaviour
                         var parsed=new CampaignSaveHttpResponse060{Status=(int)response.StatusCode,Body=CampaignSaveRawHttpGuard060.Decode(buffer.ToArray(),bound)};
                         // Metadata headers are collected from both the response and content header
                         // sets for keyed save paths, and only on status 200.
-                        if(parsed.Status==200&&CampaignSaveRawHttpGuard060.TryKey(request.Path,out string owner,out int slot))
+                        if(parsed.Status==200&&CampaignSaveRawHttpGuard060.TryKey(request.Path,out _,out _))
                         {parsed.Metadata=CampaignSaveRawHttpGuard060.DecodeMetadata(request.Path,name=>{var values=new List<string>();IEnumerable<string> found;
                             if(response.Headers.TryGetValues(name,out found))values.AddRange(found);
                             if(response.Content.Headers.TryGetValues(name,out found))values.AddRange(found);
