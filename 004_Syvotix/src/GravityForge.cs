@@ -39,9 +39,12 @@ namespace Syvotix
                 // The spent flag stops a second hit if several actors overlap in the same step,
                 // since Destroy takes effect only at the end of the frame.
                 if (actor != null && CombatTeams.CanDamage(owner, actor) && actor.gameObject != gameObject && !spent)
-                { CombatTeams.RegisterAttack(owner); actor.TakeHit(60f, new Vector2(direction * 12f, 5f), owner, false); spent = true; Destroy(this); break; }
+                { Strike(actor); spent = true; break; }
             }
         }
+
+        // A thrown body that reaches a hostile actor hits it once and stops being a throw.
+        void Strike(PrototypeActor target) { CombatTeams.RegisterAttack(owner); target.TakeHit(60f, new Vector2(direction * 12f, 5f), owner, false); Destroy(this); }
 
         void OnCollisionEnter2D(Collision2D collision)
         {
@@ -51,7 +54,7 @@ namespace Syvotix
             // the throw stays live for another target.
             if (livingTarget && !CombatTeams.CanDamage(owner, livingTarget)) return;
             spent = true;
-            if (livingTarget) { CombatTeams.RegisterAttack(owner); livingTarget.TakeHit(60f, new Vector2(direction * 12f, 5f), owner, false); Destroy(this); return; }
+            if (livingTarget) { Strike(livingTarget); return; }
             var barrel = collision.collider.GetComponentInParent<ExplosiveBarrel>();
             if (barrel != null) PrototypeCombatDamage.ApplyWorldDamage(barrel, 60f, Vector2.zero, owner);
             else if (collision.collider.GetComponentInParent<BlockWorld>() == world) world.DamageAt(collision.GetContact(0).point, 60f);
