@@ -16,7 +16,8 @@ public sealed class BotOriginalAction060 {
  /// A non-terminal outcome may be overwritten any number of times, but once a terminal one is
  /// recorded every later outcome throws.
  /// </summary>
- public void Record(BotOutcome060 outcome){if(outcome.ActionId!=ActionId)throw new InvalidOperationException("Outcome action mismatch");if(Outcome.HasValue&&Outcome.Value.Terminal)throw new InvalidOperationException("Original terminal outcome immutable");Outcome=outcome;}
+ public void Record(BotOutcome060 outcome){CheckRecordable(outcome);Outcome=outcome;}
+ internal void CheckRecordable(BotOutcome060 outcome){if(outcome.ActionId!=ActionId)throw new InvalidOperationException("Outcome action mismatch");if(Outcome.HasValue&&Outcome.Value.Terminal)throw new InvalidOperationException("Original terminal outcome immutable");}
 }
 public sealed class BotOriginalActions060 {
  private readonly IBotDurableOriginalStore060 run; public BotOriginalActions060(IBotDurableOriginalStore060 durable){run=durable??throw new ArgumentNullException(nameof(durable));}
@@ -29,7 +30,7 @@ public sealed class BotOriginalActions060 {
  /// Commits durably before updating memory, so a failed commit leaves the in-memory outcome
  /// unchanged.
  /// </summary>
- public void Record(BotOriginalAction060 original,BotOutcome060 outcome){if(outcome.ActionId!=original.ActionId)throw new InvalidOperationException("Outcome action mismatch");if(original.Outcome.HasValue&&original.Outcome.Value.Terminal)throw new InvalidOperationException("Original terminal outcome immutable");run.CommitOutcome(original,outcome);original.Record(outcome);}
+ public void Record(BotOriginalAction060 original,BotOutcome060 outcome){original.CheckRecordable(outcome);run.CommitOutcome(original,outcome);original.Record(outcome);}
  /// <summary>
  /// The action must already be prepared; the edge is keyed by the hash of its bytes, and an empty
  /// edge body is accepted.
