@@ -48,6 +48,17 @@ namespace Syvotix.Progression
                 && context.Owner == key.Owner && context.SessionEpoch == epoch;
         }
 
+        /// <summary>
+        /// True when the probe's result is no longer current. A newer probe or cancel already owns
+        /// busy; a probe whose owner or epoch changed still owns it and releases it, without a result.
+        /// </summary>
+        bool Stale(CampaignSaveKey key, long epoch, long serial)
+        {
+            if (Current(key, epoch, serial)) return false;
+            if (serial == generation) busy = false;
+            return true;
+        }
+
         public bool TryProbe(CampaignSaveKey key, long epoch,
             CampaignSavePending pending,
             Action<CampaignChoiceProbe060> completed, Action<string> failed)
@@ -72,9 +83,7 @@ namespace Syvotix.Progression
                 "/api/campaign-saves060/receipts/" + pending.Operation.ToString("D"),
                 null, 16 * 1024, null), delegate (CampaignSaveHttpResponse060 res)
             {
-                // Stale callbacks leave busy untouched; the newer probe or cancel already owns it.
-                // A probe whose owner or epoch changed is released without a result.
-                if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
+                if (Stale(key, epoch, serial)) return;
                 // A 404 is a valid observation (no receipt recorded), not a failure; any other
                 // status or an encoded body keeps the pending save.
                 try { if (res == null || !string.IsNullOrEmpty(res.ContentEncoding)
@@ -100,7 +109,7 @@ namespace Syvotix.Progression
                         ? 32 : 64) * 1024 * 1024;
                     if (!http.TryBegin(new CampaignSaveHttpRequest060("GET", path, null,
                         limit, null), delegate (CampaignSaveHttpResponse060 raw) {
-                        if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
+                        if (Stale(key, epoch, serial)) return;
                         try
                         {
                             CampaignSaveMetadata060 m = raw != null
@@ -165,7 +174,7 @@ namespace Syvotix.Progression
 
         void Fail(CampaignSaveKey key, long epoch, long serial, Action<string> failed, string reason)
         {
-            if (!Current(key, epoch, serial)) { if (serial == generation) busy = false; return; }
+            if (Stale(key, epoch, serial)) return;
             busy = false; failed(reason);
         }
 
