@@ -48,7 +48,7 @@ namespace Syvotix.Audio
             if (!Application.isPlaying || clip == null || quitting) return;
             if (!ledger.Acquire(clip, owner, Now)) {
                 throw new InvalidOperationException(
-                    "A completed AudioClip must be reloaded before ownership is acquired.");
+                    "An AudioClip being unloaded must be reloaded before ownership is acquired.");
             }
             Ensure();
         }

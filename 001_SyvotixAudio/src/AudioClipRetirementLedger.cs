@@ -33,9 +33,13 @@ namespace Syvotix.Audio
         /// </summary>
         private double Now(double now){ if(!Finite(now)||now<0)throw new ArgumentOutOfRangeException("now");clock=Math.Max(clock,now);return clock; }
         private bool Completed(T clip)
-        { bool found=false; for(int i=completed.Count-1;i>=0;--i){T target;if(!completed[i].TryGetTarget(out target))completed.RemoveAt(i);else if(ReferenceEquals(target,clip))found=true;}return found;}
+        { bool found=false; for(int i=completed.Count-1;i>=0;--i){T target;if(!completed[i].TryGetTarget(out target))completed.RemoveAt(i);else if(ReferenceEquals(target,clip)){found=true;completed.RemoveAt(i);}}return found;}
+        /// <summary>
+        /// A completed clip acquired again has been loaded again (Unity gives back the same object),
+        /// so its completion mark is cleared. Only a clip whose unload is in flight is refused.
+        /// </summary>
         public bool Acquire(T clip,object owner,double now)
-        { if(clip==null||owner==null)throw new ArgumentNullException();Now(now);if(Completed(clip))return false; Entry entry;if(!entries.TryGetValue(clip,out entry)){entry=new Entry();entries.Add(clip,entry);}if(entry.Processing)return false;entry.Owners.Add(owner);entry.Retired=false;return true;}
+        { if(clip==null||owner==null)throw new ArgumentNullException();Now(now);Completed(clip); Entry entry;if(!entries.TryGetValue(clip,out entry)){entry=new Entry();entries.Add(clip,entry);}if(entry.Processing)return false;entry.Owners.Add(owner);entry.Retired=false;return true;}
         public void Release(T clip,object owner,double now)
         { now=Now(now); Entry entry;if(clip==null||owner==null||!entries.TryGetValue(clip,out entry)||!entry.Owners.Remove(owner))return;if(entry.Owners.Count==0){entry.Retired=true;entry.Due=now+grace;}}
         public void ReleaseOwner(object owner,double now)

@@ -288,7 +288,9 @@ namespace Syvotix.Tests
             Assert.Null(unloaded);
             ledger.Process(2.9, c => true, c => false, unload);
             Assert.Same(clip, unloaded);
-            Assert.False(ledger.Acquire(clip, owner, 3));
+            Assert.True(ledger.Acquire(clip, owner, 3));
+            ledger.Release(clip, owner, 3); ledger.Process(3.5, c => true, c => false, unload);
+            Assert.Equal(2, ledger.UnloadRequestCount);
             Assert.Throws<ArgumentOutOfRangeException>(() => new AudioClipRetirementLedger<object>(.5, 0));
             Assert.Throws<ArgumentOutOfRangeException>(() => ledger.Release(clip, owner, double.NaN));
         }
