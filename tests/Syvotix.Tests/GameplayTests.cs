@@ -258,6 +258,9 @@ namespace Syvotix.Tests
             Assert.Equal(BotDecisionMode060.Cancel, moved.Mode);
             Assert.Equal(BotFailure060.MissionBlocked, moved.Failure);
             Assert.Equal(BotFailure060.BindingStale, engine.Decide(new BotStamp060("bot-1", 2), new BotClockFrame060(.6f, .6f, 3, false), candidates, capabilities, "m1", false).Failure);
+            // A scenario that the fallback profile forbids stays forbidden once the layers are resolved.
+            var resolved = BotProfileResolver060.Resolve("resolved", new BotProfile060("base", "assault", 2, .3f, .5f, 1f, .5f, 30f, .5f, 8, 8, 8, 2, new[] { "NAV01", "CBT01" }, new[] { "CBT01" }), null, null, null, null, new System.Collections.Generic.HashSet<string> { "NAV01", "CBT01" });
+            Assert.False(resolved.Permits("CBT01"));
         }
     }
 }

@@ -69,6 +69,7 @@ public sealed class BotProfile060 {
  /// </summary>
  public bool Permits(string id){return allowed.Contains(id)&&!forbidden.Contains(id)&&Level>=ScenarioCatalog060.Require(id).MinimumLevel;}
  internal IEnumerable<string> AllowedScenarios{get{return allowed;}}
+ internal IEnumerable<string> ForbiddenScenarios{get{return forbidden;}}
 }
 public sealed class BotPolicyLayer060 {
  public int MinLevel=0,MaxLevel=4;
@@ -80,8 +81,8 @@ public static class BotProfileResolver060 {
   if(fallback==null||hardAllowed==null)throw new ArgumentNullException();int min=0,max=4,level=fallback.Level;string role=fallback.Role;float reaction=fallback.ReactionSeconds,planning=fallback.PlanningSeconds,hold=fallback.HoldSeconds,margin=fallback.SwitchMargin,memory=fallback.MemorySeconds,risk=fallback.RiskTolerance;
   // Layers apply in order, so a later non-null value wins. Level bounds only narrow, since they
   // take the max of minimums and the min of maximums. A non-empty Allowed replaces the set, while
-  // Forbidden accumulates across all layers.
-  var allowed=new HashSet<string>(StringComparer.Ordinal);var forbidden=new HashSet<string>(StringComparer.Ordinal);foreach(string s in fallback.AllowedScenarios)allowed.Add(s);foreach(var layer in new[]{difficulty,roleCharacter,missionRole,episode}){if(layer==null)continue;if(layer.MinLevel<0||layer.MaxLevel>4||layer.MinLevel>layer.MaxLevel)throw new ArgumentException("Invalid profile level range");min=Math.Max(min,layer.MinLevel);max=Math.Min(max,layer.MaxLevel);if(layer.SelectedLevel!=null)level=layer.SelectedLevel.Value;if(layer.Role!=null)role=layer.Role;if(layer.Allowed.Count>0){allowed.Clear();foreach(string s in layer.Allowed){ScenarioCatalog060.Require(s);allowed.Add(s);}}foreach(string s in layer.Forbidden){ScenarioCatalog060.Require(s);forbidden.Add(s);}reaction=layer.ReactionSeconds??reaction;planning=layer.PlanningSeconds??planning;hold=layer.HoldSeconds??hold;margin=layer.SwitchMargin??margin;memory=layer.MemorySeconds??memory;risk=layer.RiskTolerance??risk;}
+  // Forbidden starts from the fallback's and accumulates across all layers.
+  var allowed=new HashSet<string>(StringComparer.Ordinal);var forbidden=new HashSet<string>(fallback.ForbiddenScenarios,StringComparer.Ordinal);foreach(string s in fallback.AllowedScenarios)allowed.Add(s);foreach(var layer in new[]{difficulty,roleCharacter,missionRole,episode}){if(layer==null)continue;if(layer.MinLevel<0||layer.MaxLevel>4||layer.MinLevel>layer.MaxLevel)throw new ArgumentException("Invalid profile level range");min=Math.Max(min,layer.MinLevel);max=Math.Min(max,layer.MaxLevel);if(layer.SelectedLevel!=null)level=layer.SelectedLevel.Value;if(layer.Role!=null)role=layer.Role;if(layer.Allowed.Count>0){allowed.Clear();foreach(string s in layer.Allowed){ScenarioCatalog060.Require(s);allowed.Add(s);}}foreach(string s in layer.Forbidden){ScenarioCatalog060.Require(s);forbidden.Add(s);}reaction=layer.ReactionSeconds??reaction;planning=layer.PlanningSeconds??planning;hold=layer.HoldSeconds??hold;margin=layer.SwitchMargin??margin;memory=layer.MemorySeconds??memory;risk=layer.RiskTolerance??risk;}
   // The selected level is clamped into the merged range; for example, a range of 1 through 2 turns
   // a selection of 4 into 2. Only scenarios in hardAllowed survive whatever the layers allow.
   if(min>max)throw new ArgumentException("Incompatible profile bounds");level=Math.Max(min,Math.Min(max,level));allowed.IntersectWith(hardAllowed);allowed.ExceptWith(forbidden);
