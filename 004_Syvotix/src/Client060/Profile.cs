@@ -231,7 +231,7 @@ namespace Syvotix.Client060
         public JsonValue060 Life => Field("life");
         /// <summary>
         /// ExpiresAt is a string here. The prebind source instead carries expiresAtUnixMilliseconds
-        /// as an Int32 and has no string form.
+        /// as an Int64 and has no string form.
         /// </summary>
         public string ExpiresAt => Field("expiresAt").AsString();
         public string KeyId => Field("keyId").AsString();
@@ -292,10 +292,10 @@ namespace Syvotix.Client060
         public JsonValue060 Life => Field("life");
         public JsonValue060 FormatVersion => Field("formatVersion");
         /// <summary>
-        /// This is read as Int32 within the full Int32 range. A millisecond value larger than Int32
+        /// This is read as Int64 within the full Int64 range. A millisecond value larger than Int64
         /// can hold fails to read rather than being truncated.
         /// </summary>
-        public int ExpiresAtUnixMilliseconds => Field("expiresAtUnixMilliseconds").AsInt32(int.MinValue, int.MaxValue);
+        public long ExpiresAtUnixMilliseconds => Field("expiresAtUnixMilliseconds").AsInt64(long.MinValue, long.MaxValue);
     }
 
     /// <summary>Generated strict client model for server060-whole-party-consolidation1--control-auth--profile.schema.proposal.json#/$defs/SettingsConflict.</summary>

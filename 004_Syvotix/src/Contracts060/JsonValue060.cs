@@ -78,6 +78,7 @@ namespace Syvotix.Contracts060
 
         public int AsInt32(int minimum = int.MinValue, int maximum = int.MaxValue) { return (int)Integer(minimum, maximum); }
         public uint AsUInt32(uint minimum = uint.MinValue, uint maximum = uint.MaxValue) { return (uint)Integer(minimum, maximum); }
+        public long AsInt64(long minimum = long.MinValue, long maximum = long.MaxValue) { return Integer(minimum, maximum); }
 
         /// <summary>The value must stay finite as a float, so 1e39 fails even though a double holds it.</summary>
         public float AsSingle(float minimum = float.MinValue, float maximum = float.MaxValue)
