@@ -57,6 +57,7 @@ namespace Syvotix.Tests
                 Assert.Null(view.identity.catalogId);
                 Assert.Equal(body, decoded.Encode(body.Length));
             }
+            Assert.Equal(1797000000000L, Syvotix.Client060.ProfilePrebindFighterSource060.Decode(Utf8("{\"expiresAtUnixMilliseconds\":1797000000000}"), 256).ExpiresAtUnixMilliseconds);
         }
 
         [Fact]
@@ -104,6 +105,16 @@ namespace Syvotix.Tests
             byte[] badVersion = (byte[])packet.Clone(); badVersion[1] = 2;
             Assert.Throws<FormatException>(() => FrameHeader060.Decode(badVersion, TransportDirection060.DedicatedToClient));
             Assert.Equal("invalid_request", Assert.Throws<ContractException060>(() => FrameHeader060.Decode(packet, TransportDirection060.ClientToDedicated)).Code);
+        }
+
+        [Fact]
+        public void NativeEconomyContextDigestsAndComparesEqual()
+        {
+            System.Reflection.Assembly game = typeof(StrictJson060).Assembly; string hash = new string('a', 64); Guid id = Guid.Parse("6f1c2d3e-0000-4000-8000-000000000001");
+            object[] fields = { id, 1u, hash, "sha256:" + hash, "campaign_heroes", "coop", "R01.01", 1u, 1UL, 1UL, id, "R01.01", 7UL, id, 1L };
+            object context = Activator.CreateInstance(game.GetType("Syvotix.NativePrivate060.NativeContext"), fields);
+            Assert.Matches("^[0-9a-f]{64}$", (string)game.GetType("Syvotix.NativePrivate060.PrivateCodec").GetMethod("ContextDigest").Invoke(null, new[] { context }));
+            Assert.True(context.Equals(Activator.CreateInstance(context.GetType(), fields)));
         }
     }
 }
