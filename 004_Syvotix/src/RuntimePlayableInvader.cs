@@ -677,13 +677,15 @@ namespace Syvotix
         public ConquestNativeState CaptureConquestState()
         {
             // Timers are saved as time left, not absolute times, so a restore can rebase them on
-            // its own clocks; the jump timer uses Time.time, unlike the rest.
+            // its own clocks; the jump timer uses Time.time, unlike the rest. A reload that is due
+            // but not yet finished (as while riding non-wearable equipment) keeps the least time
+            // left, since zero reads as no reload pending.
             return new ConquestNativeState {
                 Magazine = NativeMagazine, Reserve = NativeReserve,
                 SuperCharges = SuperCharges, Armor = UpgradeArmorCharges,
                 ActionTime = actionTime,
                 FireRemaining = Mathf.Max(0f, fireAt - actionTime),
-                ReloadRemaining = Mathf.Max(0f, reloadAt - actionTime),
+                ReloadRemaining = reloadAt > 0f ? Mathf.Max(Mathf.Epsilon, reloadAt - actionTime) : 0f,
                 SuperRemaining = Mathf.Max(0f, superAt - actionTime),
                 JumpRemaining = Mathf.Max(0f, jumpAt - Time.time)
             };

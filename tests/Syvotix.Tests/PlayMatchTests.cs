@@ -94,6 +94,19 @@ namespace Syvotix.Tests
             foreach (string button in new[] { "Главное меню", "Играть", "Завоевание", "Слот 1", "Подключить клавиатуру 1", "P1 · Готов?", "Начать" }) Click(button);
             Assert.Contains(UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None), i => i.Slot == 0);
             Assert.NotEmpty(UnityEngine.Object.FindObjectsByType<RuntimeConquestDefender>(FindObjectsSortMode.None));
+
+            // A reload that falls due while the invader drives a car is still there after a capture and restore.
+            var rider = UnityEngine.Object.FindObjectsByType<RuntimePlayableInvader>(FindObjectsSortMode.None).Single(i => i.Slot == 0);
+            var car = RuntimeSharedEquipment.Create(session.World, rider.transform.parent, new SharedEquipmentDefinition { Id = "car", Kind = SharedEquipmentKind.Car, Position = rider.transform.position });
+            Assert.True(car.RequestTakeover(rider.GetComponent<PrototypeEnemy>()));
+            Frames(40);
+            var native = rider.CaptureConquestState(); native.Magazine = 0; native.ReloadRemaining = .1f;
+            rider.RestoreConquestState(native);
+            Frames(10);
+            rider.RestoreConquestState(rider.CaptureConquestState());
+            Assert.True(car.TryExit());
+            Frames(2);
+            Assert.Equal(rider.NativeCapacity, rider.NativeMagazine);
         }
 
         // J6: the conquest HUD: a fallen invader's line and a departed one's read down, never a defender's health, and
